@@ -1,0 +1,8 @@
+namespace ApiClient
+{
+    public class ApiContent
+    {
+        public object Payload { get; set; }
+        public IApiContentSerializer ContentProvider { get; set; }
+    }
+}

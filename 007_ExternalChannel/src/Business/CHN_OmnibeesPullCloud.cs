@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using NewCentralApiClient;
+using NewCentralApiClient.Exceptions;
+using NewCentralApiClient.Models.BookingListRequestDto;
+using NewCentralApiClient.Models.BookingListResponseDto;
+using NewCentralApiClient.Models.CancelRequestDto;
+using NewCentralApiClient.Models.CancelResponseDto;
+using NewCentralApiClient.Models.ChangeRequestDto;
+using NewCentralApiClient.Models.ChangeResponseDto;
+using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
+using NewCentralApiClient.Models.PullData;
+using CommonWeb.Util;
+using ExternalChannel.Data;
+using ExternalChannel.Data.CHNDB;
+using ExternalChannel.Data.RNTDB;
+using VelvaZo.Common.CHNLib;
+using VelvaZo.CommonDB.Data.DataCHNBackOffice;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using ExternalChannel.Business.CHNLib;
+using CommonWebBusiness;
+using Newtonsoft.Json;
+using VelvaZo.CommonDB.Data.DataDashboard;
+
+namespace ExternalChannel.Business
+{
+    /// <summary>
+    /// Differs from CHN_OmnibeesPull only in where individual reservations are created; every other
+    /// step of the pull is inherited unchanged.
+    /// </summary>
+    public class CHN_OmnibeesPullCloud : CHN_OmnibeesPull
+    {
+        public CHN_OmnibeesPullCloud(HotelChannel hotel, DateTime dateTimeNow, string lblVersion, string version) : base(hotel, dateTimeNow, lblVersion, version) { }
+        /// <summary>
+        /// Replaces the inherited creation step so each individual reservation goes to the
+        /// cloud-hosted system instead of the default target.
+        /// </summary>
+        protected override void MakeIndividualReservations(KeyValuePair<int, int> index)
+        {
+            // The same index pair is forwarded untouched, so its meaning stays whatever the caller
+            // of MakeIndividualReservations gives it.
+            MakeIndividualReservationsInCloud(index);
+        }
+    }
+}

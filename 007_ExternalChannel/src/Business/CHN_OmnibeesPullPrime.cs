@@ -1,0 +1,38 @@
+using System;
+using NewCentralApiClient;
+using NewCentralApiClient.Exceptions;
+using NewCentralApiClient.Models.BookingListRequestDto;
+using NewCentralApiClient.Models.BookingListResponseDto;
+using NewCentralApiClient.Models.CancelRequestDto;
+using NewCentralApiClient.Models.CancelResponseDto;
+using NewCentralApiClient.Models.ChangeRequestDto;
+using NewCentralApiClient.Models.ChangeResponseDto;
+using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
+using NewCentralApiClient.Models.PullData;
+using CommonWeb.Util;
+using ExternalChannel.Data;
+using ExternalChannel.Data.CHNDB;
+using ExternalChannel.Data.RNTDB;
+using VelvaZo.Common.CHNLib;
+using VelvaZo.CommonDB.Data.DataCHNBackOffice;
+using VelvaZo.Common.Util;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using ExternalChannel.Business.CHNLib;
+using CommonWebBusiness;
+using Newtonsoft.Json;
+
+namespace ExternalChannel.Business
+{
+    /// <summary>
+    /// Adds no members of its own, so it behaves exactly like CHN_OmnibeesPull; it exists so the
+    /// second variant can be selected as a distinct type.
+    /// </summary>
+    public class CHN_OmnibeesPullPrime : CHN_OmnibeesPull
+    {
+        /// <summary>
+        /// Passes every argument straight to the base constructor with nothing extra to set up.
+        /// </summary>
+        public CHN_OmnibeesPullPrime(HotelChannel hotel, DateTime dateTimeNow, string lblVersion, string version) : base(hotel, dateTimeNow, lblVersion, version) { }
+    }
+}

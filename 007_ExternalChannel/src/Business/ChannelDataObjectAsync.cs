@@ -1,0 +1,37 @@
+namespace ExternalChannel.Business
+{
+    using ExternalChannelsCommon;
+
+    /// <summary>
+    /// Base for export notifications handled asynchronously; SyncResponse holds any object and
+    /// ProcessChannelNotification does nothing unless overridden.
+    /// </summary>
+    public abstract class ChannelAsyncExportNotification : ChannelDataObject
+    {
+        public ChannelAsyncExportNotification()
+        {
+        }
+
+        public object SyncResponse { get; set; }
+
+        public virtual void ProcessChannelNotification() 
+        {
+        }
+    }
+
+    /// <summary>
+    /// Same shape as the export base, for reservation requests handled asynchronously.
+    /// </summary>
+    public abstract class ChannelAsyncReservationRequestBase : ChannelDataObject
+    {
+        public ChannelAsyncReservationRequestBase()
+        {
+        }
+
+        public object SyncResponse { get; set; }
+
+        public virtual void ProcessChannelNotification() 
+        {
+        }
+    }
+}

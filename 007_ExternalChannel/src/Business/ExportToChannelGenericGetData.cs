@@ -1,0 +1,21 @@
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+
+namespace ExternalChannel.Business
+{
+    /// <summary>
+    /// Generic channel variant: only PMS lists are loaded, and GetChannelData is false.
+    /// </summary>
+    public class ExportToChannelGenericGetData : ExportToChannelGetData
+    {
+
+        public ExportToChannelGenericGetData()
+            : base()
+        {
+            this.GetChannelData = false;
+        }
+    }
+}

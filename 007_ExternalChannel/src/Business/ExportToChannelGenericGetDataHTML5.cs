@@ -1,0 +1,25 @@
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+
+namespace ExternalChannel.Business
+{
+    public class ExportToChannelGenericGetDataHTML5 : ExportToChannelGenericGetData
+    {
+
+        public ExportToChannelGenericGetDataHTML5()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// Replaces the base PMS load with the HTML5 source, so LoadNHData is not called.
+        /// </summary>
+        public override void LoadPMSData()
+        {
+            this.LoadHTML5Data();
+        }
+    }
+}

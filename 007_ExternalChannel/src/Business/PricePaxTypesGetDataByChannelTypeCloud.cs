@@ -1,0 +1,25 @@
+using ExternalChannel.Data;
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+using GalreNex;
+
+namespace ExternalChannel.Business
+{
+    public class PricePaxTypesGetDataByChannelTypeCloud : PricePaxTypesGetDataByChannelType
+    {
+        public PricePaxTypesGetDataByChannelTypeCloud()
+            : base()
+        { }
+
+        /// <summary>
+        /// Uses the cloud PMS load, which adds no PMS price-per-guest types.
+        /// </summary>
+        public override void LoadPMSData()
+        {
+            this.LoadCloudData();
+        }
+    }
+}

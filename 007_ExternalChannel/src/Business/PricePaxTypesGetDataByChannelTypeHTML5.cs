@@ -1,0 +1,25 @@
+using ExternalChannel.Data;
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+using GalreNex;
+
+namespace ExternalChannel.Business
+{
+    public class PricePaxTypesGetDataByChannelTypeHTML5 : PricePaxTypesGetDataByChannelType
+    {
+        public PricePaxTypesGetDataByChannelTypeHTML5()
+            : base()
+        { }
+
+        /// <summary>
+        /// Uses the HTML5 PMS load, which adds no PMS price-per-guest types.
+        /// </summary>
+        public override void LoadPMSData()
+        {
+            this.LoadHTML5Data();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using ExternalChannel.Data;
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+using GalreNex;
+
+namespace ExternalChannel.Business
+{
+    /// <summary>
+    /// Adds nothing to its base class.
+    /// </summary>
+    public class PricePaxTypesGetDataGenericGetData : GuarantiesGetData
+    {
+        public PricePaxTypesGetDataGenericGetData()
+            : base()
+        { }
+    }
+}

@@ -1,0 +1,25 @@
+using ExternalChannel.Data;
+using ExternalChannel.WSCloud;
+using ExternalChannel.WSHTML5;
+using ExternalChannel.DralaTec;
+using ExternalChannelsCommon;
+using ExternalChannelsCommon.ExternalChannel.Models;
+using GalreNex;
+
+namespace ExternalChannel.Business
+{
+    public class PricePaxTypesGetDataGenericGetDataCloud : PricePaxTypesGetDataGenericGetData
+    {
+        public PricePaxTypesGetDataGenericGetDataCloud()
+            : base()
+        { }
+
+        /// <summary>
+        /// Loads PMS data from the cloud source instead of LoadNHData.
+        /// </summary>
+        public override void LoadPMSData()
+        {
+            this.LoadCloudData();
+        }
+    }
+}

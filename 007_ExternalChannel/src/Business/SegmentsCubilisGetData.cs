@@ -1,0 +1,78 @@
+namespace ExternalChannel.Business
+{
+    #region using
+
+    using ExternalChannelsCommon;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    #endregion
+
+    /// <summary>
+    /// Room types and price rates are fetched live from the channel. Other types come from the
+    /// local store.
+    /// </summary>
+    public class SegmentsCubilisGetData : SegmentsGetDataByChannelType
+    {
+        #region Constructors
+
+        public SegmentsCubilisGetData()
+            : base () 
+        {
+        }
+
+        #endregion
+
+        #region MappingsGetData
+
+        public override void LoadChannelData()
+        {
+            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            {
+                // This channel also receives GetServicesTimeout as a separate timeout, and either
+                // timeout may be null.
+                CHN_CubilisImportClassifiers ClassifiersRQ = new CHN_CubilisImportClassifiers
+            ( this.ChannelUserCommunication,
+                this.ChannelPassCommunication,
+                this.ChannelHotelCode,
+                this.ChannelEndPoint,
+                this.SpecificUrls,
+                this.DefaultConfigurations,
+                this.Timeout,
+                this.GetServicesTimeout);
+                // On failure, the list keeps its empty default.
+                if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
+                {
+                    this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
+                }
+            }
+            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            {
+                CHN_CubilisImportClassifiers ClassifiersRQ = new CHN_CubilisImportClassifiers
+                    (this.ChannelUserCommunication,
+                    this.ChannelPassCommunication,
+                    this.ChannelHotelCode,
+                    this.ChannelEndPoint,
+                    this.SpecificUrls,
+                    this.DefaultConfigurations,
+                    this.Timeout,
+                    this.GetServicesTimeout);
+                if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
+                {
+                    List<DropDownElement> dropDownElement = new List<DropDownElement>();
+                    // Duplicate rate keys collapse to the first occurrence.
+                    foreach (var elem in ((List<DropDownChild>)ClassifiersRQ.ChannelPriceRateList).Distinct<DropDownChild>(DropDownChildEqualComparer.ByKey))
+                    {
+                        dropDownElement.Add(new DropDownElement() { Key = ((DropDownElement)elem).Key, Value = ((DropDownElement)elem).Value });
+                    }
+                    this.ChannelSegmentList = dropDownElement;
+
+                }
+            }
+            else
+             base.LoadChannelData();
+        }
+        
+        #endregion
+    }
+}

@@ -1,0 +1,24 @@
+namespace ExternalChannel.Business
+{
+	/// <summary>
+	/// Carga de datos para mapear un servicio
+	/// </summary>
+	public class ServicesCubilisGetDataCloud : ServicesCubilisGetData
+	{
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		public ServicesCubilisGetDataCloud()
+		{
+		}
+
+		/// <summary>
+		/// Carga los datos del servicio de cloud que se utilizaran en la pantalla
+		/// </summary>
+		public override void LoadPMSData()
+		{
+			// The Cloud variant differs only in reading hotel data from the cloud service.
+			LoadCloudData();
+		}
+	}
+}

@@ -1,0 +1,25 @@
+namespace ExternalChannel.Business
+{
+	/// <summary>
+	/// Carga de datos para mapear un servicio
+	/// </summary>
+	public class ServicesLanteDorGetDataHTML5 : ServicesLanteDorGetData
+	{
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		public ServicesLanteDorGetDataHTML5()
+		{
+		}
+
+		/// <summary>
+		/// Carga los datos del servicio HTML5 que se utilizaran en la pantalla
+		/// </summary>
+		public override void LoadPMSData()
+		{
+			// The HTML5 variant differs only in reading hotel data from the browser-based service,
+			// keeping LanteDor loading.
+			LoadHTML5Data();
+		}
+	}
+}

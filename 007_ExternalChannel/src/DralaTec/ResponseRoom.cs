@@ -1,0 +1,42 @@
+namespace ExternalChannel.DralaTec
+{
+	using System.CodeDom.Compiler;
+	using System.Xml.Serialization;
+	using System;
+	using System.ComponentModel;
+	using System.Diagnostics;
+	
+	
+	/// <remarks/>
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+	[System.SerializableAttribute()]
+	[System.Diagnostics.DebuggerStepThroughAttribute()]
+	[System.ComponentModel.DesignerCategoryAttribute("code")]
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+	public partial class ResponseRoom : RoomInformation {
+		
+		private string hotelCodeField;
+		
+		private string hotelNameField;
+		
+		/// <remarks/>
+		public string HotelCode {
+			get {
+				return this.hotelCodeField;
+			}
+			set {
+				this.hotelCodeField = value;
+			}
+		}
+		
+		/// <remarks/>
+		public string HotelName {
+			get {
+				return this.hotelNameField;
+			}
+			set {
+				this.hotelNameField = value;
+			}
+		}
+	}
+}

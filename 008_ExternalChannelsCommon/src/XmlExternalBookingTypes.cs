@@ -1,0 +1,203 @@
+namespace ExternalChannelsCommon
+{
+    public enum CheckPriceActionType { RecuseReservation, FixManualPrice }
+
+    /// <summary>
+    /// Members take character codes: Master is '1' (49), and Extra1 to Extra5 follow as '2' to '6'.
+    /// </summary>
+    public enum EAccountType { Master = '1', Extra1, Extra2, Extra3, Extra4, Extra5 }
+
+    public enum EActionWhenInvalidEntity { NotifyError, UseMappingInformation }
+
+    public enum EActionWhenInvalidTaxInformed { NotifyError, UseDefinedDefinitions }
+
+    public enum EActionWhenModifyWithoutInsert { NotifyError, InsertAsNew }
+
+    public enum EActionWhenNoPricesInformed { NotifyError, AllowWithoutPrices }
+
+    public enum EActionWhenPMSDataValidationError { NotifyError, IntegrateWithWarnings }
+
+    public enum EActionWhenPriceError { NotifyError, DistributeDifference }
+
+    public enum EActionWhenTotalPriceError { NotifyError, RoomStaysTotal, ReservationGeneralTotal}
+
+    public enum EAgencyFilterType { ChannelType, Category, Type }
+
+    public enum EAttentionMappingType { None, ChannelRoomType }
+
+    public enum EBookingChannelPaymentsIntegrationType { None, AsAdvancedDeposit, AsInvoiceAdvancedDeposit }
+
+    public enum EBookingCompanyIntegrationType { None, AsComments, AsEntity, AsMiddlemanCompany }
+
+    public enum EBookingCreditCardIntegrationType { None, AsComments, AsCreditCard }
+
+    public enum EBookingGroupIntegrationType { None, AsComments, AsGroup }
+
+    public enum EBookingGuestDocumentIntegrationType { None, AsComments, OnGuest }
+
+    public enum EBookingGuestEmailIntegrationType { None, AsEmail }
+
+    public enum EBookingOfferIntegrationType { None, PromoCode }
+
+    public enum EBookingPMSReferenceType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ChannelCode, ItineraryCode }
+
+    public enum EBookingTravelAgencyIntegrationType { None, AsComments, AsTravelAgency }
+
+    public enum EBookingVoucherType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ItineraryCode }
+
+    public enum ECategoryFilterType { Any, Company, Agency }
+
+	/// <summary>
+	/// Serialized as an anonymous type in the OTA 2003/05 namespace; the XML carries member names,
+	/// so renaming a member changes the wire format.
+	/// </summary>
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.opentravel.org/OTA/2003/05")]
+    public enum EChannelType 
+    {
+        /// <summary>
+        /// Numbering starts at 1, so a default (0) value matches no channel.
+        /// </summary>
+        Expedia = 1,
+        Booking = 2,
+        SynXis = 3,
+        BookAssist = 4,
+        WebBooking = 5,
+        EGDS = 6,
+        GuestCentric = 7,
+        Pegasus = 8,
+        Cubilis = 9,
+        TravelClick = 10,
+        SiteMinder = 11,
+        AvailPro = 12,
+        TripAdvisor = 13,
+        OneCloudBookingEngine = 14,
+        RateGain = 15,
+        LanteDor = 16,
+        DBK = 17,
+        EGDSInatel = 18,
+        Idiso = 19,
+        Omnibees = 20,      
+        ParityRate = 21,      
+        SweetInn = 22,
+        Fastbooking = 23,
+        Quaveren = 24,
+        GenericOTA = 25,
+        TravelClickGMS = 26,
+        Airbnb = 27,
+        SynxisHTNG = 28,
+    }
+
+    public enum EClassifierLevel { Chain, Hotel }
+
+    public enum EConfirmationState { NotConfirmed, Confirmed, WaitingList }
+
+    public enum EEntityFilterType { ChannelType, Category, Type, Criteria1, Criteria2, Criteria3, Criteria4 }
+
+    public enum EExpediaExportLOSType { Arrival, StayThrough }
+
+    public enum EExpediaExportPriceType { Occupancy, PerDay, PerGuest }
+
+    public enum EExportAvailabilityType { None, Inventory, Availability }
+
+    public enum EFastbookingExportType { RoomRateBasedAllotment, RoomBasedAllotment }
+
+    public enum EFixPriceType { PMSRatePrices, ManualPrice, FixPrice, VariableRate, FixMovements, RateDistribution }
+
+    public enum EGroupReferenceIntegration { AsComment, AsReservationGroup }
+
+    public enum EHotelChannelTaxesType { TaxesNotIncluded, TaxesIncluded, Specifics, ChannelSubchannelDefinition }
+
+    /// <summary>
+    /// Starts at '0' (48), so AlmeVoCloudPMS is '1' and AlmeVoHTML5 is '2'.
+    /// </summary>
+    public enum EHotelType { AlmeVoPMS = '0', AlmeVoCloudPMS, AlmeVoHTML5 }
+
+    /// <summary>
+    /// None is '0' (48), Entity '1', Client '2'; values are character codes, not 0 to 2.
+    /// </summary>
+    public enum EInvoiceInstruction { None = '0', Entity, Client }
+
+    public enum EMappingUsed { None, Specific, Default }
+
+    public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate}
+
+    public enum EPMSInvalidCheckPriceAction { Refuse, ManualPrice }
+
+    public enum EPMSPaxType { Adult, Child, Baby }
+
+    public enum EPMSPaymentOperationType { Insert, Modify, Cancel }
+
+    public enum EParityRateChannelType { TwoWayDistribution, RoomCloud }
+
+    public enum EPaymentType { NotInformed, BankAcct, Cash, Voucher, DirectBill, PaymentCard }
+
+    public enum ERatePriceType { PricePerRoom, PricePerPerson }
+
+    /// <summary>
+    /// Declared on long with explicit flag-style values; Never is 0.
+    /// </summary>
+    public enum ERemoveAssignedRoomMode : long { Never = 0x00, Always = 0x1, OnlyIfUnblocked = 0x2 }
+
+    public enum EReseIntegrationState { Integrated, Error }
+
+    public enum EReseType { New, Modified, Cancelled }
+
+    public enum EReviewExpressType { None, PMS, IBE, All }
+
+    /// <summary>
+    /// Implicit numbering from 0; reordering changes the stored values.
+    /// </summary>
+    public enum ERoomRateMappingUsed { None, Specific, DefaultByRoomType, Default, SubchannelSpecific, SubchannelDefaultByRoomType, SubchannelDefault, GeneralSpecific, GeneralDefaultByRoomType, GeneralDefault}
+
+    public enum ESegmentMappingType { None, ChannelSegment, ChannelOrigin, ChannelRoomType, ChannelMarketOrigin, ChannelRate}
+    
+    public enum EServiceOperation { PullReservation, AsyncReservation, Mappings, CheckChannelNotification, Export, ReviewExpress }
+
+    public enum EServiceType { Channel, PMSPrimeExportNotif}
+
+    /// <summary>
+    /// ChannelPaymentInformation is set to 4, leaving 3 unused.
+    /// </summary>
+    public enum ESpecificPaymentMappingType { None, ChannelRoomType, ChannelRate, ChannelPaymentInformation = 4}
+
+    public enum ESynchronizationType { SyncAtomic, SyncByGroup }
+
+    public enum ETwoWayMessageVersion { Default, SellLimit, RoomCountSellLimit }
+
+    public enum ETwoWayVersion { Manual, Automatic }
+
+    public enum ETypeFilterType { Any, Company, Agency }
+
+    /// <summary>
+    /// Members are numbered by position, so new values should go at the end to keep the stored
+    /// numbers stable.
+    /// </summary>
+    public enum EUrlType { SendClassifiers, AskMappings, ConfirmMappings, GetPullReservations, ConfirmNewReservationsPull, ConfirmModifyReservationsPull, ConfirmCancelReservationsPull
+        , SendAvailability, SendPrices, AskExternalRoomRate, AskExternalChannels, SendRestrictions, ActionSendAvailability, ActionSendRestrictions, ActionSendPrices, ReplyAvailability, ReplyRestrictions
+        , ReplyPrices, ActionReservationsConfirmation, ActionModifyConfirmation, ActionCancelationsConfirmation, CreateProfile, UpdateProfile, FindProfile, PlanningSynchronization
+        , AskExternalHotels, GetCurrencies, GetCreditCards, GetReservationsSummary, ActionSendClassifiers, ActionConfirmMappings, ActionAskMappings, GetPullModifyReservation, GetServices
+        , FixUserComunication, FixPasswordComunication}
+
+    public enum EUseAdditionals { None, AsIncludedServices }
+
+    public enum EUseCancelReasonInformationInComments { AsComments, AsCancelationReason }
+
+    public enum EUseOccupancyBreakdown { None, AsComments, FixPriceByPaxType }
+
+    public enum EUsePaymentInformationInComments { AsComments, AsPaymentInformation }
+
+    public enum EUsePaymentReference { AsChannelPaymentReference, AsSpecificPaymentInformation }
+
+    /// <summary>
+    /// Starts at 3, so the members run from 3 to 7, and a default (0) value matches no member.
+    /// </summary>
+    public enum EUseReservationOrigin { UseDefault = 3, DefaultIfNotExist, UseOriginal, PMSDefinitions, PMSDefinitionsIfNoExist }
+
+    public enum EUseReservationTaxInformation { UseInformed, UseDefinedDefinitions }
+
+    public enum EUseRoomRateMappings { AsDefined, ForceChannelCompanyRate }
+
+    public enum IntegratePricesType { UseChannelPrices, UsePMSRatePrices }
+
+    public enum TaxesValueType { NotInformed, TaxesIncluded, TaxesNotIncluded, SpecificTaxesIncluded}
+}

@@ -1,0 +1,9 @@
+namespace BririRo.Schema
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class UpdateSchemaAction
+    {
+    }
+}
