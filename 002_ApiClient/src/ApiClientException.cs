@@ -4,7 +4,7 @@ namespace ApiClient
 {
     public class ApiClientException : Exception
     {
-        public ApiClientException(string message, string url, string content, Exception inner) : base(message, inner)
+        public ApiClientException(string message, string url, string content, Exception inner = null) : base(message, inner)
         {
             Url = url;
             Content = content;
@@ -21,14 +21,14 @@ namespace ApiClient
 
     public class ApiClientNotFoundException : ApiClientException
     {
-        public ApiClientNotFoundException(string message, string url, string content, Exception inner) : base(message ?? "Resource not found", url, content, inner)
+        public ApiClientNotFoundException(string message, string url, string content, Exception inner = null) : base(message ?? "Resource not found", url, content, inner)
         {
         }
     }
 
     public class ApiClientUnauthorizedException : ApiClientException
     {
-        public ApiClientUnauthorizedException(string message, string url, string content, Exception inner) : base(message ?? "Unauthorized", url, content, inner)
+        public ApiClientUnauthorizedException(string message, string url, string content, Exception inner = null) : base(message ?? "Unauthorized", url, content, inner)
         {
         }
     }

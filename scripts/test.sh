@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Installs what a new machine lacks, builds the solution and runs every test under Mono.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v mono-service >/dev/null || need+=(mono-4.0-service)
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+export MONO_IOMAP=all
+dotnet build Enterprise.sln -nologo -v:q -clp:NoSummary
+dotnet test Enterprise.sln --no-build -nologo -v:q
