@@ -205,7 +205,7 @@ namespace BririRo.Dialects
 
     }
 
-    public class EnumSQLQuery<U,T> : EnumSQLQuery<U>
+    public class EnumSQLQuery<U,T> : IEnumerable<U>
     {
         private SQLQuery<T> _parent;
         private Func<T, U> _selector;
@@ -216,7 +216,7 @@ namespace BririRo.Dialects
             _selector = selector;
         }
 
-        public override IEnumerator<U> GetEnumerator()
+        public IEnumerator<U> GetEnumerator()
         {
             
             
@@ -225,6 +225,11 @@ namespace BririRo.Dialects
             {
                 yield return _selector.Invoke(item);
             }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return this.GetEnumerator();
         }
     }
 
@@ -247,7 +252,7 @@ namespace BririRo.Dialects
         }
 
 
-        public EnumSQLQuery<U> Select<U>(Func<T,U> selector)
+        public EnumSQLQuery<U,T> Select<U>(Func<T,U> selector)
         {
             return new EnumSQLQuery<U,T>(this,selector);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using BririRo.Exceptions;
 using System.Linq.Expressions;
 using BririRo.Mapping;
 using BririRo.Dialects;

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using BririRo.Exceptions;
 using System.Linq.Expressions;
 using BririRo.Mapping;
 using BririRo.Dialects;

@@ -407,7 +407,7 @@ namespace BririRo.IO
                     IDbCommand cdelete = session.CreateCommand("DELETE " + map2.DataTable + " WHERE ROWID=:ROW_ID");
                     foreach (IDataRecord rec in session.BrowseData(sql, pcload))
                     {
-                        MemberKeyValue key2 = new MemberKeyValue();
+                        MemberKeyValue key2 = new MemberKeyValue(map2.Key);
                         key2.Values = new object[map2.Key.Count];
 
                         for (int i = 0; i < map2.Key.Count; i++)

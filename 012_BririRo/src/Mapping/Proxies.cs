@@ -3,7 +3,6 @@ using System.Runtime.Remoting.Activation;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Contexts;
-using BririRo.Exceptions;
 using System.Runtime.Remoting;
 
 namespace BririRo.Mapping
