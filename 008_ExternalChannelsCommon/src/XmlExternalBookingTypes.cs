@@ -7,19 +7,19 @@ namespace ExternalChannelsCommon
     /// </summary>
     public enum EAccountType { Master = '1', Extra1, Extra2, Extra3, Extra4, Extra5 }
 
-    public enum EActionWhenInvalidEntity { NotifyError, UseMappingInformation }
+    public enum EActionWhenInvalidEntity { NotifyError, UseMappingInformation, Confirm }
 
-    public enum EActionWhenInvalidTaxInformed { NotifyError, UseDefinedDefinitions }
+    public enum EActionWhenInvalidTaxInformed { NotifyError, UseDefinedDefinitions, Confirm }
 
-    public enum EActionWhenModifyWithoutInsert { NotifyError, InsertAsNew }
+    public enum EActionWhenModifyWithoutInsert { NotifyError, InsertAsNew, Cancel }
 
-    public enum EActionWhenNoPricesInformed { NotifyError, AllowWithoutPrices }
+    public enum EActionWhenNoPricesInformed { NotifyError, AllowWithoutPrices, Confirm }
 
-    public enum EActionWhenPMSDataValidationError { NotifyError, IntegrateWithWarnings }
+    public enum EActionWhenPMSDataValidationError { NotifyError, IntegrateWithWarnings, UseGenericValues }
 
-    public enum EActionWhenPriceError { NotifyError, DistributeDifference }
+    public enum EActionWhenPriceError { NotifyError, DistributeDifference, Confirm }
 
-    public enum EActionWhenTotalPriceError { NotifyError, RoomStaysTotal, ReservationGeneralTotal}
+    public enum EActionWhenTotalPriceError { NotifyError, RoomStaysTotal, ReservationGeneralTotal, Confirm }
 
     public enum EAgencyFilterType { ChannelType, Category, Type }
 
@@ -29,17 +29,17 @@ namespace ExternalChannelsCommon
 
     public enum EBookingCompanyIntegrationType { None, AsComments, AsEntity, AsMiddlemanCompany }
 
-    public enum EBookingCreditCardIntegrationType { None, AsComments, AsCreditCard }
+    public enum EBookingCreditCardIntegrationType { None, AsComments, AsCreditCard, InsertAlways }
 
     public enum EBookingGroupIntegrationType { None, AsComments, AsGroup }
 
     public enum EBookingGuestDocumentIntegrationType { None, AsComments, OnGuest }
 
-    public enum EBookingGuestEmailIntegrationType { None, AsEmail }
+    public enum EBookingGuestEmailIntegrationType { None, AsEmail, OnlyGuestBookingChannelEmail, RESERVATION_HOLDER }
 
     public enum EBookingOfferIntegrationType { None, PromoCode }
 
-    public enum EBookingPMSReferenceType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ChannelCode, ItineraryCode }
+    public enum EBookingPMSReferenceType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ChannelCode, ItineraryCode, Set }
 
     public enum EBookingTravelAgencyIntegrationType { None, AsComments, AsTravelAgency }
 
@@ -87,25 +87,25 @@ namespace ExternalChannelsCommon
         SynxisHTNG = 28,
     }
 
-    public enum EClassifierLevel { Chain, Hotel }
+    public enum EClassifierLevel { Chain, Hotel, LvlNone }
 
     public enum EConfirmationState { NotConfirmed, Confirmed, WaitingList }
 
     public enum EEntityFilterType { ChannelType, Category, Type, Criteria1, Criteria2, Criteria3, Criteria4 }
 
-    public enum EExpediaExportLOSType { Arrival, StayThrough }
+    public enum EExpediaExportLOSType { Arrival, StayThrough, Differential }
 
-    public enum EExpediaExportPriceType { Occupancy, PerDay, PerGuest }
+    public enum EExpediaExportPriceType { Occupancy, PerDay, PerGuest, LOS }
 
     public enum EExportAvailabilityType { None, Inventory, Availability }
 
-    public enum EFastbookingExportType { RoomRateBasedAllotment, RoomBasedAllotment }
+    public enum EFastbookingExportType { RoomRateBasedAllotment, RoomBasedAllotment, AvailabilityOnly }
 
     public enum EFixPriceType { PMSRatePrices, ManualPrice, FixPrice, VariableRate, FixMovements, RateDistribution }
 
     public enum EGroupReferenceIntegration { AsComment, AsReservationGroup }
 
-    public enum EHotelChannelTaxesType { TaxesNotIncluded, TaxesIncluded, Specifics, ChannelSubchannelDefinition }
+    public enum EHotelChannelTaxesType { TaxesNotIncluded, TaxesIncluded, Specifics, ChannelSubchannelDefinition, None }
 
     /// <summary>
     /// Starts at '0' (48), so AlmeVoCloudPMS is '1' and AlmeVoHTML5 is '2'.
@@ -119,7 +119,7 @@ namespace ExternalChannelsCommon
 
     public enum EMappingUsed { None, Specific, Default }
 
-    public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate}
+    public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate, Mapping }
 
     public enum EPMSInvalidCheckPriceAction { Refuse, ManualPrice }
 
@@ -127,7 +127,7 @@ namespace ExternalChannelsCommon
 
     public enum EPMSPaymentOperationType { Insert, Modify, Cancel }
 
-    public enum EParityRateChannelType { TwoWayDistribution, RoomCloud }
+    public enum EParityRateChannelType { TwoWayDistribution, RoomCloud, UserChannel }
 
     public enum EPaymentType { NotInformed, BankAcct, Cash, Voucher, DirectBill, PaymentCard }
 
@@ -142,16 +142,16 @@ namespace ExternalChannelsCommon
 
     public enum EReseType { New, Modified, Cancelled }
 
-    public enum EReviewExpressType { None, PMS, IBE, All }
+    public enum EReviewExpressType { None, PMS, IBE, All, NoPrice }
 
     /// <summary>
     /// Implicit numbering from 0; reordering changes the stored values.
     /// </summary>
     public enum ERoomRateMappingUsed { None, Specific, DefaultByRoomType, Default, SubchannelSpecific, SubchannelDefaultByRoomType, SubchannelDefault, GeneralSpecific, GeneralDefaultByRoomType, GeneralDefault}
 
-    public enum ESegmentMappingType { None, ChannelSegment, ChannelOrigin, ChannelRoomType, ChannelMarketOrigin, ChannelRate}
+    public enum ESegmentMappingType { None, ChannelSegment, ChannelOrigin, ChannelRoomType, ChannelMarketOrigin, ChannelRate, Mapping }
     
-    public enum EServiceOperation { PullReservation, AsyncReservation, Mappings, CheckChannelNotification, Export, ReviewExpress }
+    public enum EServiceOperation { PullReservation, AsyncReservation, Mappings, CheckChannelNotification, Export, ReviewExpress, MAPING_RESERVATION, EXPORT_RESERVATION, ASSIGN_ROOM_RESERVATION, CANCEL_RESERVATION, EXPORT_AVAILABILITY, UPDATE_ADVANCE_RESERVATION }
 
     public enum EServiceType { Channel, PMSPrimeExportNotif}
 
@@ -160,7 +160,7 @@ namespace ExternalChannelsCommon
     /// </summary>
     public enum ESpecificPaymentMappingType { None, ChannelRoomType, ChannelRate, ChannelPaymentInformation = 4}
 
-    public enum ESynchronizationType { SyncAtomic, SyncByGroup }
+    public enum ESynchronizationType { SyncAtomic, SyncByGroup, PMS }
 
     public enum ETwoWayMessageVersion { Default, SellLimit, RoomCountSellLimit }
 
@@ -178,24 +178,24 @@ namespace ExternalChannelsCommon
         , AskExternalHotels, GetCurrencies, GetCreditCards, GetReservationsSummary, ActionSendClassifiers, ActionConfirmMappings, ActionAskMappings, GetPullModifyReservation, GetServices
         , FixUserComunication, FixPasswordComunication}
 
-    public enum EUseAdditionals { None, AsIncludedServices }
+    public enum EUseAdditionals { None, AsIncludedServices, UseBookingChannelAdditionalInformation }
 
-    public enum EUseCancelReasonInformationInComments { AsComments, AsCancelationReason }
+    public enum EUseCancelReasonInformationInComments { AsComments, AsCancelationReason, NoInfo }
 
     public enum EUseOccupancyBreakdown { None, AsComments, FixPriceByPaxType }
 
-    public enum EUsePaymentInformationInComments { AsComments, AsPaymentInformation }
+    public enum EUsePaymentInformationInComments { AsComments, AsPaymentInformation, NoInfo }
 
     public enum EUsePaymentReference { AsChannelPaymentReference, AsSpecificPaymentInformation }
 
     /// <summary>
     /// Starts at 3, so the members run from 3 to 7, and a default (0) value matches no member.
     /// </summary>
-    public enum EUseReservationOrigin { UseDefault = 3, DefaultIfNotExist, UseOriginal, PMSDefinitions, PMSDefinitionsIfNoExist }
+    public enum EUseReservationOrigin { UseDefault = 3, DefaultIfNotExist, UseOriginal, PMSDefinitions, PMSDefinitionsIfNoExist, UseChannelValuesOnly, OnlyMessageData }
 
-    public enum EUseReservationTaxInformation { UseInformed, UseDefinedDefinitions }
+    public enum EUseReservationTaxInformation { UseInformed, UseDefinedDefinitions, UseComputedValues }
 
-    public enum EUseRoomRateMappings { AsDefined, ForceChannelCompanyRate }
+    public enum EUseRoomRateMappings { AsDefined, ForceChannelCompanyRate, UseDefaultValues }
 
     public enum IntegratePricesType { UseChannelPrices, UsePMSRatePrices }
 

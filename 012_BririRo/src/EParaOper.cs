@@ -15,5 +15,8 @@ namespace BririRo
         Ne = NotEqual,
         Less = LessThan,
         Greater = GreatThan,
+
+        // The Spanish name a hotel filter uses for Equal.
+        Igual = Equal,
     }
 }

@@ -41,7 +41,7 @@ namespace WebBusiness
         public void LoadAll()
         {
             Loader loader = Session.Factory.GetLoader(typeof(T));
-            loader.Load(Session, this);
+            loader.Load(Session, this, null);
         }
 
         public bool DBExists(string table, ParameterCollection parcol)

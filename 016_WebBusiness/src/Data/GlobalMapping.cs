@@ -164,7 +164,7 @@ namespace WebBusiness.Data
                         .AddKey("ECEF_ID", x => x.Id)
                         .Add("ECHH_ID", x => x.HotelChannelId)
                         .Add("ECEF_TYPE", x => x.EntityFilterType, NumEnumConvert.Instance)
-                        .RefToMany<EntityFilterData>(x => x.FilterValues, "ECEF_ID");
+                        .RefToMany<EntityFilterData>(x => x.FilterValues, new[] { "ECEF_ID" });
 
             // The child AgencyFilterData rows are linked through ECAF_ID, which is passed
             // explicitly as the foreign key column.
@@ -172,7 +172,7 @@ namespace WebBusiness.Data
                         .AddKey("ECAF_ID", x => x.Id)
                         .Add("ECHH_ID", x => x.HotelChannelId)
                         .Add("ECAF_TYPE", x => x.AgencyFilterType, NumEnumConvert.Instance)                        
-                        .RefToMany<AgencyFilterData>(x => x.FilterValues, "ECAF_ID");
+                        .RefToMany<AgencyFilterData>(x => x.FilterValues, new[] { "ECAF_ID" });
 
             // HotelChannel is the link between a hotel (HOTE_ID) and one channel type (ECHN_CODE).
             // Most of the mapping tables below point back to it through ECHH_ID. Enum-typed

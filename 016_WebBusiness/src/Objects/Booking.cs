@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.Integration.ChannelDTO;
 using BririRo;
 using BririRo.Dialects;
 using WebBusiness.Bussines;
-using WebBusiness.Integration;
 
 namespace WebBusiness.Objects
 {
@@ -163,7 +161,7 @@ namespace WebBusiness.Objects
             if (filter != null)
             {
                 filter.InitializeData();
-                if (filter.VOrder.Direction != QuerySortDirection.Default)
+                if (filter.VOrder.Direction != FilterOrderDirection.fodNone)
                     sOrder = filter.GetFilterOrder(filter.VOrder.Column, filter.VOrder.Direction);
             }
 

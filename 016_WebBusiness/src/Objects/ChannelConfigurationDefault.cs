@@ -2,8 +2,6 @@ using ExternalChannelsCommon;
 using WebBusiness.Bussines;
 using EvroRia;
 using BririRo;
-using ExternalChannelsCommon.Integration.ChannelDTO;
-using WebBusiness.Integration;
 using BririRo.Dialects;
 
 namespace WebBusiness.Objects

@@ -1,6 +1,5 @@
 using System;
 using BririRo;
-using GalreNex.WebBase;
 using ExternalChannelsCommon;
 
 namespace WebBusiness.Objects

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using GalreNex.WebBase;
 
 namespace WebBusiness.Objects
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using BririRo;
-using GalreNex.WebBase;
 using ExternalChannelsCommon;
 using WebBusiness.Bussines;
 
@@ -39,7 +38,7 @@ namespace WebBusiness.Objects
                 // InitializeData must run before the order, conditions and pagination are read
                 // from the filter.
                 filter.InitializeData();
-                if (filter.VOrder.Direction != VrfOrder.None)
+                if (filter.VOrder.Direction != FilterOrderDirection.fodNone)
                     inOrder = filter.GetFilterOrder(filter.VOrder.Column, filter.VOrder.Direction);
             }
 

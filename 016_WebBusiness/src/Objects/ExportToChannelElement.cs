@@ -1,6 +1,5 @@
 using System;
 using BririRo;
-using GalreNex.WebBase;
 
 namespace WebBusiness.Objects
 {

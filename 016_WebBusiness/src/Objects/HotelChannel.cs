@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ExternalChannelsCommon;
-using NH;
 using GalreNex;
-using Utility;
 
 namespace WebBusiness.Objects
 {
@@ -43,31 +41,31 @@ namespace WebBusiness.Objects
         public  EActionWhenInvalidEntity _actionWhenInvalidEntity = EActionWhenInvalidEntity.Confirm;
         public  EUseRoomRateMappings _useRoomRateMappings = EUseRoomRateMappings.UseDefaultValues;
         protected EReviewExpressType _reviewExpressType = EReviewExpressType.NoPrice;
-        protected EBookingVoucherType _bookingVoucherType = EBookingVoucherType.NoAction;
+        protected EBookingVoucherType _bookingVoucherType = EBookingVoucherType.None;
         /// <summary>
         /// Public and backing BookingPMSReferenceType. Code that writes the field directly skips
         /// any logic later added to the property setter.
         /// </summary>
         public EBookingPMSReferenceType _bookingPMSReferenceType = EBookingPMSReferenceType.Set;  
-        protected EAttentionMappingType _attentionMappingType = EAttentionMappingType.NoMapping;
+        protected EAttentionMappingType _attentionMappingType = EAttentionMappingType.None;
         protected ESegmentMappingType _segmentMappingType = ESegmentMappingType.Mapping;
         protected EOriginMappingType _originMappingType = EOriginMappingType.Mapping;
-        protected EBookingOfferIntegrationType _bookingOfferIntegrationType = EBookingOfferIntegrationType.NoOffersIntegration;
-        protected EBookingTravelAgencyIntegrationType _travelAgencyIntegrationType = EBookingTravelAgencyIntegrationType.NoTravelAgencyIntegration;
+        protected EBookingOfferIntegrationType _bookingOfferIntegrationType = EBookingOfferIntegrationType.None;
+        protected EBookingTravelAgencyIntegrationType _travelAgencyIntegrationType = EBookingTravelAgencyIntegrationType.None;
         /// <summary>
         /// Defaults to Cancel, unlike the other error actions, which default to Confirm.
         /// </summary>
         protected EActionWhenModifyWithoutInsert _actionWhenModifyWithoutInsert = EActionWhenModifyWithoutInsert.Cancel;
-        public  EBookingGuestDocumentIntegrationType _guestDocumentIntegrationType = EBookingGuestDocumentIntegrationType.NoGuestDocumentIntegration;
+        public  EBookingGuestDocumentIntegrationType _guestDocumentIntegrationType = EBookingGuestDocumentIntegrationType.None;
         /// <summary>
         /// Defaults to InsertAlways, so card data is integrated unless this is changed.
         /// </summary>
         public  EBookingCreditCardIntegrationType _creditCardIntegrationType = EBookingCreditCardIntegrationType.InsertAlways;
         public EBookingGuestEmailIntegrationType _emailIntegrationType = EBookingGuestEmailIntegrationType.OnlyGuestBookingChannelEmail;
         public EActionWhenPMSDataValidationError _actionWhenPMSDataValidationError = EActionWhenPMSDataValidationError.UseGenericValues;
-        protected EBookingCompanyIntegrationType _representativeCorporationIntegrationType = EBookingCompanyIntegrationType.NoCompanyIntegration;
-        protected EBookingCompanyIntegrationType _companyIntegrationType = EBookingCompanyIntegrationType.NoCompanyIntegration;
-        protected EBookingGroupIntegrationType _groupIntegrationType = EBookingGroupIntegrationType.NoGroupIntegration;
+        protected EBookingCompanyIntegrationType _representativeCorporationIntegrationType = EBookingCompanyIntegrationType.None;
+        protected EBookingCompanyIntegrationType _companyIntegrationType = EBookingCompanyIntegrationType.None;
+        protected EBookingGroupIntegrationType _groupIntegrationType = EBookingGroupIntegrationType.None;
         protected EUseAdditionals _useAdditionals = EUseAdditionals.UseBookingChannelAdditionalInformation;
         public EUseOccupancyBreakdown _useOccupancyBreakdown = EUseOccupancyBreakdown.None;
         /// <summary>
@@ -77,7 +75,7 @@ namespace WebBusiness.Objects
         public bool _useOccupancyBreakdownZeroAsPaxFree = false;
         public EUsePaymentInformationInComments _usePaymentInformationInComments = EUsePaymentInformationInComments.NoInfo;
         public EUseCancelReasonInformationInComments _useCancelReasonInformationInComments = EUseCancelReasonInformationInComments.NoInfo;
-        protected EBookingChannelPaymentsIntegrationType _paymentsIntegrationType = EBookingChannelPaymentsIntegrationType.NoPaymentsInformation;
+        protected EBookingChannelPaymentsIntegrationType _paymentsIntegrationType = EBookingChannelPaymentsIntegrationType.None;
         /// <summary>
         /// A new instance starts with PMS as the synchronisation type.
         /// </summary>
@@ -199,7 +197,7 @@ namespace WebBusiness.Objects
 				// SegmentMappingType starts at Mapping.
 				return UseMarketSegment != EUseReservationOrigin.UseChannelValuesOnly &&
 					UseMarketSegment != EUseReservationOrigin.OnlyMessageData &&
-					SegmentMappingType != ESegmentMappingType.NoMapping;
+					SegmentMappingType != ESegmentMappingType.None;
 			}
 		}
 
@@ -212,7 +210,7 @@ namespace WebBusiness.Objects
 				// OriginMappingType alone does not show the mappings.
 				return UseMarketOrigin != EUseReservationOrigin.UseChannelValuesOnly &&
 					UseMarketOrigin != EUseReservationOrigin.OnlyMessageData &&
-					OriginMappingType != EOriginMappingType.NoMapping;
+					OriginMappingType != EOriginMappingType.None;
 			}
 		}
 

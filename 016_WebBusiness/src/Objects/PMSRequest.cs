@@ -1,7 +1,6 @@
 using System;
 using ExternalChannelsCommon;
 using BririRo;
-using GalreNex.WebBase;
 
 namespace WebBusiness.Objects
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using GalreNex;
-using GalreNex.WebBase;
 using BririRo;
 using WebBusiness.Bussines;
 
@@ -38,7 +37,7 @@ namespace WebBusiness.Objects
             {
                 // Must run before order, conditions and pagination are read from the filter.
                 filter.InitializeData();
-                if (filter.VOrder.Direction != VrfOrder.None)
+                if (filter.VOrder.Direction != FilterOrderDirection.fodNone)
                     inOrder = filter.GetFilterOrder(filter.VOrder.Column, filter.VOrder.Direction);
             }
 

@@ -1,6 +1,5 @@
 using ExternalChannelsCommon;
 using BririRo;
-using GalreNex.WebBase;
 using System;
 
 namespace WebBusiness.Objects

@@ -1,5 +1,4 @@
 using BririRo;
-using GalreNex.WebBase;
 using System;
 
 namespace WebBusiness.Objects

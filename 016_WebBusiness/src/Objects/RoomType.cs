@@ -1,5 +1,4 @@
 using ExternalChannelsCommon;
-using GalreNex.WebBase;
 using System;
 using System.Collections.Generic;
 
@@ -27,11 +26,11 @@ namespace WebBusiness.Objects
         /// <summary>
         /// Every tax and service setting starts as Included until it is set otherwise.
         /// </summary>
-        EHotelChannelTaxesType _reservationTaxes = EHotelChannelTaxesType.Included;
-        EHotelChannelTaxesType _reservationFixedTaxes = EHotelChannelTaxesType.Included;
-        EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.Included;
-        EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.Included;
-        EHotelChannelTaxesType _reservationSupplement = EHotelChannelTaxesType.Included;
+        EHotelChannelTaxesType _reservationTaxes = EHotelChannelTaxesType.TaxesIncluded;
+        EHotelChannelTaxesType _reservationFixedTaxes = EHotelChannelTaxesType.TaxesIncluded;
+        EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.TaxesIncluded;
+        EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.TaxesIncluded;
+        EHotelChannelTaxesType _reservationSupplement = EHotelChannelTaxesType.TaxesIncluded;
         
         /// <summary>
         /// Nullable so that a product can belong to a hotel channel or to a subchannel.

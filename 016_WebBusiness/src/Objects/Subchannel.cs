@@ -50,7 +50,7 @@ namespace WebBusiness.Objects
         public EHotelChannelTaxesType ReservationTaxes { get; set; }
         public EHotelChannelTaxesType ReservationFixedTaxes { get; set; }
         public List<string> ReservationSpecificFixedTaxes { get; set; }
-        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.NOT_INCLUDED;
+        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.TaxesNotIncluded;
         public EHotelChannelTaxesType ReservationOtherServices
         {
             get { return _reservationOtherServicesInformation; }
@@ -58,7 +58,7 @@ namespace WebBusiness.Objects
         }
         public List<string> ReservationSpecificOtherServices { get; set; }
         public EHotelChannelTaxesType ReservationTuristicTaxes { get; set; }
-        public EInvoiceInstruction _invoiceInstruction = EInvoiceInstruction.NOT_AVAILABLE;
+        public EInvoiceInstruction _invoiceInstruction = EInvoiceInstruction.None;
         public EInvoiceInstruction InvoiceInstruction
         {
             get { return _invoiceInstruction; }

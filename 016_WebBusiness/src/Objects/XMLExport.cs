@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BririRo;
 using BririRo.IO;
-using BririRo.IO.Serializables;
 using BririRo.Mapping;
 using ExternalChannelsCommon;
 

@@ -1,6 +1,5 @@
 using BririRo;
 using BririRo.IO;
-using BririRo.IO.Serializables;
 using BririRo.Mapping;
 using ExternalChannelsCommon;
 namespace WebBusiness.Objects

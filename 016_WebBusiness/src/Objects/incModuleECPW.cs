@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using BririRo;
 using BririRo.IO;
-using BririRo.IO.Serializables;
 using BririRo.Mapping;
 using ExternalChannelsCommon;
 namespace WebBusiness.Objects

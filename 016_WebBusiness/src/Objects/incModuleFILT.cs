@@ -1,7 +1,6 @@
 using System;
 using BririRo;
 using BririRo.IO;
-using BririRo.IO.Serializables;
 using BririRo.Mapping;
 
 namespace WebBusiness.Objects

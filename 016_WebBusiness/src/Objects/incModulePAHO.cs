@@ -4,10 +4,8 @@ using System.Linq;
 using System.Data;
 using BririRo;
 using BririRo.IO;
-using BririRo.IO.Serializables;
 using BririRo.Mapping;
 using ExternalChannelsCommon;
-using BririRo.Helpers;
 using System.Runtime.InteropServices;
 
 namespace WebBusiness.Objects
@@ -86,7 +84,7 @@ namespace WebBusiness.Objects
 		{
 			get
 			{
-				return (this.HotelType == EHotelType.Cloud);
+				return (this.HotelType == EHotelType.AlmeVoCloudPMS);
 			}
 		}
 
@@ -94,13 +92,13 @@ namespace WebBusiness.Objects
 		{
 			get
 			{
-				return (this.HotelType == EHotelType.Prime);
+				return (this.HotelType == EHotelType.AlmeVoPMS);
 			}
 		}
 
 		public bool IsHTML5
 		{
-			get { return (this.HotelType == EHotelType.HTML5);}
+			get { return (this.HotelType == EHotelType.AlmeVoHTML5);}
 		}
 
 		public EHotelType HotelType
@@ -175,7 +173,7 @@ namespace WebBusiness.Objects
 			Hotel v = null;
 			if (rec.IsDBNull(0))
 			{
-				v = almeVo();
+				v = new Hotel();
 				Loader.LoadFromRecord(this.Context.Session.DataContext, rec, v);
 			}
 			else
