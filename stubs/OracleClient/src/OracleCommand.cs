@@ -1,0 +1,155 @@
+// Stand-in for System.Data.OracleClient.OracleCommand (framework assembly): the statement is
+// rewritten by OracleSql and run on PostgreSQL through Npgsql. Inside a transaction each
+// statement runs under a savepoint, so a failed statement is undone alone and the transaction
+// goes on, as with Oracle (PostgreSQL would otherwise abort the whole transaction). Result rows
+// are read at once, so that another statement may run on the connection while a reader is open,
+// as Oracle allows.
+using System.Collections.Generic;
+using System.Data.Common;
+using Npgsql;
+
+namespace System.Data.OracleClient
+{
+    public sealed class OracleCommand : DbCommand
+    {
+        OracleConnection _connection;
+        OracleTransaction _transaction;
+        readonly OracleParameterCollection _parameters = new OracleParameterCollection();
+
+        public OracleCommand() { }
+
+        public OracleCommand(string commandText) { CommandText = commandText; }
+
+        public OracleCommand(string commandText, OracleConnection connection)
+        {
+            CommandText = commandText;
+            _connection = connection;
+        }
+
+        public override string CommandText { get; set; } = string.Empty;
+        public override int CommandTimeout { get; set; } = 30;
+        public override CommandType CommandType { get; set; } = CommandType.Text;
+        public override bool DesignTimeVisible { get; set; }
+        public override UpdateRowSource UpdatedRowSource { get; set; }
+
+        public new OracleConnection Connection
+        {
+            get { return _connection; }
+            set { _connection = value; }
+        }
+
+        protected override DbConnection DbConnection
+        {
+            get { return _connection; }
+            set { _connection = (OracleConnection)value; }
+        }
+
+        public new OracleTransaction Transaction
+        {
+            get { return _transaction; }
+            set { _transaction = value; }
+        }
+
+        protected override DbTransaction DbTransaction
+        {
+            get { return _transaction; }
+            set { _transaction = (OracleTransaction)value; }
+        }
+
+        public new OracleParameterCollection Parameters { get { return _parameters; } }
+        protected override DbParameterCollection DbParameterCollection { get { return _parameters; } }
+
+        public new OracleParameter CreateParameter() { return new OracleParameter(); }
+        protected override DbParameter CreateDbParameter() { return CreateParameter(); }
+
+        public override void Cancel() { }
+        public override void Prepare() { }
+
+        public override int ExecuteNonQuery()
+        {
+            return Run(cmd => cmd.ExecuteNonQuery());
+        }
+
+        public override object ExecuteScalar()
+        {
+            using (OracleDataReader r = ExecuteReader(CommandBehavior.SingleRow))
+                return r.Read() ? r.GetValue(0) : null;
+        }
+
+        public new OracleDataReader ExecuteReader()
+        {
+            return ExecuteReader(CommandBehavior.Default);
+        }
+
+        public new OracleDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            OracleDataReader res = Run(cmd =>
+            {
+                using (NpgsqlDataReader r = cmd.ExecuteReader(behavior & ~CommandBehavior.CloseConnection))
+                    return new OracleDataReader(r, (behavior & CommandBehavior.SingleRow) != 0);
+            });
+            if ((behavior & CommandBehavior.CloseConnection) != 0) _connection.Close();
+            return res;
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            return ExecuteReader(behavior);
+        }
+
+        NpgsqlCommand Build()
+        {
+            if (_connection == null)
+                throw new InvalidOperationException("Connection property has not been initialized.");
+            NpgsqlCommand cmd = new NpgsqlCommand();
+            cmd.Connection = _connection.Inner;
+            cmd.CommandTimeout = CommandTimeout;
+            if (CommandType == CommandType.StoredProcedure)
+            {
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandText = CommandText;
+                foreach (OracleParameter p in _parameters) cmd.Parameters.Add(p.ToNpgsql(OracleParameterCollection.Bare(p.ParameterName)));
+                return cmd;
+            }
+            List<string> binds;
+            cmd.CommandText = OracleSql.Translate(CommandText, out binds);
+            for (int i = 0; i < binds.Count; i++)
+            {
+                int k = _parameters.IndexOf(binds[i]);
+                if (k < 0) throw new OracleException(1008, "not all variables bound (:" + binds[i] + ")", null);
+                cmd.Parameters.Add(_parameters[k].ToNpgsql("p" + i));
+            }
+            return cmd;
+        }
+
+        T Run<T>(Func<NpgsqlCommand, T> action)
+        {
+            bool savepoint = _connection != null && _connection.Transaction != null;
+            using (NpgsqlCommand cmd = Build())
+            {
+                if (savepoint) Plain("SAVEPOINT ora_stmt");
+                try
+                {
+                    T res = action(cmd);
+                    if (savepoint) Plain("RELEASE SAVEPOINT ora_stmt");
+                    return res;
+                }
+                catch (PostgresException ex)
+                {
+                    if (savepoint) Plain("ROLLBACK TO SAVEPOINT ora_stmt; RELEASE SAVEPOINT ora_stmt");
+                    throw OracleException.From(ex);
+                }
+                catch (NpgsqlException ex)
+                {
+                    throw OracleException.From(ex);
+                }
+            }
+        }
+
+        void Plain(string sql)
+        {
+            using (NpgsqlCommand cmd = new NpgsqlCommand(sql, _connection.Inner))
+                cmd.ExecuteNonQuery();
+        }
+    }
+}
