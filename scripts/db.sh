@@ -22,7 +22,7 @@ cluster=$(pg_lsclusters -h | awk -v v="$ver" '$1==v {print $2; exit}')
 pg_lsclusters -h | awk -v v="$ver" -v c="$cluster" '$1==v && $2==c {print $4}' | grep -q online \
   || pg_ctlcluster "$ver" "$cluster" start
 port=$(pg_lsclusters -h | awk -v v="$ver" -v c="$cluster" '$1==v && $2==c {print $3}')
-psql_pg() { runuser -u postgres -- psql -p "$port" -v ON_ERROR_STOP=1 -qtA "$@"; }
+psql_pg() { PGOPTIONS='-c client_min_messages=warning' runuser -u postgres -- psql -p "$port" -v ON_ERROR_STOP=1 -qtA "$@"; }
 for i in $(seq 1 30); do psql_pg -c 'select 1' >/dev/null 2>&1 && break; sleep 1; done
 
 if [ -z "$(psql_pg -c "SELECT 1 FROM pg_roles WHERE rolname='$ROLE'")" ]; then
@@ -33,7 +33,7 @@ loaded=$(psql_pg -c "SELECT shobj_description(oid, 'pg_database') FROM pg_databa
 if [ "${1:-}" = "--reload" ] || [ "$loaded" != "$sum" ]; then
   psql_pg -c "DROP DATABASE IF EXISTS $DB WITH (FORCE)"
   psql_pg -c "CREATE DATABASE $DB OWNER $ROLE"
-  PGPASSWORD=$PASS psql -h 127.0.0.1 -p "$port" -U "$ROLE" -d "$DB" -v ON_ERROR_STOP=1 -q -f database/schema.sql >/dev/null
+  PGOPTIONS='-c client_min_messages=warning' PGPASSWORD=$PASS psql -h 127.0.0.1 -p "$port" -U "$ROLE" -d "$DB" -v ON_ERROR_STOP=1 -q -f database/schema.sql >/dev/null
   psql_pg -c "COMMENT ON DATABASE $DB IS '$sum'"
 fi
 echo "PostgreSQL $ver on 127.0.0.1:$port: database $DB, role $ROLE"
