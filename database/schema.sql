@@ -24,9 +24,12 @@ CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ora_date_
 CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ora_date_sub);
 
 
--- varchar = number: Oracle compares by converting the text to a number
-CREATE FUNCTION ora_eq_num(varchar, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
-CREATE OPERATOR = (LEFTARG = varchar, RIGHTARG = numeric, FUNCTION = ora_eq_num);
+-- text = number: Oracle compares by converting the text to a number (a text compared with an
+-- untyped value still compares as text)
+CREATE FUNCTION ora_eq_num(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = ora_eq_num);
+CREATE FUNCTION ora_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = ora_eq_int);
 
 -- Tables ------------------------------------------------------------------------------------
 -- Columns as the statements, the back office's mappings (016 GlobalMapping) and the values bound
@@ -1164,19 +1167,19 @@ CREATE TABLE twnh_serv (
 CREATE TABLE twnh_svhh (
     svhh_id uuid,
     echh_id uuid,
-    serv_id uuid,
+    serv_id varchar,
     PRIMARY KEY (svhh_id)
 );
 CREATE TABLE twnh_svhhex (
     svhhex_id uuid,
     echh_id   uuid,
-    serv_id   uuid,
+    serv_id   varchar,
     PRIMARY KEY (svhhex_id)
 );
 CREATE TABLE twnh_svho (
     svho_id uuid,
     hote_id uuid,
-    serv_id uuid,
+    serv_id varchar,
     PRIMARY KEY (svho_id)
 );
 CREATE TABLE twnh_syac (
@@ -1266,7 +1269,7 @@ SELECT a.id AS hoteserviceoper_id, g.grup_name, g.grup_id, g.grup_code, h.hote_i
   LEFT JOIN twnh_echh e ON e.echh_id = a.echh_id
   LEFT JOIN twnh_hote h ON h.hote_id = COALESCE(a.hote_id, e.hote_id)
   LEFT JOIN twnh_grup g ON g.grup_id = h.grup_id
-  LEFT JOIN twnh_serv s ON s.serv_id = a.serv_id;
+  LEFT JOIN twnh_serv s ON s.serv_iden = a.serv_id;
 
 -- A booking (TWNH_ERCH) with its first element (TWNH_ERES), hotel channel, hotel and group.
 CREATE VIEW v_bookings AS
