@@ -1,11 +1,12 @@
--- PostgreSQL schema standing in for the Oracle schema of the channel manager (the tables,
--- sequences and views that the project's statements name), loaded by scripts/db.sh.
+-- PostgreSQL schema standing in for the Oracle schema of the channel manager: the tables and
+-- views that the project's statements name (they name no sequence: keys are GUIDs or MAX+1),
+-- loaded by scripts/db.sh.
 -- Names are unquoted, so PostgreSQL keeps them in lower case; the OracleClient stand-in
 -- (stubs/OracleClient) hands result column names back in upper case, as Oracle does.
 -- Types: RAW(16) GUID columns are uuid (the stand-in binds a RAW's 16 bytes as the uuid with
 -- those bytes, and a hex string literal compares as Oracle converts it); NUMBER is numeric
 -- (integer where the code stores counts, codes and kinds); VARCHAR2 is varchar; DATE is
--- timestamp; CLOB is text; BLOB is bytea.
+-- timestamp.
 
 -- Oracle's objects that the statements use -----------------------------------------------
 CREATE VIEW dual AS SELECT 'X'::varchar(1) AS dummy;
@@ -23,7 +24,6 @@ CREATE FUNCTION ora_date_sub(timestamp, numeric) RETURNS timestamp LANGUAGE sql 
 CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ora_date_add);
 CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ora_date_sub);
 
-
 -- text = number: Oracle compares by converting the text to a number (a text compared with an
 -- untyped value still compares as text)
 CREATE FUNCTION ora_eq_num(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
@@ -35,6 +35,7 @@ CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = ora_eq_int);
 -- Columns as the statements, the back office's mappings (016 GlobalMapping) and the values bound
 -- to them name them; the key is the table's own id column.
 
+-- The licence table that NHLicence reads (owner NHLIC); it holds no licence.
 CREATE SCHEMA nhlic;
 CREATE TABLE nhlic.tnht_nlic (
     nlic_oldl varchar,

@@ -33,5 +33,16 @@ namespace System.Data.OracleClient
             catch (NpgsqlException ex) { throw OracleException.From(ex); }
             finally { if (_connection.Transaction == this) _connection.Transaction = null; }
         }
+
+        /// <summary>Disposing an open transaction rolls it back.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Inner.Dispose();
+                if (_connection.Transaction == this) _connection.Transaction = null;
+            }
+            base.Dispose(disposing);
+        }
     }
 }
