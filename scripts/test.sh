@@ -9,6 +9,7 @@ command -v mono-service >/dev/null || need+=(mono-4.0-service)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
+bash scripts/db.sh
 export MONO_IOMAP=all
 dotnet build Enterprise.sln -nologo -v:q -clp:NoSummary
 dotnet test Enterprise.sln --no-build -nologo -v:q
