@@ -8,7 +8,7 @@ namespace GalreNex
     /// <summary>
     /// Manipulação de arquivos mapeados
     /// </summary>
-    public static class FileMappingApi
+    public static partial class FileMappingApi
     {
         /// <summary>
         /// Access masks for mapping views; AllAccess combines standard required rights with query,
@@ -72,35 +72,6 @@ namespace GalreNex
         /// </summary>
         public const Int32 INVALID_HANDLE_VALUE = -1;
         public const Int32 SECURITY_DESCRIPTOR_REVISION = 1;
-
-        /// <summary>
-        /// Pack 1 removes padding; nLength must be set to the marshalled size before the structure
-        /// is passed.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct SECURITY_ATTRIBUTES
-        {
-            public Int32 nLength;
-            public IntPtr lpSecurityDescriptor;
-            public Boolean bInheritHandle;
-        }
-
-        /// <summary>
-        /// Must be initialised with InitializeSecurityDescriptor using revision 1 before a DACL is
-        /// set.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct SECURITY_DESCRIPTOR
-        {
-            public byte Revision;
-            public byte Sbz1;
-            public Int16 Control;
-            public IntPtr Owner;
-            public IntPtr Group;
-            public IntPtr Sacl;
-            public IntPtr Dacl;
-        }
-
 
         [DllImport("Advapi32.dll", SetLastError = true)]
         public static extern Boolean InitializeSecurityDescriptor(IntPtr pSecurityDescriptor, Int32 dwRevision);
