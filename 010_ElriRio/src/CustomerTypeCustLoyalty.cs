@@ -1,0 +1,48 @@
+namespace ElriRio
+{
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [DebuggerStepThrough()]
+    [DesignerCategory("code")]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [Serializable()]
+    public class CustomerTypeCustLoyalty
+    {
+        private string programIDField;
+        private string membershipIDField;
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string ProgramID
+        {
+            get
+            {
+                return this.programIDField;
+            }
+            set
+            {
+                this.programIDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string MembershipID
+        {
+            get
+            {
+                return this.membershipIDField;
+            }
+            set
+            {
+                this.membershipIDField = value;
+            }
+        }
+    }
+}

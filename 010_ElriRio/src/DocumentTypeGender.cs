@@ -1,0 +1,30 @@
+namespace ElriRio
+{
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [Serializable()]
+    public enum DocumentTypeGender
+    {
+        /// <remarks/>
+        Male,
+
+        /// <remarks/>
+        Female,
+
+        /// <remarks/>
+        Unknown,
+
+        /// <remarks/>
+        MTF,
+
+        /// <remarks/>
+        FTM,
+    }
+}

@@ -1,0 +1,47 @@
+namespace ElriRio
+{
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [DebuggerStepThrough()]
+    [DesignerCategory("code")]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [Serializable()]
+    public class OTA_ReadRQReadRequestsHotelReadRequest
+    {
+        private OTA_ReadRQReadRequestsHotelReadRequestSelectionCriteria selectionCriteriaField;
+        private string hotelCodeField;
+
+        /// <remarks/>
+        public OTA_ReadRQReadRequestsHotelReadRequestSelectionCriteria SelectionCriteria
+        {
+            get
+            {
+                return this.selectionCriteriaField;
+            }
+            set
+            {
+                this.selectionCriteriaField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string HotelCode
+        {
+            get
+            {
+                return this.hotelCodeField;
+            }
+            set
+            {
+                this.hotelCodeField = value;
+            }
+        }
+    }
+}

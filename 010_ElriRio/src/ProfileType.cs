@@ -1,0 +1,47 @@
+namespace ElriRio
+{
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [DebuggerStepThrough()]
+    [DesignerCategory("code")]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [Serializable()]
+    public class ProfileType
+    {
+        private CustomerType customerField;
+        private string rPHField;
+
+        /// <remarks/>
+        public CustomerType Customer
+        {
+            get
+            {
+                return this.customerField;
+            }
+            set
+            {
+                this.customerField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string RPH
+        {
+            get
+            {
+                return this.rPHField;
+            }
+            set
+            {
+                this.rPHField = value;
+            }
+        }
+    }
+}

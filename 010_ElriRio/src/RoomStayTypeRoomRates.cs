@@ -1,0 +1,33 @@
+namespace ElriRio
+{
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [DebuggerStepThrough()]
+    [DesignerCategory("code")]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [Serializable()]
+    public class RoomStayTypeRoomRates
+    {
+        private RoomStayTypeRoomRatesRoomRate[] roomRateField;
+
+        /// <remarks/>
+        [XmlElementAttribute("RoomRate")]
+        public RoomStayTypeRoomRatesRoomRate[] RoomRate
+        {
+            get
+            {
+                return this.roomRateField;
+            }
+            set
+            {
+                this.roomRateField = value;
+            }
+        }
+    }
+}
