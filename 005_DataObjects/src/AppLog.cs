@@ -127,9 +127,9 @@ namespace DataObjects {
         public void SaveToLog(String orig, Exception ex) { SaveToLog(ELogDetail.Simple, orig, ex, false); }
         public void SaveToLog(ELogDetail detail, String orig, Exception ex) { SaveToLog(detail, orig, ex, false); }
         public void SaveToLog(ELogDetail detail, String orig, Exception ex, bool sendAlert) {
-            // Nothing turns logging off. Otherwise an entry is dropped when its level is greater
+            // NoLog turns logging off. Otherwise an entry is dropped when its level is greater
             // than Detail.
-            if (this.Detail == ELogDetail.Nothing || detail > this.Detail) return;
+            if (this.Detail == ELogDetail.NoLog || detail > this.Detail) return;
             if (ex != null) {
                 StringBuilder sb = new StringBuilder();
                 ExtractText(sb, ex);
@@ -164,7 +164,7 @@ namespace DataObjects {
         public void SaveToLog(String orig, String msg) { SaveToLog(ELogDetail.Verbose, orig, msg, false); }
         public void SaveToLog(ELogDetail detail, String orig, String msg) { SaveToLog(detail, orig, msg, false); }
         public void SaveToLog(ELogDetail detail, String orig, String msg, bool sendAlert) {
-            if (this.Detail == ELogDetail.Nothing || detail > this.Detail) return;
+            if (this.Detail == ELogDetail.NoLog || detail > this.Detail) return;
             String alert = null;
             lock (this) {
                 // HelpString applies to one entry only and is cleared once that entry is built.
