@@ -1,15 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Reflection;
 
 namespace GalreNex
 {
     /// <summary>
-    /// Helpers for database values shared by the data parts.
+    /// Helpers for moving values between objects and database parameters.
     /// </summary>
-    public static partial class DataUtils
+    public static class DataUtils
     {
-        private static readonly Dictionary<Type, DbType> _dbTypes = new Dictionary<Type, DbType>()
+        private static readonly Dictionary<Type, DbType> _dbTypes = new Dictionary<Type, DbType>
         {
             { typeof(string), DbType.String },
             { typeof(char), DbType.StringFixedLength },
@@ -33,15 +34,36 @@ namespace GalreNex
         };
 
         /// <summary>
-        /// The DbType a value of this runtime type is bound as: a nullable type as its underlying
-        /// type, an enum as its underlying integer type, anything unknown as Object.
+        /// The DbType for a value of the given type; an enum goes as its underlying type, and a
+        /// type with no match as Object.
         /// </summary>
         public static DbType Translate(Type type)
         {
             type = Nullable.GetUnderlyingType(type) ?? type;
-            if (type.IsEnum) type = Enum.GetUnderlyingType(type);
-            DbType result;
-            return _dbTypes.TryGetValue(type, out result) ? result : DbType.Object;
+            if (type.IsEnum)
+                type = Enum.GetUnderlyingType(type);
+            DbType dbType;
+            return _dbTypes.TryGetValue(type, out dbType) ? dbType : DbType.Object;
+        }
+
+        /// <summary>
+        /// Copies every public property of source to the writable public property of the same name
+        /// on dest; a property that cannot be copied is skipped.
+        /// </summary>
+        public static void ShadowCopy(object dest, object source)
+        {
+            foreach (PropertyInfo p in dest.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (!p.CanWrite || p.GetIndexParameters().Length > 0)
+                    continue;
+                try
+                {
+                    PropertyInfo sp = source.GetType().GetProperty(p.Name, BindingFlags.Public | BindingFlags.Instance);
+                    if (sp != null && sp.CanRead && sp.GetIndexParameters().Length == 0)
+                        p.SetValue(dest, sp.GetValue(source, null), null);
+                }
+                catch { }
+            }
         }
     }
 }
