@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ExternalChannel.Data;
-using HTNG = ExternalChannelsCommon.EHTNGServices;
 using EUT = ExternalChannelsCommon.EUrlType;
 
 

@@ -11,7 +11,6 @@ using System.Globalization;
 using System.Net.Security;
 using System.Linq;
 using System.Net.Http;
-using HTNG = ExternalChannelsCommon.EHTNGPositions;
 
 namespace ExternalChannel.Business
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using DataObjects;
-using ExternalChannelsNGService.Application;
-using ExternalChannelsNGService.Domain.Entities;
 
 namespace ExternalChannel.Data
 {

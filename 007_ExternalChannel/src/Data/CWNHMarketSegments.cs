@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using DataObjects;
-using ExternalChannelsNGService.Application;
-using ExternalChannelsNGService.Domain.Entities;
 
 namespace ExternalChannel.Data
 {

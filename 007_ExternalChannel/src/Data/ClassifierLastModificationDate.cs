@@ -21,7 +21,7 @@ namespace ExternalChannel.Data
             set;
         }
 
-        public ExternalChannelsCommon.EClassifiersType TypeOfClassifier
+        public EClassifiersType TypeOfClassifier
         {
             get;
             set;
@@ -37,7 +37,7 @@ namespace ExternalChannel.Data
 
         #region CONSTRUCTORS
 
-        public ClassifierLastModificationDate(Guid id, Guid hotelChannelRelationCode, ExternalChannelsCommon.EClassifiersType typeOfClassifier, DateTime lastModifiedDate)
+        public ClassifierLastModificationDate(Guid id, Guid hotelChannelRelationCode, EClassifiersType typeOfClassifier, DateTime lastModifiedDate)
         {
             ID = id;
             HotelChannelRelationCode = hotelChannelRelationCode;

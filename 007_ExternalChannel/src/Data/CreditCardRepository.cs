@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using DataObjects;
 using ExternalChannelsCommon;
-using ExternalChannelsNGService.Application;
-using ExternalChannelsNGService.Domain.Entities;
 
 namespace ExternalChannel.Data
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using DataObjects;
-using ExternalChannel.Config;
 using CommonTraceLog;
 using ExternalChannelsCommon;
 

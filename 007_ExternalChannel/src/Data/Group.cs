@@ -1,7 +1,6 @@
 using System;
 
 using DataObjects;
-using ExternalChannel.Config;
 using CommonTraceLog;
 
 

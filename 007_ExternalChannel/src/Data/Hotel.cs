@@ -125,7 +125,7 @@ namespace ExternalChannel.Data
         {
             // The hotel type is the first character of the column, cast to its char code and then
             // to the enum. An empty string throws here.
-            return almeVo(new Guid((byte[])reader.GetValue(0)), reader.GetString(1), reader.GetString(2),
+            return new Hotel(new Guid((byte[])reader.GetValue(0)), reader.GetString(1), reader.GetString(2),
                               (EHotelType)(int)reader.GetString(3)[0], 
                               reader.GetValue(4) == DBNull.Value ? null : reader.GetString(4),
                               reader.GetValue(5) == DBNull.Value ? null : reader.GetString(5),
@@ -160,7 +160,7 @@ namespace ExternalChannel.Data
                     // made in both places.
                     foreach (IDataRecord iDataRecord in Session.BrowseData(query, ParameterCollection.Set("hote_code", hotelCode)))
                     {
-                        htl = almeVo(new Guid((byte[])iDataRecord.GetValue(0)), iDataRecord.GetString(1), iDataRecord.GetString(2),
+                        htl = new Hotel(new Guid((byte[])iDataRecord.GetValue(0)), iDataRecord.GetString(1), iDataRecord.GetString(2),
                                         (EHotelType) (int) iDataRecord.GetString(3)[0],
                                         iDataRecord.GetValue(4) == DBNull.Value ? null : iDataRecord.GetString(4),
                                         iDataRecord.GetValue(5) == DBNull.Value ? null : iDataRecord.GetString(5),

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using ExternalChannelsCommon;
-using WNHCommon;
 using DataObjects;
 using GalreNex;
 
@@ -1135,7 +1134,7 @@ namespace ExternalChannel.Data
 
         public EBookingVoucherType BookingVoucherType { get; set; }
 
-        public EBookingPMSReferenceType _bookingPMSReferenceType = EBookingPMSReferenceType.UseReservationId;
+        public EBookingPMSReferenceType _bookingPMSReferenceType = EBookingPMSReferenceType.None;
         public EBookingPMSReferenceType BookingPMSReferenceType
         {
             get
@@ -1156,7 +1155,7 @@ namespace ExternalChannel.Data
 
         public EBookingCompanyIntegrationType RepresentativeCorporationIntegrationType { get; set; }
 
-        public EBookingGuestDocumentIntegrationType _guestDocumentIntegrationType = EBookingGuestDocumentIntegrationType.NoUsed;
+        public EBookingGuestDocumentIntegrationType _guestDocumentIntegrationType = EBookingGuestDocumentIntegrationType.None;
         public EBookingGuestDocumentIntegrationType GuestDocumentIntegrationType
         {
             get
@@ -1169,7 +1168,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EBookingCreditCardIntegrationType _creditCardIntegrationType = EBookingCreditCardIntegrationType.NoUseCardInformation;
+        public EBookingCreditCardIntegrationType _creditCardIntegrationType = EBookingCreditCardIntegrationType.None;
         public EBookingCreditCardIntegrationType CreditCardIntegrationType
         {
             get
@@ -1182,7 +1181,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EBookingGuestEmailIntegrationType _emailIntegrationType = EBookingGuestEmailIntegrationType.IgnoreAlways;
+        public EBookingGuestEmailIntegrationType _emailIntegrationType = EBookingGuestEmailIntegrationType.None;
         public EBookingGuestEmailIntegrationType EmailIntegrationType
         {
             get
@@ -1195,7 +1194,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EActionWhenPMSDataValidationError _actionWhenPMSDataValidationError = EActionWhenPMSDataValidationError.CallExternalSystem;
+        public EActionWhenPMSDataValidationError _actionWhenPMSDataValidationError = EActionWhenPMSDataValidationError.NotifyError;
         public EActionWhenPMSDataValidationError ActionWhenPMSDataValidationError
         {
             get
@@ -1214,7 +1213,7 @@ namespace ExternalChannel.Data
 
         public string DefaultGuestDocumentNumber { get; set; }
 
-        public EUsePaymentInformationInComments _usePaymentInformationInComments = EUsePaymentInformationInComments.NoUsePaymentInformationInComment;
+        public EUsePaymentInformationInComments _usePaymentInformationInComments = EUsePaymentInformationInComments.AsComments;
         public EUsePaymentInformationInComments UsePaymentInformationInComments
         {
             get
@@ -1227,7 +1226,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EUseOccupancyBreakdown _useOccupancyBreakdown = EUseOccupancyBreakdown.UsePriceOccupationBreakdowns;
+        public EUseOccupancyBreakdown _useOccupancyBreakdown = EUseOccupancyBreakdown.None;
         public EUseOccupancyBreakdown UseOccupancyBreakdown
         {
             get
@@ -1253,7 +1252,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EUsePaymentReference _usePaymentReference = EUsePaymentReference.NoUsePaymentReference;
+        public EUsePaymentReference _usePaymentReference = EUsePaymentReference.AsChannelPaymentReference;
         public EUsePaymentReference UsePaymentReference
         {
             get
@@ -1266,7 +1265,7 @@ namespace ExternalChannel.Data
             }
         }
 
-        public EUseCancelReasonInformationInComments _useCancelReasonInformationInComments = EUseCancelReasonInformationInComments.NoUseCancelReasonInformationInComments;
+        public EUseCancelReasonInformationInComments _useCancelReasonInformationInComments = EUseCancelReasonInformationInComments.AsComments;
         public EUseCancelReasonInformationInComments UseCancelReasonInformationInComments
         {
             get
@@ -1344,10 +1343,10 @@ namespace ExternalChannel.Data
         public bool ReviewExpress { get; set; }
         public EReviewExpressType ReviewExpressType { get; set; }
 
-        private EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.UseReservationTaxes;
+        private EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.TaxesIncluded;
         public EHotelChannelTaxesType Taxes { get { return _taxes; } set { _taxes = value; } }
 
-        private EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.NoUseReservationTaxes;
+        private EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.TaxesNotIncluded;
         public EHotelChannelTaxesType FixedTaxes { get { return _fixedtaxes; } set { _fixedtaxes = value; } }
         public List<string> SpecificFixedTaxes { get { return _specificFixedTaxes; } set { _specificFixedTaxes = value; } }
 
@@ -1407,14 +1406,14 @@ namespace ExternalChannel.Data
         public string HotelTimeZone { get; set; }
 
         /// <summary>
-        /// Export is on when availability differs from AvailabilityZeroOrYes, prices are exported,
+        /// Export is on when availability differs from None, prices are exported,
         /// or any restrictions text is present. Save stores the same test in htls_expo.
         /// </summary>
         public bool ExportAlmeVoData
         {
             get
             {
-                return ExportAvailability != EExportAvailabilityType.AvailabilityZeroOrYes || ExportPrices || !string.IsNullOrEmpty(ExportRestrictions);
+                return ExportAvailability != EExportAvailabilityType.None || ExportPrices || !string.IsNullOrEmpty(ExportRestrictions);
             }
         }
 
@@ -1547,55 +1546,55 @@ namespace ExternalChannel.Data
 
         public string ChannelHotelChainName { get; set; }
 
-        protected EUseReservationOrigin _useReservationMarketSegment = EUseReservationOrigin.SourceValue;
+        protected EUseReservationOrigin _useReservationMarketSegment = EUseReservationOrigin.UseDefault;
         public EUseReservationOrigin UseReservationMarketSegment { get { return _useReservationMarketSegment; } set { _useReservationMarketSegment = value; } }
 
-        protected EUseReservationOrigin _useReservationMarketOrigin = EUseReservationOrigin.SourceValue;
+        protected EUseReservationOrigin _useReservationMarketOrigin = EUseReservationOrigin.UseDefault;
         public EUseReservationOrigin UseReservationMarketOrigin { get { return _useReservationMarketOrigin; } set { _useReservationMarketOrigin = value; } }
 
-        public EActionWhenPriceError _actionWhenPriceReservationError = EActionWhenPriceError.UsePriceZero;
+        public EActionWhenPriceError _actionWhenPriceReservationError = EActionWhenPriceError.NotifyError;
         public EActionWhenPriceError ActionWhenPriceReservationError { get { return _actionWhenPriceReservationError; } set { _actionWhenPriceReservationError = value; } }
 
-        public EActionWhenInvalidTaxInformed _actionWhenInvalidTaxInformed = EActionWhenInvalidTaxInformed.CallExternalSystem;
+        public EActionWhenInvalidTaxInformed _actionWhenInvalidTaxInformed = EActionWhenInvalidTaxInformed.NotifyError;
         public EActionWhenInvalidTaxInformed ActionWhenInvalidTaxInformed { get { return _actionWhenInvalidTaxInformed; } set { _actionWhenInvalidTaxInformed = value; } }
-        public EActionWhenNoPricesInformed _actionWhenNoPricesInformed = EActionWhenNoPricesInformed.CallExternalSystem;
+        public EActionWhenNoPricesInformed _actionWhenNoPricesInformed = EActionWhenNoPricesInformed.NotifyError;
         public EActionWhenNoPricesInformed ActionWhenNoPricesInformed { get { return _actionWhenNoPricesInformed; } set { _actionWhenNoPricesInformed = value; } }
 
-        public EActionWhenTotalPriceError _actionWhenReservationTotalPriceError = EActionWhenTotalPriceError.CallExternalSystem;
+        public EActionWhenTotalPriceError _actionWhenReservationTotalPriceError = EActionWhenTotalPriceError.NotifyError;
         public EActionWhenTotalPriceError ActionWhenReservationTotalPriceError { get { return _actionWhenReservationTotalPriceError; } set { _actionWhenReservationTotalPriceError = value; } }
 
-        protected EAttentionMappingType _attentionMappingType = EAttentionMappingType.ConsiderCode;
+        protected EAttentionMappingType _attentionMappingType = EAttentionMappingType.None;
         public EAttentionMappingType AttentionMappingType { get { return _attentionMappingType; } set { _attentionMappingType = value; } }
 
-        protected EUseAdditionals _useAdditionals = EUseAdditionals.DontUseAdditionals;
+        protected EUseAdditionals _useAdditionals = EUseAdditionals.None;
         public EUseAdditionals UseAdditionals { get { return _useAdditionals; } set { _useAdditionals = value; } }
 
-        protected EUseReservationTaxInformation _useReservationTaxInformation = EUseReservationTaxInformation.UseNoInformationTaxes;
+        protected EUseReservationTaxInformation _useReservationTaxInformation = EUseReservationTaxInformation.UseDefinedDefinitions;
         public EUseReservationTaxInformation UseReservationTaxInformation { get { return _useReservationTaxInformation; } set { _useReservationTaxInformation = value; } }
 
-        protected EUseReservationTaxInformation _useReservationFixedTaxInformation = EUseReservationTaxInformation.UseNoInformationTaxes;
+        protected EUseReservationTaxInformation _useReservationFixedTaxInformation = EUseReservationTaxInformation.UseDefinedDefinitions;
         public EUseReservationTaxInformation UseReservationFixedTaxInformation { get { return _useReservationFixedTaxInformation; } set { _useReservationFixedTaxInformation = value; } }
 
-        protected ESpecificPaymentMappingType _specificPaymentMappingType = ESpecificPaymentMappingType.ConsiderCode;
+        protected ESpecificPaymentMappingType _specificPaymentMappingType = ESpecificPaymentMappingType.None;
         public ESpecificPaymentMappingType SpecificPaymentMappingType { get { return _specificPaymentMappingType; } set { _specificPaymentMappingType = value; } }
 
-        protected EGroupReferenceIntegration _groupReferenceIntegration = EGroupReferenceIntegration.PMS_ID;
+        protected EGroupReferenceIntegration _groupReferenceIntegration = EGroupReferenceIntegration.AsComment;
         public EGroupReferenceIntegration GroupReferenceIntegration { get { return _groupReferenceIntegration; } set { _groupReferenceIntegration = value; } }
 
-        protected EUseReservationTaxInformation _useReservationTuristicTaxInformation = EUseReservationTaxInformation.UseTaxesInformation;
+        protected EUseReservationTaxInformation _useReservationTuristicTaxInformation = EUseReservationTaxInformation.UseInformed;
         public EUseReservationTaxInformation UseReservationTuristicTaxInformation { get { return _useReservationTuristicTaxInformation; } set { _useReservationTuristicTaxInformation = value; } }
-        private EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.NoUseReservationTaxes;
+        private EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.TaxesNotIncluded;
         public EHotelChannelTaxesType ReservationTuristicTaxes { get { return _reservationTuristicTaxes; } set { _reservationTuristicTaxes = value; } }
 
-        protected EUseReservationTaxInformation _useReservationOtherServicesInformation = EUseReservationTaxInformation.UseTaxesInformation;
+        protected EUseReservationTaxInformation _useReservationOtherServicesInformation = EUseReservationTaxInformation.UseInformed;
         public EUseReservationTaxInformation UseReservationOtherServicesInformation { get { return _useReservationOtherServicesInformation; } set { _useReservationOtherServicesInformation = value; } }
-        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.NoUseReservationTaxes;
+        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.TaxesNotIncluded;
         public EHotelChannelTaxesType ReservationOtherServices { get { return _reservationOtherServicesInformation; } set { _reservationOtherServicesInformation = value; } }
 
-        public EActionWhenInvalidEntity _actionWhenInvalidEntity = EActionWhenInvalidEntity.CallExternalSystem;
+        public EActionWhenInvalidEntity _actionWhenInvalidEntity = EActionWhenInvalidEntity.NotifyError;
         public EActionWhenInvalidEntity ActionWhenInvalidEntity { get { return _actionWhenInvalidEntity; } set { _actionWhenInvalidEntity = value; } }
 
-        public EUseRoomRateMappings _useRoomRateMappings = EUseRoomRateMappings.UseNoRoomRateMappings;
+        public EUseRoomRateMappings _useRoomRateMappings = EUseRoomRateMappings.AsDefined;
         public EUseRoomRateMappings UseRoomRateMappings { get { return _useRoomRateMappings; } set { _useRoomRateMappings = value; } }
 
         private List<string> _specificReservationOtherServices = new List<string>();
@@ -1610,31 +1609,31 @@ namespace ExternalChannel.Data
 
         public string MarketSegmentName { get; set; }
 
-        protected ESegmentMappingType _segmentMappingType = ESegmentMappingType.DontUseMarkets;
+        protected ESegmentMappingType _segmentMappingType = ESegmentMappingType.None;
         public ESegmentMappingType SegmentMappingType { get { return _segmentMappingType; } set { _segmentMappingType = value; } }
 
-        protected EOriginMappingType _originMappingType = EOriginMappingType.DontUseMarkets;
+        protected EOriginMappingType _originMappingType = EOriginMappingType.None;
         public EOriginMappingType OriginMappingType { get { return _originMappingType; } set { _originMappingType = value; } }
 
-        public EExpediaExportPriceType _exportPriceType = EExpediaExportPriceType.BothRateLosApply;
+        public EExpediaExportPriceType _exportPriceType = EExpediaExportPriceType.Occupancy;
         public EExpediaExportPriceType ExportPriceType { get { return _exportPriceType; } set { _exportPriceType = value; } }
 
-        public EFastbookingExportType _availabilityExportType = EFastbookingExportType.Standard;
+        public EFastbookingExportType _availabilityExportType = EFastbookingExportType.RoomRateBasedAllotment;
         public EFastbookingExportType AvailabilityExportType { get { return _availabilityExportType; } set { _availabilityExportType = value; } }
         
-        public EExpediaExportLOSType _exportLOSType = EExpediaExportLOSType.NotApplicable;
+        public EExpediaExportLOSType _exportLOSType = EExpediaExportLOSType.Arrival;
         public EExpediaExportLOSType ExportLOSType { get { return _exportLOSType; } set { _exportLOSType = value; } }
 
-        public EParityRateChannelType _parityRateChannelType = EParityRateChannelType.RateApplicationPortfolio;
+        public EParityRateChannelType _parityRateChannelType = EParityRateChannelType.TwoWayDistribution;
         public EParityRateChannelType ParityRateChannelType { get { return _parityRateChannelType; } set { _parityRateChannelType = value; } }
 
-        public ESynchronizationType _syncType = ESynchronizationType.AsyncType;
+        public ESynchronizationType _syncType = ESynchronizationType.SyncAtomic;
         public ESynchronizationType SyncType { get { return _syncType; } set { _syncType = value; } }
 
-        public EClassifierLevel _classifierLevel = EClassifierLevel.GroupLevel;
+        public EClassifierLevel _classifierLevel = EClassifierLevel.Chain;
         public EClassifierLevel ClassifierLevel { get { return _classifierLevel; } set { _classifierLevel = value; } }
 
-        public EActionWhenModifyWithoutInsert _actionWhenModifyWithoutInsert = EActionWhenModifyWithoutInsert.DoNothingError;
+        public EActionWhenModifyWithoutInsert _actionWhenModifyWithoutInsert = EActionWhenModifyWithoutInsert.NotifyError;
         public EActionWhenModifyWithoutInsert ActionWhenModifyWithoutInsert { get { return _actionWhenModifyWithoutInsert; } set { _actionWhenModifyWithoutInsert = value; } }
 
 
@@ -2115,7 +2114,7 @@ namespace ExternalChannel.Data
                         .Add("htls_mail", this.HotelMails)
                         .Add("htls_acti", this.Active ? "1" : "0")
                         .Add("htls_rese", this.ReservationPull ? "1" : "0")
-                        .Add("htls_expo", (this.ExportAvailability != EExportAvailabilityType.AvailabilityZeroOrYes || this.ExportPrices || !string.IsNullOrEmpty(this.ExportRestrictions)) ? "1" : "0")
+                        .Add("htls_expo", (this.ExportAvailability != EExportAvailabilityType.None || this.ExportPrices || !string.IsNullOrEmpty(this.ExportRestrictions)) ? "1" : "0")
                         .Add("lang_code", this.LanguageCode)
                         .Add("date_frmt", this.DateFormat)
                         .Add("expo_days", this.DaysToExport)
@@ -2274,12 +2273,12 @@ namespace ExternalChannel.Data
                     }
 
                     // The fixed-tax rows are always deleted. They are written back only when
-                    // FixedTaxes is UseSpecificTaxes, so switching away from specific taxes drops
+                    // FixedTaxes is Specifics, so switching away from specific taxes drops
                     // the stored list even if SpecificFixedTaxes still holds items.
                     string q13 = @"delete from  TWNH_ECFT WHERE ECHH_ID = :ECHH_ID";
 
                     Session.ExecuteCommand(q13, ParameterCollection.Set("ECHH_ID", this.HotelChannelRelationCode.Value.ToByteArray()));
-                    if (this.FixedTaxes == EHotelChannelTaxesType.UseSpecificTaxes && this.SpecificFixedTaxes != null && this.SpecificFixedTaxes.Any())
+                    if (this.FixedTaxes == EHotelChannelTaxesType.Specifics && this.SpecificFixedTaxes != null && this.SpecificFixedTaxes.Any())
                     {
                         string q14 = @"insert into TWNH_ECFT (ECFT_ID, ECHH_ID, NEWH_FTAX) values (sys_guid(), :ECHH_ID, :NEWH_FTAX)";
                         foreach (string txfix in this.SpecificFixedTaxes)
@@ -2290,11 +2289,11 @@ namespace ExternalChannel.Data
 
                     // Other services follow the same rule as fixed taxes. The rows are cleared
                     // every time and re-inserted only while ReservationOtherServices is
-                    // UseSpecificTaxes.
+                    // Specifics.
                     string q15 = @"delete from  TWNH_ECRS WHERE ECHH_ID = :ECHH_ID";
 
                     Session.ExecuteCommand(q15, ParameterCollection.Set("ECHH_ID", this.HotelChannelRelationCode.Value.ToByteArray()));
-                    if (this.ReservationOtherServices == EHotelChannelTaxesType.UseSpecificTaxes && this.SpecificReservationOtherServices != null && this.SpecificReservationOtherServices.Any())
+                    if (this.ReservationOtherServices == EHotelChannelTaxesType.Specifics && this.SpecificReservationOtherServices != null && this.SpecificReservationOtherServices.Any())
                     {
                         string q16 = @"insert into TWNH_ECRS (ECFT_ID, ECHH_ID, NEWH_OSRV) values (sys_guid(), :ECHH_ID, :NEWH_OSRV)";
                         foreach (string onrServ in this.SpecificReservationOtherServices)

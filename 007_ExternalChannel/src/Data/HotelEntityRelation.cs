@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 
-using NewReservationCentral.DataTools;
-using NewReservationCentral.Data;
 using DataObjects;
-using ExternalChannel.Config;
 using CommonTraceLog;
 
 

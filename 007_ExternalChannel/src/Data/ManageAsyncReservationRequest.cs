@@ -5,7 +5,6 @@ using System.Text;
 using DataObjects;
 using System.Data;
 using ExternalChannelsCommon;
-using ExternalChannelsNGService.Application;
 
 namespace ExternalChannel.Data
 {
@@ -14,7 +13,7 @@ namespace ExternalChannel.Data
     /// while arrq_ding is null; a non-null arrq_ding marks it as taken by a worker, and arrq_done
     /// is set when processing ends.
     /// </summary>
-    public class ManageAsyncReservationRequest : DataObjects.DatabaseObject
+    public class ManageAsyncReservationRequest : DatabaseObject
     {
         public ManageAsyncReservationRequest() { }
 

@@ -3,10 +3,8 @@ using System.Data.SqlClient;
 
 using CommonTraceLog;
 
-using NewReservationCentral.DataTools;
 
 using DataObjects;
-using ExternalChannel.Config;
 
 
 namespace ExternalChannel.Data

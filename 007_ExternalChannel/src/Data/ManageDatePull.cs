@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
 
-using NewReservationCentral.DataTools;
-using NewReservationCentral.Data;
 using CommonTraceLog;
 
 using DataObjects;
-using ExternalChannel.Config;
-using ExternalChannel.Helpers;
 
 namespace ExternalChannel.Data
 {

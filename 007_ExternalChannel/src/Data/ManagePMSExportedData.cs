@@ -8,7 +8,6 @@ using WNHCommon.Utils;
 using DataObjects;
 using CommonTraceLog;
 using ExternalChannelsCommon;
-using CommonCulture.Helpers;
 
 namespace ExternalChannel.Data {
     /// <summary>
@@ -566,7 +565,7 @@ namespace ExternalChannel.Data {
                     // A data line is stored only when the hotel channel exports that element, or
                     // when a change to another element is set up to trigger an export of it. Lines
                     // for elements the channel ignores are dropped.
-                    if ((rqRel.PMSDataType == EExportElementType.Availability && (hotelChannel.ExportAvailability != EExportAvailabilityType.Hide || hotelChannel.ChangePricesExportAvailabilty || hotelChannel.ChangeRestrictionsExportAvailability)) ||
+                    if ((rqRel.PMSDataType == EExportElementType.Availability && (hotelChannel.ExportAvailability != EExportAvailabilityType.None || hotelChannel.ChangePricesExportAvailabilty || hotelChannel.ChangeRestrictionsExportAvailability)) ||
                         (rqRel.PMSDataType == EExportElementType.Prices && (hotelChannel.ExportPrices || hotelChannel.ChangeAvailabilityExportPrice || hotelChannel.ChangeRestrictionsExportPrices)) ||
                         (rqRel.IsGeneralorSpecificRestriction && ((!String.IsNullOrEmpty(hotelChannel.ExportRestrictions) || hotelChannel.ChangeAvailabilityExportRestrictions) || hotelChannel.ChangePricesExportRestrictions))) {
                         //insertamos datos pms up time donde hacer las peticiones
@@ -637,7 +636,7 @@ namespace ExternalChannel.Data {
                                         .Add("EXSY_FROM", requestExport.SynchronizeRequest.DateFrom)
                                         .Add("EXSY_TO", requestExport.SynchronizeRequest.DateTo)
                                         .Add("EXSY_STAT", (int)requestExport.SynchronizeRequest.SynchronizationState)
-                                        .Add("EXSY_DONE", (requestExport.SynchronizeRequest.SynchronizationState != EExportRequestStatus.None ? (Nullable<DateTime>)dateTimeNow : (Nullable<DateTime>)null)));
+                                        .Add("EXSY_DONE", (requestExport.SynchronizeRequest.SynchronizationState != EChannelsynchronizationState.Pending ? (Nullable<DateTime>)dateTimeNow : (Nullable<DateTime>)null)));
                                 }
                                 foreach (PMSExportRequest pmsRequestExport in requestExport.AtomicExportRequestList)
                                 {

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 
 using CommonTraceLog;
-using NewReservationCentral.DataTools;
 using DataObjects;
 using ExternalChannelsCommon;
 

@@ -1,8 +1,6 @@
 using System;
 using DataObjects;
 using ExternalChannelsCommon;
-using ExternalChannelsNGService.Application;
-using ExternalChannelsNGService.Domain.Entities;
 
 namespace ExternalChannel.Data
 {

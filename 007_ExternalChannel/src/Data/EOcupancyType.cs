@@ -1,0 +1,14 @@
+namespace ExternalChannel.Data
+{
+    /// <summary>
+    /// Which guest an occupancy price is for.
+    /// </summary>
+    public enum EOcupancyType
+    {
+        Adult,
+        Child,
+        ExtraAdult,
+        ExtraChild,
+        RoomOccupancy
+    }
+}

@@ -1,0 +1,13 @@
+namespace ExternalChannel.Data
+{
+    /// <summary>
+    /// A guest's gender.
+    /// </summary>
+    public enum eGender
+    {
+        None,
+        Male,
+        Female,
+        Undefined
+    }
+}
