@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using WebBusiness.Objects;
+using HotelChannel = ExternalChannel.Data.HotelChannel;
+using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;
 using WNHCommon;
 using WNHCommon.Objects;
 

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using CommonTraceLog;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

@@ -9,6 +9,7 @@ using ExternalChannel.Business;
 using ExternalChannel.Data;
 using System.Linq;
 using BookAssistMessages.BookAssistReservation;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

@@ -7,6 +7,7 @@ using OTA_EGDSMessages.OTA_2012A;
 using System.IO;
 using System.Xml.Serialization;
 using ExternalChannel.Data;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

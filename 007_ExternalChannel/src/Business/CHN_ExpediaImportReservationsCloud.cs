@@ -23,7 +23,6 @@ using WNHCommon;
 using EHotelDataService = WSCloudSupport.EHotelDataService;
 using WSCloudSupport;
 using WSCloudSupport.Models.OTAHotelResNotiff;
-using ExternalChannelsCommon.PreImportTemporalData;
 using Newtonsoft.Json;
 using ReservationData = OTA_EGDSMessages.RS.ReservationData;
 

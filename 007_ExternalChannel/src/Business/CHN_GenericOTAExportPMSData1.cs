@@ -1,5 +1,4 @@
 using ExternalChannel.Data;
-using ExternalChannel.Data.IHotelManagementSystems;
 using ExternalChannel.Helper;
 using ExternalChannelsCommon;
 using GenericOTAMessages2012A;

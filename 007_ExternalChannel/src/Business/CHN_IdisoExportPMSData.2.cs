@@ -9,7 +9,6 @@ using ExternalChannel.Mappers.Idiso;
 using ExternalChannel.Trace;
 using ExternalChannel.Utils;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.WebServices;
 using IdisoMessages.Idiso;
 using AlmeVo.Business.Communication;
 using AlmeVo.Contracts;

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

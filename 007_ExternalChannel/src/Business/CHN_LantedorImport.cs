@@ -8,6 +8,7 @@ namespace ExternalChannel.Business {
     using System.Xml.Serialization;
     using System.Collections.Generic;
     using ExternalChannel.Exceptions;
+    using ExternalChannelsCommon;
 
 
     public class CHN_LantedorImport : ChannelImportBase {

@@ -11,6 +11,7 @@ using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Business;
 using OmnibeesMessages.com.omnibees.pmscert;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

@@ -11,6 +11,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using CommonTraceLog;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

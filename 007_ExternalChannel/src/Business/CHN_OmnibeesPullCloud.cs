@@ -12,8 +12,6 @@ using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 using NewCentralApiClient.Models.PullData;
 using CommonWeb.Util;
 using ExternalChannel.Data;
-using ExternalChannel.Data.CHNDB;
-using ExternalChannel.Data.RNTDB;
 using VelvaZo.Common.CHNLib;
 using VelvaZo.CommonDB.Data.DataCHNBackOffice;
 using System.Net.Http;

@@ -13,6 +13,7 @@ using WSHTML5Support.Models;
 using CommonTraceLog;
 using CommonCulture;
 using GalreNex;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

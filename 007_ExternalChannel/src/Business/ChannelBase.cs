@@ -17,6 +17,7 @@ using GalreNex;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Linq;
+using ExternalChannelsCommon;
 #endregion
 
 namespace ExternalChannel.Business

@@ -9,6 +9,9 @@ using ExternalChannel.WorkerEngines;
 using ExternalChannel.CHNExceptions;
 using ExternalChannelsCommon;
 using WebBusiness.Objects;
+using HotelChannel = ExternalChannel.Data.HotelChannel;
+using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;
+using EClassifiersType = ExternalChannel.Data.EClassifiersType;
 
 namespace ExternalChannel.Business
 {

@@ -16,10 +16,7 @@ using CommonCulture;
 using WNHCommon;
 
 using ExternalChannel.Data;
-using ExternalChannel.DataAccess;
 using ExternalChannel.Business.Emails;
-using ExternalChannel.DataAccess.DAO;
-using ExternalChannel.DataAccess.Collections;
 
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.DralaTec;

@@ -12,7 +12,6 @@ using System.Net.Mail;
 using BRILENORCommon.NewCentralAppDataAPIClient;
 using ExternalChannel.Business;
 
-using ExternalChannel.Data.CentralData;
 
 namespace ExternalChannel.Business
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 
-using ExternalChannelsCommon.DomainObjectsSOAP;
 using ExternalChannel.Data;
 using System.Data;
 using System.Xml.Serialization;

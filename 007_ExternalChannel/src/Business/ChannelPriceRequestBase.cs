@@ -3,6 +3,7 @@ using OTA_EGDSMessages.OTA_2012A;
 using CommonTraceLog;
 using OTA_EGDSMessages.CUL;
 using ExternalChannel.BLCommon;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

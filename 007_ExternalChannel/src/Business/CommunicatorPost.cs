@@ -7,6 +7,7 @@ using CommonTraceLog;
 using System.IO;
 using ExternalChannel.Data;
 using System.Net.Security;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

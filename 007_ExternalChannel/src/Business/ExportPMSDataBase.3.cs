@@ -14,6 +14,7 @@ using CommonTraceLog;
 using System.Xml.Serialization;
 using System.IO;
 using System.Net.Http;
+using ExternalChannelsCommon;
 #endregion
 
 namespace ExternalChannel.Business

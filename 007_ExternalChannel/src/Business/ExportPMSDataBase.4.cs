@@ -16,6 +16,7 @@ using ExternalChannel.WSCloud;
 using ExternalChannel.DralaTec;
 using Established.GalreNex;
 using WSCloudSupport;
+using ExternalChannelsCommon;
 
 
 #endregion

@@ -4,7 +4,6 @@ using System.Linq;
 
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.Util;
 using GalreNex;
 
 namespace ExternalChannel.Business

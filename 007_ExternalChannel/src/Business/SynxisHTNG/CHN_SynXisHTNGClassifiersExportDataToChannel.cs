@@ -4,6 +4,8 @@ using CommonTraceLog = NHBusiness.VTime.UTC.CommonTraceLog;
 using ECode = ExternalChannelsCommon.ECode;
 using SynXisProfileMessages.CompanyProfile;
 using WebBusiness.Objects;
+using HotelChannel = ExternalChannel.Data.HotelChannel;
+using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using Newtonsoft.Json;

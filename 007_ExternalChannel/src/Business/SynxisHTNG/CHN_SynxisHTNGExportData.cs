@@ -14,6 +14,7 @@ namespace ExternalChannel.Business.SynxisHTNG
     using Data = ExternalChannel.Data;
     using NewCentral = ExternalChannel.DralaTec;
     using CommonTraceLog;
+    using ExternalChannelsCommon;
 
     public class CHN_SynxisHTNGExportData : ExportPMSDataGeneral
     {
