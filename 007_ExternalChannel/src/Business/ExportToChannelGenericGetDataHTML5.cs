@@ -2,7 +2,6 @@ using ExternalChannel.WSCloud;
 using ExternalChannel.WSHTML5;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.ExternalChannel.Models;
 
 namespace ExternalChannel.Business
 {

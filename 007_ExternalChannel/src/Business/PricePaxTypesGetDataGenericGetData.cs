@@ -3,7 +3,6 @@ using ExternalChannel.WSCloud;
 using ExternalChannel.WSHTML5;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.ExternalChannel.Models;
 using GalreNex;
 
 namespace ExternalChannel.Business

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ExternalChannel.Data;
+using Xunit;
+
+namespace ExternalChannel.Tests
+{
+    public class DataRulesTests
+    {
+        [Fact]
+        public void OccupancyPricesSortByGuestTypeThenCountThenPrice()
+        {
+            var prices = new List<OccupancyPrice>
+            {
+                new OccupancyPrice(1, EOcupancyType.Child, 50m, 45m, 5m),
+                new OccupancyPrice(2, EOcupancyType.Adult, 80m, 72m, 8m),
+                new OccupancyPrice(1, EOcupancyType.ExtraAdult, 30m, 27m, 3m),
+                new OccupancyPrice(1, EOcupancyType.Adult, 120m, 108m, 12m),
+                new OccupancyPrice(1, EOcupancyType.Adult, 100m, 90m, 10m),
+            };
+
+            prices.Sort();
+
+            Assert.Equal(new[] { "Adult1@100", "Adult1@120", "Adult2@80", "Child1@50", "ExtraAdult1@30" },
+                prices.Select(p => p.OcupancyType + "" + p.OcupancyCount + "@" + p.Price.ToString("0")).ToArray());
+        }
+
+        [Fact]
+        public void ReviewExpressRequestsSortByChannelThenInsertModifyDelete()
+        {
+            Guid channel = Guid.NewGuid();
+            var requests = new List<ReviewExpressRequest>
+            {
+                new ReviewExpressRequest { HotelChannelId = channel, Action = EReviewExpressAction.Delete, RequestId = "d" },
+                new ReviewExpressRequest { HotelChannelId = channel, Action = EReviewExpressAction.Insert, RequestId = "i" },
+                new ReviewExpressRequest { HotelChannelId = null, Action = EReviewExpressAction.Delete, RequestId = "none" },
+                new ReviewExpressRequest { HotelChannelId = channel, Action = EReviewExpressAction.Modify, RequestId = "m" },
+            };
+
+            requests.Sort();
+
+            Assert.Equal(new[] { "none", "i", "m", "d" }, requests.Select(r => r.RequestId).ToArray());
+            Assert.All(requests, r => Assert.Equal(EReviewExpressStatus.Pending, r.RequestStatus));
+        }
+
+        [Fact]
+        public void ClassifierDetailStatusesReadTheNumbersTheExportWrites()
+        {
+            // twnh_cexd.cexd_stat is written with EExportRequestStatus and summed by
+            // EExportDetailRequestStatus in CWNHExportedClassifiers.
+            Assert.Equal((int)EExportRequestStatus.NoValue, (int)EExportDetailRequestStatus.NoValue);
+            Assert.Equal((int)EExportRequestStatus.CancelOnInsert, (int)EExportDetailRequestStatus.CancelOnInsert);
+            Assert.Equal((int)EExportRequestStatus.CancelledByUser, (int)EExportDetailRequestStatus.CancelByUser);
+            Assert.Equal((int)EExportRequestStatus.PendingAll, (int)EExportDetailRequestStatus.NoValueAll);
+        }
+    }
+}
