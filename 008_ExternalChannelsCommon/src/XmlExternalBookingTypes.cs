@@ -85,6 +85,7 @@ namespace ExternalChannelsCommon
         TravelClickGMS = 26,
         Airbnb = 27,
         SynxisHTNG = 28,
+        Iberostar = 29,
     }
 
     public enum EClassifierLevel { Chain, Hotel }

@@ -21,8 +21,8 @@ namespace ExternalChannel.Data
 
             Dictionary<string, LogReservation> dde = null;
 
-            var listReseTypes = new List<EReseType>(){EReseType.NEW,
-                                                                                  EReseType.MODIFY};
+            var listReseTypes = new List<EReseType>(){EReseType.New,
+                                                                                  EReseType.Modified};
                                                                                   
             LogReservation obr = null;
 

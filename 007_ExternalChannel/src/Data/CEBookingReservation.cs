@@ -12,7 +12,7 @@ namespace ExternalChannel.Data
             //traer quer tarjeta de credito le asigno a la reserva cuando la crearon, si la llego
             //a crear, para informar esta tarjeta en la reserva en la que se estan
             //traspasando la comodidades
-            if (listRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.MODIFY)
+            if (listRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Modified)
             {
                 LogReservation existingReservation = GetFirstReservation(listRese[index.Key].WnhHotel.HotelChannelRelationCode.Value, listRese[index.Key].ChannelReseCode);
                 if (existingReservation != null)

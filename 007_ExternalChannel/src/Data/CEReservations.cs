@@ -598,7 +598,7 @@ namespace ExternalChannel.Data
                         + " AND rese_stat < :rese_stat";
 
                     decimal quantity = (decimal)Session.GetValue(sentence
-                        , ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add("rese_cids", channelReservationCode).Add("rese_type", (int)EReseType.Cancellation).Add("rese_stat", 2));
+                        , ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add("rese_cids", channelReservationCode).Add("rese_type", (int)EReseType.Cancelled).Add("rese_stat", 2));
 
                     exist = quantity > 0;
                 }
@@ -665,7 +665,7 @@ namespace ExternalChannel.Data
                 {
                     List<EReseType> logReservationsTypes = new List<EReseType>();
                     logReservationsTypes.Add(EReseType.New);
-                    logReservationsTypes.Add(EReseType.Modify);
+                    logReservationsTypes.Add(EReseType.Modified);
 
                     List<LogReservation> llr = GetReservations(crii.WnhHotel.HotelChannelRelationCode.Value, crii.ChannelReseCode, logReservationsTypes, ChannelReservationInformation.EReseState.Disable);
 
@@ -692,30 +692,30 @@ namespace ExternalChannel.Data
                     }
                     else
                     {
-                        if (crii.ChannelReseTypeInformedByChannel == EReseType.Modify
-                            || crii.ChannelReseTypeInformedByChannel == EReseType.Cancellation)
+                        if (crii.ChannelReseTypeInformedByChannel == EReseType.Modified
+                            || crii.ChannelReseTypeInformedByChannel == EReseType.Cancelled)
                         {
                             logReservationsTypes.Clear();
                             logReservationsTypes.Add(EReseType.New);
-                            logReservationsTypes.Add(EReseType.Modify);
+                            logReservationsTypes.Add(EReseType.Modified);
                             llr = GetReservations(crii.WnhHotel.HotelChannelRelationCode.Value, crii.ChannelReseCode, logReservationsTypes, ChannelReservationInformation.EReseState.Disable);
                             if (llr.Count == 0)
                             {
-                                if (crii.ChannelReseTypeInformedByChannel == EReseType.Cancellation
+                                if (crii.ChannelReseTypeInformedByChannel == EReseType.Cancelled
                                     && ExistCancelation(crii.WnhHotel.HotelChannelRelationCode.Value, crii.ChannelReseCode))
                                 {
 
                                     InsertError(ref listRese, index, ChannelReservationInformation.EError.ReservationCanceled);
                                     CommonTraceLog.GeneralLog.TraceVerbose("Can't cancel! Reservation is canceled.");
                                 }
-                                else if (crii.ChannelReseTypeInformedByChannel == EReseType.Modify
+                                else if (crii.ChannelReseTypeInformedByChannel == EReseType.Modified
                                     && ExistInsertOnPMS(crii.WnhHotel.HotelChannelRelationCode.Value, crii.ChannelReseCode))
                                 {
                                     ParticularOldReservation(ref listRese, index, llr);
                                 }
                                 else
                                 {
-                                    if (crii.ChannelReseTypeInformedByChannel == EReseType.Modify && actionWhenModifyWithoutInsert == EActionWhenModifyWithoutInsert.InsertLikeNewReservation)
+                                    if (crii.ChannelReseTypeInformedByChannel == EReseType.Modified && actionWhenModifyWithoutInsert == EActionWhenModifyWithoutInsert.InsertAsNew)
                                     {
                                         CommonTraceLog.GeneralLog.TraceVerbose("Didn't find any reference to reservation in TWNH_ERES. va a insertarla como nueva");
                                         InsertAsNew(ref listRese, index);

@@ -257,8 +257,7 @@ namespace ExternalChannel.Data
                         
                         // A request stored without a PMS request id is given a new random hex id,
                         // so it differs on every read.
-                        result = new ClassifierExportRequest(classifierRequestPk, hotelId, hotelType, epmsCall, cexpDone, cexpDing, status, data.GetValue(6) == DBNull.Value ? GuidExt.ToHex(Guid.NewGuid()) : data.GetString(6),
-                            data.GetValue(7) == DBNull.Value ? 0 : (int)(decimal)data.GetValue(7), data.GetString(8));
+                        result = new ClassifierExportRequest(classifierRequestPk, hotelId, hotelType, epmsCall, cexpDone, cexpDing, status, data.GetValue(6) == DBNull.Value ? GuidExt.ToHex(Guid.NewGuid()) : data.GetString(6));
                         foreach (IDataRecord detail in Session.BrowseData(querySqlDetails, ParameterCollection.Set("cexp_id", result.ClassifierExportRequestCode.ToByteArray())))
                         {
                             classifierLine = new ClassifierExportDetail(new Guid((byte[])detail.GetValue(0)),
@@ -616,7 +615,7 @@ namespace ExternalChannel.Data
                                                                     Add("NEWH_LMOD", DateTime.Now.Date).
                                                                     Add("NEWH_DATA", classifier.Value).
                                                                     Add("ECHN_ECCD", null).
-                                                                    Add("EXEN_STAT", (int)EExportClassifiersState.New));
+                                                                    Add("EXEN_STAT", (int)EExportClassifiersState.Pending));
                     }
                     Session.Commit();
                 }
@@ -646,7 +645,7 @@ namespace ExternalChannel.Data
                     {
                         Session.ExecuteCommand(sqlCommand, ParameterCollection.Set("NEWH_LMOD", DateTime.Now.Date).
                                                                         Add("NEWH_DATA", classifier.Value).
-                                                                        Add("EXEN_STAT", (int)EExportClassifiersState.New).
+                                                                        Add("EXEN_STAT", (int)EExportClassifiersState.Pending).
                                                                         Add("NEWH_CODE", classifier.Key));
                     }
                     Session.Commit();

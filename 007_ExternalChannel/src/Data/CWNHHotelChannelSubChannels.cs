@@ -178,7 +178,7 @@ namespace ExternalChannel.Data
                         htlRevTax = (EHotelChannelTaxesType)(int)record.GetDecimal(24);
                         htlRevOthServ = (EHotelChannelTaxesType)(int)record.GetDecimal(25);
 
-                        hotelChannelSubChannel = new HotelChannelSubChannel(hotelChannelSubChannelCode, hotelChannelRelationCodeData, originCodeData, subChannelCode, code, name, taxes, fixedTaxes, invoiceInstruction, reservationDefaultAttentionCode, reservationDefaultAttentionName, emailIntegrationType, ospa, frpt, fphwos, fpoffswos, checkp, checkphb, checkphboffs, ncpa, ncpahwos, ncpaoffswos, htlRevTax.HasValue ? htlRevTax.Value : EHotelChannelTaxesType.Default, htlRevOthServ.HasValue ? htlRevOthServ.Value : EHotelChannelTaxesType.Default);
+                        hotelChannelSubChannel = new HotelChannelSubChannel(hotelChannelSubChannelCode, hotelChannelRelationCodeData, originCodeData, subChannelCode, code, name, taxes, fixedTaxes, invoiceInstruction, reservationDefaultAttentionCode, reservationDefaultAttentionName, emailIntegrationType, ospa, frpt, fphwos, fpoffswos, checkp, checkphb, checkphboffs, ncpa, ncpahwos, ncpaoffswos, htlRevTax.HasValue ? htlRevTax.Value : EHotelChannelTaxesType.ChannelSubchannelDefinition, htlRevOthServ.HasValue ? htlRevOthServ.Value : EHotelChannelTaxesType.ChannelSubchannelDefinition);
 
 
                         // Supplements are loaded only for the chosen row, using its own id.

@@ -121,7 +121,7 @@ namespace ExternalChannel.Data
             List<RoomTypeRatePlan> roomTypeMappings = new List<RoomTypeRatePlan>();
 
 
-            using (this.Session.DoOpen())
+            using (Session.DoOpen())
             {
                 try
                 {
@@ -141,7 +141,7 @@ namespace ExternalChannel.Data
                     else
                         select += " AND echs_id is null ";
 
-                    foreach (IDataRecord reader in this.Session.BrowseData(select, prm))
+                    foreach (IDataRecord reader in Session.BrowseData(select, prm))
                     {
                         roomTypeMapping = GetRoomTypeRatePlanFromRec(reader);
                         // Weights rank room type over rate plan over meal plan: a room-type match
@@ -213,7 +213,7 @@ namespace ExternalChannel.Data
         {
             RoomTypeRatePlan roomTypeMapping = null;
 
-            using (this.Session.DoOpen())
+            using (Session.DoOpen())
             {
                 try
                 {
@@ -253,7 +253,7 @@ namespace ExternalChannel.Data
                     // depends on the database.
                     select += " and rownum = 1 ";
 
-                foreach (IDataRecord reader in this.Session.BrowseData(select, prm))
+                foreach (IDataRecord reader in Session.BrowseData(select, prm))
                 {
                     roomTypeMapping = GetRoomTypeRatePlanFromRec(reader);
                 }
@@ -331,7 +331,7 @@ namespace ExternalChannel.Data
 
             List<RoomTypeRatePlan> roomTypeMappings = new List<RoomTypeRatePlan>();
 
-            using (this.Session.DoOpen())
+            using (Session.DoOpen())
             {
                 try
                 {
@@ -341,7 +341,7 @@ namespace ExternalChannel.Data
                     ParameterCollection prm = ParameterCollection.Set("echh_id", hotelChannelId.ToByteArray());
 
 
-                    foreach (IDataRecord reader in this.Session.BrowseData(select, prm))
+                    foreach (IDataRecord reader in Session.BrowseData(select, prm))
                     {
 
                         roomTypeMappings.Add(GetRoomTypeRatePlanFromRec(reader));

@@ -39,13 +39,13 @@ namespace ExternalChannel.Data
 		{
             SpecialRequestPMSMapping specialRequest = null;
 
-			using (this.Session.DoOpen())
+			using (Session.DoOpen())
 			{
 				try
 				{
                     string selectRatePlan = "select ecsr_id, echh_id, newh_ecsr, newh_srna, echn_ecsr from twnh_ecsr where echh_id = :echh_id and echn_ecsr = :echn_ecsr";
 
-					foreach (IDataRecord reader in this.Session.BrowseData(selectRatePlan, 
+					foreach (IDataRecord reader in Session.BrowseData(selectRatePlan, 
                                         ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add(
                                         "echn_ecsr", channelSpecialRequest)))
 					{

@@ -93,7 +93,7 @@ namespace ExternalChannel.Data
         /// <summary>
         /// Public field as well as the property; writing either changes the same value.
         /// </summary>
-        public EBookingGuestEmailIntegrationType _emailIntegrationType = EBookingGuestEmailIntegrationType.CloseIntegration;
+        public EBookingGuestEmailIntegrationType _emailIntegrationType = EBookingGuestEmailIntegrationType.None;
 
         public EBookingGuestEmailIntegrationType EmailIntegrationType
         {
@@ -105,14 +105,14 @@ namespace ExternalChannel.Data
         /// Initial value is overwritten by the constructor argument, since the constructor is the
         /// only one.
         /// </summary>
-        EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.KeepFromHotel;
+        EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.ChannelSubchannelDefinition;
         public EHotelChannelTaxesType Taxes
         {
             get { return _taxes; }
             set { _taxes = value; }
         }
 
-        EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.Default;
+        EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.ChannelSubchannelDefinition;
         public EHotelChannelTaxesType FixedTaxes
         {
             get { return _fixedtaxes; }
@@ -126,7 +126,7 @@ namespace ExternalChannel.Data
             set { _specificFixedTaxes = value; }
         }
 
-        EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.Default;
+        EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.ChannelSubchannelDefinition;
         public EHotelChannelTaxesType ReservationOtherServices
         {
             get { return _reservationOtherServicesInformation; }
@@ -140,7 +140,7 @@ namespace ExternalChannel.Data
             set { _specificReservationOtherServices = value; }
         }
 
-        EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.Default;
+        EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.ChannelSubchannelDefinition;
         public EHotelChannelTaxesType ReservationTuristicTaxes
         {
             get { return _reservationTuristicTaxes; }

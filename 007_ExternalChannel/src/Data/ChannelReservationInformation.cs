@@ -347,7 +347,7 @@ namespace ExternalChannel.Data
         private List<ServiceInformation> __additionalsIncluded = new List<ServiceInformation>();
         public EInvoiceInstruction _invoiceInstruction = EInvoiceInstruction.None;
 
-        private IntegratePricesType _integratePrices = IntegratePricesType.None;
+        private IntegratePricesType _integratePrices = IntegratePricesType.UseChannelPrices;
         [XmlIgnore]
         private int _numChilds = 0;
         [XmlIgnore]

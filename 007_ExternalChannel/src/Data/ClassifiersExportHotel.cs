@@ -57,28 +57,28 @@ namespace ExternalChannel.Data
             // Used for any channel type not matched below, with the Cloud or HTML5 variant chosen
             // by hotel type.
             ClassifiersExportByTypeBase objToCls = new ClassifiersExportByTypeBase();
-            if (hotelType == EHotelType.Cloud) objToCls = new ClassifiersExportByTypeBaseCloud();
-            else if (hotelType == EHotelType.HTML5) objToCls = new ClassifiersExportByTypeBaseHTML5();
+            if (hotelType == EHotelType.AlmeVoCloudPMS) objToCls = new ClassifiersExportByTypeBaseCloud();
+            else if (hotelType == EHotelType.AlmeVoHTML5) objToCls = new ClassifiersExportByTypeBaseHTML5();
 
             // Each channel branch replaces the base filter chosen above, so the channel type takes
             // precedence and the hotel type only picks the variant inside it.
-            if (channelType == EChannelType.IberostarSOAP || channelType == EChannelType.OTA_EGDS)
+            if (channelType == EChannelType.EGDSInatel || channelType == EChannelType.EGDS)
             {
                 objToCls = new ClassifiersExportByTypeEGDS();
-                if (hotelType == EHotelType.Cloud) objToCls = new ClassifiersExportByTypeEGDSCloud();
-                else if (hotelType == EHotelType.HTML5) objToCls = new ClassifiersExportByTypeEGDSHTML5();
+                if (hotelType == EHotelType.AlmeVoCloudPMS) objToCls = new ClassifiersExportByTypeEGDSCloud();
+                else if (hotelType == EHotelType.AlmeVoHTML5) objToCls = new ClassifiersExportByTypeEGDSHTML5();
             }
-            else if (channelType == EChannelType.IberostarAPISOAP)
+            else if (channelType == EChannelType.Iberostar)
             {
                 objToCls = new ClassifiersExportByTypeIberostar();
-                if (hotelType == EHotelType.Cloud) objToCls = new ClassifiersExportByTypeIberostarCloud();
-                else if (hotelType == EHotelType.HTML5) objToCls = new ClassifiersExportByTypeIberostarHTML5();
+                if (hotelType == EHotelType.AlmeVoCloudPMS) objToCls = new ClassifiersExportByTypeIberostarCloud();
+                else if (hotelType == EHotelType.AlmeVoHTML5) objToCls = new ClassifiersExportByTypeIberostarHTML5();
             }
-            else if (channelType == EChannelType.SynXis_HTNG)
+            else if (channelType == EChannelType.SynxisHTNG)
             {
                 objToCls = new ClassifiersExportByTypeSynxisHTNG();
-                if (hotelType == EHotelType.Cloud) objToCls = new ClassifiersExportByTypeSynxisHTNGCloud();
-                else if (hotelType == EHotelType.HTML5) objToCls = new ClassifiersExportByTypeSynxisHTNGHTML5();
+                if (hotelType == EHotelType.AlmeVoCloudPMS) objToCls = new ClassifiersExportByTypeSynxisHTNGCloud();
+                else if (hotelType == EHotelType.AlmeVoHTML5) objToCls = new ClassifiersExportByTypeSynxisHTNGHTML5();
             }
             return objToCls.GetClassifiersList(classifiers);
         }

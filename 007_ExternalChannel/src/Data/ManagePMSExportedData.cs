@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Net.Mail;
 using System.Net.Security;
-using WNHCommon.Utils;
 using DataObjects;
 using CommonTraceLog;
 using ExternalChannelsCommon;

@@ -15,14 +15,14 @@ namespace ExternalChannel.Data
 		/// Plain taxes default to the management system alone. Every other category defaults to the
 		/// channel and the management system together.
 		/// </summary>
-		private EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.Hnew;
+		private EHotelChannelTaxesType _taxes = EHotelChannelTaxesType.TaxesNotIncluded;
 		public EHotelChannelTaxesType Taxes
 		{
 			get { return _taxes; }
 			set { _taxes = value; }
 		}
 
-		private EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.ChannelAndHnew;
+		private EHotelChannelTaxesType _fixedtaxes = EHotelChannelTaxesType.TaxesIncluded;
 		public EHotelChannelTaxesType FixedTaxes
 		{
 			get { return _fixedtaxes; }
@@ -39,7 +39,7 @@ namespace ExternalChannel.Data
             set { _specificFixedTaxes = value; }
         }
 
-        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.ChannelAndHnew;
+        private EHotelChannelTaxesType _reservationOtherServicesInformation = EHotelChannelTaxesType.TaxesIncluded;
         public EHotelChannelTaxesType ReservationOtherServices
 		{
 			get { return _reservationOtherServicesInformation; }
@@ -53,14 +53,14 @@ namespace ExternalChannel.Data
             set { _specificReservationOtherServices = value; }
         }
 
-		private EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.ChannelAndHnew;
+		private EHotelChannelTaxesType _reservationTuristicTaxes = EHotelChannelTaxesType.TaxesIncluded;
 		public EHotelChannelTaxesType ReservationTuristicTaxes
 		{
 			get { return _reservationTuristicTaxes; }
 			set { _reservationTuristicTaxes = value; }
 		}
 
-		private EHotelChannelTaxesType _reservationSupplement = EHotelChannelTaxesType.ChannelAndHnew;
+		private EHotelChannelTaxesType _reservationSupplement = EHotelChannelTaxesType.TaxesIncluded;
 		public EHotelChannelTaxesType ReservationSupplement {
 			get { return _reservationSupplement; }
 			set { _reservationSupplement = value; }
