@@ -38,6 +38,11 @@ namespace System.Data.OracleClient
             return Add(new OracleParameter(name, oracleType, size));
         }
 
+        public OracleParameter AddWithValue(string parameterName, object value)
+        {
+            return Add(new OracleParameter(parameterName, value));
+        }
+
         internal static string Bare(string name)
         {
             return name != null && name.StartsWith(":") ? name.Substring(1) : name;
