@@ -1,6 +1,5 @@
 using ExternalChannelsCommon;
 using NewCentralApiClient;
-using NHibernate;
 
 namespace ExternalChannel.Business
 {

@@ -1,5 +1,4 @@
 using ExternalChannelsCommon;
-using NHibernate;
 
 namespace ExternalChannel.Business
 {

@@ -1,7 +1,5 @@
 using ExternalChannelsCommon;
 using NewCentralApiClient;
-using NHibernate;
-using WebBusinessCloudCommon;
 
 namespace ExternalChannel.Business
 {

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ExternalChannel.Data;
-using Profile = CommonLogLib.Profile;
-using AvailPro;
-using WebBusinessLibrary;
-using CommonLib.Module;
 
 
 namespace ExternalChannel.Business

@@ -19,8 +19,6 @@ using ExternalChannel.DralaTec;
 
 using GalreNex;
 
-using WNHCommon.Data;
-using WNHCommon.WS.Services;
 using CommonCulture;
 
 #endregion

@@ -5,7 +5,6 @@ using ExternalChannelsCommon;
 using System;
 using System.Collections.Generic;
 using System.Web;
-using ExternalChannel.Resources;
 using ECloudLanguage = ExternalChannel.Cloud.CHNServices.Language;
 
 namespace ExternalChannel.Business

@@ -11,17 +11,14 @@ using System.Web.Services.Protocols;
 
 using System.Data;
 using CommonTraceLog;
-using CommonLogWriter;
 using Newtonsoft.Json;
 
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
 
-using PWE=Parity.WNH.EWS;
 using DO = DataObjects;
 
-using HotelInterface;
 
 using OTA_EGDSMessages.OTA_2012A;
 

@@ -19,7 +19,6 @@ using System.Web.Services.Protocols;
 using System.Xml;
 using System.Xml.Serialization;
 using WebBusiness;
-using WNHCommon;
 using EHotelDataService = WSCloudSupport.EHotelDataService;
 using WSCloudSupport;
 using WSCloudSupport.Models.OTAHotelResNotiff;

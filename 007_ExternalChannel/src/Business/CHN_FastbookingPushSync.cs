@@ -5,19 +5,11 @@ namespace ExternalChannel.Business
    using System.Collections.Generic;
    using System.Linq;
    using System.Xml.Serialization;
-   using MB;
-   using WBUtils;
    using ExternalChannelsCommon;
    using DataObjects;
    using WebBusiness;
-   using WebBussinesExceptions;
-   using WebBusinessListConf;
-   using WebHk;
-   using WebHkAdv;
-   using WebHkExceptions;
    using WSCloudSupport;
    using WSHTML5Support;
-   using WebRevenueManagement;
 
    /// <summary>
    /// 

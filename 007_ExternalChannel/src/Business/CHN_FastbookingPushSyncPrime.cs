@@ -3,17 +3,9 @@ namespace ExternalChannel.Business
    using ExternalChannel.Data;
    using System;
    using System.Xml.Serialization;
-   using MB;
-   using WBUtils;
    using ExternalChannelsCommon;
    using DataObjects;
    using WebBusiness;
-   using WebBussinesExceptions;
-   using WebBusinessListConf;
-   using WebHk;
-   using WebHkAdv;
-   using WebHkExceptions;
-   using WebRevenueManagement;
    using WSCloudSupport;
 
    /// <summary>

@@ -3,7 +3,6 @@ using WebBusiness;
 using DataObjects.Resources;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
-using ExternalChannel.Resources;
 using ExternalChannel.WSCloud;
 
 namespace ExternalChannel.Business

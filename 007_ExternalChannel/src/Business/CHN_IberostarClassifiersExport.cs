@@ -7,10 +7,8 @@ using System.Xml.Serialization;
 using System.Net;
 using System.Collections.Generic;
 using ExternalChannelsCommon;
-using ExternalChannel.Resources;
 using ExternalChannel.Data;
 using IberostarMessages;
-using WHCCommon.Resources;
 using System.Linq;
 
 namespace ExternalChannel.Business

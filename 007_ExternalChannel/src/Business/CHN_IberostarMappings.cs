@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.IO;
 using ExternalChannelsCommon;
 using WSCloudSupport;
-using WNHCommon;
 using CommonTraceLog;
 using CHNExceptions = ExternalChannel.CHNExceptions;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System;
 using ExternalChannel.Data;
 using WSCloudSupport;
-using BRILENORCommon;
 
 namespace ExternalChannel.Business
 {

@@ -1,7 +1,6 @@
 using System;
 using ExternalChannel.Data;
 using WSHTML5Support;
-using BRILENORCommon;
 
 namespace ExternalChannel.Business
 {

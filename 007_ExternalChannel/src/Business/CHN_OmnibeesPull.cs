@@ -1,5 +1,4 @@
 using ExternalChannel.CommonMessages;
-using VelvaZo.Common.CHNLib;
 using NewCentralApiClient;
 using NewCentralApiClient.Exceptions;
 using NewCentralApiClient.Models.BookingListRequestDto;
@@ -8,17 +7,13 @@ using NewCentralApiClient.Models.CancelRequestDto;
 using NewCentralApiClient.Models.CancelResponseDto;
 using NewCentralApiClient.Models.PullData;
 using System;
-using CommonWeb.Util;
 using ExternalChannel.Data;
-using VelvaZo.Common.Util;
-using ExternalMessages;
 using Newtonsoft.Json;
 using System.Net.Http;
 using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
 using ExternalChannel.Business.CHNLib;
 using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
-using VelvaZo.CommonDB.Data.DataDashboard;
 
 namespace ExternalChannel.Business
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Logs;
 using ExternalChannel.Data;
 using NewCentralApiClient.Models;
-using MultiIdioma;
-using Metadatos;
 using TraceLog;
 
 

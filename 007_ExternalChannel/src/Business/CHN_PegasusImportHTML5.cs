@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Logs;
 using ExternalChannel.Data;
-using Metadatos;
 using TraceLog;
 using NewCentralApiClient.Models;
-using MultiIdioma;
 
 
 namespace ExternalChannel.Business

@@ -4,8 +4,6 @@ namespace ExternalChannel.Business
 	using ExternalChannel.Data;
 	using ExternalChannelsCommon;
 	using GalreNex;
-	using GalreNex.Data;
-	using GalreNex.Util;
 	using SynXisMessages;
 	using System;
 	using System.Collections.Generic;

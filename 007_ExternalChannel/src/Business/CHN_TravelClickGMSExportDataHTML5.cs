@@ -1,6 +1,5 @@
 using System;
 using ExternalChannel.Data;
-using CommonCulture.ValueTypes;
 using ExternalChannelsCommon;
 using ExternalChannel;
 

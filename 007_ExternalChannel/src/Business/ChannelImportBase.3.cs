@@ -5,7 +5,6 @@ using System.Linq;
 using ExternalChannel.Data;
 using WebBusiness;
 using DataObjects;
-using CommonStaticData;
 using CommonCulture;
 using CommonTraceLog;
 using System.Xml.Serialization;

@@ -13,7 +13,6 @@ using ExternalChannelsCommon;
 using GalreNex;
 using CommonTraceLog;
 using CommonCulture;
-using WNHCommon;
 
 using ExternalChannel.Data;
 using ExternalChannel.DataAccess;

@@ -7,9 +7,7 @@ using System.Data;
 using ExternalChannel.Comunications;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
-using NewInventboxClient;
 using System.Net.Mail;
-using BRILENORCommon.NewCentralAppDataAPIClient;
 using ExternalChannel.Business;
 
 using ExternalChannel.Data.CentralData;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WebBusiness;
-using WebBusiness.Entities;
 
 namespace ExternalChannel.Business
 {

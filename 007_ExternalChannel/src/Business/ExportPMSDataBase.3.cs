@@ -9,7 +9,6 @@ using ExternalChannel.WSCloud;
 using ExternalChannel.CHNExceptions;
 using GalreNex;
 using System.Web;
-using MenssageChannel;
 using CommonTraceLog;
 using System.Xml.Serialization;
 using System.IO;

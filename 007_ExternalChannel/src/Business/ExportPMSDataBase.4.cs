@@ -14,7 +14,6 @@ using ExternalChannel.Data;
 using ExternalChannel.WSAirBnB;
 using ExternalChannel.WSCloud;
 using ExternalChannel.DralaTec;
-using Established.GalreNex;
 using WSCloudSupport;
 
 

@@ -1,6 +1,4 @@
-using Infrastructure.ActivityMonitor.Data;
 using ExternalChannel.Data;
-using HTNGSupport.Business;
 
 namespace ExternalChannel.Business
 {

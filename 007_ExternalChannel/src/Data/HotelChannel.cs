@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using ExternalChannelsCommon;
-using WNHCommon;
 using DataObjects;
 using GalreNex;
 

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Net.Mail;
 using System.Net.Security;
-using WNHCommon.Utils;
 using DataObjects;
 using CommonTraceLog;
 using ExternalChannelsCommon;
-using CommonCulture.Helpers;
 
 namespace ExternalChannel.Data {
     /// <summary>

@@ -1,6 +1,5 @@
 using ChannelComunicationBase = ExternalChannel.Business.ChannelComunicationBase;
 using ChannelClassifiersExportDataToChannelBase = ExternalChannel.Business.ChannelClassifiersExportDataToChannelBase;
-using CommonTraceLog = NHBusiness.VTime.UTC.CommonTraceLog;
 using ECode = ExternalChannelsCommon.ECode;
 using SynXisProfileMessages.CompanyProfile;
 using WebBusiness.Objects;
@@ -13,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using NHBusiness.VTime.UTC;
 using GalreNex;
 using SynXisProfileMessages;
 using System.IO;
