@@ -119,7 +119,7 @@ namespace ExternalChannel
             EmailConfiguration.UrlBase = urlMailBase;
 
             //Config. email de banco de Hoteles para envío de Copias
-            GeneralConfiguration.HotelEmailCopy = hotelEmailCopy;
+            WNHCommon.GeneralConfiguration.HotelEmailCopy = hotelEmailCopy;
             GeneralConfiguration.ExpediaEmailCopy = expediaEmailCopy;
             GeneralConfiguration.BookingEmailCopy = bookingEmailCopy;
             GeneralConfiguration.SynXisEmailCopy = synXisEmailCopy;

@@ -10,7 +10,6 @@ using ExternalChannel.Trace;
 using ExternalChannel.Utils;
 using ExternalChannelsCommon;
 using IdisoMessages.Idiso;
-using AlmeVo.Business.Communication;
 using AlmeVo.Contracts;
 using AlmeVo.DataAnnotations;
 using GalreNex;
