@@ -14,5 +14,11 @@ namespace ExpediaMessages2015.BC
         Modify,
 
         Cancel,
+
+        HotelReservation,
+
+        HotelCancellation,
+
+        HotelBookingShare,
     }
 }

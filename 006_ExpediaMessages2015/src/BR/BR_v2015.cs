@@ -44,5 +44,11 @@ namespace ExpediaMessages2015.BR
         Modify,
 
         Cancel,
+
+        HotelReservation,
+
+        HotelCancellation,
+
+        HotelBookingShare,
     }
 }

@@ -128,6 +128,10 @@ namespace ExpediaMessages2015.PAR
         Derived,
 
         Linked,
+
+        Direct,
+
+        LAR,
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.expediaconnect.com/EQC/PAR/2013/07")]

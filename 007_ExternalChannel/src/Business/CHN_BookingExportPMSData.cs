@@ -24,10 +24,6 @@ using FastbookingMessages;
 using OmnibeesMessages;
 using SynXisMessages;
 using ExpediaMessages2015;
-using ExpediaMessages2015.Hotel;
-using ExpediaMessages2015.ProductData;
-using ExpediaMessages2015.OtherCommons;
-using ExpediaMessages2015.Authentication;
 using SynXisProfileMessages;
 
 namespace ExternalChannel.Business

@@ -1,0 +1,29 @@
+using System.Xml.Serialization;
+
+namespace ExpediaMessages2015.BC
+{
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.expediaconnect.com/EQC/BC/2007/09")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class BookingConfirmRQHotel
+    {
+
+        private string idField;
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string id
+        {
+            get
+            {
+                return this.idField;
+            }
+            set
+            {
+                this.idField = value;
+            }
+        }
+    }
+}

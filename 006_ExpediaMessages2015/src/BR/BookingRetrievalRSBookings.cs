@@ -1,0 +1,29 @@
+using System.Xml.Serialization;
+
+namespace ExpediaMessages2015.BR
+{
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.expediaconnect.com/EQC/BR/2014/01")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class BookingRetrievalRSBookings
+    {
+
+        private BookingRetrievalRSBookingsBooking[] bookingField;
+
+        [System.Xml.Serialization.XmlElementAttribute("Booking")]
+        public BookingRetrievalRSBookingsBooking[] Booking
+        {
+            get
+            {
+                return this.bookingField;
+            }
+            set
+            {
+                this.bookingField = value;
+            }
+        }
+    }
+}
