@@ -1,6 +1,6 @@
 namespace ExternalChannelsCommon
 {
-    public enum CheckPriceActionType { RecuseReservation, FixManualPrice }
+    public enum CheckPriceActionType { RefuseReservation, FixManualPrice }
 
     /// <summary>
     /// Members take character codes: Master is '1' (49), and Extra1 to Extra5 follow as '2' to '6'.
@@ -43,7 +43,7 @@ namespace ExternalChannelsCommon
 
     public enum EBookingTravelAgencyIntegrationType { None, AsComments, AsTravelAgency }
 
-    public enum EBookingVoucherType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ItineraryCode }
+    public enum EBookingVoucherType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ItineraryCode, Unknown }
 
     public enum ECategoryFilterType { Any, Company, Agency }
 
@@ -121,7 +121,7 @@ namespace ExternalChannelsCommon
 
     public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate}
 
-    public enum EPMSInvalidCheckPriceAction { Refuse, ManualPrice }
+    public enum EPMSInvalidCheckPriceAction { RefuseReservation, FixManualPrice }
 
     public enum EPMSPaxType { Adult, Child, Baby }
 

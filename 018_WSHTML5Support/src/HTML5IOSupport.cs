@@ -161,7 +161,7 @@ namespace WSHTML5Support
                 case EBookingVoucherType.None: return BookingVoucherType.None;
                 case EBookingVoucherType.OriginalCode: return BookingVoucherType.OriginalCode;
                 case EBookingVoucherType.PromoCode: return BookingVoucherType.PromoCode;
-                case EBookingVoucherType.Both: return BookingVoucherType.Both;
+                case EBookingVoucherType.OriginalCodeAndPromotion: return BookingVoucherType.Both;
                 default: return null;
             }
         }
@@ -255,7 +255,7 @@ namespace WSHTML5Support
                     case BookingVoucherType.None: bookingVoucherType = EBookingVoucherType.None; break;
                     case BookingVoucherType.OriginalCode: bookingVoucherType = EBookingVoucherType.OriginalCode; break;
                     case BookingVoucherType.PromoCode: bookingVoucherType = EBookingVoucherType.PromoCode; break;
-                    case BookingVoucherType.Both: bookingVoucherType = EBookingVoucherType.Both; break;
+                    case BookingVoucherType.Both: bookingVoucherType = EBookingVoucherType.OriginalCodeAndPromotion; break;
                     // An enum value outside the four listed maps to Unknown, but a null input
                     // stays None, so Unknown is returned only for a non-null unmapped value.
                     default: bookingVoucherType = EBookingVoucherType.Unknown; break;

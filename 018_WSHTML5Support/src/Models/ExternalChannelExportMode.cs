@@ -1,0 +1,4 @@
+namespace WSHTML5Support.Models
+{
+    public enum ExternalChannelExportMode { None, Availability, Inventory }
+}
