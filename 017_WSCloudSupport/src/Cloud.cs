@@ -9,6 +9,7 @@ using ExternalChannelsCommon;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
+using CheckPriceActionType = WSCloudSupport.WSAlmeVoCloud.CheckPriceActionType;
 
 namespace WSCloudSupport
 {
@@ -47,7 +48,7 @@ namespace WSCloudSupport
         }
 
         /// <summary>
-        /// A missing value gives None, while an unknown value gives OtherValue, so the two cases
+        /// A missing value gives None, while an unknown value gives Unknown, so the two cases
         /// stay apart.
         /// </summary>
         public static EBookingVoucherType GetBookingVoucherType(BookingVoucherType? cloudBookingVoucherType)
@@ -70,7 +71,7 @@ namespace WSCloudSupport
                         result = EBookingVoucherType.OriginalCodeAndPromotion;
                         break;
                     default:
-                        result = EBookingVoucherType.OtherValue;
+                        result = EBookingVoucherType.Unknown;
                         break;
                 }
 
@@ -78,8 +79,7 @@ namespace WSCloudSupport
         }
 
         /// <summary>
-        /// Any mode other than Availability or Inventory is exported as
-        /// AvailabilityLocalReservations.
+        /// Any mode other than Availability or Inventory is exported as None.
         /// </summary>
         public static EExportAvailabilityType GetAvailabilityType(ExternalChannelExportMode exportAvailabilityType)
         {
@@ -87,29 +87,29 @@ namespace WSCloudSupport
             {
                 case ExternalChannelExportMode.Availability: return EExportAvailabilityType.Availability;
                 case ExternalChannelExportMode.Inventory: return EExportAvailabilityType.Inventory;
-                default: return EExportAvailabilityType.AvailabilityLocalReservations;
+                default: return EExportAvailabilityType.None;
             }
         }
 
         /// <summary>
-        /// Codes 3 to 7 are mapped. Every other code, including 0 to 2, falls back to FrontDesk.
+        /// Codes 3 to 7 are mapped. Every other code, including 0 to 2, falls back to UseOriginal.
         /// </summary>
         public static EUseReservationOrigin GetUseReservationOrigin(long use)
         {
             switch (use)
             {
                 case 3:
-                    return EUseReservationOrigin.Referal;
+                    return EUseReservationOrigin.UseDefault;
                 case 4:
-                    return EUseReservationOrigin.Sales;
+                    return EUseReservationOrigin.DefaultIfNotExist;
                 case 5:
-                    return EUseReservationOrigin.FrontDesk;
+                    return EUseReservationOrigin.UseOriginal;
                 case 6:
-                    return EUseReservationOrigin.ControlDesk;
+                    return EUseReservationOrigin.PMSDefinitions;
                 case 7:
-                    return EUseReservationOrigin.Group;
+                    return EUseReservationOrigin.PMSDefinitionsIfNoExist;
                 default:
-                    return EUseReservationOrigin.FrontDesk;
+                    return EUseReservationOrigin.UseOriginal;
             }
         }
 
@@ -170,11 +170,11 @@ namespace WSCloudSupport
             {
                 case ExternalChannelsCommon.ESegmentMappingType.None:
                     return WSAlmeVoCloud.ESegmentMappingType.None;
-                case ExternalChannelsCommon.ESegmentMappingType.TableSegmentNomenclature:
+                case ExternalChannelsCommon.ESegmentMappingType.ChannelSegment:
                     return WSAlmeVoCloud.ESegmentMappingType.ChannelSegment;
-                case ExternalChannelsCommon.ESegmentMappingType.TypeRoomTableSegmentNomenclature:
+                case ExternalChannelsCommon.ESegmentMappingType.ChannelRoomType:
                     return WSAlmeVoCloud.ESegmentMappingType.ChannelRoomType;
-                case ExternalChannelsCommon.ESegmentMappingType.TableSegmentOriginNomenclature:
+                case ExternalChannelsCommon.ESegmentMappingType.ChannelOrigin:
                     return WSAlmeVoCloud.ESegmentMappingType.ChannelOrigin;
                 default:
                     return null;
@@ -187,9 +187,9 @@ namespace WSCloudSupport
             {
                 case ExternalChannelsCommon.EOriginMappingType.None:
                     return WSAlmeVoCloud.EOriginMappingType.None;
-                case ExternalChannelsCommon.EOriginMappingType.TableMarketOriginNomenclature:
+                case ExternalChannelsCommon.EOriginMappingType.ChannelMarketOrigin:
                     return WSAlmeVoCloud.EOriginMappingType.ChannelMarketOrigin;
-                case ExternalChannelsCommon.EOriginMappingType.TableSegmentOriginNomenclature:
+                case ExternalChannelsCommon.EOriginMappingType.ChannelOrigin:
                     return WSAlmeVoCloud.EOriginMappingType.ChannelOrigin;
                 default:
                     return null;
@@ -347,22 +347,22 @@ namespace WSCloudSupport
             if (accountType.HasValue)
                 switch (accountType.Value)
                 {
-                    case ExternalChannelsCommon.EAccountType.MasterAccount:
+                    case ExternalChannelsCommon.EAccountType.Master:
                         result = DailyAccountType.Master;
                         break;
-                    case ExternalChannelsCommon.EAccountType.ExtraAccount1:
+                    case ExternalChannelsCommon.EAccountType.Extra1:
                         result = DailyAccountType.Extra1;
                         break;
-                    case ExternalChannelsCommon.EAccountType.ExtraAccount2:
+                    case ExternalChannelsCommon.EAccountType.Extra2:
                         result = DailyAccountType.Extra2;
                         break;
-                    case ExternalChannelsCommon.EAccountType.ExtraAccount3:
+                    case ExternalChannelsCommon.EAccountType.Extra3:
                         result = DailyAccountType.Extra3;
                         break;
-                    case ExternalChannelsCommon.EAccountType.ExtraAccount4:
+                    case ExternalChannelsCommon.EAccountType.Extra4:
                         result = DailyAccountType.Extra4;
                         break;
-                    case ExternalChannelsCommon.EAccountType.ExtraAccount5:
+                    case ExternalChannelsCommon.EAccountType.Extra5:
                         result = DailyAccountType.Extra5;
                         break;
                     default:
@@ -587,7 +587,7 @@ namespace WSCloudSupport
                     else
                     {
                         // The agency result is filed under Agencies no matter which classifier the
-                        // COMPANY filter chose for the query.
+                        // Category filter chose for the query.
                         List<KeyValueIDCollectionResponseOfNomenclatureID> lst = result.Nomenclatures.ToList();
                         lst.Add(new KeyValueIDCollectionResponseOfNomenclatureID
                         {
@@ -635,8 +635,8 @@ namespace WSCloudSupport
                 IEnumerable<KeyValuePair<EEntityFilterType, List<string>>> filtersForTableNameAndEntityValue = null;
                 if (!(entityFilters == null || entityFilters.Count == 0))
                 {
-                    filtersForEntityType = entityFilters.Where(x => x.Key == EEntityFilterType.COMPANY);
-                    filtersForTableNameAndEntityValue = entityFilters.Where(x => x.Key == EEntityFilterType.TABLE_NAME);
+                    filtersForEntityType = entityFilters.Where(x => x.Key == EEntityFilterType.Category);
+                    filtersForTableNameAndEntityValue = entityFilters.Where(x => x.Key == EEntityFilterType.ChannelType);
                 }
                 
                 if (filtersForEntityType != null)
@@ -644,8 +644,8 @@ namespace WSCloudSupport
                     if (filtersForEntityType.Any())
                         entityType = (ECategoryFilterType)int.Parse(filtersForEntityType.First().Value[0]);
 
-                    if (entityType == ECategoryFilterType.COMPANIES) nomenclatureIDEntityType = NomenclatureID.Company;
-                    else if (entityType == ECategoryFilterType.AGENCIES) nomenclatureIDEntityType = NomenclatureID.Agencies;
+                    if (entityType == ECategoryFilterType.Company) nomenclatureIDEntityType = NomenclatureID.Company;
+                    else if (entityType == ECategoryFilterType.Agency) nomenclatureIDEntityType = NomenclatureID.Agencies;
                 }
 
                 nomenclatureRequest1.Nomenclatures = new List<NomenclatureID> { nomenclatureIDEntityType }.ToArray();
@@ -661,7 +661,7 @@ namespace WSCloudSupport
                         nomFilter.Nomenclature = nomenclatureIDEntityType;
                         nomFilter.Filters[0].FilterName = filterTableNameToQueryOn;
                         nomFilter.Filters[0].FilterType = FilterTypes.Equal;
-                        // Only the first value of the TABLE_NAME filter is used, as an equality
+                        // Only the first value of the ChannelType filter is used, as an equality
                         // match on the column passed in. An empty value list throws from First().
                         nomFilter.Filters[0].FilterValue = filtersForTableNameAndEntityValue.First().Value.First();
 
@@ -683,7 +683,7 @@ namespace WSCloudSupport
 
         /// <summary>
         /// Works like the entity version, but is keyed by Agencies. Note that the classifier
-        /// queried defaults to Entities unless the COMPANY filter picks Company or Agencies.
+        /// queried defaults to Entities unless the Category filter picks Company or Agencies.
         /// </summary>
         private static Dictionary<NomenclatureID, NomenclatureRequest> CheckingAndRetrievingClassifierAgenciesFilters(Dictionary<EAgencyFilterType, List<string>> agencyFilters, string filterTableNameToQueryOn, NomenclatureRequest nomenclatureRequest)
         {
@@ -701,8 +701,8 @@ namespace WSCloudSupport
                 IEnumerable<KeyValuePair<EAgencyFilterType, List<string>>> filtersForTableNameAndAgencyValue = null;
                 if (!(agencyFilters == null || agencyFilters.Count == 0))
                 {
-                    filtersForEntityType = agencyFilters.Where(x => x.Key == EAgencyFilterType.COMPANY);
-                    filtersForTableNameAndAgencyValue = agencyFilters.Where(x => x.Key == EAgencyFilterType.TABLE_NAME);
+                    filtersForEntityType = agencyFilters.Where(x => x.Key == EAgencyFilterType.Category);
+                    filtersForTableNameAndAgencyValue = agencyFilters.Where(x => x.Key == EAgencyFilterType.ChannelType);
                 }
 
                 if (filtersForEntityType != null)
@@ -710,8 +710,8 @@ namespace WSCloudSupport
                     if (filtersForEntityType.Any())
                         entityType = (ECategoryFilterType)int.Parse(filtersForEntityType.First().Value[0]);
 
-                    if (entityType == ECategoryFilterType.COMPANIES) nomenclatureIDEntityType = NomenclatureID.Company;
-                    else if (entityType == ECategoryFilterType.AGENCIES) nomenclatureIDEntityType = NomenclatureID.Agencies;
+                    if (entityType == ECategoryFilterType.Company) nomenclatureIDEntityType = NomenclatureID.Company;
+                    else if (entityType == ECategoryFilterType.Agency) nomenclatureIDEntityType = NomenclatureID.Agencies;
                 }
 
                 nomenclatureRequest1.Nomenclatures = new List<NomenclatureID> { nomenclatureIDEntityType }.ToArray();

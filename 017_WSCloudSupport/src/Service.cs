@@ -8,13 +8,13 @@ using System.Web.Services.Protocols;
 using System.Web.Services;
 using System.Diagnostics;
 
-using AlmeVoManager = WSCloudSupport.WSAlmeVoCloud.AlmeVoManager;
 
 using AlmeVo.Document;
 using AlmeVo.DataAnnotations;
 using HttpWebResponse = System.Net.HttpWebResponse;
 using HttpWebRequest = System.Net.HttpWebRequest;
 using AlmeVo.BaseDataProvider.BaseObjects;
+using Newtonsoft.Json;
 
 namespace WSCloudSupport
 {

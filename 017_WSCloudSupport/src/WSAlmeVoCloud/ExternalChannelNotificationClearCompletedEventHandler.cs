@@ -1,0 +1,28 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.7.3056.0")]
+    public delegate void ExternalChannelNotificationClearCompletedEventHandler(object sender, ExternalChannelNotificationClearCompletedEventArgs e);
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.7.3056.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class ExternalChannelNotificationClearCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    {
+        private object[] results;
+
+        internal ExternalChannelNotificationClearCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState)
+        {
+            this.results = results;
+        }
+
+        public BaseResponse Result
+        {
+            get
+            {
+                this.RaiseExceptionIfNecessary();
+                return ((BaseResponse)(this.results[0]));
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "https://AlmeVo/Web/Services/")]
+    public partial class FilterArgumentRequest
+    {
+        public string FilterName { get; set; }
+
+        public FilterTypes FilterType { get; set; }
+
+        public string FilterValue { get; set; }
+    }
+}
