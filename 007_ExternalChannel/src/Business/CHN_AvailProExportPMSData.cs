@@ -14,6 +14,7 @@ using System.Xml.Schema;
 using ExternalChannel.Business.Bancos;
 using ExternalChannel.ChannelHelper;
 using CommonTraceLog;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 #endregion using local
 

@@ -9,7 +9,8 @@ using CommonTraceLog;
 using GalreNex;
 
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 
 namespace ExternalChannel.Business

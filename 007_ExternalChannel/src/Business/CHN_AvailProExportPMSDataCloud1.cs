@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Helper;
-using Common.TraceLog;
 using ExternalChannel.Data;
 using ExternalChannel.Helper;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business

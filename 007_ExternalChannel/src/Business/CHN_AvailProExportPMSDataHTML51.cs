@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Helper;
-using Common.TraceLog;
 using ExternalChannel.Data;
 using ExternalChannel.Helper;
 using ExternalChannelsCommon;

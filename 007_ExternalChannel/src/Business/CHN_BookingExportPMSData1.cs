@@ -12,6 +12,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using AuxMessages = BookingMessages;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 #endregion
 

@@ -6,7 +6,6 @@ using BookingMessages;
 using ExternalChannelsCommon;
 using System.Xml.Serialization;
 using System.IO;
-using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Business.Response;
 

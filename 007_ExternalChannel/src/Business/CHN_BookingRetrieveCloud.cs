@@ -4,7 +4,6 @@ using WebBookingMessages;
 using ExternalChannel.Data;
 using OmnibeesMessages;
 using ExternalChannelsCommon;
-using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using BookingMessages;
 using Addressing;
 

@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.IO;
-using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using ExternalChannel.CHNExceptions;
 using WebBookingMessages;
 using ExternalChannel.Data;

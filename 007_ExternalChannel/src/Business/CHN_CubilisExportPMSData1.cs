@@ -10,7 +10,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using WSHTML5Support.Models;
 
 namespace ExternalChannel.Business

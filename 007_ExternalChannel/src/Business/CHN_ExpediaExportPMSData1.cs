@@ -11,6 +11,7 @@ namespace ExternalChannel.Business
 	using ExternalChannel.Data;
 	using ExternalChannelsCommon;
 	using ExpediaMessages2015.AR;
+	using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 	#region CHN_ExpediaExportPMSData1
 	/// <summary>

@@ -4,7 +4,8 @@ namespace ExternalChannel.Business
     using System.Linq;
 
     using ExternalChannel.Data;
-    using ExternalChannel.WSCloud;
+    using WSCloudSupport.WSAlmeVoCloud;
+using EExpediaExportPriceType = ExternalChannelsCommon.EExpediaExportPriceType;
 
     using ExternalChannelsCommon;
 

@@ -12,7 +12,8 @@ using ExternalChannelsCommon;
 
 using ExternalChannel.BifrostHotelService;
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
+using EFastbookingExportType = ExternalChannelsCommon.EFastbookingExportType;
 
 using CommonTraceLog;
 using GalreNex;

@@ -5,7 +5,7 @@ using GalreNex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WSCloud = ExternalChannel.WSCloud;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

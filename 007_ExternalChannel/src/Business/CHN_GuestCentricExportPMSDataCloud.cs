@@ -4,7 +4,7 @@ using DataObjects.Resources;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using ExternalChannel.Resources;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

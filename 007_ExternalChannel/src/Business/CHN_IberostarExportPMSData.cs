@@ -18,6 +18,7 @@ using ChannelComunicationBase;
 using ExternalChannel.Wcf;
 using IberostarMessages;
 using GalreNex;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 #endregion
 

@@ -12,6 +12,7 @@ namespace ExternalChannel.Business
     using System.Text;
     using System.Xml;
     using System.Xml.Serialization;
+    using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
     public class CHN_PegasusExportPMSData : ExportPMSDataBase
     {

@@ -6,7 +6,6 @@ using ExternalChannel.Data;
 using NewCentralApiClient.Models;
 using MultiIdioma;
 using Metadatos;
-using TraceLog;
 
 
 namespace ExternalChannel.Business

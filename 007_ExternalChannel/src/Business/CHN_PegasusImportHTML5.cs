@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Logs;
 using ExternalChannel.Data;
 using Metadatos;
-using TraceLog;
 using NewCentralApiClient.Models;
 using MultiIdioma;
 

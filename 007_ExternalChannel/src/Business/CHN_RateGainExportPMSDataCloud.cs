@@ -1,5 +1,4 @@
 using System;
-using WSCloudServiceWrapper.WSAlmeVoCloudWrapper;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 

@@ -2,8 +2,6 @@ using System;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 //HTML5
-using WSCloudServiceWrapper.WSAlmeVoCloudWrapper;
-using WSHTML5ServiceWrapper.WSAlmeVoHTML5Wrapper;
 
 
 

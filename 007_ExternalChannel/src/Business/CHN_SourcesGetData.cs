@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using WSCloudSupport;
 using WSCloudSupport.WSAlmeVoCloud;
+using EOriginMappingType = ExternalChannelsCommon.EOriginMappingType;
+using EFastbookingExportType = ExternalChannelsCommon.EFastbookingExportType;
 using WSHTML5Support;
 
 namespace ExternalChannel.Business

@@ -14,6 +14,7 @@ namespace ExternalChannel.Business
 	using System.Text;
 	using System.Xml;
 	using System.Xml.Serialization;
+	using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 	/// <summary>
 	/// Exports availability, restrictions and prices to the channel. Data is grouped per room, per

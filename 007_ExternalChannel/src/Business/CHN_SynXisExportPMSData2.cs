@@ -6,6 +6,7 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using SynXisMessages;
 using GalreNex;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -7,12 +7,11 @@ using ExternalChannel.DralaTec;
 using AlmeVoDalc.DM.Classes;
 using AlmeVoDalc.DM.Enums;
 using AlmeVoDalc.DM.Interfaces.Expedia;
-using WSCloudSupport.Classes;
-using WSHTML5Support.Classes;
 using WSHTML5Support.Models;
 using CommonTraceLog;
 using CommonCulture;
 using GalreNex;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -17,6 +17,7 @@ using GalreNex;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Linq;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 #endregion
 
 namespace ExternalChannel.Business

@@ -12,6 +12,7 @@ namespace ExternalChannel.Business
     using System.Xml;
     using System.Xml.Serialization;
     using WSHTML5Support.Models;
+    using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
     /// <summary>
     /// Base for exporting a hotel's classifier lists to one external channel. Subclasses supply

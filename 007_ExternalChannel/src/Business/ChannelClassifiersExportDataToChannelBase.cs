@@ -9,6 +9,7 @@ using ExternalChannel.WorkerEngines;
 using ExternalChannel.CHNExceptions;
 using ExternalChannelsCommon;
 using WebBusiness.Objects;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -1,6 +1,7 @@
 using System;
 
 using ExternalChannel.Data;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -11,6 +11,7 @@ using ExternalChannelsCommon.Datasets.DataSetChannelsTableAdapters;
 using ExternalChannel;
 using ExternalChannel.Business;
 using ExternalChannel.Data;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 #endregion
 
 namespace ExternalChannel.Business

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using WNHCommon;
 using WSCloudSupport;
-using WSCloudSupport.Models;
 using WSHTML5Support;
 using ExternalChannel.Business.Helper;
 using WSHTML5Support.Models;

@@ -5,14 +5,14 @@ using System.Threading;
 using System.IO;
 using System.Xml.Serialization;
 using AirbnbMessages;
-using WSCloud = ExternalChannel.WSCloud;
-using WSHTML5 = ExternalChannel.WSHTML5;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 using CommonTraceLog;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using GalreNex;
 using CommonCulture;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
+using EActionWhenInvalidTaxInformed = ExternalChannelsCommon.EActionWhenInvalidTaxInformed;
 
 namespace ExternalChannel.Business
 {

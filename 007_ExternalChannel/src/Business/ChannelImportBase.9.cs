@@ -8,6 +8,7 @@ using ExternalChannel.Data;
 using System.Data;
 using System.Xml.Serialization;
 using GalreNex;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using CommonTraceLog;
 using ExternalChannel.Business.Emails;
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 using GalreNex;
 

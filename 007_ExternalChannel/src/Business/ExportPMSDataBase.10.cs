@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ExternalChannel.CHNExceptions;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Services.Protocols;
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.CHNExceptions;
 using GalreNex;
 using System.Web;

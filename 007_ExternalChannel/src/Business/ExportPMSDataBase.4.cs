@@ -12,7 +12,7 @@ using CommonTraceLog;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
 using ExternalChannel.WSAirBnB;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.DralaTec;
 using Established.GalreNex;
 using WSCloudSupport;

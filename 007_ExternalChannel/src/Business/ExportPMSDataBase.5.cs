@@ -1,4 +1,4 @@
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.Data;
 
 using System.Linq;

@@ -13,7 +13,7 @@ using System.Text;
 using System.Linq;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using CommonTraceLog;
 using ExternalChannelsCommon;
 

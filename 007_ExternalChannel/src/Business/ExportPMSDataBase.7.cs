@@ -2,7 +2,7 @@ using ExternalChannel.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using CommonTraceLog;

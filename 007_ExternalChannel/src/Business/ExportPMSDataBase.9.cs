@@ -1,5 +1,5 @@
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 using System;
 using System.Collections.Generic;

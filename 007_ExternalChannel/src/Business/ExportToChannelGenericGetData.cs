@@ -1,5 +1,4 @@
-using ExternalChannel.WSCloud;
-using ExternalChannel.WSHTML5;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
 using ExternalChannelsCommon.ExternalChannel.Models;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynxisHTNGMessages;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business {
     public class CHN_SweetInnExportPMSDataCloud : CHN_SweetInnExportPMSData {

@@ -6,10 +6,6 @@ using ExternalChannelsCommon;
 using System.Collections;
 using ExternalChannel.Data;
 using CommonTraceLog;
-using WSCloudServiceWrapper.WSAlmeVoCloudWrapper;
-using WSBusinessCloud;
-using WSHTML5ServiceWrapper.WSAlmeVoHTML5Wrapper;  //HTML5
-using WSBusinessHTML5;  //HTML5
 using NH_OTA;
 using NH_OTAService;
 

@@ -1,6 +1,5 @@
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
-using ExternalChannel.WSHTML5;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
 using ExternalChannelsCommon.ExternalChannel.Models;

@@ -1,6 +1,5 @@
 using ChannelComunicationBase = ExternalChannel.Business.ChannelComunicationBase;
 using ChannelClassifiersExportDataToChannelBase = ExternalChannel.Business.ChannelClassifiersExportDataToChannelBase;
-using CommonTraceLog = NHBusiness.VTime.UTC.CommonTraceLog;
 using ECode = ExternalChannelsCommon.ECode;
 using SynXisProfileMessages.CompanyProfile;
 using WebBusiness.Objects;

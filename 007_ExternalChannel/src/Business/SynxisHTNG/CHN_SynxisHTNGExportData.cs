@@ -14,6 +14,7 @@ namespace ExternalChannel.Business.SynxisHTNG
     using Data = ExternalChannel.Data;
     using NewCentral = ExternalChannel.DralaTec;
     using CommonTraceLog;
+    using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
     public class CHN_SynxisHTNGExportData : ExportPMSDataGeneral
     {
