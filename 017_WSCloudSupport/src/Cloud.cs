@@ -10,6 +10,7 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using CheckPriceActionType = WSCloudSupport.WSAlmeVoCloud.CheckPriceActionType;
+using EAccountType = ExternalChannelsCommon.EAccountType;
 
 namespace WSCloudSupport
 {

@@ -12,5 +12,9 @@ namespace WSCloudSupport.WSAlmeVoCloud
         public string Value { get; set; }
 
         public KeyValueIDCollectionResponseOfNomenclatureID[] Children { get; set; }
+
+        public KeyValueIDResponseOfNomenclatureID[] Data { get; set; }
+
+        public NameValueResponse[] NameValues { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelAvailGetRQ
     {
+        [System.Xml.Serialization.XmlArrayItemAttribute("HotelAvailRequest", IsNullable = false)]
+        public ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequest[] HotelAvailRequests { get; set; }
     }
 }

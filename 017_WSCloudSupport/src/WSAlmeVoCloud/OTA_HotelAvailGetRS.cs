@@ -8,5 +8,9 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelAvailGetRS
     {
+        [System.Xml.Serialization.XmlElementAttribute("AvailStatusMessages", typeof(OTA_HotelAvailGetRSAvailStatusMessages))]
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        public object[] Items { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelRatePlanRQ
     {
+        [System.Xml.Serialization.XmlArrayItemAttribute("RatePlan", IsNullable = false)]
+        public ArrayOfOTA_HotelRatePlanRQRatePlanRatePlan[] RatePlans { get; set; }
     }
 }

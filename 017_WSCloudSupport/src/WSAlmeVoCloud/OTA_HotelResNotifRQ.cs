@@ -8,5 +8,21 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelResNotifRQ
     {
+        public HotelReservationsType HotelReservations { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string EchoToken { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime TimeStamp { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Version { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public TransactionActionType ResStatus { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ResStatusSpecified { get; set; }
     }
 }

@@ -8,5 +8,9 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelResNotifRS
     {
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
+        [System.Xml.Serialization.XmlElementAttribute("HotelReservations", typeof(HotelReservationsType))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        public object[] Items { get; set; }
     }
 }

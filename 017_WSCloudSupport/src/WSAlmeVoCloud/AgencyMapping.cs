@@ -1,0 +1,16 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "https://AlmeVo/Web/Services/")]
+    public partial class AgencyMapping
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string value { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string name { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class ArrayOfGuaranteeTypeGuaranteeAcceptedGuaranteeAccepted
+    {
+        [System.Xml.Serialization.XmlElementAttribute("PaymentCard", typeof(PaymentCardType))]
+        [System.Xml.Serialization.XmlElementAttribute("Cash", typeof(PaymentFormTypeCash))]
+        [System.Xml.Serialization.XmlElementAttribute("DirectBill", typeof(DirectBillType))]
+        [System.Xml.Serialization.XmlElementAttribute("Voucher", typeof(PaymentFormTypeVoucher))]
+        public object Item { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class ArrayOfHotelReservationIDsTypeHotelReservationIDHotelReservationID
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResID_Type { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResID_Value { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResID_Source { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResID { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string CancelOriginatorCode { get; set; }
+    }
+}

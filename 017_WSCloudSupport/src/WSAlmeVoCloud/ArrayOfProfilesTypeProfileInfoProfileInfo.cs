@@ -1,0 +1,15 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class ArrayOfProfilesTypeProfileInfoProfileInfo
+    {
+        [System.Xml.Serialization.XmlElementAttribute("UniqueID")]
+        public UniqueID_Type[] UniqueID { get; set; }
+
+        public ProfileType Profile { get; set; }
+    }
+}

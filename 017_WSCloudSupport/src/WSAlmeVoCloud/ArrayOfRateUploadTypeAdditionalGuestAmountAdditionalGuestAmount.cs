@@ -1,0 +1,20 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class ArrayOfRateUploadTypeAdditionalGuestAmountAdditionalGuestAmount
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgeQualifyingCode { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Amount { get; set; }
+
+        public TaxesType Taxes { get; set; }
+
+        public TPA_ExtensionsType TPA_Extensions { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class AvailStatusMessageTypeRestrictionStatus
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public AvailStatusMessageTypeRestrictionStatusRestriction Restriction { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool RestrictionSpecified { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public AvailabilityStatusType Status { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool StatusSpecified { get; set; }
+    }
+}

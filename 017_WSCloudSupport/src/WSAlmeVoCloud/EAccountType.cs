@@ -1,0 +1,15 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "https://AlmeVo/Web/Services/")]
+    public enum EAccountType
+    {
+        Master,
+        Extra1,
+        Extra2,
+        Extra3,
+        Extra4,
+        Extra5
+    }
+}

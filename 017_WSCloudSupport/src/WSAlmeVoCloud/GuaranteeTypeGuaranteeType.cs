@@ -1,0 +1,16 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public enum GuaranteeTypeGuaranteeType
+    {
+        GuaranteeRequired,
+        None,
+        [System.Xml.Serialization.XmlEnumAttribute("DC/Voucher")]
+        CC,
+        Profile,
+        Deposit,
+        PrePay
+    }
+}

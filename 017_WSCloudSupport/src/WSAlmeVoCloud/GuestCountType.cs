@@ -1,0 +1,19 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class GuestCountType
+    {
+        [System.Xml.Serialization.XmlElementAttribute("GuestCount")]
+        public GuestCountTypeGuestCount[] GuestCount { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool IsPerRoom { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool IsPerRoomSpecified { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class HotelRatePlanType
+    {
+        [System.Xml.Serialization.XmlArrayItemAttribute("Rate", IsNullable = false)]
+        public ArrayOfHotelRatePlanTypeRateRate[] Rates { get; set; }
+
+        public UniqueID_Type UniqueID { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime Start { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime End { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCode { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public HotelRatePlanTypeRatePlanNotifType RatePlanNotifType { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class LengthsOfStayTypeLengthOfStay
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public LengthsOfStayTypeLengthOfStayMinMaxMessageType MinMaxMessageType { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool MinMaxMessageTypeSpecified { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Time { get; set; }
+    }
+}

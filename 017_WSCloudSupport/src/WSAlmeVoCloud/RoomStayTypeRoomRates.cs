@@ -1,0 +1,13 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class RoomStayTypeRoomRates
+    {
+        [System.Xml.Serialization.XmlElementAttribute("RoomRate")]
+        public RoomStayTypeRoomRatesRoomRate[] RoomRate { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public partial class TaxesType
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool TaxInclusive { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TaxInclusiveSpecified { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool FixedTaxInclusive { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool FixedTaxInclusiveSpecified { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Amount { get; set; }
+    }
+}
