@@ -10,6 +10,9 @@ namespace WSCloudSupport.WSAlmeVoCloud
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public string Type { get; set; }
 
+        [System.Xml.Serialization.XmlElementAttribute("AddressLine")]
+        public string[] AddressLine { get; set; }
+
         public string CityName { get; set; }
 
         public string PostalCode { get; set; }

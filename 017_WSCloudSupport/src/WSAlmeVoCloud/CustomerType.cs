@@ -18,5 +18,11 @@ namespace WSCloudSupport.WSAlmeVoCloud
 
         [System.Xml.Serialization.XmlElementAttribute("Address")]
         public CustomerTypeAddress[] Address { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public CustomerTypeGender Gender { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool GenderSpecified { get; set; }
     }
 }

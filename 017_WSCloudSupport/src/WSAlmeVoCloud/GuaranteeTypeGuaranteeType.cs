@@ -7,8 +7,8 @@ namespace WSCloudSupport.WSAlmeVoCloud
     {
         GuaranteeRequired,
         None,
-        [System.Xml.Serialization.XmlEnumAttribute("DC/Voucher")]
-        CC,
+        [System.Xml.Serialization.XmlEnumAttribute("CC/DC/Voucher")]
+        CCDCVoucher,
         Profile,
         Deposit,
         PrePay

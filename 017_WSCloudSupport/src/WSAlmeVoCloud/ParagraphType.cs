@@ -8,6 +8,13 @@ namespace WSCloudSupport.WSAlmeVoCloud
     public partial class ParagraphType
     {
         [System.Xml.Serialization.XmlElementAttribute("Text", typeof(FormattedTextTextType))]
+        [System.Xml.Serialization.XmlChoiceIdentifierAttribute("ItemsElementName")]
         public object[] Items { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public ItemsChoiceType[] ItemsElementName { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Name { get; set; }
     }
 }

@@ -7,6 +7,9 @@ namespace WSCloudSupport.WSAlmeVoCloud
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     public partial class PersonNameType
     {
+        [System.Xml.Serialization.XmlElementAttribute("NamePrefix")]
+        public string[] NamePrefix { get; set; }
+
         [System.Xml.Serialization.XmlElementAttribute("GivenName")]
         public string[] GivenName { get; set; }
 

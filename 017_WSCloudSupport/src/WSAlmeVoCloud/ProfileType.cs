@@ -13,5 +13,11 @@ namespace WSCloudSupport.WSAlmeVoCloud
 
         [System.Xml.Serialization.XmlAttributeAttribute("ProfileType")]
         public string ProfileType1 { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public YesNoType ShareAllMarketInd { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ShareAllMarketIndSpecified { get; set; }
     }
 }

@@ -10,5 +10,8 @@ namespace WSCloudSupport.WSAlmeVoCloud
         public ResCommonDetailTypeTimeSpan TimeSpan { get; set; }
 
         public GuestCountType GuestCounts { get; set; }
+
+        [System.Xml.Serialization.XmlArrayItemAttribute("Comment", IsNullable = false)]
+        public ArrayOfCommentTypeCommentComment[] Comments { get; set; }
     }
 }

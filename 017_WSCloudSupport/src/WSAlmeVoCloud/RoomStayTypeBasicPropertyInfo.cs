@@ -9,5 +9,8 @@ namespace WSCloudSupport.WSAlmeVoCloud
     {
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public string HotelCode { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string HotelName { get; set; }
     }
 }

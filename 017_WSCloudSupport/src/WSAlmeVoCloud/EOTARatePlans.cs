@@ -1,0 +1,14 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "https://AlmeVo/Web/Services/")]
+    public enum EOTARatePlans
+    {
+        AllInclusive = 1,
+        BedBreakfast = 3,
+        FullBoard = 10,
+        HalfBoard = 12,
+        RoomOnly = 14
+    }
+}
