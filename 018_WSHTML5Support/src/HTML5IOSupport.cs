@@ -1,6 +1,7 @@
 using ExternalChannelsCommon;
 using WSHTML5Support;
 using WSHTML5Support.Models;
+using EAccountType = ExternalChannelsCommon.EAccountType;
 
 namespace WSHTML5Support
 {

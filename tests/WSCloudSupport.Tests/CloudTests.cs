@@ -14,7 +14,7 @@ namespace WSCloudSupport.Tests
         [Fact]
         public void BookingChannelAnswerIsReadAndConvertedThroughCloud()
         {
-            using (var listener = new SoapListener(body =>
+            using (var listener = new LocalListener(body =>
                 "<GetBookingChannelResult xmlns=\"" + Svc + "\">" +
                 "<BookingServiceType>Booking</BookingServiceType>" +
                 "<AccountType>Extra2</AccountType>" +
@@ -45,7 +45,7 @@ namespace WSCloudSupport.Tests
         [Fact]
         public void BookingChannelAnswerWithErrorsThrowsServicesException()
         {
-            using (var listener = new SoapListener(body =>
+            using (var listener = new LocalListener(body =>
                 "<GetBookingChannelResult xmlns=\"" + Svc + "\"><Errors><ErrorResponse><ID><Code>17</Code></ID>" +
                 "<Message>Unknown channel</Message></ErrorResponse></Errors></GetBookingChannelResult>"))
             {
@@ -60,7 +60,7 @@ namespace WSCloudSupport.Tests
         [Fact]
         public void EntitiesAreAskedApartWithTheirFilterAndMergedIntoTheAnswer()
         {
-            using (var listener = new SoapListener(body => body.Contains("<NomenclatureID>Company</NomenclatureID>")
+            using (var listener = new LocalListener(body => body.Contains("<NomenclatureID>Company</NomenclatureID>")
                 ? "<NomenclatureRequest xmlns=\"" + Svc + "\"><Nomenclatures><KeyValueIDCollectionResponseOfNomenclatureID><ID>Company</ID><Items>" +
                   "<KeyValueResponseOfNomenclatureID><Key>E1</Key><Value>Entity one</Value></KeyValueResponseOfNomenclatureID></Items>" +
                   "</KeyValueIDCollectionResponseOfNomenclatureID></Nomenclatures><Errors /></NomenclatureRequest>"

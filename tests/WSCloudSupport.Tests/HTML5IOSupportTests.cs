@@ -12,7 +12,7 @@ namespace WSCloudSupport.Tests
         {
             Assert.Equal(DailyAccountType.Extra2, HTML5IOSupport.GetHTML5AccountType("3"));
             Assert.Equal("3", HTML5IOSupport.GetAccountType(DailyAccountType.Extra2));
-            Assert.Equal(DailyAccountType.Extra1, HTML5IOSupport.GetHTML5AccountType(EAccountType.Extra1));
+            Assert.Equal(DailyAccountType.Extra1, HTML5IOSupport.GetHTML5AccountType(ExternalChannelsCommon.EAccountType.Extra1));
 
             Assert.Equal(EBookingVoucherType.OriginalCodeAndPromotion, HTML5IOSupport.GetBookingVoucherType(BookingVoucherType.Both));
             Assert.Equal(BookingVoucherType.Both, HTML5IOSupport.GetHTML5BookingVoucherType(EBookingVoucherType.OriginalCodeAndPromotion));

@@ -5,6 +5,7 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using GalreNex;
 using WSHTML5Support.Models;
+using MarketSegment = WSHTML5Support.Models.MarketSegment;
 
 namespace ExternalChannel.Business
 {

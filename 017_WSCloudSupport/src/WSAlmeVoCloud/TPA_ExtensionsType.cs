@@ -14,6 +14,7 @@ namespace WSCloudSupport.WSAlmeVoCloud
         [System.Xml.Serialization.XmlElementAttribute("InvoiceInstruction", typeof(InvoiceInstruction), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("IntegratePrices", typeof(IntegratePrices), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("Taxes", typeof(TaxesType))]
+        [System.Xml.Serialization.XmlElementAttribute("FixedTaxes", typeof(FixedTaxes), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("ReservationServiceSupplements", typeof(ReservationServiceSupplements), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("ReservationIntegrationWarnings", typeof(ReservationIntegrationWarnings), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("HotelReservationsIDs", typeof(HotelReservationsIDsType))]

@@ -9,10 +9,10 @@ using System.Threading;
 namespace WSCloudSupport.Tests
 {
     /// <summary>
-    /// A local HTTP listener on 127.0.0.1 that records each request and answers it with the SOAP
-    /// body the test chooses for it.
+    /// A local HTTP listener on 127.0.0.1 that records each request and answers it with the body
+    /// the test chooses for it, inside a SOAP envelope unless it is made for JSON.
     /// </summary>
-    public sealed class SoapListener : IDisposable
+    public sealed class LocalListener : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly Func<string, string> _answer;
@@ -20,11 +20,15 @@ namespace WSCloudSupport.Tests
 
         public List<string> Bodies { get; } = new List<string>();
         public List<string> Actions { get; } = new List<string>();
+        public List<System.Collections.Specialized.NameValueCollection> Headers { get; } = new List<System.Collections.Specialized.NameValueCollection>();
+        public List<string> Paths { get; } = new List<string>();
+        private readonly bool _json;
         public string Url { get; }
 
-        public SoapListener(Func<string, string> answerBody)
+        public LocalListener(Func<string, string> answerBody, bool json = false)
         {
             _answer = answerBody;
+            _json = json;
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -48,11 +52,13 @@ namespace WSCloudSupport.Tests
                 {
                     Bodies.Add(body);
                     Actions.Add(context.Request.Headers["SOAPAction"]);
+                    Headers.Add(context.Request.Headers);
+                    Paths.Add(context.Request.Url.AbsolutePath);
                 }
-                byte[] reply = Encoding.UTF8.GetBytes(
+                byte[] reply = Encoding.UTF8.GetBytes(_json ? _answer(body) :
                     "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
                     + _answer(body) + "</soap:Body></soap:Envelope>");
-                context.Response.ContentType = "text/xml; charset=utf-8";
+                context.Response.ContentType = _json ? "application/json; charset=utf-8" : "text/xml; charset=utf-8";
                 context.Response.ContentLength64 = reply.Length;
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.OutputStream.Close();

@@ -1,0 +1,16 @@
+namespace WSCloudSupport.WSAlmeVoCloud
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "https://AlmeVo/Web/Services/")]
+    public partial class FixedTaxes
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Amount { get; set; }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool AmountSpecified { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace WSHTML5Support.Models
+{
+    public enum AvailabilityStatusType
+    {
+        Open,
+        Close,
+        ClosedOnArrival,
+        ClosedOnDeparture
+    }
+}

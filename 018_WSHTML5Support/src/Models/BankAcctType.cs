@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class BankAcctType
+    {
+        public string BankAcctName { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace WSHTML5Support.Models
+{
+    public partial class CompanyInfoTypeAddressInfo
+    {
+        public string Type { get; set; }
+
+        public string[] AddressLine { get; set; }
+
+        public string CityName { get; set; }
+
+        public string PostalCode { get; set; }
+
+        public CountryNameType CountryName { get; set; }
+    }
+}

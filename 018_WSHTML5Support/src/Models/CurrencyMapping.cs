@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class CurrencyMapping
+    {
+        public string value { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WSHTML5Support.Models
+{
+    public enum DocumentTypeGender
+    {
+        Item0,
+        Item1
+    }
+}

@@ -1,0 +1,12 @@
+namespace WSHTML5Support.Models
+{
+    public enum EAccountType
+    {
+        Master,
+        Extra1,
+        Extra2,
+        Extra3,
+        Extra4,
+        Extra5
+    }
+}

@@ -1,0 +1,9 @@
+namespace WSHTML5Support.Models
+{
+    public enum EPaymentsIntegrationType
+    {
+        None,
+        AsAdvancedDeposit,
+        AsInvoiceAdvancedDeposit
+    }
+}

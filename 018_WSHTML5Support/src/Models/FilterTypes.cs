@@ -1,0 +1,9 @@
+namespace WSHTML5Support.Models
+{
+    public enum FilterTypes
+    {
+        Equal,
+        NotEqual,
+        Contains
+    }
+}

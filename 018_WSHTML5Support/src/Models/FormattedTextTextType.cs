@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class FormattedTextTextType
+    {
+        public string Value { get; set; }
+    }
+}

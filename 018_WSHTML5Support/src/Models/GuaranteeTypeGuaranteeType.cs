@@ -1,0 +1,12 @@
+namespace WSHTML5Support.Models
+{
+    public enum GuaranteeTypeGuaranteeType
+    {
+        GuaranteeRequired,
+        None,
+        CCDCVoucher,
+        Profile,
+        Deposit,
+        PrePay
+    }
+}

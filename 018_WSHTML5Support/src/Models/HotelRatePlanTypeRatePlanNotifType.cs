@@ -1,0 +1,10 @@
+namespace WSHTML5Support.Models
+{
+    public enum HotelRatePlanTypeRatePlanNotifType
+    {
+        New,
+        Delta,
+        Overlay,
+        Remove
+    }
+}

@@ -1,0 +1,6 @@
+namespace WSHTML5Support.Models
+{
+    public partial class HotelReservationsTypeHotelReservation : HotelReservationType
+    {
+    }
+}

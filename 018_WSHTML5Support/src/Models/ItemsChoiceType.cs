@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public enum ItemsChoiceType
+    {
+        Text
+    }
+}

@@ -1,0 +1,40 @@
+namespace WSHTML5Support.Models
+{
+    public enum NomenclatureID
+    {
+        CreditCardTypes,
+        Currencies,
+        Entities,
+        Company,
+        Agencies,
+        WarrantyTypes,
+        Titles,
+        MarketOrigins,
+        PriceRate,
+        Departments,
+        ServicesByDepartment,
+        RoomTypes,
+        MarketSegments,
+        ResourceCharacteristicTypes,
+        Allotments,
+        WithdrawTypes,
+        ServiceSupplements,
+        AttentionTypes,
+        TaxSchemas,
+        GuestTypes,
+        PensionBoards,
+        Countries,
+        Services,
+        Contracts,
+        MaleTitles,
+        FemaleTitles,
+        Specials,
+        ExtraService,
+        Currencys,
+        PaymentMethods,
+        MarketSegment,
+        GuaranteeTypes,
+        CancelationTypes,
+        RoomBedding
+    }
+}

@@ -1,0 +1,11 @@
+namespace WSHTML5Support.Models
+{
+    public enum PMSRatePlans
+    {
+        RoomOnly,
+        BedBreakfast,
+        HalfBoard,
+        FullBoard,
+        AllInclusive
+    }
+}

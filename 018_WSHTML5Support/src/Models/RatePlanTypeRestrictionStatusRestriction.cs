@@ -1,0 +1,9 @@
+namespace WSHTML5Support.Models
+{
+    public enum RatePlanTypeRestrictionStatusRestriction
+    {
+        Master,
+        Arrival,
+        Departure
+    }
+}

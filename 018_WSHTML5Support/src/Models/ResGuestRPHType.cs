@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class ResGuestRPHType
+    {
+        public string RPH { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class ResGuestRPHsType
+    {
+        public ResGuestRPHType[] ResGuestRPH { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public partial class RoomStayTypeRoomRates
+    {
+        public RoomStayTypeRoomRatesRoomRate[] RoomRate { get; set; }
+    }
+}

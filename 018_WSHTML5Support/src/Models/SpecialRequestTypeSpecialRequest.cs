@@ -1,0 +1,9 @@
+namespace WSHTML5Support.Models
+{
+    public partial class SpecialRequestTypeSpecialRequest
+    {
+        public string RequestCode { get; set; }
+
+        public string Name { get; set; }
+    }
+}

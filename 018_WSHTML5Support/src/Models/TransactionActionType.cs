@@ -1,0 +1,10 @@
+namespace WSHTML5Support.Models
+{
+    public enum TransactionActionType
+    {
+        Book,
+        Modify,
+        Cancel,
+        Commit
+    }
+}
