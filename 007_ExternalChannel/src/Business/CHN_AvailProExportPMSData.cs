@@ -9,7 +9,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using ExternalChannel.CHNExceptions;
-using AlmeVo.Documents;
 using System.Xml.Schema;
 using ExternalChannel.Business.Bancos;
 using ExternalChannel.ChannelHelper;

@@ -11,7 +11,6 @@ using ExternalChannel.Utils;
 using ExternalChannelsCommon;
 using ExternalChannelsCommon.WebServices;
 using IdisoMessages.Idiso;
-using AlmeVo.Business.Communication;
 using AlmeVo.Contracts;
 using AlmeVo.DataAnnotations;
 using GalreNex;
