@@ -5,7 +5,6 @@ namespace ExternalChannel.Business
 
     using ExternalChannel.Data;
     using WSCloudSupport.WSAlmeVoCloud;
-using EExpediaExportPriceType = ExternalChannelsCommon.EExpediaExportPriceType;
 
     using ExternalChannelsCommon;
 

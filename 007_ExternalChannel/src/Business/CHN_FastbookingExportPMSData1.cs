@@ -13,7 +13,6 @@ using ExternalChannelsCommon;
 using ExternalChannel.BifrostHotelService;
 using ExternalChannel.DralaTec;
 using WSCloudSupport.WSAlmeVoCloud;
-using EFastbookingExportType = ExternalChannelsCommon.EFastbookingExportType;
 
 using CommonTraceLog;
 using GalreNex;

@@ -10,7 +10,6 @@ using System.Linq;
 using WSCloudSupport;
 using WSCloudSupport.WSAlmeVoCloud;
 using EOriginMappingType = ExternalChannelsCommon.EOriginMappingType;
-using EFastbookingExportType = ExternalChannelsCommon.EFastbookingExportType;
 using WSHTML5Support;
 
 namespace ExternalChannel.Business

@@ -12,7 +12,6 @@ using ExternalChannelsCommon;
 using GalreNex;
 using CommonCulture;
 using WSCloudSupport.WSAlmeVoCloud;
-using EActionWhenInvalidTaxInformed = ExternalChannelsCommon.EActionWhenInvalidTaxInformed;
 
 namespace ExternalChannel.Business
 {

@@ -7,6 +7,7 @@ namespace WSCloudSupport.WSAlmeVoCloud {
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
     using System.ComponentModel;
+    using ExternalChannelsCommon;
     
     
     /// <remarks/>

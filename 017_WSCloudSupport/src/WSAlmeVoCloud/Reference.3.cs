@@ -1,4 +1,5 @@
 namespace WSCloudSupport.WSAlmeVoCloud {
+    using ExternalChannelsCommon;
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
