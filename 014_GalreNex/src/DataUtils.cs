@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Reflection;
+using System.Xml.Serialization;
 
 namespace GalreNex
 {
@@ -63,6 +65,16 @@ namespace GalreNex
                         p.SetValue(dest, sp.GetValue(source, null), null);
                 }
                 catch { }
+            }
+        }
+
+        public static string XMLSerialize<T>(T value)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (StringWriter writer = new StringWriter())
+            {
+                serializer.Serialize(writer, value);
+                return writer.ToString();
             }
         }
     }

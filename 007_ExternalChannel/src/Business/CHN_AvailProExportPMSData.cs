@@ -14,6 +14,7 @@ using ExternalChannel.Business.Bancos;
 using ExternalChannel.ChannelHelper;
 using CommonTraceLog;
 using ExternalChannelsCommon;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 #endregion using local
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ExternalChannel.Data;
 using ExternalChannel.Helper;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business

@@ -5,7 +5,6 @@ using HTNG2011BMessages.OTA_HotelAvailNotifRQ;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 using System.Net.Http;
-using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using CubilisMessages;
 using CubilisMessages.CubilisHotelInvQueueRQ;
 using ExternalChannelsCommon;

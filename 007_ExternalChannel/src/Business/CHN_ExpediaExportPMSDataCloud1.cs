@@ -4,7 +4,7 @@ namespace ExternalChannel.Business
     using System.Linq;
 
     using ExternalChannel.Data;
-    using ExternalChannel.WSCloud;
+    using WSCloudSupport.WSAlmeVoCloud;
 
     using ExternalChannelsCommon;
 

@@ -19,9 +19,7 @@ using System.Web.Services.Protocols;
 using System.Xml;
 using System.Xml.Serialization;
 using WebBusiness;
-using EHotelDataService = WSCloudSupport.EHotelDataService;
 using WSCloudSupport;
-using WSCloudSupport.Models.OTAHotelResNotiff;
 using Newtonsoft.Json;
 using ReservationData = OTA_EGDSMessages.RS.ReservationData;
 

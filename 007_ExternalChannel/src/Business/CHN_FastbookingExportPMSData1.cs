@@ -12,7 +12,7 @@ using ExternalChannelsCommon;
 
 using ExternalChannel.BifrostHotelService;
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 
 using CommonTraceLog;
 using GalreNex;

@@ -3,7 +3,7 @@ using WebBusiness;
 using DataObjects.Resources;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -13,6 +13,7 @@ namespace ExternalChannel.Business
     using System.Xml;
     using System.Xml.Serialization;
     using ExternalChannelsCommon;
+    using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
     public class CHN_PegasusExportPMSData : ExportPMSDataBase
     {

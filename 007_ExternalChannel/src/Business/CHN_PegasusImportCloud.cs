@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using ExternalChannel.Data;
 using NewCentralApiClient.Models;
-using TraceLog;
 
 
 namespace ExternalChannel.Business

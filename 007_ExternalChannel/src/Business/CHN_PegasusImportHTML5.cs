@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ExternalChannel.Data;
-using TraceLog;
 using NewCentralApiClient.Models;
 
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WSCloudSupport;
 using WSCloudSupport.WSAlmeVoCloud;
+using EOriginMappingType = ExternalChannelsCommon.EOriginMappingType;
 using WSHTML5Support;
 
 namespace ExternalChannel.Business

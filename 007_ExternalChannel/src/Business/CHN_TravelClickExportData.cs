@@ -4,13 +4,12 @@ using System.IO;
 using System.Linq;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
-using WSCloudSupport.Classes;
-using WSHTML5Support.Classes;
 using WSHTML5Support.Models;
 using CommonTraceLog;
 using CommonCulture;
 using GalreNex;
 using ExternalChannelsCommon;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

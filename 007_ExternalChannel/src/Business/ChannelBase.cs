@@ -18,6 +18,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Linq;
 using ExternalChannelsCommon;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 #endregion
 
 namespace ExternalChannel.Business

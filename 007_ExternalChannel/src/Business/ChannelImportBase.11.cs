@@ -8,6 +8,7 @@ using ExternalChannelsCommon;
 using ExternalChannel;
 using ExternalChannel.Business;
 using ExternalChannel.Data;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 #endregion
 
 namespace ExternalChannel.Business

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using WSCloudSupport;
-using WSCloudSupport.Models;
 using WSHTML5Support;
 using ExternalChannel.Business.Helper;
 using WSHTML5Support.Models;

@@ -7,6 +7,7 @@ using ExternalChannel.Data;
 using System.Data;
 using System.Xml.Serialization;
 using GalreNex;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

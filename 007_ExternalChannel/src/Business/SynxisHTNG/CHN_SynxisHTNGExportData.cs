@@ -15,6 +15,7 @@ namespace ExternalChannel.Business.SynxisHTNG
     using NewCentral = ExternalChannel.DralaTec;
     using CommonTraceLog;
     using ExternalChannelsCommon;
+    using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
     public class CHN_SynxisHTNGExportData : ExportPMSDataGeneral
     {
