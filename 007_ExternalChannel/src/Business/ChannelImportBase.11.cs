@@ -15,7 +15,7 @@ using ExternalChannel.Data;
 
 namespace ExternalChannel.Business
 {
-    public abstract class ChannelImportBase:ChannelBase
+    public abstract partial class ChannelImportBase:ChannelBase
     {
         /// <summary>
         /// Builds one cloud reservation from a group of imported room bookings. The key of index is

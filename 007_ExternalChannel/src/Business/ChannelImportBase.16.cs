@@ -18,7 +18,6 @@ namespace ExternalChannel.Business
     public abstract partial class ChannelImportBase : ChannelBase
     {        
         #region properties
-        protected List<ChannelReservationInformation> ListRese { get; set; }
         #endregion
         #region Metodos para HTML5
 

@@ -15,7 +15,7 @@ namespace ExternalChannel.Business
     /// codes on the reservation to the hotel system's codes, using the mapping tables of the
     /// reservation's hotel-channel relation.
     /// </summary>
-    public abstract class ChannelImportBase : ChannelBase
+    public abstract partial class ChannelImportBase : ChannelBase
     {
         #region CheckPaymentConversion
 

@@ -12,34 +12,8 @@ namespace ExternalChannel.Business
   /// <summary>
   /// Manage export PMS data to External channel
   /// </summary>
-  public abstract class ExportPMSDataBase : ChannelBase
+  public abstract partial class ExportPMSDataBase : ChannelBase
   {
-    /// <summary>
-    /// Channel warnings collected during the export; each one becomes its own row in the result
-    /// mail when the list is non-empty.
-    /// </summary>
-    protected StringThreadSafe Warnings;
-
-    /// <summary>
-    /// Messages built for the channel. The mail checks whether any of these have the requested
-    /// element type to decide whether to print "(No message sended)".
-    /// </summary>
-    protected List<ChannelDataToExport> DataToExport;
-    protected ChannelExportMessage ExportMessageInformation;
-    /// <summary>
-    /// Información del pedido de exportación
-    /// </summary>
-    public ExportRequestInProcess ExportRequest { get; set; }
-    /// <summary>
-    /// Estado del pedido
-    /// </summary>
-    protected EExportRequestStatus InformedRequestStatus { get; set; }
-    /// <summary>
-    /// Text shown in red at the end of the result mail. It may contain HTML line breaks, because
-    /// the mail is built as HTML.
-    /// </summary>
-    public string InformedError { get; set; }
-
     /// <summary>
     /// Implemented on each particular
     /// </summary>

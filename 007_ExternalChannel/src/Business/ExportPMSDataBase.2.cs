@@ -8,19 +8,41 @@ using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {
-    public abstract class ExportPMSDataBase : ChannelBase
+    public abstract partial class ExportPMSDataBase : ChannelBase
     {
+        /// <summary>
+        /// Información del pedido de exportación
+        /// </summary>
+        /// <remarks>
+        /// This must be set before FindCloudDataToExport runs, because that method dereferences it
+        /// when no LoadFile is configured.
+        /// </remarks>
         public ExportRequestInProcess ExportRequest { get; set; }
 
         protected CancellationTokenSource CancelSource = null;
 
+        /// <summary>
+        /// Estado del pedido
+        /// </summary>
         protected EExportRequestStatus InformedRequestStatus { get; set; }
+        /// <summary>
+        /// Text shown in red at the end of the result mail. It may contain HTML line breaks, because
+        /// the mail is built as HTML.
+        /// </summary>
         public String InformedError { get; set; }
         protected PMSDataInformationThreadSafe PMSDataInformation = new PMSDataInformationThreadSafe();
+        /// <summary>
+        /// Channel warnings collected during the export; each one becomes its own row in the result
+        /// mail when the list is non-empty.
+        /// </summary>
         protected StringThreadSafe Warnings = new StringThreadSafe();
         protected StringTupleThreadSafe ErrorListAll = new StringTupleThreadSafe();
         protected StringTupleThreadSafe ComunicationListAll = new StringTupleThreadSafe();
         
+        /// <summary>
+        /// Messages built for the channel. The mail checks whether any of these have the requested
+        /// element type to decide whether to print "(No message sended)".
+        /// </summary>
         protected List<ChannelDataToExport> DataToExport = new List<ChannelDataToExport>();
         protected List<PMSDataInfo> PMSDataToExport = new List<PMSDataInfo>();
         protected Dictionary<string, ExternalRequest> ExternalRequestListByIdentifier = new Dictionary<string, ExternalRequest>();

@@ -27,18 +27,8 @@ namespace ExternalChannel.Business
     /// Base class for channel exporters. It builds cloud availability, restriction and price
     /// requests from ExportRequest and sends them in batches of parallel calls.
     /// </summary>
-    public abstract class ExportPMSDataBase : ChannelBase
+    public abstract partial class ExportPMSDataBase : ChannelBase
     {
-        #region Properties
-
-        /// <summary>
-        /// This must be set before FindCloudDataToExport runs, because that method dereferences it
-        /// when no LoadFile is configured.
-        /// </summary>
-        public ExportRequestInProcess ExportRequest { get; set; }
-
-        #endregion
-
         #region Protected Functions
 
         /// <summary>
