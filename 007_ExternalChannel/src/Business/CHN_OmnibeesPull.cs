@@ -1,12 +1,6 @@
 using ExternalChannel.CommonMessages;
 using VelvaZo.Common.CHNLib;
 using NewCentralApiClient;
-using NewCentralApiClient.Exceptions;
-using NewCentralApiClient.Models.BookingListRequestDto;
-using NewCentralApiClient.Models.BookingListResponseDto;
-using NewCentralApiClient.Models.CancelRequestDto;
-using NewCentralApiClient.Models.CancelResponseDto;
-using NewCentralApiClient.Models.PullData;
 using System;
 using CommonWeb.Util;
 using ExternalChannel.Data;
@@ -14,10 +8,8 @@ using VelvaZo.Common.Util;
 using ExternalMessages;
 using Newtonsoft.Json;
 using System.Net.Http;
-using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
 using ExternalChannel.Business.CHNLib;
-using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 using VelvaZo.CommonDB.Data.DataDashboard;
 
 namespace ExternalChannel.Business
