@@ -591,5 +591,38 @@ namespace ExternalChannel.DralaTec {
             this.InvokeAsync("ManageReservationNoShows", new object[] {
                         rqManageNoShows}, this.ManageReservationNoShowsOperationCompleted, userState);
         }
+        
+        private void OnManageReservationNoShowsOperationCompleted(object arg) {
+            if ((this.ManageReservationNoShowsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.ManageReservationNoShowsCompleted(this, new ManageReservationNoShowsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.AlmeVo.com/ManageDepositInvoices", RequestNamespace="http://www.AlmeVo.com/", ResponseNamespace="http://www.AlmeVo.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public ResponseManageDepositInvoices ManageDepositInvoices(RqManageDepositInvoices rqManageDepositInvoices) {
+            object[] results = this.Invoke("ManageDepositInvoices", new object[] {
+                        rqManageDepositInvoices});
+            return ((ResponseManageDepositInvoices)(results[0]));
+        }
+        
+        public void ManageDepositInvoicesAsync(RqManageDepositInvoices rqManageDepositInvoices) {
+            this.ManageDepositInvoicesAsync(rqManageDepositInvoices, null);
+        }
+        
+        public void ManageDepositInvoicesAsync(RqManageDepositInvoices rqManageDepositInvoices, object userState) {
+            if ((this.ManageDepositInvoicesOperationCompleted == null)) {
+                this.ManageDepositInvoicesOperationCompleted = new System.Threading.SendOrPostCallback(this.OnManageDepositInvoicesOperationCompleted);
+            }
+            this.InvokeAsync("ManageDepositInvoices", new object[] {
+                        rqManageDepositInvoices}, this.ManageDepositInvoicesOperationCompleted, userState);
+        }
+        
+        private void OnManageDepositInvoicesOperationCompleted(object arg) {
+            if ((this.ManageDepositInvoicesCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.ManageDepositInvoicesCompleted(this, new ManageDepositInvoicesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
     }
 }

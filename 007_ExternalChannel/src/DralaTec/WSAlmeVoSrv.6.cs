@@ -548,5 +548,35 @@ namespace ExternalChannel.DralaTec {
                 this.GetExternalChannelPricesFromFileCompleted(this, new GetExternalChannelPricesFromFileCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.AlmeVo.com/GetExternalChannelPrices", RequestNamespace="http://www.AlmeVo.com/", ResponseNamespace="http://www.AlmeVo.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("OTA_HotelRatePlanRS")]
+        public OTA_HotelRatePlanRS GetExternalChannelPrices([System.Xml.Serialization.XmlElementAttribute(Namespace="http://www.opentravel.org/OTA/2003/05")] OTA_HotelRatePlanRQ OTA_HotelRatePlanRQ) {
+            object[] results = this.Invoke("GetExternalChannelPrices", new object[] {
+                        OTA_HotelRatePlanRQ});
+            return ((OTA_HotelRatePlanRS)(results[0]));
+        }
+        
+        /// <remarks/>
+        public void GetExternalChannelPricesAsync(OTA_HotelRatePlanRQ OTA_HotelRatePlanRQ) {
+            this.GetExternalChannelPricesAsync(OTA_HotelRatePlanRQ, null);
+        }
+        
+        /// <remarks/>
+        public void GetExternalChannelPricesAsync(OTA_HotelRatePlanRQ OTA_HotelRatePlanRQ, object userState) {
+            if ((this.GetExternalChannelPricesOperationCompleted == null)) {
+                this.GetExternalChannelPricesOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetExternalChannelPricesOperationCompleted);
+            }
+            this.InvokeAsync("GetExternalChannelPrices", new object[] {
+                        OTA_HotelRatePlanRQ}, this.GetExternalChannelPricesOperationCompleted, userState);
+        }
+        
+        private void OnGetExternalChannelPricesOperationCompleted(object arg) {
+            if ((this.GetExternalChannelPricesCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetExternalChannelPricesCompleted(this, new GetExternalChannelPricesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
     }
 }

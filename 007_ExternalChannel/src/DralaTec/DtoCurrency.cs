@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoCurrency {
+        
+        private string currencyCodeField;
+        
+        private string currencyDescriptionField;
+        
+        /// <remarks/>
+        public string CurrencyCode {
+            get {
+                return this.currencyCodeField;
+            }
+            set {
+                this.currencyCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string CurrencyDescription {
+            get {
+                return this.currencyDescriptionField;
+            }
+            set {
+                this.currencyDescriptionField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoGuaranteeType {
+        
+        private long guaranteeTypeCodeField;
+        
+        private string guaranteeTypeDescriptionField;
+        
+        /// <remarks/>
+        public long GuaranteeTypeCode {
+            get {
+                return this.guaranteeTypeCodeField;
+            }
+            set {
+                this.guaranteeTypeCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string GuaranteeTypeDescription {
+            get {
+                return this.guaranteeTypeDescriptionField;
+            }
+            set {
+                this.guaranteeTypeDescriptionField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoMarketOrigin {
+        
+        private string marketOriginCodeField;
+        
+        private string marketOriginDescriptionField;
+        
+        /// <remarks/>
+        public string MarketOriginCode {
+            get {
+                return this.marketOriginCodeField;
+            }
+            set {
+                this.marketOriginCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string MarketOriginDescription {
+            get {
+                return this.marketOriginDescriptionField;
+            }
+            set {
+                this.marketOriginDescriptionField = value;
+            }
+        }
+    }
+}

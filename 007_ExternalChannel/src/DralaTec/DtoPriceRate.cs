@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoPriceRate {
+        
+        private string priceRateCodeField;
+        
+        private string priceRateDescriptionField;
+        
+        /// <remarks/>
+        public string PriceRateCode {
+            get {
+                return this.priceRateCodeField;
+            }
+            set {
+                this.priceRateCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string PriceRateDescription {
+            get {
+                return this.priceRateDescriptionField;
+            }
+            set {
+                this.priceRateDescriptionField = value;
+            }
+        }
+    }
+}

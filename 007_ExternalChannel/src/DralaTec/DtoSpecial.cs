@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoSpecial {
+        
+        private long specialCodeField;
+        
+        private string specialDescriptionField;
+        
+        /// <remarks/>
+        public long SpecialCode {
+            get {
+                return this.specialCodeField;
+            }
+            set {
+                this.specialCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string SpecialDescription {
+            get {
+                return this.specialDescriptionField;
+            }
+            set {
+                this.specialDescriptionField = value;
+            }
+        }
+    }
+}

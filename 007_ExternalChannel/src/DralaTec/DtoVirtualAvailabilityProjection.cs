@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class DtoVirtualAvailabilityProjection {
+        
+        private string virtualAvailabilityProjectionCodeField;
+        
+        private string virtualAvailabilityProjectionDescriptionField;
+        
+        /// <remarks/>
+        public string VirtualAvailabilityProjectionCode {
+            get {
+                return this.virtualAvailabilityProjectionCodeField;
+            }
+            set {
+                this.virtualAvailabilityProjectionCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string VirtualAvailabilityProjectionDescription {
+            get {
+                return this.virtualAvailabilityProjectionDescriptionField;
+            }
+            set {
+                this.virtualAvailabilityProjectionDescriptionField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.opentravel.org/OTA/2003/05")]
+    public enum HotelRatePlanTypeRatePlanNotifType {
+        
+        /// <remarks/>
+        Overlay,
+        
+        /// <remarks/>
+        New,
+        
+        /// <remarks/>
+        Delta,
+        
+        /// <remarks/>
+        Remove
+    }
+}

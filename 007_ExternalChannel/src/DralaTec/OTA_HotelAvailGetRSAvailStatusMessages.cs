@@ -1,0 +1,25 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.opentravel.org/OTA/2003/05")]
+    public partial class OTA_HotelAvailGetRSAvailStatusMessages {
+        
+        private AvailStatusMessageType[] availStatusMessageField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("AvailStatusMessage")]
+        public AvailStatusMessageType[] AvailStatusMessage {
+            get {
+                return this.availStatusMessageField;
+            }
+            set {
+                this.availStatusMessageField = value;
+            }
+        }
+    }
+}

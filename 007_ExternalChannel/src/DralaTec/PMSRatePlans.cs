@@ -1,0 +1,25 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public enum PMSRatePlans {
+        
+        /// <remarks/>
+        RoomOnly,
+        
+        /// <remarks/>
+        BedBreakfast,
+        
+        /// <remarks/>
+        HalfBoard,
+        
+        /// <remarks/>
+        FullBoard,
+        
+        /// <remarks/>
+        AllInclusive
+    }
+}

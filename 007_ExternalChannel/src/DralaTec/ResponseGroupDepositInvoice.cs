@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class ResponseGroupDepositInvoice {
+        
+        private string orderField;
+        
+        private ResponseDepositInvoice[] depositInvoicesField;
+        
+        /// <remarks/>
+        public string Order {
+            get {
+                return this.orderField;
+            }
+            set {
+                this.orderField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public ResponseDepositInvoice[] DepositInvoices {
+            get {
+                return this.depositInvoicesField;
+            }
+            set {
+                this.depositInvoicesField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace ExternalChannel.DralaTec {
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
+    public partial class ResponseIndividualDepositInvoice {
+        
+        private string orderField;
+        
+        private ResponseDepositInvoice depositInvoiceField;
+        
+        /// <remarks/>
+        public string Order {
+            get {
+                return this.orderField;
+            }
+            set {
+                this.orderField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public ResponseDepositInvoice DepositInvoice {
+            get {
+                return this.depositInvoiceField;
+            }
+            set {
+                this.depositInvoiceField = value;
+            }
+        }
+    }
+}
