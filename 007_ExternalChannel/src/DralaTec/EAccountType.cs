@@ -6,5 +6,23 @@ namespace ExternalChannel.DralaTec {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public enum EAccountType {
+        
+        /// <remarks/>
+        Master,
+        
+        /// <remarks/>
+        Extra1,
+        
+        /// <remarks/>
+        Extra2,
+        
+        /// <remarks/>
+        Extra3,
+        
+        /// <remarks/>
+        Extra4,
+        
+        /// <remarks/>
+        Extra5
     }
 }

@@ -6,5 +6,8 @@ namespace ExternalChannel.DralaTec {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public enum ECheckBeforeInsertMovements {
+        
+        /// <remarks/>
+        None
     }
 }

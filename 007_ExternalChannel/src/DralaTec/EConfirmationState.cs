@@ -6,5 +6,14 @@ namespace ExternalChannel.DralaTec {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public enum EConfirmationState {
+        
+        /// <remarks/>
+        NotConfirmed,
+        
+        /// <remarks/>
+        Confirmed,
+        
+        /// <remarks/>
+        WaitingList
     }
 }

@@ -6,5 +6,11 @@ namespace ExternalChannel.DralaTec {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public enum EMovementType {
+        
+        /// <remarks/>
+        Charge,
+        
+        /// <remarks/>
+        Payment
     }
 }
