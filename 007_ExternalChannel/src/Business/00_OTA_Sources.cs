@@ -5,6 +5,7 @@ namespace ExternalChannel.Business
     using System.Linq;
     using ExternalChannel.DralaTec;
     using ExternalChannelsCommon;
+    using EChannelType = ExternalChannelsCommon.EChannelType;
     using GalreNex;
     using WSCloudSupport;
 

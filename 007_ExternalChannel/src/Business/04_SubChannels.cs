@@ -3,6 +3,7 @@ namespace ExternalChannel.Business
     using ExternalChannel.Data;
     using ExternalChannel.DralaTec;
     using ExternalChannelsCommon;
+    using EChannelType = ExternalChannelsCommon.EChannelType;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -7,6 +7,7 @@ using CloudModels = WSCloudSupport.WSAlmeVoCloud;
 using CommonTraceLog;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using GalreNex;
 using WSHTML5Support;
 using HTML5Models = WSHTML5Support.Models;

@@ -16,6 +16,7 @@ using CommonTraceLog;
 using DataObjects;
 using CubilisMessages;
 using ExternalChannel.DralaTec;
+using CreditCardInformation = ExternalChannel.Data.CreditCardInformation;
 
 using GalreNex;
 

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using ExternalChannelsCommon;
 
-using ExternalChannel.BifrostHotelService;
 using ExternalChannel.DralaTec;
 using ExternalChannel.WSCloud;
 

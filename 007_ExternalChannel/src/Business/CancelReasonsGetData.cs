@@ -6,6 +6,7 @@ namespace ExternalChannel.Business
     using ExternalChannel.Data;
     using ExternalChannel.DralaTec;
     using ExternalChannelsCommon;
+    using EChannelType = ExternalChannelsCommon.EChannelType;
     using GalreNex;
     using System.Linq;
 

@@ -6,6 +6,7 @@ using System.Web.Services.Protocols;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using GalreNex;
 using WSCloudSupport;
 using WSHTML5Support;

@@ -4,6 +4,7 @@ using System.Collections;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using GalreNex;
 
 namespace ExternalChannel.Business

@@ -11,9 +11,7 @@ using System.Xml.Serialization;
 using CommonTraceLog;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
-using ExternalChannel.WSAirBnB;
 using ExternalChannel.WSCloud;
-using ExternalChannel.DralaTec;
 using Established.GalreNex;
 using WSCloudSupport;
 
@@ -306,8 +304,8 @@ namespace ExternalChannel.Business
 
             // Availability and restrictions are fetched first and prices second. A failure in the
             // first part throws and skips the price requests.
-            OTA_HotelAvailGetRS hotelAvail = null;
-            OTA_HotelRatePlanRS otaHotelRatePlanRS = null;
+            DralaTec.OTA_HotelAvailGetRS hotelAvail = null;
+            DralaTec.OTA_HotelRatePlanRS otaHotelRatePlanRS = null;
 
             GeneralConfiguration.LoadFile = "";
 
@@ -317,11 +315,11 @@ namespace ExternalChannel.Business
                 try
                 {
                     string text = File.ReadAllText(GeneralConfiguration.LoadFile);
-                    XmlSerializer serializer = new XmlSerializer(typeof(OTA_HotelAvailGetRS));
+                    XmlSerializer serializer = new XmlSerializer(typeof(DralaTec.OTA_HotelAvailGetRS));
                     var encoding = new UTF8Encoding();
                     var stream = new MemoryStream(encoding.GetBytes(text));
                     XmlTextWriter xtw = new XmlTextWriter(stream, Encoding.UTF8);
-                    hotelAvail = (OTA_HotelAvailGetRS)serializer.Deserialize(stream);
+                    hotelAvail = (DralaTec.OTA_HotelAvailGetRS)serializer.Deserialize(stream);
 
                     AnalizeNHResponse(hotelAvail, EExportElementType.Availability, null);
                 }
@@ -364,7 +362,7 @@ namespace ExternalChannel.Business
                                     //inventario
                                     availRequest.WSRequest.SendBookingLimit = true;
                                     availRequest.WSRequest.SendBookingLimitSpecified = true;
-                                    availRequest.WSRequest.BookingLimitMessageType = ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestBookingLimitMessageType.SetLimit;
+                                    availRequest.WSRequest.BookingLimitMessageType = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestBookingLimitMessageType.SetLimit;
                                     availRequest.WSRequest.BookingLimitMessageTypeSpecified = true;
 
                                     ParticularFillAvailabilityRequestTPAExtensions(availRequest);
@@ -415,7 +413,7 @@ namespace ExternalChannel.Business
                                         {
                                             //Caso de hoteles con focus, restrictions contiene también el stop sell y close out.
                                             //De momento las restrictions en focus nos pide que enviemos señal y para ello el SendAllRestrictions debe ser true
-                                            availRequest.WSRequest.RestrictionStatusCandidates = new ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
+                                            availRequest.WSRequest.RestrictionStatusCandidates = new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
                                             availRequest.WSRequest.RestrictionStatusCandidates.SendAllRestrictionsSpecified = true;
                                             availRequest.WSRequest.RestrictionStatusCandidates.SendAllRestrictions = true;
                                         }
@@ -497,11 +495,11 @@ namespace ExternalChannel.Business
                 try
                 {
                     string text = File.ReadAllText(GeneralConfiguration.LoadFile);
-                    XmlSerializer serializer = new XmlSerializer(typeof(OTA_HotelRatePlanRS));
+                    XmlSerializer serializer = new XmlSerializer(typeof(DralaTec.OTA_HotelRatePlanRS));
                     var encoding = new UTF8Encoding();
                     var stream = new MemoryStream(encoding.GetBytes(text));
                     XmlTextWriter xtw = new XmlTextWriter(stream, Encoding.UTF8);
-                    otaHotelRatePlanRS = (OTA_HotelRatePlanRS)serializer.Deserialize(stream);
+                    otaHotelRatePlanRS = (DralaTec.OTA_HotelRatePlanRS)serializer.Deserialize(stream);
 
                     AnalizeNHPriceResponse(otaHotelRatePlanRS, null);
                 }
@@ -514,7 +512,7 @@ namespace ExternalChannel.Business
             else
             {
                 List<PMSAlmeVoPriceRequest> pricesHotelPriceRequest = null;
-                OTA_HotelRatePlanRQ otaHotelRatePlanRQ = new OTA_HotelRatePlanRQ();
+                DralaTec.OTA_HotelRatePlanRQ otaHotelRatePlanRQ = new DralaTec.OTA_HotelRatePlanRQ();
 
                 List<PMSAlmeVoPriceRequest> pricesByAppData = null;
                 Dictionary<string, List<PMSAlmeVoPriceRequest>> pricesRequest = new Dictionary<string, List<PMSAlmeVoPriceRequest>>();

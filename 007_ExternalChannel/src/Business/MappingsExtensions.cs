@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using ExternalChannel.DralaTec;
 using GalreNex;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using ExternalChannel.Data;
 using System.Linq;
 using WSCloudSupport.WSAlmeVoCloud;

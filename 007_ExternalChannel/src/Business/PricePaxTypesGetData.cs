@@ -3,6 +3,7 @@ using ExternalChannel.WSCloud;
 using ExternalChannel.WSHTML5;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using ExternalChannelsCommon.ExternalChannel.Models;
 using GalreNex;
 using System;

@@ -5,6 +5,7 @@ using System.Linq;
 using ExternalChannel.DralaTec;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using WSCloudSupport;
 using WSCloudSupport.WSAlmeVoCloud;
 using WSHTML5Support;
