@@ -19,8 +19,6 @@ namespace ExternalChannel.DralaTec {
         
         private decimal amountField;
         
-        private bool amountSpecifiedField;
-        
         /// <remarks/>
         public TaxesType Taxes {
             get {
@@ -71,17 +69,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.amountField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool AmountSpecified {
-            get {
-                return this.amountSpecifiedField;
-            }
-            set {
-                this.amountSpecifiedField = value;
             }
         }
     }

@@ -21,11 +21,7 @@ namespace ExternalChannel.DralaTec {
         
         private decimal amountBeforeTaxField;
         
-        private bool amountBeforeTaxSpecifiedField;
-        
         private decimal amountAfterTaxField;
-        
-        private bool amountAfterTaxSpecifiedField;
         
         /// <remarks/>
         public TPA_ExtensionsType TPA_Extensions {
@@ -93,17 +89,6 @@ namespace ExternalChannel.DralaTec {
         }
         
         /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool AmountBeforeTaxSpecified {
-            get {
-                return this.amountBeforeTaxSpecifiedField;
-            }
-            set {
-                this.amountBeforeTaxSpecifiedField = value;
-            }
-        }
-        
-        /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public decimal AmountAfterTax {
             get {
@@ -111,17 +96,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.amountAfterTaxField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool AmountAfterTaxSpecified {
-            get {
-                return this.amountAfterTaxSpecifiedField;
-            }
-            set {
-                this.amountAfterTaxSpecifiedField = value;
             }
         }
     }

@@ -21,8 +21,6 @@ namespace ExternalChannel.DralaTec {
         
         private HotelRatePlanTypeRatePlanNotifType ratePlanNotifTypeField;
         
-        private bool ratePlanNotifTypeSpecifiedField;
-        
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayItemAttribute("Rate", IsNullable=false)]
         public ArrayOfHotelRatePlanTypeRateRate[] Rates {
@@ -85,17 +83,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.ratePlanNotifTypeField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool RatePlanNotifTypeSpecified {
-            get {
-                return this.ratePlanNotifTypeSpecifiedField;
-            }
-            set {
-                this.ratePlanNotifTypeSpecifiedField = value;
             }
         }
     }

@@ -11,8 +11,6 @@ namespace ExternalChannel.DralaTec {
         
         private LengthsOfStayTypeLengthOfStayMinMaxMessageType minMaxMessageTypeField;
         
-        private bool minMaxMessageTypeSpecifiedField;
-        
         private string timeField;
         
         /// <remarks/>
@@ -23,17 +21,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.minMaxMessageTypeField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool MinMaxMessageTypeSpecified {
-            get {
-                return this.minMaxMessageTypeSpecifiedField;
-            }
-            set {
-                this.minMaxMessageTypeSpecifiedField = value;
             }
         }
         

@@ -11,10 +11,6 @@ namespace ExternalChannel.DralaTec {
         
         private string orderField;
         
-        private string errorField;
-        
-        private int errorCodeField;
-        
         /// <remarks/>
         public string Order {
             get {
@@ -22,26 +18,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.orderField = value;
-            }
-        }
-        
-        /// <remarks/>
-        public string Error {
-            get {
-                return this.errorField;
-            }
-            set {
-                this.errorField = value;
-            }
-        }
-        
-        /// <remarks/>
-        public int ErrorCode {
-            get {
-                return this.errorCodeField;
-            }
-            set {
-                this.errorCodeField = value;
             }
         }
     }

@@ -9,19 +9,7 @@ namespace ExternalChannel.DralaTec {
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public partial class ResponseGroupDepositInvoice {
         
-        private string orderField;
-        
         private ResponseDepositInvoice[] depositInvoicesField;
-        
-        /// <remarks/>
-        public string Order {
-            get {
-                return this.orderField;
-            }
-            set {
-                this.orderField = value;
-            }
-        }
         
         /// <remarks/>
         public ResponseDepositInvoice[] DepositInvoices {

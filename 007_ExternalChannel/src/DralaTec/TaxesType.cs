@@ -11,8 +11,6 @@ namespace ExternalChannel.DralaTec {
         
         private decimal amountField;
         
-        private bool amountSpecifiedField;
-        
         private bool taxInclusiveField;
         
         private bool taxInclusiveSpecifiedField;
@@ -29,17 +27,6 @@ namespace ExternalChannel.DralaTec {
             }
             set {
                 this.amountField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool AmountSpecified {
-            get {
-                return this.amountSpecifiedField;
-            }
-            set {
-                this.amountSpecifiedField = value;
             }
         }
         
