@@ -6,6 +6,7 @@ namespace ExternalChannel.DralaTec {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(DtoUserHotel))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
     public partial class DtoHotel {
     }

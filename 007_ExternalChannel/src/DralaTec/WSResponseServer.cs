@@ -14,6 +14,7 @@ namespace ExternalChannel.DralaTec {
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(ResponseFindReservation))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(ResponseFindRooms))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(ResponseHotelsCompleteData))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ResponseVersions))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(RoomsAvailability))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(RoomsTypes))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.AlmeVo.com/")]
