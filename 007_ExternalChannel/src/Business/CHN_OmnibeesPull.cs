@@ -1,19 +1,11 @@
 using ExternalChannel.CommonMessages;
 using NewCentralApiClient;
-using NewCentralApiClient.Exceptions;
-using NewCentralApiClient.Models.BookingListRequestDto;
-using NewCentralApiClient.Models.BookingListResponseDto;
-using NewCentralApiClient.Models.CancelRequestDto;
-using NewCentralApiClient.Models.CancelResponseDto;
-using NewCentralApiClient.Models.PullData;
 using System;
 using ExternalChannel.Data;
 using Newtonsoft.Json;
 using System.Net.Http;
-using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
 using ExternalChannel.Business.CHNLib;
-using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 
 namespace ExternalChannel.Business
 {

@@ -2,6 +2,7 @@ using ExternalChannel.Data;
 using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using GalreNex;
 using System;
 using System.Collections;
