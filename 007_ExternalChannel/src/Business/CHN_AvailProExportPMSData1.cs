@@ -133,7 +133,7 @@ namespace ExternalChannel.Business
         }
 
         protected override void InsertCloudDeleteLenthOfStayElementsByType(ExternalChannel.Data.EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityprojectionCode,
-            string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, ExternalChannel.WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
+            string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
         {
             List<PMSDataInfo> elementList = new List<PMSDataInfo>();
 

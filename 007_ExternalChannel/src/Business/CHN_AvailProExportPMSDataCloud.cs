@@ -1,3 +1,5 @@
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
+
 namespace ExternalChannel.Business
 {
     /// <summary>
@@ -21,7 +23,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected override object ParticularGetGuestCount(ExternalChannel.Data.PMSData pmsData)
         {
-            ExternalChannel.WSCloud.GuestCountType guestCountType = new ExternalChannel.WSCloud.GuestCountType();
+            WSCloud.GuestCountType guestCountType = new WSCloud.GuestCountType();
             guestCountType.IsPerRoomSpecified = true;
             guestCountType.IsPerRoom = true;
 

@@ -11,6 +11,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using ExternalChannel.DralaTec;
 using WSCloudSupport.WSAlmeVoCloud;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 using WSHTML5Support.Models;
 
 namespace ExternalChannel.Business
@@ -350,20 +351,20 @@ namespace ExternalChannel.Business
             }
         }
 
-        protected override ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates GetCloudLengthsOfStayCandidates(EExportElementType elementType)
+        protected override WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates GetCloudLengthsOfStayCandidates(EExportElementType elementType)
         {
-            var lengthOfStayCandidate = new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
-            var candidatesList = new List<ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
+            var lengthOfStayCandidate = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
+            var candidatesList = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
 
             // For Restrictions, all three candidates are requested. Otherwise only the candidate
             // for the single rule asked for is requested. Stay-through max is never requested
             // here.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
             {
-                candidatesList.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                candidatesList.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
                 });
@@ -371,10 +372,10 @@ namespace ExternalChannel.Business
 
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
             {
-                candidatesList.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                candidatesList.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
                 });
@@ -382,10 +383,10 @@ namespace ExternalChannel.Business
 
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMinLOS)
             {
-                candidatesList.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                candidatesList.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = false
                 });
@@ -520,7 +521,7 @@ namespace ExternalChannel.Business
             }
         }
 
-        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityProjectionCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, ExternalChannel.WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
+        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityProjectionCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
         {
             List<Data.PMSDataInfo> foundPMSDataItems = new List<Data.PMSDataInfo>();
 
@@ -530,7 +531,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPMinNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);
@@ -540,7 +541,7 @@ namespace ExternalChannel.Business
 
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPMaxNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);
@@ -553,7 +554,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMaxNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);
@@ -563,7 +564,7 @@ namespace ExternalChannel.Business
 
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMinNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);
@@ -576,7 +577,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.DepartureMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPDepartureMaxNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);
@@ -586,7 +587,7 @@ namespace ExternalChannel.Business
 
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.DepartureMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
                     {
                         foundPMSDataItems = this.CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPDepartureMinNights, DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode, pmsPriceRateCode, pmsPackageCode, pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays, DEPARTURECLOSE, string.Empty, string.Empty, string.Empty, string.Empty,
                                                                                 string.Empty, string.Empty, string.Empty);

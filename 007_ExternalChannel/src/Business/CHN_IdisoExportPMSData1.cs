@@ -13,6 +13,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using ExternalChannelsCommon;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {
@@ -297,47 +298,47 @@ namespace ExternalChannel.Business
             return los;
         }
 
-        protected override ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates GetCloudLengthsOfStayCandidates(EExportElementType elementType)
+        protected override WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates GetCloudLengthsOfStayCandidates(EExportElementType elementType)
         {
-            var los = new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
-            var listCandidates = new List<ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
+            var los = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
+            var listCandidates = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
 
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
             {
-                listCandidates.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                listCandidates.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
                 });
             }
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
             {
-                listCandidates.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                listCandidates.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
                 });
             }
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMinLOS)
             {
-                listCandidates.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                listCandidates.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = false
                 });
             }
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMaxLOS)
             {
-                listCandidates.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
+                listCandidates.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = false
                 });
@@ -459,7 +460,7 @@ namespace ExternalChannel.Business
             }
         }
 
-        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityProjectionCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, ExternalChannel.WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
+        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityProjectionCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
         {
             List<PMSDataInfo> pmsData = new List<PMSDataInfo>();
             //Por cada tipo de LOS, se ve si hay que eliminarlo, siempre y cuando lo pida por el ElementType
@@ -468,7 +469,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
                     {
                         pmsData = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPMinNights, DateTimeNow, pmsDataIdentifier,
                             pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode,
@@ -480,7 +481,7 @@ namespace ExternalChannel.Business
 
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.StayThroughMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         pmsData = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPMaxNights, DateTimeNow, pmsDataIdentifier,
                             pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode,
@@ -495,7 +496,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         pmsData = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMaxNights, DateTimeNow, pmsDataIdentifier,
                             pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode,
@@ -507,7 +508,7 @@ namespace ExternalChannel.Business
 
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS))
                     {
                         pmsData = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMinNights, DateTimeNow, pmsDataIdentifier,
                             pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityProjectionCode,

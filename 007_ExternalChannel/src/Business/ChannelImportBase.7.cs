@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 namespace ExternalChannel.Business
 {
 	public abstract partial class ChannelImportBase : ChannelBase
@@ -251,21 +252,21 @@ namespace ExternalChannel.Business
 			MakeIndividualReservationsInNH(index);
 		}
 		
-		private ExternalChannel.WSCloud.EAccountType GetCloudServiceAccount(ExternalChannelsCommon.EAccountType serviceAccountType)
+		private WSCloud.EAccountType GetCloudServiceAccount(ExternalChannelsCommon.EAccountType serviceAccountType)
 		{
-			ExternalChannel.WSCloud.EAccountType cloudServiceAccount;
+			WSCloud.EAccountType cloudServiceAccount;
 			// The cloud enum is matched by member name, case-sensitive; a name with no counterpart
 			// throws ArgumentException.
-			cloudServiceAccount = (ExternalChannel.WSCloud.EAccountType)Enum.Parse(typeof(ExternalChannel.WSCloud.EAccountType), serviceAccountType.ToString(), false);
+			cloudServiceAccount = (WSCloud.EAccountType)Enum.Parse(typeof(WSCloud.EAccountType), serviceAccountType.ToString(), false);
 			return cloudServiceAccount;
 		}
 		
-		private ExternalChannel.WSCloud.PMSRatePlans GetCloudRatePlanType(ExternalChannel.Data.PMSRatePlans ratePlanType)
+		private WSCloud.PMSRatePlans GetCloudRatePlanType(ExternalChannel.Data.PMSRatePlans ratePlanType)
 		{
-			ExternalChannel.WSCloud.PMSRatePlans cloudRatePlan;
+			WSCloud.PMSRatePlans cloudRatePlan;
 			// Name-based conversion as above; both rate plan enums must keep the same member
 			// names.
-			cloudRatePlan = (ExternalChannel.WSCloud.PMSRatePlans)Enum.Parse(typeof(ExternalChannel.WSCloud.PMSRatePlans), ratePlanType.ToString(), false);
+			cloudRatePlan = (WSCloud.PMSRatePlans)Enum.Parse(typeof(WSCloud.PMSRatePlans), ratePlanType.ToString(), false);
 			return cloudRatePlan;
 		}
 		

@@ -328,7 +328,7 @@ namespace ExternalChannel.Business
                         }
                     }
                 }
-                this.CommonTraceLog.GeneralLog.TraceVerbose("Error en la respuesta del PMS");
+                CommonTraceLog.GeneralLog.TraceVerbose("Error en la respuesta del PMS");
                 // Always thrown on this branch, including when response is null. Callers therefore
                 // get an exception, never an empty result, when the reply is missing or failed.
                 throw new CHNExceptions.ExportProcessException(!string.IsNullOrEmpty(errorMessage) ? "Error on PMS HTML5 response: " + errorMessage : "Error on PMS HTML5 response");

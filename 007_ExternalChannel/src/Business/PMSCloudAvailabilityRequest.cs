@@ -1,3 +1,5 @@
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
+
 namespace ExternalChannel.Business
 {
     /// <summary>
@@ -5,7 +7,7 @@ namespace ExternalChannel.Business
     /// </summary>
     public class PMSCloudAvailabilityRequest
     {
-        public ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequest WSRequest { get; set; }
+        public WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequest WSRequest { get; set; }
         public ExternalChannel.Data.PMSData PMSApplicationControlData { get; set; }
     }
 }
