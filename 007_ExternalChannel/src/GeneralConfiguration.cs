@@ -251,7 +251,7 @@ namespace ExternalChannel
                     case EChannelType.WebBooking:
                         email = WebBookingEmailCopy;
                         break;
-                    case EChannelType.Agently:
+                    case EChannelType.EGDS:
                         email = EGDSEmailCopy;
                         break;
                     case EChannelType.GuestCentric:
