@@ -154,7 +154,7 @@ namespace ExternalChannelsCommon
     
     public enum EServiceOperation { PullReservation, AsyncReservation, Mappings, CheckChannelNotification, Export, ReviewExpress, MAPING_RESERVATION, EXPORT_RESERVATION, ASSIGN_ROOM_RESERVATION, CANCEL_RESERVATION, EXPORT_AVAILABILITY, UPDATE_ADVANCE_RESERVATION }
 
-    public enum EServiceType { Channel, PMSPrimeExportNotif}
+    public enum EServiceType { Channel, PMSPrimeExportNotif, General }
 
     /// <summary>
     /// ChannelPaymentInformation is set to 4, leaving 3 unused.
