@@ -5,7 +5,6 @@ using ExternalChannel.Data;
 
 using SystemDecimalExt;
 using GalreNex;
-using ChannelComunicationBase;
 using CommonTraceLog;
 using ExternalChannelsCommon;
 using AirbnbMessages;

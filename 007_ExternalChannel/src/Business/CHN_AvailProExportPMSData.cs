@@ -11,8 +11,6 @@ using System.IO;
 using ExternalChannel.CHNExceptions;
 using AlmeVo.Documents;
 using System.Xml.Schema;
-using ExternalChannel.Business.Bancos;
-using ExternalChannel.ChannelHelper;
 using CommonTraceLog;
 
 #endregion using local

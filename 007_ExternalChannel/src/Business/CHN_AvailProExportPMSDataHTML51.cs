@@ -5,7 +5,6 @@ using Common;
 using Common.Helper;
 using Common.TraceLog;
 using ExternalChannel.Data;
-using ExternalChannel.Helper;
 using ExternalChannelsCommon;
 using WSHTML5Support.Models;
 

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.IO;
 using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.Business.Response;
 
 namespace ExternalChannel.Business
 {

@@ -9,7 +9,6 @@ using AirbnbMessages;
 using SystemDecimalExt;
 using GalreNex;
 using ExternalChannel.CHNExceptions;
-using ChannelComunicationBase;
 
 namespace ExternalChannel.Business
 {

@@ -1,12 +1,10 @@
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.Cloud.CHNServices;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using System;
 using System.Collections.Generic;
 using System.Web;
 using ExternalChannel.Resources;
-using ECloudLanguage = ExternalChannel.Cloud.CHNServices.Language;
 
 namespace ExternalChannel.Business
 {

@@ -3,9 +3,7 @@ using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
 using System;
 using System.Collections.Generic;
-using ExternalChannel.HTML5.CHNServices;
 using System.Web;
-using ECloudLanguage = ExternalChannel.HTML5.CHNServices.Language;
 
 namespace ExternalChannel.Business
 {

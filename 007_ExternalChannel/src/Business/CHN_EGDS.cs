@@ -202,10 +202,10 @@ namespace ExternalChannel.Business
         /// <param name="error"></param>
         /// <param name="errorCode"></param>
         /// <returns></returns>
-        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ChannelComunicationBase.ECode errorCode)
+        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ECode errorCode)
         {
             retrievalResponse = null;
-            errorCode = ChannelComunicationBase.ECode.None;
+            errorCode = ECode.None;
 
             OTA_HotelGetMsgRQ request = new OTA_HotelGetMsgRQ();
             request.TimeStamp = DateTime.Now;
@@ -2995,7 +2995,7 @@ namespace ExternalChannel.Business
             bool result = false;
             object confirmationResponse = null;
             string error = string.Empty;
-            ChannelComunicationBase.ECode errorCode = ChannelComunicationBase.ECode.None;
+            ECode errorCode = ECode.None;
             ChannelComunicationBase.EPostType postType = ChannelComunicationBase.EPostType.NewBookingRQ;
             string url = UrlEGDSSendHotelReservationsConfirmation;
             try

@@ -9,7 +9,6 @@ using OTA_EGDSMessages.OTA_2012A;
 using System.Xml.Serialization;
 using System.IO;
 using CommonTraceLog;
-using ChannelComunicationBase;
 using ExternalChannelsCommon;
 using System.Data;
 using ExternalChannel.Data;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ExternalChannel.BusinessStructure;
-using ExternalChannel.Common;
 using ExternalChannel.Data;
 using System.IO;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using ExternalChannel.Data;
 using ExternalChannel.Data.IHotelManagementSystems;
-using ExternalChannel.Helper;
 using ExternalChannelsCommon;
 using GenericOTAMessages2012A;
 using GalreNex;

@@ -16,7 +16,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;  
 
 using ExternalChannel;
-using ExternalChannel.Business.ChannelMessages;
 using ExternalChannel.Data;
 using DataObjects;
 

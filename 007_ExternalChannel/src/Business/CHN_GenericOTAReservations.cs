@@ -6,7 +6,6 @@ using System.Text;
 using System.Web;
 using System.Xml;
 using ExternalChannel.Data;
-using ExternalChannel.Util;
 using ExternalChannelsCommon;
 using System.Xml.Serialization;
 using System.IO;

@@ -14,8 +14,6 @@ using ExternalChannelsCommon;
 using ExternalChannelsCommon.Communications;
 using CommonCulture;
 using CommonTraceLog;
-using ChannelComunicationBase;
-using ExternalChannel.Wcf;
 using IberostarMessages;
 using GalreNex;
 

@@ -1,4 +1,3 @@
-using ChannelComunicationBase;
 using ExternalChannel.Data;
 using System;
 using System.Collections.Generic;

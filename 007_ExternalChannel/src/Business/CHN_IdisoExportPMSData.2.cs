@@ -1,13 +1,5 @@
-using ExternalChannel.Business.AditionalInformation;
-using ExternalChannel.Business.ExportCommonInformation;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.Code.Extensions;
-using ExternalChannel.CommonInformation;
 using ExternalChannel.Data;
-using ExternalChannel.Mappers;
-using ExternalChannel.Mappers.Idiso;
-using ExternalChannel.Trace;
-using ExternalChannel.Utils;
 using ExternalChannelsCommon;
 using ExternalChannelsCommon.WebServices;
 using IdisoMessages.Idiso;

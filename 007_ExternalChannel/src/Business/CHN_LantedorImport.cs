@@ -7,7 +7,6 @@ namespace ExternalChannel.Business {
     using System.Linq;
     using System.Xml.Serialization;
     using System.Collections.Generic;
-    using ExternalChannel.Exceptions;
 
 
     public class CHN_LantedorImport : ChannelImportBase {

@@ -1,6 +1,5 @@
 namespace ExternalChannel.Business
 {
-    using ExternalChannel.Business.MiddleDatasets;
     using OmnibeesMessages2014B.com.omnibees.pmscert;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace ExternalChannel.Business
 {
-    using ExternalChannel.Business.MiddleDatasets;
     using ExternalChannel.Data;
     using OmnibeesMessages2014B.com.omnibees.pmscert;
     using System;

@@ -1,4 +1,3 @@
-using ExternalChannel.CommonMessages;
 using VelvaZo.Common.CHNLib;
 using NewCentralApiClient;
 using NewCentralApiClient.Exceptions;
@@ -16,7 +15,6 @@ using Newtonsoft.Json;
 using System.Net.Http;
 using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
-using ExternalChannel.Business.CHNLib;
 using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 using VelvaZo.CommonDB.Data.DataDashboard;
 

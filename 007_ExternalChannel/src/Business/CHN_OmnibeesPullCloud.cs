@@ -18,7 +18,6 @@ using VelvaZo.Common.CHNLib;
 using VelvaZo.CommonDB.Data.DataCHNBackOffice;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ExternalChannel.Business.CHNLib;
 using CommonWebBusiness;
 using Newtonsoft.Json;
 using VelvaZo.CommonDB.Data.DataDashboard;

@@ -18,7 +18,6 @@ using VelvaZo.CommonDB.Data.DataCHNBackOffice;
 using VelvaZo.Common.Util;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ExternalChannel.Business.CHNLib;
 using CommonWebBusiness;
 using Newtonsoft.Json;
 

@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Services;
 using System.Web.Security;
 using System.Web.SessionState;
-using ExternalChannel.OPPegasus2015;
 
 namespace ExternalChannel.Business
 {

@@ -19,8 +19,6 @@ using CommonTraceLog;
 using DataObjects;
 using Newtonsoft.Json;
 
-using ExternalChannel.Helpers;
-using ExternalChannel.Helpers.Communicator;
 using SiteMinderMessages.WSSiteMinder;
 #endregion
 

@@ -1,4 +1,3 @@
-using ChannelComunicationBase;
 using ExternalChannel.Business;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;

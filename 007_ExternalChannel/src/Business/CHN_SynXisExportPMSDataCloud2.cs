@@ -9,7 +9,6 @@ namespace ExternalChannel.Business
     using NewCentral.Lib.HelpersNH;
     using NewCentral.Lib.ServiceSupportNH;
     using Resources;
-    using ExternalChannel.Main;
     using OBROVIK.Supports.WNHLog;
 
     /// <summary>

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using ExternalChannel.Data;
 using Ixrara;
 using NewCentralApiClient;
-using ChannelComunicationBase;
 using ExternalChannelsCommon;
 using TravelClickMessages;
 

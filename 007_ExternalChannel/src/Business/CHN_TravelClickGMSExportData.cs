@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Web;
-using ChannelComunicationBase;
 using ExternalChannel.Data;
 using TravelClickGMSMessages;
 using ExternalChannelsCommon;

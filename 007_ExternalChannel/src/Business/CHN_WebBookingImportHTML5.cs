@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using CommonTraceLog;
-using ExternalChannel.BLCommon;
 using ExternalChannel.Data;
-using ExternalChannel.Interfaces;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.CommonData;
-using ExternalChannel.Constants;
 
 using OTA_EGDSMessages.CUL;
 using OTA_EGDSMessages.OTA_2012A;

@@ -1,11 +1,7 @@
 using System;
 using CommonTraceLog;
-using ExternalChannel.BLCommon;
 using ExternalChannel.Data;
-using ExternalChannel.Interfaces;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.CommonData;
-using ExternalChannel.Constants;
 
 using OTA_EGDSMessages.CUL;
 using OTA_EGDSMessages.OTA_2012A;

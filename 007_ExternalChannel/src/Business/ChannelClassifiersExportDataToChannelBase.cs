@@ -4,8 +4,6 @@ using System.Linq;
 
 using CommonTraceLog;
 using ExternalChannel.Data;
-using ExternalChannel.BLCommon;
-using ExternalChannel.WorkerEngines;
 using ExternalChannel.CHNExceptions;
 using ExternalChannelsCommon;
 using WebBusiness.Objects;

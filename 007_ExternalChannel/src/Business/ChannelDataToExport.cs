@@ -1,6 +1,5 @@
 using ExternalChannel.Data;
 using ExternalChannel.Business;
-using ExternalChannel.ChannelSpecific.Utils;
 
 namespace ExternalChannel.Business
 {

@@ -1,4 +1,3 @@
-using ExternalChannel.Business.Environment.Set;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
@@ -10,7 +9,6 @@ using WNHCommon;
 using WSCloudSupport;
 using WSCloudSupport.Models;
 using WSHTML5Support;
-using ExternalChannel.Business.Helper;
 using WSHTML5Support.Models;
 using GalreNex;
 using Newtonsoft.Json;

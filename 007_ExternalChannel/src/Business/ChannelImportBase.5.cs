@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Data;
 
-using ExternalChannel.Comunications;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using NewInventboxClient;

@@ -2,7 +2,6 @@ using CommonTraceLog;
 using System.Web.Services.Protocols;
 using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.BLCommon;
 
 namespace ExternalChannel.Business
 {

@@ -1,5 +1,4 @@
 using ExternalChannel.Business;
-using ExternalChannel.PrimaryChannels.Omnibees2014;
 
 namespace ExternalChannel.Business
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using ExternalChannel.Data;
-using ExternalChannel.PrimaryChannels.Omnibees2014;
-using ExternalChannel.PrimaryChannels.ParityRate;
 using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business

@@ -1,6 +1,5 @@
 using ExternalChannel.Business;
 using ExternalChannel.Data;
-using ExternalChannel.PrimaryChannels.ParityRate;
 using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business

@@ -7,7 +7,6 @@ using CommonTraceLog;
 
 using DataObjects;
 using ExternalChannel.Config;
-using ExternalChannel.Helpers;
 
 namespace ExternalChannel.Data
 {
