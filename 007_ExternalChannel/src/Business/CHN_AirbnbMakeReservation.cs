@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
 
-using SystemDecimalExt;
 using GalreNex;
 using CommonTraceLog;
 using ExternalChannelsCommon;

@@ -9,9 +9,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using ExternalChannel.CHNExceptions;
-using AlmeVo.Documents;
 using System.Xml.Schema;
 using CommonTraceLog;
+using ExternalChannelsCommon;
 
 #endregion using local
 

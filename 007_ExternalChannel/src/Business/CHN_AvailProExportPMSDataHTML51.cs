@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common;
-using Common.Helper;
-using Common.TraceLog;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using WSHTML5Support.Models;

@@ -4,9 +4,7 @@ using System.Linq;
 using ExternalChannel.Data;
 
 using CommonTraceLog;
-using AvailPro;
 using AirbnbMessages;
-using SystemDecimalExt;
 using GalreNex;
 using ExternalChannel.CHNExceptions;
 

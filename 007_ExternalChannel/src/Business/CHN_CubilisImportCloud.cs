@@ -4,7 +4,6 @@ using ExternalChannelsCommon;
 using System;
 using System.Collections.Generic;
 using System.Web;
-using ExternalChannel.Resources;
 
 namespace ExternalChannel.Business
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ExternalChannel.Config;
 using ExternalChannel.Data;
 
 namespace ExternalChannel.Business

@@ -1,5 +1,4 @@
 using ExternalChannel.Data;
-using ExternalChannel.Data.IHotelManagementSystems;
 using ExternalChannelsCommon;
 using GenericOTAMessages2012A;
 using GalreNex;

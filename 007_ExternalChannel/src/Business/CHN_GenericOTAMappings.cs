@@ -20,9 +20,6 @@ using ExternalChannel.Data;
 using DataObjects;
 
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.Translations;
-using ExternalChannelsCommon.DDLExportElements;
-using ExternalChannelsCommon.OTAMessages;
 
 using ExternalChannel.CHNExceptions;
 

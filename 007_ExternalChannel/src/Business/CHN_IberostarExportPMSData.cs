@@ -11,7 +11,6 @@ using System.IO;
 using System.Globalization;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.Communications;
 using CommonCulture;
 using CommonTraceLog;
 using IberostarMessages;

@@ -1,9 +1,7 @@
 using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
-using ExternalChannelsCommon.WebServices;
 using IdisoMessages.Idiso;
-using AlmeVo.Business.Communication;
 using AlmeVo.Contracts;
 using AlmeVo.DataAnnotations;
 using GalreNex;

@@ -7,6 +7,7 @@ namespace ExternalChannel.Business {
     using System.Linq;
     using System.Xml.Serialization;
     using System.Collections.Generic;
+    using ExternalChannelsCommon;
 
 
     public class CHN_LantedorImport : ChannelImportBase {

@@ -1,4 +1,3 @@
-using VelvaZo.Common.CHNLib;
 using NewCentralApiClient;
 using NewCentralApiClient.Exceptions;
 using NewCentralApiClient.Models.BookingListRequestDto;
@@ -7,16 +6,12 @@ using NewCentralApiClient.Models.CancelRequestDto;
 using NewCentralApiClient.Models.CancelResponseDto;
 using NewCentralApiClient.Models.PullData;
 using System;
-using CommonWeb.Util;
 using ExternalChannel.Data;
-using VelvaZo.Common.Util;
-using ExternalMessages;
 using Newtonsoft.Json;
 using System.Net.Http;
 using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
 using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
-using VelvaZo.CommonDB.Data.DataDashboard;
 
 namespace ExternalChannel.Business
 {

@@ -9,16 +9,9 @@ using NewCentralApiClient.Models.ChangeRequestDto;
 using NewCentralApiClient.Models.ChangeResponseDto;
 using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 using NewCentralApiClient.Models.PullData;
-using CommonWeb.Util;
 using ExternalChannel.Data;
-using ExternalChannel.Data.CHNDB;
-using ExternalChannel.Data.RNTDB;
-using VelvaZo.Common.CHNLib;
-using VelvaZo.CommonDB.Data.DataCHNBackOffice;
-using VelvaZo.Common.Util;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using CommonWebBusiness;
 using Newtonsoft.Json;
 
 namespace ExternalChannel.Business

@@ -3,13 +3,6 @@ namespace ExternalChannel.Business
     using System;
     using System.Xml.XPath;
     using ExternalChannel.Data;
-    using NewCentral.Lib.CommonNH;
-    using NewCentral.Lib.CommonNH.Culture;
-    using NewCentral.Lib.DataObjects;
-    using NewCentral.Lib.HelpersNH;
-    using NewCentral.Lib.ServiceSupportNH;
-    using Resources;
-    using OBROVIK.Supports.WNHLog;
 
     /// <summary>
     /// CHN_SynXisExportPMSDataHTML52

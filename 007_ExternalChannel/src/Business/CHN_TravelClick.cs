@@ -7,7 +7,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using ExternalChannel.Data;
-using Ixrara;
 using NewCentralApiClient;
 using ExternalChannelsCommon;
 using TravelClickMessages;

@@ -7,6 +7,9 @@ using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
 using ExternalChannelsCommon;
 using WebBusiness.Objects;
+using HotelChannel = ExternalChannel.Data.HotelChannel;
+using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;
+using EClassifiersType = ExternalChannel.Data.EClassifiersType;
 
 namespace ExternalChannel.Business
 {

@@ -6,12 +6,9 @@ using System.Data;
 
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
-using NewInventboxClient;
 using System.Net.Mail;
-using BRILENORCommon.NewCentralAppDataAPIClient;
 using ExternalChannel.Business;
 
-using ExternalChannel.Data.CentralData;
 
 namespace ExternalChannel.Business
 {

@@ -2,6 +2,7 @@ using System;
 using OTA_EGDSMessages.OTA_2012A;
 using CommonTraceLog;
 using OTA_EGDSMessages.CUL;
+using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business
 {

@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 
-using NewReservationCentral.DataTools;
-using NewReservationCentral.Data;
 using CommonTraceLog;
 
 using DataObjects;
-using ExternalChannel.Config;
 
 namespace ExternalChannel.Data
 {
