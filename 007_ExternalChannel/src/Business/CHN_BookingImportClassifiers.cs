@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using BookingMessages;
 using ExternalChannelsCommon;
+using ExternalChannel.Data;
 using System.Xml.Serialization;
 using System.IO;
 using CommonTraceLog = CommonTraceLog.CommonTraceLog;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using CommonTraceLog;
 using ExternalChannelsCommon;
+using ExternalChannel.Data;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;

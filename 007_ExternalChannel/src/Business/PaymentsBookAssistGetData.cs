@@ -16,7 +16,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomTypes)
+            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
             {
                 CHN_BookAssistImportClassifiers generatedServices = new CHN_BookAssistImportClassifiers(
                     ChannelUserCommunication,
@@ -32,7 +32,7 @@ namespace ExternalChannel.Business
                 if (generatedServices.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelPaymentsList = generatedServices.ChannelRoomTypeList;
             }
-            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RateCode)
+            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
             {
                 CHN_BookAssistImportClassifiers generatedServices = new CHN_BookAssistImportClassifiers(
                     ChannelUserCommunication,
@@ -50,7 +50,7 @@ namespace ExternalChannel.Business
                     List<DropDownElement> rates = new List<DropDownElement>();
                     // Only the first entry per key is kept, so each key appears once. For example,
                     // keys A, B, A give A, B, and A keeps the Value of its first occurrence.
-                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Distinct(DropDownChildEqualComparer.ByKey))
+                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Cast<DropDownChild>().Distinct(DropDownChildEqualComparer.ByKey))
                         rates.Add(new DropDownElement() { Key = ddc.Key, Value = ddc.Value });
                     ChannelPaymentsList = rates;
                 }

@@ -15,7 +15,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomTypes)
+            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
             {
                 CHN_BookingImportClassifiers generatedServices = new CHN_BookingImportClassifiers(
                     ChannelUserCommunication,
@@ -29,7 +29,7 @@ namespace ExternalChannel.Business
                 if (generatedServices.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelPaymentsList = generatedServices.ChannelRoomTypeList;
             }
-            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RateCode)
+            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
             {
                 CHN_BookingImportClassifiers generatedServices = new CHN_BookingImportClassifiers(
                     ChannelUserCommunication,
@@ -44,7 +44,7 @@ namespace ExternalChannel.Business
                     List<DropDownElement> rates = new List<DropDownElement>();
                     // Duplicate keys collapse to the first occurrence, so the dropdown never lists
                     // a key twice. For example, keys 1, 2, 1 become 1, 2.
-                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Distinct(DropDownChildEqualComparer.ByKey))
+                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Cast<DropDownChild>().Distinct(DropDownChildEqualComparer.ByKey))
                         rates.Add(new DropDownElement() { Key = ddc.Key, Value = ddc.Value });
                     ChannelPaymentsList = rates;
                 }

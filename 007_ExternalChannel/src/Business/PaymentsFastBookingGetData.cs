@@ -29,7 +29,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomTypes)
+            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
             {
                 CHN_FastbookingImportClassifiers generatedServices = new CHN_FastbookingImportClassifiers(
                     ChannelUserCommunication,
@@ -45,7 +45,7 @@ namespace ExternalChannel.Business
                 if (generatedServices.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelPaymentsList = generatedServices.ChannelRoomTypeList;
             }
-            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RateCode)
+            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
             {
                 CHN_FastbookingImportClassifiers generatedServices = new CHN_FastbookingImportClassifiers(
                     ChannelUserCommunication,
@@ -63,7 +63,7 @@ namespace ExternalChannel.Business
                     List<DropDownElement> rates = new List<DropDownElement>();
                     // Keeps the first entry for each key. For example, keys X, Y, X give X, Y, and
                     // X takes the Value from its first appearance.
-                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Distinct(DropDownChildEqualComparer.ByKey))
+                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Cast<DropDownChild>().Distinct(DropDownChildEqualComparer.ByKey))
                         rates.Add(new DropDownElement() { Key = ddc.Key, Value = ddc.Value });
                     ChannelPaymentsList = rates;
                 }

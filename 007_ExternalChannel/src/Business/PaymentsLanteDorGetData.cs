@@ -15,7 +15,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomTypes)
+            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
             {
                 CHN_LantedorImportClassifiers generatedServices = new CHN_LantedorImportClassifiers(
                     ChannelUserCommunication,
@@ -30,7 +30,7 @@ namespace ExternalChannel.Business
                 if (generatedServices.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelPaymentsList = generatedServices.ChannelRoomTypeList;
             }
-            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RateCode)
+            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
             {
                 CHN_LantedorImportClassifiers generatedServices = new CHN_LantedorImportClassifiers(
                     ChannelUserCommunication,
@@ -45,7 +45,7 @@ namespace ExternalChannel.Business
                     List<DropDownElement> rates = new List<DropDownElement>();
                     // Distinct by key keeps the first element per key. For example, keys R1, R2,
                     // R1 yield R1, R2.
-                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Distinct(DropDownChildEqualComparer.ByKey))
+                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Cast<DropDownChild>().Distinct(DropDownChildEqualComparer.ByKey))
                         rates.Add(new DropDownElement() { Key = ddc.Key, Value = ddc.Value });
                     ChannelPaymentsList = rates;
                 }

@@ -15,7 +15,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomTypes)
+            if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
             {
                 CHN_ParityRateImportClassifiers generatedServices = new CHN_ParityRateImportClassifiers(
                     ChannelUserCommunication,
@@ -28,7 +28,7 @@ namespace ExternalChannel.Business
                 if (generatedServices.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelPaymentsList = generatedServices.ChannelRoomTypeList;
             }
-            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.RateCode)
+            else if (SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
             {
                 CHN_ParityRateImportClassifiers generatedServices = new CHN_ParityRateImportClassifiers(
                     ChannelUserCommunication,
@@ -41,7 +41,7 @@ namespace ExternalChannel.Business
                 {
                     List<DropDownElement> rates = new List<DropDownElement>();
                     // A rate listed under several room types appears once, with its first value.
-                    foreach (DropDownChild ddc in ((List<DropDownChild>)generatedServices.ChannelPriceRateList).Distinct(DropDownChildEqualComparer.ByKey))
+                    foreach (DropDownChild ddc in generatedServices.ChannelPriceRateList.Cast<DropDownChild>().Distinct(DropDownChildEqualComparer.ByKey))
                         rates.Add(new DropDownElement() { Key = ddc.Key, Value = ddc.Value });
                     ChannelPaymentsList = rates;
                 }
