@@ -1,0 +1,29 @@
+using System;
+using ExternalChannel.Data;
+
+namespace ExternalChannel.Business
+{
+    /// <summary>
+    /// ParityRate export reading the cloud PMS: only the data source and the guest-count rule differ.
+    /// </summary>
+    public class CHN_ParityRateExportPMSDataCloud : CHN_ParityRateExportPMSData
+    {
+        public CHN_ParityRateExportPMSDataCloud(HotelChannel hotel, DateTime dateTimeNow, ExportRequestInProcess exportRequest, string lblVersion, string version)
+            : base(hotel, dateTimeNow, exportRequest, lblVersion, version)
+        {
+        }
+
+        protected override void FindPMSDataToExport()
+        {
+            FindCloudDataToExport();
+        }
+
+        /// <summary>
+        /// The guest count is taken from the price's person requirements.
+        /// </summary>
+        protected override object ParticularGetGuestCount(PMSData pmsData)
+        {
+            return ParticularGetGuestCountCloudByPricePersonsRequirements(pmsData);
+        }
+    }
+}
