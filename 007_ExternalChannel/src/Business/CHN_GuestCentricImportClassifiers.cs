@@ -14,11 +14,10 @@ namespace ExternalChannel.Business
     using ExternalChannel.Data;
     using ExternalChannel.CHNExceptions;
 
-    using ExternalChannelsCommon.Channel;
 
     using GuestCentricMessages;
 
-    using ChannelConstants = ExternalChannel.Constants.ConstChannelConnector.ConstGuestCentric;
+    using ExternalChannelsCommon;
 
     /// <summary>
     /// Fetches the channel's room types (with one placeholder rate each) and extra services so they

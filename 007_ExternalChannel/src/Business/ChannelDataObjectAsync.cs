@@ -17,6 +17,20 @@ namespace ExternalChannel.Business
         public virtual void ProcessChannelNotification() 
         {
         }
+
+        /// <summary>
+        /// These notifications are received, not posted, so there is nothing to serialize or
+        /// read back.
+        /// </summary>
+        protected override string SerializeObject(object requestObj, ChannelComunicationBase.EPostType postType)
+        {
+            return null;
+        }
+
+        protected override object DeserializeObject(string responseObj, ChannelComunicationBase.EPostType postType)
+        {
+            return null;
+        }
     }
 
     /// <summary>
@@ -32,6 +46,20 @@ namespace ExternalChannel.Business
 
         public virtual void ProcessChannelNotification() 
         {
+        }
+
+        /// <summary>
+        /// These notifications are received, not posted, so there is nothing to serialize or
+        /// read back.
+        /// </summary>
+        protected override string SerializeObject(object requestObj, ChannelComunicationBase.EPostType postType)
+        {
+            return null;
+        }
+
+        protected override object DeserializeObject(string responseObj, ChannelComunicationBase.EPostType postType)
+        {
+            return null;
         }
     }
 }
