@@ -12,6 +12,7 @@ using ExternalChannel.CHNExceptions;
 using System.Xml.Schema;
 using CommonTraceLog;
 using ExternalChannelsCommon;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 #endregion using local
 

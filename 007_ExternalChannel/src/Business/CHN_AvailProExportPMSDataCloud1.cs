@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExternalChannel.Data;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 
 namespace ExternalChannel.Business

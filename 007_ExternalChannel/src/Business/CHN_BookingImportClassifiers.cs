@@ -7,7 +7,6 @@ using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using System.Xml.Serialization;
 using System.IO;
-using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using ExternalChannel.CHNExceptions;
 
 namespace ExternalChannel.Business

@@ -8,13 +8,13 @@ using System.Xml.Serialization;
 using System.Xml;
 using ExternalChannelsCommon;
 
-using ExternalChannel.BifrostHotelService;
 using ExternalChannel.DralaTec;
-using ExternalChannel.WSCloud;
+using WSCloudSupport.WSAlmeVoCloud;
 
 using CommonTraceLog;
 using GalreNex;
 using System.Globalization;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {
@@ -329,19 +329,19 @@ namespace ExternalChannel.Business
         }
 
 
-        protected override ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates
+        protected override WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates
           GetCloudLengthsOfStayCandidates(EExportElementType elementType)
         {
-            ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates nhLengthsOfStayCandidates = new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
-            List<ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> nhRestrictions = new List<ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
+            WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates nhLengthsOfStayCandidates = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
+            List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> nhRestrictions = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
 
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
             {
 
-                nhRestrictions.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate()
+                nhRestrictions.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate()
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
 
@@ -351,10 +351,10 @@ namespace ExternalChannel.Business
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
             {
 
-                nhRestrictions.Add(new ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate()
+                nhRestrictions.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate()
                 {
                     MinMaxMessageTypeSpecified = true,
-                    MinMaxMessageType = ExternalChannel.WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
+                    MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS,
                     ArrivalDateBasedSpecified = true,
                     ArrivalDateBased = true
 
@@ -436,7 +436,7 @@ namespace ExternalChannel.Business
 
         }
 
-        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, ExternalChannel.WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
+        protected override void InsertCloudDeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, WSCloud.LengthsOfStayType availStatusMessageLengthsOfStay)
         {
             List<PMSDataInfo> pmsDatasInserted = new List<PMSDataInfo>();
 
@@ -444,7 +444,7 @@ namespace ExternalChannel.Business
             {
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MaxLOS))
                     {
                         pmsDatasInserted = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMaxNights,
                              DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode,
@@ -456,7 +456,7 @@ namespace ExternalChannel.Business
                 }
                 if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
                 {
-                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == ExternalChannel.WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS)) 
+                    if (availStatusMessageLengthsOfStay.LengthOfStay == null || !availStatusMessageLengthsOfStay.LengthOfStay.Any(x => x.MinMaxMessageType == WSCloud.LengthsOfStayTypeLengthOfStayMinMaxMessageType.MinLOS)) 
                     {
                         pmsDatasInserted = CreatePMSDataInfo(EExportElementType.Restrictions, EDataUpdateType.RPArriveMinNights,
                            DateTimeNow, pmsDataIdentifier, pmsFromDate, pmsToDate, pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode,

@@ -11,6 +11,7 @@ using System.Net.Http;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 
 namespace ExternalChannel.Business

@@ -14,6 +14,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using Formatting = Newtonsoft.Json.Formatting;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

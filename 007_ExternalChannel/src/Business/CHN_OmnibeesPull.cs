@@ -1,17 +1,9 @@
 using NewCentralApiClient;
-using NewCentralApiClient.Exceptions;
-using NewCentralApiClient.Models.BookingListRequestDto;
-using NewCentralApiClient.Models.BookingListResponseDto;
-using NewCentralApiClient.Models.CancelRequestDto;
-using NewCentralApiClient.Models.CancelResponseDto;
-using NewCentralApiClient.Models.PullData;
 using System;
 using ExternalChannel.Data;
 using Newtonsoft.Json;
 using System.Net.Http;
-using NewCentralApiClient.Models.ChangeRequestDto;
 using System.Net.Http.Headers;
-using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
 
 namespace ExternalChannel.Business
 {

@@ -1,15 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NewCentralApiClient;
-using NewCentralApiClient.Exceptions;
-using NewCentralApiClient.Models.BookingListRequestDto;
-using NewCentralApiClient.Models.BookingListResponseDto;
-using NewCentralApiClient.Models.CancelRequestDto;
-using NewCentralApiClient.Models.CancelResponseDto;
-using NewCentralApiClient.Models.ChangeRequestDto;
-using NewCentralApiClient.Models.ChangeResponseDto;
-using NewCentralApiClient.Models.OTA2015BResponsePayloadDto;
-using NewCentralApiClient.Models.PullData;
 using ExternalChannel.Data;
 using System.Net.Http;
 using System.Net.Http.Headers;

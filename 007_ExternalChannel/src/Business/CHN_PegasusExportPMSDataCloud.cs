@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.Services;
 using System.Web.Security;
 using System.Web.SessionState;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {
@@ -42,11 +43,11 @@ namespace ExternalChannel.Business
         /// </summary>
         protected override object ParticularGetGuestCount(PMSData pmsData)
         {
-            ExternalChannel.WSCloud.GuestCountType toReturn = null;
+            WSCloud.GuestCountType toReturn = null;
                                     
             if (pmsData.HasExportPriceRequirements)
             {
-                List<ExternalChannel.WSCloud.GuestCountTypeGuestCount> gcs = new List<ExternalChannel.WSCloud.GuestCountTypeGuestCount>();
+                List<WSCloud.GuestCountTypeGuestCount> gcs = new List<WSCloud.GuestCountTypeGuestCount>();
                 if (pmsData.MaxAdults != null)
                 {
                     // With no minimum, one adult is the first combination.
@@ -58,21 +59,21 @@ namespace ExternalChannel.Business
                     // MaxAdults, no entries are added here.
                     for (i = minimumAdults; i <= pmsData.MaxAdults; i++)
                     {
-                        gcs.Add(new ExternalChannel.WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = adultCode, Count = i });
+                        gcs.Add(new WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = adultCode, Count = i });
                     }
                     // i now equals MaxAdults + 1, or MinAdults when the loop never ran. With the
                     // example above, the extra adult goes out with count 4.
                     if (pmsData.ExtraAdults != null && pmsData.ExtraAdults.Value)
-                        gcs.Add(new ExternalChannel.WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = adultCode, Count = i });
+                        gcs.Add(new WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = adultCode, Count = i });
                     // The extra child is always a single entry with count 1.
                     if (pmsData.ExtraChilds != null && pmsData.ExtraChilds.Value)
-                        gcs.Add(new ExternalChannel.WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = "8", Count = 1 });
+                        gcs.Add(new WSCloud.GuestCountTypeGuestCount() { AgeQualifyingCode = "8", Count = 1 });
 
                     // Both extra flags can add entries even when the loop added none, so this
                     // check decides whether anything is returned.
                     if (gcs.Any())
                     {
-                        toReturn = new ExternalChannel.WSCloud.GuestCountType();
+                        toReturn = new WSCloud.GuestCountType();
                         toReturn.GuestCount = gcs.ToArray();
                     }
                 }

@@ -2,12 +2,14 @@ using ExternalChannel.Business;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
+using EChannelType = ExternalChannelsCommon.EChannelType;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using WSCloudSupport;
 using WSCloudSupport.WSAlmeVoCloud;
+using EOriginMappingType = ExternalChannelsCommon.EOriginMappingType;
 using WSHTML5Support;
 
 namespace ExternalChannel.Business

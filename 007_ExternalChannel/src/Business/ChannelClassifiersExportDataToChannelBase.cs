@@ -10,6 +10,7 @@ using WebBusiness.Objects;
 using HotelChannel = ExternalChannel.Data.HotelChannel;
 using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;
 using EClassifiersType = ExternalChannel.Data.EClassifiersType;
+using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 
 namespace ExternalChannel.Business
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using WSCloudSupport;
-using WSCloudSupport.Models;
 using WSHTML5Support;
 using WSHTML5Support.Models;
 using GalreNex;
