@@ -299,6 +299,24 @@ namespace ExternalChannel.Business
     }
 
     /// <summary>
+    /// The confirmation message of one individual reservation; a channel without one builds
+    /// nothing.
+    /// </summary>
+    protected virtual object BuildBookingConfirmationObject(KeyValuePair<int, int> index)
+    {
+      return null;
+    }
+
+    /// <summary>
+    /// Sends the confirmation built for one individual reservation; a channel that confirms
+    /// nothing has nothing to send, which counts as sent.
+    /// </summary>
+    protected virtual bool SendBookingConfirmation(object response, KeyValuePair<int, int> index)
+    {
+      return true;
+    }
+
+    /// <summary>
     /// For each individual reservation this does three things: it adds a result block to the email,
     /// sends the confirmation to the channel, and stores the export result. The result block reads
     /// only the first row's ErrorCode.
