@@ -256,7 +256,7 @@ namespace ExternalChannel.Business
 
         /// <param name="errors"></param>
 
-        public static void CreateEmailMessageErrorReservationChannelComunication(HotelChannel hotel, ENotificationType notificationType, string errorCode, DateTime dateTimeNow, List<string> errors)
+        public static void CreateEmailMessageErrorReservationChannelComunication(HotelChannel hotel, ENotificationType notificationType, string errorCode, DateTime dateTimeNow, List<string> errors = null)
         {
             errorCode = ChannelReservationInformation.GetErrorMsg(errorCode);
             string body = string.Empty;

@@ -29,6 +29,8 @@ namespace  ExternalChannel.Business
         /// </summary>
         private const string DELETEMINLOS = "1";
         private const string DELETEMAXLOS = "0";
+        // Every day of the week, Sunday first, as in PMSDataInfo.WeekDays.
+        private const string DAYSWEEK = "1111111";
 
         // Propiedades generales para el hotel
         protected Int32 AvailabilityTimeOut {get; set;}        
