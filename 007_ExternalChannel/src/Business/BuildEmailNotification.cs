@@ -90,7 +90,7 @@ namespace ExternalChannel.Business
 
         /// <param name="errors"></param>
 
-        public static void CreateEmailMessageErrorReservationChannelResponse(HotelChannel hotel, string errorCode, DateTime dateTimeNow, List<string> errors)
+        public static void CreateEmailMessageErrorReservationChannelResponse(HotelChannel hotel, string errorCode, DateTime dateTimeNow, List<string> errors = null)
         {
             // Replaces the raw code with its message text before it is written into the body.
             errorCode = ChannelReservationInformation.GetErrorMsg(errorCode);
