@@ -4,7 +4,6 @@ using ExternalChannel.CHNExceptions;
 using ExternalChannel.Data;
 
 using GalreNex;
-using ChannelComunicationBase;
 using CommonTraceLog;
 using ExternalChannelsCommon;
 using AirbnbMessages;

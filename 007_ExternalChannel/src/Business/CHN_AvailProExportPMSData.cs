@@ -10,8 +10,6 @@ using System.Xml.Serialization;
 using System.IO;
 using ExternalChannel.CHNExceptions;
 using System.Xml.Schema;
-using ExternalChannel.Business.Bancos;
-using ExternalChannel.ChannelHelper;
 using CommonTraceLog;
 using ExternalChannelsCommon;
 using WSCloud = WSCloudSupport.WSAlmeVoCloud;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExternalChannel.Data;
-using ExternalChannel.Helper;
 using WSCloudSupport.WSAlmeVoCloud;
 using ExternalChannelsCommon;
 

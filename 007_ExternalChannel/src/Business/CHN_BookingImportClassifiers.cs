@@ -4,10 +4,10 @@ using System.Linq;
 using System.Text;
 using BookingMessages;
 using ExternalChannelsCommon;
+using ExternalChannel.Data;
 using System.Xml.Serialization;
 using System.IO;
 using ExternalChannel.CHNExceptions;
-using ExternalChannel.Business.Response;
 
 namespace ExternalChannel.Business
 {

@@ -7,7 +7,6 @@ using CommonTraceLog;
 using AirbnbMessages;
 using GalreNex;
 using ExternalChannel.CHNExceptions;
-using ChannelComunicationBase;
 
 namespace ExternalChannel.Business
 {

@@ -17,7 +17,6 @@ namespace ExternalChannel.Business
 
     using GuestCentricMessages;
 
-    using ChannelConstants = ExternalChannel.Constants.ConstChannelConnector.ConstGuestCentric;
     using ExternalChannelsCommon;
 
     /// <summary>

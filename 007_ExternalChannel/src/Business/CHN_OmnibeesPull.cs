@@ -1,11 +1,9 @@
-using ExternalChannel.CommonMessages;
 using NewCentralApiClient;
 using System;
 using ExternalChannel.Data;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ExternalChannel.Business.CHNLib;
 
 namespace ExternalChannel.Business
 {

@@ -4,7 +4,6 @@ using NewCentralApiClient;
 using ExternalChannel.Data;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ExternalChannel.Business.CHNLib;
 using Newtonsoft.Json;
 
 namespace ExternalChannel.Business

@@ -8,7 +8,6 @@ using System.Web.Services;
 using System.Web.Security;
 using System.Web.SessionState;
 using WSCloud = WSCloudSupport.WSAlmeVoCloud;
-using ExternalChannel.OPPegasus2015;
 
 namespace ExternalChannel.Business
 {

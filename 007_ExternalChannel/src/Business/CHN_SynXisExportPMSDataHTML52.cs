@@ -3,7 +3,6 @@ namespace ExternalChannel.Business
     using System;
     using System.Xml.XPath;
     using ExternalChannel.Data;
-    using ExternalChannel.Main;
 
     /// <summary>
     /// CHN_SynXisExportPMSDataHTML52

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 using ExternalChannel.Data;
 using NewCentralApiClient;
-using ChannelComunicationBase;
 using ExternalChannelsCommon;
 using TravelClickMessages;
 

@@ -1,4 +1,3 @@
-using ExternalChannel.Business.Environment.Set;
 using ExternalChannel.Data;
 using ExternalChannel.DralaTec;
 using ExternalChannelsCommon;
@@ -8,7 +7,6 @@ using System.Linq;
 using System.Text;
 using WSCloudSupport;
 using WSHTML5Support;
-using ExternalChannel.Business.Helper;
 using WSHTML5Support.Models;
 using GalreNex;
 using Newtonsoft.Json;
