@@ -1,5 +1,6 @@
 namespace ExternalChannel.DralaTec {
     using System.Xml.Serialization;
+    using ExternalChannelsCommon;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
