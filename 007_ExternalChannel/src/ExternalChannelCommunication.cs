@@ -511,7 +511,7 @@ namespace ExternalChannel
             string fixedReservationCode = string.Empty;
             foreach (HotelChannel currentHotelChannel in listActiveHotels.Where(x => x.ChannelType == EChannelType.TripAdvisor
                                                                   && x.ReviewExpress == true
-                                                                  && x.ReviewExpressType != EReviewExpressType._Undefined))
+                                                                  && x.ReviewExpressType != EReviewExpressType.None))
             {
                 CommonTraceLog.GeneralLog.TraceVerbose("Chequear si ha tenido actividad el hotel-channel: {0}", currentHotelChannel.HotelChannelRelationCode.Value.ToHex());
 
@@ -762,33 +762,33 @@ namespace ExternalChannel
                                                 // Picks the standalone class first and replaces it
                                                 // for Roomcloud. The HTML5 check reads the request's
                                                 // hotel type, not the channel's.
-                                                if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                                                if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                                     classifierExportNotification = new CHN_EGDSClassifiersExportCloud(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
-                                                else if (classifierExportRequest.HotelType == EHotelType.HTML5Internet)
+                                                else if (classifierExportRequest.HotelType == EHotelType.AlmeVoHTML5)
                                                     classifierExportNotification = new CHN_EGDSClassifiersExportHTML5(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
                                             }
                                             else if (chnHotelChannel.ChannelType == EChannelType.Iberostar)
                                             {
                                                 classifierExportNotification = new CHN_IberostarClassifiersExport(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
-                                                if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                                                if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                                     classifierExportNotification = new CHN_IberostarClassifiersExportCloud(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
-                                                else if (classifierExportRequest.HotelType == EHotelType.HTML5Internet)
+                                                else if (classifierExportRequest.HotelType == EHotelType.AlmeVoHTML5)
                                                     classifierExportNotification = new CHN_IberostarClassifiersExportHTML5(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
                                             }
                                             else if (chnHotelChannel.ChannelType == EChannelType.GenericOTA)
                                             {
                                                 classifierExportNotification = new CHN_GenericOTAClassifiersExport(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
-                                                if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                                                if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                                     classifierExportNotification = new CHN_GenericOTAClassifiersExportCloud(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
-                                                else if (classifierExportRequest.HotelType == EHotelType.HTML5Internet)
+                                                else if (classifierExportRequest.HotelType == EHotelType.AlmeVoHTML5)
                                                     classifierExportNotification = new CHN_GenericOTAClassifiersExportHTML5(chnHotelChannel, chnDefaultConfigs, dateTimeNow);
                                             }
-                                            else if (chnHotelChannel.ChannelType == EChannelType.SynXisHTNG)
+                                            else if (chnHotelChannel.ChannelType == EChannelType.SynxisHTNG)
                                             {
                                                 classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExport(chnHotelChannel, dateTimeNow, LblVersion, Version);
-                                                if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                                                if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                                     classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExportCloud(chnHotelChannel, dateTimeNow, LblVersion, Version);
-                                                else if (classifierExportRequest.HotelType == EHotelType.HTML5Internet)
+                                                else if (classifierExportRequest.HotelType == EHotelType.AlmeVoHTML5)
                                                     classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExportHTML5(chnHotelChannel, dateTimeNow, LblVersion, Version);
                                             }
 
@@ -868,13 +868,13 @@ namespace ExternalChannel
 
                             ChannelConfigurationDefault chnDefaultConfigs = ChannelConfigurationDefault.GetConfigurationByChannelType(chnHotelChannel.ChannelType);
 
-                            if (chnHotelChannel.ChannelType == EChannelType.SynXisHTNG)
+                            if (chnHotelChannel.ChannelType == EChannelType.SynxisHTNG)
                             {
                                 classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExportDataToChannel(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
 
-                                if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                                if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                     classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExportDataToChannelCloud(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                                else if (chnHotelChannel.HotelType == EHotelType.HTML5Internet)
+                                else if (chnHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                     classifierExportNotification = new Business.SynxisHTNG.CHN_SynXisHTNGClassifiersExportDataToChannelHTML5(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                             }
 
@@ -1134,25 +1134,25 @@ namespace ExternalChannel
             if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new RoomTypeBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.GuestCentric)
             {
                 getDataProcess = new RoomTypeGuestCentricGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeGuestCentricGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeGuestCentricGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new RoomTypeAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeAvailProGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
@@ -1163,57 +1163,57 @@ namespace ExternalChannel
             else if (channelType == EChannelType.Cubilis)
             {
                 getDataProcess = new RoomTypeCubilisGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeCubilisGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeCubilisGetDataHTML5();
             }
             else if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new RoomTypeLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeLanteDorGetDataHTML5();
             }
             else if (channelType == EChannelType.Expedia)
             {
                 getDataProcess = new RoomTypeExpediaGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeExpediaGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeExpediaGetDataHTML5();
             }
             else if (channelType == EChannelType.Idiso)
             {
                 getDataProcess = new RoomTypeIdisoGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeIdisoGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeIdisoGetDataHTML5();
             }
             else if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new RoomTypeParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.Fastbooking)
             {
                 getDataProcess = new RoomTypeFastbookingGetData(fastbookingExportType);
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeFastbookingGetDataCloud(fastbookingExportType);
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeFastbookingGetDataHTML5(fastbookingExportType);
             }
             else
             {
                 getDataProcess = new RoomTypeGenericGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new RoomTypeGenericGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new RoomTypeGenericGetDataHTML5();
             }
 
@@ -1266,18 +1266,18 @@ namespace ExternalChannel
         public ExportToChannelGetData GetExportToChannelData(EHotelType hotelType, string groupCode, string urlCloud, string pmsUserCommunication, string pmsPasswordCommunication, string hotelCode, EDataType dataType = EDataType.PMS)
         {
             ExportToChannelGetData getDataProcess = new ExportToChannelGenericGetData();
-            if (hotelType == EHotelType.Standalone)
+            if (hotelType == EHotelType.AlmeVoPMS)
             {
                 getDataProcess.PMSUserCommunication = groupCode;
                 getDataProcess.PMSPasswordCommunication = groupCode;
             }
-            else if (hotelType == EHotelType.RoomcloudInternet)
+            else if (hotelType == EHotelType.AlmeVoCloudPMS)
             {
                 getDataProcess = new ExportToChannelGenericGetDataCloud();
                 getDataProcess.PMSUserCommunication = pmsUserCommunication;
                 getDataProcess.PMSPasswordCommunication = pmsPasswordCommunication;
             }
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
             {
                 getDataProcess = new ExportToChannelGenericGetDataHTML5();
                 getDataProcess.PMSUserCommunication = pmsUserCommunication;
@@ -1301,18 +1301,18 @@ namespace ExternalChannel
         public PMSExportRequestsGetData GetPMSExportRequestsData(EHotelType hotelType, string groupCode, string urlCloud, string pmsUserCommunication, string pmsPasswordCommunication, string hotelCode, EDataType dataType = EDataType.PMS)
         {
             PMSExportRequestsGetData getDataProcess = new PMSExportRequestsGenericGetData();
-            if (hotelType == EHotelType.Standalone)
+            if (hotelType == EHotelType.AlmeVoPMS)
             {
                 getDataProcess.PMSUserCommunication = groupCode;
                 getDataProcess.PMSPasswordCommunication = groupCode;
             }
-            else if (hotelType == EHotelType.RoomcloudInternet)
+            else if (hotelType == EHotelType.AlmeVoCloudPMS)
             {
                 getDataProcess = new PMSExportRequestsGenericGetDataCloud();
                 getDataProcess.PMSUserCommunication = pmsUserCommunication;
                 getDataProcess.PMSPasswordCommunication = pmsPasswordCommunication;
             }
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
             {
                 getDataProcess = new PMSExportRequestsGenericGetDataHTML5();
                 getDataProcess.PMSUserCommunication = pmsUserCommunication;
@@ -1339,33 +1339,33 @@ namespace ExternalChannel
             if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new CurrenciesBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CurrenciesBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CurrenciesBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
             {
                 getDataProcess = new CurrenciesBookAssistGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CurrenciesBookAssistGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CurrenciesBookAssistGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new CurrenciesAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CurrenciesAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CurrenciesAvailProGetDataHTML5();
             }
             else
             {
                 getDataProcess = new CurrenciesGenericGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CurrenciesGenericGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CurrenciesGenericGetDataHTML5();
             }
 
@@ -1410,9 +1410,9 @@ namespace ExternalChannel
             DocumentTypesGetData getDataProcess = null;
 
             getDataProcess = new DocumentTypesGetDataByChannelType();
-            if (hotelType == EHotelType.RoomcloudInternet)
+            if (hotelType == EHotelType.AlmeVoCloudPMS)
                 getDataProcess = new DocumentTypesGetDataByChannelTypeCloud();
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
                 getDataProcess = new DocumentTypesGetDataByChannelTypeHTML5();
 
             if (getDataProcess != null)
@@ -1457,81 +1457,81 @@ namespace ExternalChannel
             if (channelType == EChannelType.Omnibees)
             {
                 getDataProcess = new SourcesOmnibeesGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesOmnibeesGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesOmnibeesGetDataHTML5();
             }
             else if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new SourcesParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new SourcesAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesAvailProGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
             {
                 getDataProcess = new SourcesBookAssistGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesBookAssistGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesBookAssistGetDataHTML5();
             }
             else if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new SourcesBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.Cubilis)
             {
                 getDataProcess = new SourcesCubilisGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesCubilisGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesCubilisGetDataHTML5();
             }
             else if (channelType == EChannelType.Expedia)
             {
                 getDataProcess = new SourcesExpediaGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesExpediaGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesExpediaGetDataHTML5();
             }
             else if (channelType == EChannelType.Fastbooking)
             {
                 getDataProcess = new SourcesFastBookingGetData(fastbookingExportType);
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesFastBookingGetDataCloud(fastbookingExportType);
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesFastBookingGetDataHTML5(fastbookingExportType);
             }
             else if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new SourcesLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesLanteDorGetDataHTML5();
             }
             else
             {
                 getDataProcess = new SourcesGetDataByChannelType();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SourcesGetDataByChannelTypeCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SourcesGetDataByChannelTypeHTML5();
             }
 
@@ -1567,9 +1567,9 @@ namespace ExternalChannel
             PricePaxTypesGetData getDataProcess = null;
 
             getDataProcess = new PricePaxTypesGetDataByChannelType();
-            if (hotelType == EHotelType.RoomcloudInternet)
+            if (hotelType == EHotelType.AlmeVoCloudPMS)
                 getDataProcess = new PricePaxTypesGetDataByChannelTypeCloud();
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
                 getDataProcess = new PricePaxTypesGetDataByChannelTypeHTML5();
 
             if (getDataProcess != null)
@@ -1599,81 +1599,81 @@ namespace ExternalChannel
             if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new AttentionsBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionsBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionsBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new AttentionsParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionsParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionsParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.GuestCentric)
             {
                 getDataProcess = new AttentionGuestCentricGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionGuestCentricGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionGuestCentricGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
             {
                 getDataProcess = new AttentionBookAssistGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionBookAssistGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionBookAssistGetDataHTML5();
             }
             else if (channelType == EChannelType.Cubilis)
             {
                 getDataProcess = new AttentionCubilisGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionCubilisGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionCubilisGetDataHTML5();
             }
             else if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new AttentionLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionLanteDorGetDataHTML5();
             }
             else if (channelType == EChannelType.Expedia)
             {
                 getDataProcess = new AttentionExpediaGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionExpediaGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionExpediaGetDataHTML5();
             }
             else if (channelType == EChannelType.Fastbooking)
             {
                 getDataProcess = new AttentionFastbookingGetData(fastbookingExportType);
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionFastbookingGetDataCloud(fastbookingExportType);
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionFastbookingGetDataHTML5(fastbookingExportType);
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new AttentionAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionAvailProGetDataHTML5();
             }
             else
             {
                 getDataProcess = new AttentionsGetDataByChannelType();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new AttentionsGetDataByChannelTypeCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new AttentionsGetDataByChannelTypeHTML5();
             }
 
@@ -1711,89 +1711,89 @@ namespace ExternalChannel
             if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new SegmentsBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new SegmentsParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.GuestCentric)
             {
                 getDataProcess = new SegmentsGuestCentricGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsGuestCentricGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsGuestCentricGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
             {
                 getDataProcess = new SegmentsBookAssistGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsBookAssistGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsBookAssistGetDataHTML5();
             }
             else if (channelType == EChannelType.Cubilis)
             {
                 getDataProcess = new SegmentsCubilisGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsCubilisGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsCubilisGetDataHTML5();
             }
             else if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new SegmentsLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsLanteDorGetDataHTML5();
             }
             else if (channelType == EChannelType.Expedia)
             {
                 getDataProcess = new SegmentsExpediaGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsExpediaGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsExpediaGetDataHTML5();
             }
             else if (channelType == EChannelType.Fastbooking)
             {
                 getDataProcess = new SegmentsFastbookingGetData(fastbookingExportType);
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsFastbookingGetDataCloud(fastbookingExportType);
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsFastbookingGetDataHTML5(fastbookingExportType);
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new SegmentsAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsAvailProGetDataHTML5();
             }
             else if (channelType == EChannelType.Omnibees)
             {
                 getDataProcess = new SegmentsOmnibeesGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsOmnibeesGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsOmnibeesGetDataHTML5();
             }
             else
             {
                 getDataProcess = new SegmentsGetDataByChannelType();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SegmentsGetDataByChannelTypeCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SegmentsGetDataByChannelTypeHTML5();
             }
 
@@ -1830,33 +1830,33 @@ namespace ExternalChannel
             if (channelType == EChannelType.Omnibees)
             {
                 getDataProcess = new SubChannelsOmnibeesGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SubChannelsOmnibeesGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SubChannelsOmnibeesGetDataHTML5();
             }
             else if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new SubChannelsParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SubChannelsParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SubChannelsParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new SubChannelsAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SubChannelsAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SubChannelsAvailProGetDataHTML5();
             }
             else
             {
                 getDataProcess = new SubChannelsGetDataByChannelType();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new SubChannelsGetDataByChannelTypeCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new SubChannelsGetDataByChannelTypeHTML5();
             }
 
@@ -1888,9 +1888,9 @@ namespace ExternalChannel
             SpecialRequestsGetData getDataProcess = null;
 
             getDataProcess = new SpecialRequestsGetDataByChannelType();
-            if (hotelType == EHotelType.RoomcloudInternet)
+            if (hotelType == EHotelType.AlmeVoCloudPMS)
                 getDataProcess = new SpecialRequestsGetDataByChannelTypeCloud();
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
                 getDataProcess = new SpecialRequestsGetDataByChannelTypeHTML5();
 
             if (getDataProcess != null)
@@ -1920,57 +1920,57 @@ namespace ExternalChannel
             if (channelType == EChannelType.ParityRate)
             {
                 getDataProcess = new PaymentsParityRateGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsParityRateGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsParityRateGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new PaymentsAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsAvailProGetDataHTML5();
             }
             else if (channelType == EChannelType.BookAssist)
             {
                 getDataProcess = new PaymentsBookAssistGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsBookAssistGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsBookAssistGetDataHTML5();
             }
             else if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new PaymentsBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsBookingGetDataHTML5();
             }
             else if (channelType == EChannelType.Fastbooking)
             {
                 getDataProcess = new PaymentsFastBookingGetData(fastbookingExportType);
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsFastBookingGetDataCloud(fastbookingExportType);
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsFastBookingGetDataHTML5(fastbookingExportType);
             }
             else if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new PaymentsLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsLanteDorGetDataHTML5();
             }
             else
             {
                 getDataProcess = new PaymentsGetDataGenericGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new PaymentsGetDataGenericGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new PaymentsGetDataGenericGetDataHTML5();
             }
             
@@ -2011,9 +2011,9 @@ namespace ExternalChannel
             CancelReasonsGetData getDataProcess = null;
 
             getDataProcess = new CancelReasonsGetDataByChannelType();
-            if (hotelType == EHotelType.RoomcloudInternet)
+            if (hotelType == EHotelType.AlmeVoCloudPMS)
                 getDataProcess = new CancelReasonsGetDataByChannelTypeCloud();
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
                 getDataProcess = new CancelReasonsGetDataByChannelTypeHTML5();
 
             if (getDataProcess != null)
@@ -2040,9 +2040,9 @@ namespace ExternalChannel
             GuarantiesGetData getDataProcess = null;
 
             getDataProcess = new GuarantiesGetDataByChannelType();
-            if (hotelType == EHotelType.RoomcloudInternet)
+            if (hotelType == EHotelType.AlmeVoCloudPMS)
                 getDataProcess = new GuarantiesGetDataByChannelTypeCloud();
-            else if (hotelType == EHotelType.HTML5Internet)
+            else if (hotelType == EHotelType.AlmeVoHTML5)
                 getDataProcess = new GuarantiesGetDataByChannelTypeHTML5();
 
             if (getDataProcess != null)
@@ -2072,17 +2072,17 @@ namespace ExternalChannel
             if (channelType == EChannelType.Booking)
             {
                 getDataProcess = new CreditCardsBookingGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CreditCardsBookingGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CreditCardsBookingGetDataHTML5();
             }
             else
             {
                 getDataProcess = new CreditCardsGetDataByChannelType();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new CreditCardsGetDataByChannelTypeCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new CreditCardsGetDataByChannelTypeHTML5();
             }
 
@@ -2113,41 +2113,41 @@ namespace ExternalChannel
             if (channelType == EChannelType.LanteDor)
             {
                 getDataProcess = new ServicesLanteDorGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new ServicesLanteDorGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new ServicesLanteDorGetDataHTML5();
             }
             else if (channelType == EChannelType.GuestCentric)
             {
                 getDataProcess = new ServicesGuestCentricGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new ServicesGuestCentricGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new ServicesGuestCentricGetDataHTML5();
             }
             else if (channelType == EChannelType.AvailPro)
             {
                 getDataProcess = new ServicesAvailProGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new ServicesAvailProGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new ServicesAvailProGetDataHTML5();
             }
             else if (channelType == EChannelType.Cubilis)
             {
                 getDataProcess = new ServicesCubilisGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new ServicesCubilisGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new ServicesCubilisGetDataHTML5();
             }
             else
             {
                 getDataProcess = new ServicesGenericGetData();
-                if (hotelType == EHotelType.RoomcloudInternet)
+                if (hotelType == EHotelType.AlmeVoCloudPMS)
                     getDataProcess = new ServicesGenericGetDataCloud();
-                else if (hotelType == EHotelType.HTML5Internet)
+                else if (hotelType == EHotelType.AlmeVoHTML5)
                     getDataProcess = new ServicesGenericGetDataHTML5();
             }
 
@@ -2244,22 +2244,22 @@ namespace ExternalChannel
                         if (chnHotelChannel != null)
                         {
                             chnImport = new CHN_TravelClickPushAsyncPrime(chnHotelChannel, dateTimeNow, LblVersion, Version);
-                            if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                            if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                 chnImport = new CHN_TravelClickPushAsyncCloud(chnHotelChannel, dateTimeNow, LblVersion, Version);
-                            else if (chnHotelChannel.HotelType == EHotelType.HTML5Internet)
+                            else if (chnHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                 chnImport = new CHN_TravelClickPushAsyncHTML5(chnHotelChannel, dateTimeNow, LblVersion, Version);
                         }
                         else
                             CommonTraceLog.GeneralLog.TraceVerbose("Can´t load TravelClick hotel data from database");
                     }
-                    else if (hotelData.ChannelType == EChannelType.SynXisHTNG)
+                    else if (hotelData.ChannelType == EChannelType.SynxisHTNG)
                     {
                         if (chnHotelChannel != null)
                         {
                             chnImport = new Business.SynxisHTNG.CHN_SynxisHTNGPushAsyncPrime(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                            if (chnHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                            if (chnHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                 chnImport = new Business.SynxisHTNG.CHN_SynxisHTNGPushAsyncCloud(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                            else if (chnHotelChannel.HotelType == EHotelType.HTML5Internet)
+                            else if (chnHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                 chnImport = new Business.SynxisHTNG.CHN_SynxisHTNGPushAsyncHTML5(chnHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                         }
                         else
@@ -2327,137 +2327,137 @@ namespace ExternalChannel
                         if (hotelData.ChannelType == EChannelType.Cubilis)
                         {
                             pmsNotification = new CHN_CubilisExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_CubilisExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_CubilisExportPMSDataHTML51(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.EGDS)
                         {
                             pmsNotification = new CHN_EGDSExportPMSData(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_EGDSExportPMSDataCloud(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_EGDSExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.GuestCentric)
                         {
                             pmsNotification = new CHN_GuestCentricExportPMSData(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_GuestCentricExportPMSDataCloud(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_GuestCentricExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.SiteMinder)
                         {
                             pmsNotification = new CHN_SiteMinderExportPMSData2(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_SiteMinderExportPMSDataCloud2(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_SiteMinderExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Booking)
                         {
                             pmsNotification = new CHN_BookingExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_BookingExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_BookingExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Pegasus)
                         {
                             pmsNotification = new CHN_PegasusExportPMSData(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_PegasusExportPMSDataCloud(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_PegasusExportPMSDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.SweetInn)
                         {
                             pmsNotification = new CHN_SweetInnExportPMSData(hotelData,  dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_SweetInnExportPMSDataCloud(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_SweetInnExportPMSDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.AvailPro)
                         {
                             pmsNotification = new CHN_AvailProExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_AvailProExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_AvailProExportPMSDataHTML51(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
-                        else if (hotelData.ChannelType == EChannelType.Synxis8)
+                        else if (hotelData.ChannelType == EChannelType.SynXis)
                         {
                             pmsNotification = new CHN_SynXisExportPMSData2(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_SynXisExportPMSDataCloud2(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_SynXisExportPMSDataHTML52(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Omnibees)
                         {
                             pmsNotification = new CHN_OmnibeesExportPMSData1(hotelData, dateTimeNow, exportRequestData, LblVersion, Version); //Omnibees2014
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_OmnibeesExportPMSDataCloud1(hotelData, dateTimeNow, exportRequestData, LblVersion, Version); //Omnibees2014
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_OmnibeesExportPMSDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Expedia)
                         {
                             pmsNotification = new CHN_ExpediaExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_ExpediaExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_ExpediaExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Idiso)
                         {
                             pmsNotification = new CHN_IdisoExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_IdisoExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_IdisoExportPMSDataHTML51(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.TravelClick)
                         {
                             pmsNotification = new CHN_TravelClickExportData(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_TravelClickExportDataCloud(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_TravelClickExportDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
-                        else if (hotelData.ChannelType == EChannelType.SynXisHTNG)
+                        else if (hotelData.ChannelType == EChannelType.SynxisHTNG)
                         {
                             pmsNotification = new Business.SynxisHTNG.CHN_SynxisHTNGExportData(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new Business.SynxisHTNG.CHN_SynxisHTNGExportDataCloud(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new Business.SynxisHTNG.CHN_SynxisHTNGExportDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.RateGain)
                         {
                             pmsNotification = new CHN_RateGainExportPMSData(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_RateGainExportPMSDataCloud(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_RateGainExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Fastbooking)
                         {
                             pmsNotification = new CHN_FastbookingExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_FastbookingExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_FastbookingExportPMSDataHTML51(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.ParityRate)
                         {
                             pmsNotification = new CHN_ParityRateExportPMSData(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_ParityRateExportPMSDataCloud(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_ParityRateExportPMSDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.Iberostar)
@@ -2468,17 +2468,17 @@ namespace ExternalChannel
                         else if (hotelData.ChannelType == EChannelType.GenericOTA)
                         {
                             pmsNotification = new CHN_GenericOTAExportPMSData1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_GenericOTAExportPMSDataCloud1(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_GenericOTAExportPMSDataHTML5(hotelData, chnDefaultConfigs, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
                         else if (hotelData.ChannelType == EChannelType.TravelClickGMS)
                         {
                             pmsNotification = new CHN_TravelClickGMSExportData(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                            if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                                 pmsNotification = new CHN_TravelClickGMSExportDataCloud(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
-                            else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                            else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                                 pmsNotification = new CHN_TravelClickGMSExportDataHTML5(hotelData, dateTimeNow, exportRequestData, LblVersion, Version);
                         }
 
@@ -2533,11 +2533,11 @@ namespace ExternalChannel
                     {
                         if (currentHotelChannel != null)
                         {
-                            if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                            if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                                 chnMappings = new CHN_EGDSMappings(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                 chnMappings = new CHN_EGDSMappingsCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                 chnMappings = new CHN_EGDSMappingsHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
                         }
                         else
@@ -2547,11 +2547,11 @@ namespace ExternalChannel
                     {
                         if (currentHotelChannel != null)
                         {
-                            if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                            if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                                 chnMappings = new CHN_IberostarMappings(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                 chnMappings = new CHN_IberostarMappingsCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                 chnMappings = new CHN_IberostarMappingsHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
                         }
                         else
@@ -2561,11 +2561,11 @@ namespace ExternalChannel
                     {
                         if (currentHotelChannel != null)
                         {
-                            if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                            if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                                 chnMappings = new CHN_GenericOTAMappings(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                                 chnMappings = new CHN_GenericOTAMappingsCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
-                            else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                            else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                                 chnMappings = new CHN_GenericOTAMappingsHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow);
                         }
                         else
@@ -2728,7 +2728,7 @@ namespace ExternalChannel
                 HotelChannel hotelData = HotelChannel.GetByHotelChannelCode(hotelChannelId);
 
                 if (hotelData != null && hotelData.Active
-                    && (hotelData.ExportPrices || hotelData.ExportRestrictions == EXPORTRESTRICTIONSTRUE || hotelData.ExportAvailability != EExportAvailabilityDefault.None))
+                    && (hotelData.ExportPrices || hotelData.ExportRestrictions == EXPORTRESTRICTIONSTRUE || hotelData.ExportAvailability != EExportAvailabilityType.None))
                 {
                     CommonTraceLog.GeneralLog.TraceVerbose("El hotel esta activo y exporta datos");
 
@@ -2737,40 +2737,40 @@ namespace ExternalChannel
 
                     if (hotelData.ChannelType == EChannelType.EGDS)
                     {
-                        if (hotelData.HotelType == EHotelType.Standalone)
+                        if (hotelData.HotelType == EHotelType.AlmeVoPMS)
                             chnMappings = new CHN_EGDSMappings(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                             chnMappings = new CHN_EGDSMappingsCloud(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                             chnMappings = new CHN_EGDSMappingsHTML5(hotelData, chnDefaultConfigs, dateTimeNow);
                     }
                     else if (hotelData.ChannelType == EChannelType.Iberostar)
                     {
-                        if (hotelData.HotelType == EHotelType.Standalone)
+                        if (hotelData.HotelType == EHotelType.AlmeVoPMS)
                             chnMappings = new CHN_IberostarMappings(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                             chnMappings = new CHN_IberostarMappingsCloud(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                             chnMappings = new CHN_IberostarMappingsHTML5(hotelData, chnDefaultConfigs, dateTimeNow);
                     }
                     else if (hotelData.ChannelType == EChannelType.GenericOTA)
                     {
-                        if (hotelData.HotelType == EHotelType.Standalone)
+                        if (hotelData.HotelType == EHotelType.AlmeVoPMS)
                             chnMappings = new CHN_GenericOTAMappings(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                             chnMappings = new CHN_GenericOTAMappingsCloud(hotelData, chnDefaultConfigs, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                             chnMappings = new CHN_GenericOTAMappingsHTML5(hotelData, chnDefaultConfigs, dateTimeNow);
                     }
                     else
                     {
                         // Channel types other than EGDS, Iberostar and GenericOTA use the generic
                         // mappings classes, which take no default configuration.
-                        if (hotelData.HotelType == EHotelType.Standalone)
+                        if (hotelData.HotelType == EHotelType.AlmeVoPMS)
                             chnMappings = new CHN_GenericMappings(hotelData, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                             chnMappings = new CHN_GenericMappingsCloud(hotelData, dateTimeNow);
-                        else if (hotelData.HotelType == EHotelType.HTML5Internet)
+                        else if (hotelData.HotelType == EHotelType.AlmeVoHTML5)
                             chnMappings = new CHN_GenericMappingsHTML5(hotelData, dateTimeNow);
                     }
 
@@ -2819,7 +2819,7 @@ namespace ExternalChannel
                 {
                     processExport = new CHN_TravelClickAsyncExportNotification(channelNotification);
                 }
-                else if (channelType == EChannelType.SynXisHTNG)
+                else if (channelType == EChannelType.SynxisHTNG)
                 {
                     processExport = new CHN_SynxisHTNGAsyncExportNotification(channelNotification);
                 }
@@ -2852,7 +2852,7 @@ namespace ExternalChannel
                 if (channelType == EChannelType.TravelClick)
                     channelReservationRequest = new CHN_TravelClickAsyncReservationRequest((TravelClickMessages.TravelClickRequest)channelNotification);
 
-                if (channelType == EChannelType.SynXisHTNG)
+                if (channelType == EChannelType.SynxisHTNG)
                     channelReservationRequest = new CHN_SynxisHTNGAsyncReservationRequest((SynxisHTNGMessages.SynxisHTNGRequest)channelNotification);
 
                 if (channelReservationRequest == null)
@@ -2886,47 +2886,47 @@ namespace ExternalChannel
 
             if (hotel.ChannelType == EChannelType.EGDS || hotel.ChannelType == EChannelType.Janhotel)
             {
-                if (hotel.HotelType == EHotelType.Standalone)
+                if (hotel.HotelType == EHotelType.AlmeVoPMS)
                     chImport = new CHN_EGDSPushSyncPrime(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                     chImport = new CHN_EGDSPushSyncCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.HTML5Internet)
+                else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                     chImport = new CHN_EGDSPushSyncHTNG5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
             }
             else if (hotel.ChannelType == EChannelType.Idiso)
             {
-                if (hotel.HotelType == EHotelType.Standalone)
+                if (hotel.HotelType == EHotelType.AlmeVoPMS)
                     chImport = new CHN_IdisoPushSyncPrime(hotel, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                     chImport = new CHN_IdisoPushSyncCloud(hotel, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.HTML5Internet)
+                else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                     chImport = new CHN_IdisoPushSyncHTML5(hotel, dateTimeNow, LblVersion, Version);
             }
             else if (hotel.ChannelType == EChannelType.Fastbooking)
             {
-                if (hotel.HotelType == EHotelType.Standalone)
+                if (hotel.HotelType == EHotelType.AlmeVoPMS)
                     chImport = new CHN_FastbookingPushSyncPrime(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                     chImport = new CHN_FastbookingPushSyncCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.HTML5Internet)
+                else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                     chImport = new CHN_FastbookingPushSyncHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
             }
             else if (hotel.ChannelType == EChannelType.GenericOTA)
             {
-                if (hotel.HotelType == EHotelType.Standalone)
+                if (hotel.HotelType == EHotelType.AlmeVoPMS)
                     chImport = new CHN_GenericOTAPushSyncPrime(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                     chImport = new CHN_GenericOTAPushSyncCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                else if (hotel.HotelType == EHotelType.HTML5Internet)
+                else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                     chImport = new CHN_GenericOTAPushSyncHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
             }
             else if (hotel.ChannelType == EChannelType.Omnibees)
             {
-                if (hotel.HotelType == EHotelType.Standalone)
+                if (hotel.HotelType == EHotelType.AlmeVoPMS)
                     chImport = new CHN_Omnibees2014BPushSyncPrime(hotel, dateTimeNow, LblVersion, Version); //Omnibees-HTNG
-                else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                     chImport = new CHN_Omnibees2014BPushSyncCloud(hotel, dateTimeNow, LblVersion, Version); //Omnibees-HTNG
-                else if (hotel.HotelType == EHotelType.HTML5Internet)
+                else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                     chImport = new CHN_Omnibees2014BPushSyncHTML5(hotel, dateTimeNow, LblVersion, Version); //Omnibees-HTNG
             }
 
@@ -2976,7 +2976,7 @@ namespace ExternalChannel
                 if (hotelData.ChannelType == EChannelType.Airbnb)
                 {
                     exportPMSDataNotification = new CHN_AirbnbExportPMSData(hotelData, mappingIdGuid.Value);
-                    if (hotelData.HotelType == EHotelType.RoomcloudInternet)
+                    if (hotelData.HotelType == EHotelType.AlmeVoCloudPMS)
                         exportPMSDataNotification = new CHN_AirbnbExportPMSDataCloud(hotelData, mappingIdGuid.Value);
                 }
 
@@ -3055,110 +3055,110 @@ namespace ExternalChannel
 
                     if (hotel.ChannelType == EChannelType.EGDS)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_EGDSPullPrime(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_EGDSPullCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_EGDSPullHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.GuestCentric)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_GuestCentricImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_GuestCentricImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_GuestCentricImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                     }
                     else if (hotel.ChannelType == EChannelType.Pegasus)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_PegasusImport(hotel, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_PegasusImportCloud(hotel, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_PegasusImportHTML5(hotel, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.Cubilis)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_CubilisImport1(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_CubilisImportCloud_1(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_CubilisImportHTML5_1(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                     }
                     else if (hotel.ChannelType == EChannelType.SiteMinder)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_SiteMinderImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_SiteMinderImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_SiteMinderImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.Booking)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_BookingImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_BookingImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_BookingImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.RateGain)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_RateGainImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_RateGainImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_RateGainImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.AvailPro)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_AvailProImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_AvailProImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_AvailProImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.LanteDor)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_LantedorImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_LantedorImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_LantedorImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
                     else if (hotel.ChannelType == EChannelType.Omnibees)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_Omnibees2014BPullPrime(hotel, dateTimeNow, LblVersion, Version); //Omnibees-HTNG
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_Omnibees2014PullCloud(hotel, dateTimeNow, LblVersion, Version); //Omnibees2014
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_Omnibees2014PullHTML5(hotel, dateTimeNow, LblVersion, Version); //Omnibees2014
                     }
                     else if (hotel.ChannelType == EChannelType.Expedia)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_ExpediaImportReservations(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_ExpediaImportReservationsCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_ExpediaImportReservationsHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                     }
-                    else if (hotel.ChannelType == EChannelType.Synxis8)
+                    else if (hotel.ChannelType == EChannelType.SynXis)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_SynXisImport(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.RoomcloudInternet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                             chImport = new CHN_SynXisImportCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                        else if (hotel.HotelType == EHotelType.HTML5Internet)
+                        else if (hotel.HotelType == EHotelType.AlmeVoHTML5)
                             chImport = new CHN_SynXisImportHTML5(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                     }
 
@@ -3228,7 +3228,7 @@ namespace ExternalChannel
 
                     if (hotel.ChannelType == EChannelType.Booking)
                     {
-                        if (hotel.HotelType == EHotelType.Standalone)
+                        if (hotel.HotelType == EHotelType.AlmeVoPMS)
                             chImport = new CHN_BookingRetrievePrime(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
                         else
                             chImport = new CHN_BookingRetrieveCloud(hotel, chnDefaultConfigs, dateTimeNow, LblVersion, Version);
@@ -3294,13 +3294,13 @@ namespace ExternalChannel
                 chPull = null;
 
                 ChannelConfigurationDefault chChannelConfig = ChannelConfigurationDefault.GetConfigurationByChannelType(currentHotelChannel.ChannelType);
-                if (currentHotelChannel.ChannelType == EChannelType.Synxis8)
+                if (currentHotelChannel.ChannelType == EChannelType.SynXis)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_SynXisImport(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_SynXisImportCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_SynXisImportHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.BookAssist)
@@ -3310,137 +3310,137 @@ namespace ExternalChannel
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Expedia)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_ExpediaImportReservations(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_ExpediaImportReservationsCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_ExpediaImportReservationsHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.WebBooking)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_WebBookingImport(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_WebBookingImportCloud(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_WebBookingImportHTML5(currentHotelChannel, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.EGDS)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_EGDSPullPrime(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_EGDSPullCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_EGDSPullHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.GuestCentric)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_GuestCentricImport(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_GuestCentricImportCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_GuestCentricImportHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Pegasus)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_PegasusImport(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_PegasusImportCloud(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_PegasusImportHTML5(currentHotelChannel, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Cubilis)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_CubilisImport1(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_CubilisImportCloud_1(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_CubilisImportHTML5_1(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.SiteMinder)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_SiteMinderImport(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_SiteMinderImportCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_SiteMinderImportHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Booking)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_BookingImport(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_BookingImportCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_BookingImportHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.RateGain)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_RateGainImport(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_RateGainImportCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_RateGainImportHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.AvailPro)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_AvailProImport(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_AvailProImportCloud(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_AvailProImportHTML5(currentHotelChannel, chnDefaultConfigs, dateTimeNow, LblVersion, Version); //Envía "chnDefaultConfigs"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.LanteDor)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_LantedorImport(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_LantedorImportCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_LantedorImportHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Omnibees)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_Omnibees2014BPullPrime(currentHotelChannel, dateTimeNow, LblVersion, Version); //Omnibees-HTNG
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_Omnibees2014PullCloud(currentHotelChannel, dateTimeNow, LblVersion, Version); //Omnibees2014
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_Omnibees2014PullHTML5(currentHotelChannel, dateTimeNow, LblVersion, Version); //Omnibees2014
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.ParityRate)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_ParityRateImport(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_ParityRateImportCloud(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_ParityRateImportHTML5(currentHotelChannel, dateTimeNow, LblVersion, Version);
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.GenericOTA)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_GenericOTAPullPrime(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_GenericOTAPullCloud(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_GenericOTAPullHTML5(currentHotelChannel, chChannelConfig, dateTimeNow, LblVersion, Version); //Envía "chChannelConfig"
                 }
                 else if (currentHotelChannel.ChannelType == EChannelType.Airbnb)
                 {
-                    if (currentHotelChannel.HotelType == EHotelType.Standalone)
+                    if (currentHotelChannel.HotelType == EHotelType.AlmeVoPMS)
                         chPull = new CHN_Airbnb(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.RoomcloudInternet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoCloudPMS)
                         chPull = new CHN_AirbnbCloud(currentHotelChannel, dateTimeNow, LblVersion, Version);
-                    else if (currentHotelChannel.HotelType == EHotelType.HTML5Internet)
+                    else if (currentHotelChannel.HotelType == EHotelType.AlmeVoHTML5)
                         chPull = new CHN_AirbnbHTML5(currentHotelChannel, dateTimeNow, LblVersion, Version);
                 }
 

@@ -5,11 +5,11 @@ namespace ExternalChannelsCommon
     /// <summary>
     /// Members take character codes: Master is '1' (49), and Extra1 to Extra5 follow as '2' to '6'.
     /// </summary>
-    public enum EAccountType { Master = '1', Extra1, Extra2, Extra3, Extra4, Extra5 }
+    public enum EAccountType { Master = '1', Extra1, Extra2, Extra3, Extra4, Extra5, Debit, Credit, CentralBill, Conference, House, None, Alojamiento, PensionCompleta, SoloAlojamiento, AlojamientoConDesayuno, MediaPension }
 
     public enum EActionWhenInvalidEntity { NotifyError, UseMappingInformation, Confirm }
 
-    public enum EActionWhenInvalidTaxInformed { NotifyError, UseDefinedDefinitions, Confirm }
+    public enum EActionWhenInvalidTaxInformed { NotifyError, UseDefinedDefinitions, Confirm, AdjustPrices }
 
     public enum EActionWhenModifyWithoutInsert { NotifyError, InsertAsNew, Cancel }
 
@@ -19,7 +19,7 @@ namespace ExternalChannelsCommon
 
     public enum EActionWhenPriceError { NotifyError, DistributeDifference, Confirm }
 
-    public enum EActionWhenTotalPriceError { NotifyError, RoomStaysTotal, ReservationGeneralTotal, Confirm }
+    public enum EActionWhenTotalPriceError { NotifyError, RoomStaysTotal, ReservationGeneralTotal, Confirm, Send_Reservation_With_Invalid_Total }
 
     public enum EAgencyFilterType { ChannelType, Category, Type }
 
@@ -41,9 +41,9 @@ namespace ExternalChannelsCommon
 
     public enum EBookingPMSReferenceType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ChannelCode, ItineraryCode, Set }
 
-    public enum EBookingTravelAgencyIntegrationType { None, AsComments, AsTravelAgency }
+    public enum EBookingTravelAgencyIntegrationType { None, AsComments, AsTravelAgency, UseMiddlemanCompany }
 
-    public enum EBookingVoucherType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ItineraryCode, Unknown }
+    public enum EBookingVoucherType { None, OriginalCode, PromoCode, OriginalCodeAndPromotion, ItineraryCode, Unknown, ReservationID }
 
     public enum ECategoryFilterType { Any, Company, Agency }
 
@@ -86,6 +86,9 @@ namespace ExternalChannelsCommon
         Airbnb = 27,
         SynxisHTNG = 28,
         Iberostar = 29,
+        Rentalia = 30,
+        Janhotel = 31,
+        SynxisAgencyBooking = 32,
     }
 
     public enum EClassifierLevel { Chain, Hotel, LvlNone }
@@ -100,9 +103,9 @@ namespace ExternalChannelsCommon
 
     public enum EExportAvailabilityType { None, Inventory, Availability }
 
-    public enum EFastbookingExportType { RoomRateBasedAllotment, RoomBasedAllotment, AvailabilityOnly }
+    public enum EFastbookingExportType { RoomRateBasedAllotment, RoomBasedAllotment, AvailabilityOnly, None, FBExportHotelDescription, FastbookingOrHotelier }
 
-    public enum EFixPriceType { PMSRatePrices, ManualPrice, FixPrice, VariableRate, FixMovements, RateDistribution }
+    public enum EFixPriceType { PMSRatePrices, ManualPrice, FixPrice, VariableRate, FixMovements, RateDistribution, No }
 
     public enum EGroupReferenceIntegration { AsComment, AsReservationGroup }
 
@@ -111,16 +114,16 @@ namespace ExternalChannelsCommon
     /// <summary>
     /// Starts at '0' (48), so AlmeVoCloudPMS is '1' and AlmeVoHTML5 is '2'.
     /// </summary>
-    public enum EHotelType { AlmeVoPMS = '0', AlmeVoCloudPMS, AlmeVoHTML5 }
+    public enum EHotelType { AlmeVoPMS = '0', AlmeVoCloudPMS, AlmeVoHTML5, ResidentialRooms, RoomsOnly }
 
     /// <summary>
     /// None is '0' (48), Entity '1', Client '2'; values are character codes, not 0 to 2.
     /// </summary>
-    public enum EInvoiceInstruction { None = '0', Entity, Client }
+    public enum EInvoiceInstruction { None = '0', Entity, Client, IncludeSupplements, ExcludeSupplements, BookingComTransaction }
 
     public enum EMappingUsed { None, Specific, Default }
 
-    public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate, Mapping }
+    public enum EOriginMappingType { None, ChannelOrigin, ChannelMarketOrigin, ChannelRoomType, ChannelRate, Mapping, ByPrimaryCode }
 
     public enum EPMSInvalidCheckPriceAction { RefuseReservation, FixManualPrice }
 
@@ -130,7 +133,7 @@ namespace ExternalChannelsCommon
 
     public enum EParityRateChannelType { TwoWayDistribution, RoomCloud, UserChannel }
 
-    public enum EPaymentType { NotInformed, BankAcct, Cash, Voucher, DirectBill, PaymentCard }
+    public enum EPaymentType { NotInformed, BankAcct, Cash, Voucher, DirectBill, PaymentCard, Deposit }
 
     public enum ERatePriceType { PricePerRoom, PricePerPerson }
 
@@ -141,7 +144,7 @@ namespace ExternalChannelsCommon
 
     public enum EReseIntegrationState { Integrated, Error }
 
-    public enum EReseType { New, Modified, Cancelled }
+    public enum EReseType { New, Modified, Cancelled, SHAREBOOKING, NoShow, Grouped }
 
     public enum EReviewExpressType { None, PMS, IBE, All, NoPrice }
 
@@ -150,7 +153,7 @@ namespace ExternalChannelsCommon
     /// </summary>
     public enum ERoomRateMappingUsed { None, Specific, DefaultByRoomType, Default, SubchannelSpecific, SubchannelDefaultByRoomType, SubchannelDefault, GeneralSpecific, GeneralDefaultByRoomType, GeneralDefault}
 
-    public enum ESegmentMappingType { None, ChannelSegment, ChannelOrigin, ChannelRoomType, ChannelMarketOrigin, ChannelRate, Mapping }
+    public enum ESegmentMappingType { None, ChannelSegment, ChannelOrigin, ChannelRoomType, ChannelMarketOrigin, ChannelRate, Mapping, ByPrimaryCode }
     
     public enum EServiceOperation { PullReservation, AsyncReservation, Mappings, CheckChannelNotification, Export, ReviewExpress, MAPING_RESERVATION, EXPORT_RESERVATION, ASSIGN_ROOM_RESERVATION, CANCEL_RESERVATION, EXPORT_AVAILABILITY, UPDATE_ADVANCE_RESERVATION }
 
@@ -192,7 +195,7 @@ namespace ExternalChannelsCommon
     /// <summary>
     /// Starts at 3, so the members run from 3 to 7, and a default (0) value matches no member.
     /// </summary>
-    public enum EUseReservationOrigin { UseDefault = 3, DefaultIfNotExist, UseOriginal, PMSDefinitions, PMSDefinitionsIfNoExist, UseChannelValuesOnly, OnlyMessageData }
+    public enum EUseReservationOrigin { UseDefault = 3, DefaultIfNotExist, UseOriginal, PMSDefinitions, PMSDefinitionsIfNoExist, UseChannelValuesOnly, OnlyMessageData, DoNotUse, ChannelByAutomaticMapping, ChannelByCode }
 
     public enum EUseReservationTaxInformation { UseInformed, UseDefinedDefinitions, UseComputedValues }
 

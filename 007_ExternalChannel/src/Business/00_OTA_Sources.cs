@@ -23,7 +23,7 @@ namespace ExternalChannel.Business
             // ----------------------------------
             // OBTENER ORIGENES DIRECTAMENTE DEL CANAL
             // ----------------------------------
-            if (this.OriginMappingType == EOriginMappingType.OriginMapping)
+            if (this.OriginMappingType == EOriginMappingType.ChannelOrigin)
             {
                 // A new classifier is built on every call, so each load makes its own request to
                 // the channel with the hotel's channel credentials and push flag.
@@ -108,9 +108,9 @@ namespace ExternalChannel.Business
             //CASO 3 : RoomMapping (Este no es un mapeo de origenes)
             //CASO 4 : PriceRateMapping (Este no es un mapeo de origenes)            
             
-            if ((this.OriginMappingType == EOriginMappingType.OriginMapping
-                    || this.OriginMappingType == EOriginMappingType.RoomMapping)
-                    || this.OriginMappingType == EOriginMappingType.PriceRateMapping)
+            if ((this.OriginMappingType == EOriginMappingType.ChannelOrigin
+                    || this.OriginMappingType == EOriginMappingType.ChannelRoomType)
+                    || this.OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 // ---------------------------------------------------------------
                 // ORIGENES
@@ -121,7 +121,7 @@ namespace ExternalChannel.Business
                 CHN_ParityRateImportClassifiers objClassifier = new CHN_ParityRateImportClassifiers(this.ChannelUserCommunication, this.ChannelPassCommunication, this.ChannelHotelCode, this.ChannelEndPoint, this.ChannelKey, this.ParityRateChannelType);
 
                 // se tiene que separar dependiendo del tipo de mapeo
-                if (this.OriginMappingType == EOriginMappingType.OriginMapping)
+                if (this.OriginMappingType == EOriginMappingType.ChannelOrigin)
                 {
                     // Only the origin request saves anything; the room and rate branches below
                     // just replace the list shown to the user.
@@ -141,7 +141,7 @@ namespace ExternalChannel.Business
                 // TIPOS HABITACION
                 // OBTENER TIPOS HABITACION DESDE CANAL
                 // -------------------------------
-                if (this.OriginMappingType == EOriginMappingType.RoomMapping)
+                if (this.OriginMappingType == EOriginMappingType.ChannelRoomType)
                 {
                     if (objClassifier.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     {
@@ -150,7 +150,7 @@ namespace ExternalChannel.Business
                         this.ChannelOriginList = objClassifier.ChannelRoomTypeList;
                     }
                 }
-                else if (this.OriginMappingType == EOriginMappingType.PriceRateMapping) // RATES
+                else if (this.OriginMappingType == EOriginMappingType.ChannelRate) // RATES
                 {
                     // Rates come back with the same request type as rooms, as DropDownChild items
                     // under each room.

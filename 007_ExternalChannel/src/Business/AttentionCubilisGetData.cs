@@ -9,7 +9,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.TYPE_LOAD_CLASSIFIER)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // Only the classifier-loading mapping type fetches anything; for every other
                 // mapping type this method leaves ChannelElementList as it was.

@@ -9,7 +9,7 @@ namespace ExternalChannel.Business
         /// Starts as UNKNOWN but every constructor shown overwrites it, so a handler always carries
         /// the export type it was built with.
         /// </summary>
-        public EFastbookingExportType _fastbookingExportType = EFastbookingExportType.UNKNOWN;
+        public EFastbookingExportType _fastbookingExportType = EFastbookingExportType.None;
 
         /// <summary>
         /// The export type is required at construction because the importer needs it on every
@@ -25,7 +25,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.TYPE_LOAD_CLASSIFIER)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // The export type is passed between the endpoint and SpecificUrls; reordering
                 // these arguments would shift every later parameter.

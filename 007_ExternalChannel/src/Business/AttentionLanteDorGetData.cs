@@ -8,7 +8,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.TYPE_LOAD_CLASSIFIER)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // Unlike Cubilis, no services timeout is passed here; only the general Timeout
                 // reaches the importer.

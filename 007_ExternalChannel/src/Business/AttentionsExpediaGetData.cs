@@ -8,7 +8,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.TYPE_LOAD_CLASSIFIER)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // Built with the same settings as LanteDor, also without a separate services
                 // timeout.

@@ -234,7 +234,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.Channel)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 CHN_BookingImportClassifiers chClassifiers = new CHN_BookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, this.SpecificUrls, this.DefaultConfigurations, this.Timeout);
                 // On a failed retrieve the list stays empty, the same as for non-channel mapping
@@ -287,7 +287,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.Channel )
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType )
             {
                 // GuestCentric also needs ChannelKey, unlike the Booking client.
                 CHN_GuestCentricImportClassifiers chClassifiers = new CHN_GuestCentricImportClassifiers(this.ChannelUserCommunication, this.ChannelPassCommunication, this.ChannelHotelCode, this.ChannelEndPoint, this.ChannelKey, this.SpecificUrls, this.DefaultConfigurations, this.Timeout);
@@ -335,7 +335,7 @@ namespace ExternalChannel.Business
         public override void LoadChannelData()
         {
 
-            if (this.AttentionMappingType == EAttentionMappingType.Channel)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // The default configuration goes first here, unlike the other classifier clients.
                 CHN_AvailProImportClassifiers chClassifiers = new CHN_AvailProImportClassifiers(this.DefaultConfigurations,this.ChannelUserCommunication, this.ChannelPassCommunication, this.ChannelHotelCode,this.ChannelEndPoint, this.SpecificUrls, this.Timeout);
@@ -383,7 +383,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.Channel)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // The result is not passed on; the client gets DefaultConfigurations instead.
                 ChannelConfigurationDefault defaultConfig = ChannelConfigurationDefault.GetConfigurationByChannelType(EChannelType.BookAssist);

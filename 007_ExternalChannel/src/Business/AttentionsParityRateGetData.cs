@@ -9,7 +9,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (this.AttentionMappingType == EAttentionMappingType.TYPE_LOAD_CLASSIFIER)
+            if (this.AttentionMappingType == EAttentionMappingType.ChannelRoomType)
             {
                 // This importer takes ChannelKey and ParityRateChannelType instead of specific
                 // URLs, default configurations and timeouts, so those settings have no effect for

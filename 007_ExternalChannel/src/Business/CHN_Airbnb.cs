@@ -383,7 +383,7 @@ namespace ExternalChannel.Business
 
                         if (existingLogReservationObj == null)
                         {
-                            reseObj.ChannelReseType = EReseType.Creation;
+                            reseObj.ChannelReseType = EReseType.New;
                             reseObj.ChannelReseDateTime = this.DateTimeNow;
                             // Each entry in ListReseIndex maps the position the reservation is
                             // about to take in ListRese to the value 1. Adding before the list
@@ -398,7 +398,7 @@ namespace ExternalChannel.Business
                             // of ListRese entirely.
                             if (this.ReservationChange(reseObj, existingLogReservationObj))
                             {
-                                reseObj.ChannelReseType = EReseType.Modification;
+                                reseObj.ChannelReseType = EReseType.Modified;
                                 reseObj.DateUpdate = this.DateTimeNow;
                                 this.ListReseIndex.Add(this.ListRese.Count, 1);
                                 this.ListRese.Add(reseObj);
@@ -442,7 +442,7 @@ namespace ExternalChannel.Business
                             if (existingReseObj == null)
                             {
                                 reseObj = new ChannelReservationInformation(this._hotel);
-                                reseObj.ChannelReseType = EReseType.Cancellation;
+                                reseObj.ChannelReseType = EReseType.Cancelled;
                                 reseObj.ChannelReseTypeInformedByChannel = reseObj.ChannelReseType;
                                 reseObj.ChannelHotelCode = this._hotel.ChannelHotelCode;
                                 reseObj.ChannelHotelName = this._hotel.ChannelHotelCode;
@@ -526,7 +526,7 @@ namespace ExternalChannel.Business
                     }
                 }
 
-                if (this._hotel.BookingVoucherType == EBookingVoucherType.ChannelPMS || this._hotel.BookingVoucherType == EBookingVoucherType.ChannelBoth)
+                if (this._hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || this._hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                 {
                     reseObj.PMSVoucher = reseObj.ChannelReseCode;
                 }

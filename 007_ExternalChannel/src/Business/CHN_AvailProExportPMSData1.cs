@@ -43,7 +43,7 @@ namespace ExternalChannel.Business
             string urlFromHotelChannel = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.ExportAvailability, out urlFromHotelChannel);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlFromHotelChannel);
             }
 
             // Each setting uses the hotel's own value when it is present, and the channel default
@@ -332,7 +332,7 @@ namespace ExternalChannel.Business
         {
             // Per-occupancy rates include the person counts in the price key. All other rates do
             // not.
-            if (pmsData.ChannelRatePriceType == ExternalChannelsCommon.ERatePriceType.PerOccupancy)
+            if (pmsData.ChannelRatePriceType == ExternalChannelsCommon.ERatePriceType.PricePerPerson)
                 return GetPriceKeyWithPersons(pmsData);
 
             return GetPriceKeyWithoutPersons(pmsData);
@@ -342,7 +342,7 @@ namespace ExternalChannel.Business
         {
             DralaTec.GuestCountType guestCountType = null;
             // A per-room rate sends only the IsPerRoom flag, with no guest counts.
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ExternalChannelsCommon.ERatePriceType.PerRoom)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ExternalChannelsCommon.ERatePriceType.PricePerRoom)
             {
                 guestCountType = new DralaTec.GuestCountType();
                 guestCountType.IsPerRoomSpecified = true;
@@ -1019,7 +1019,7 @@ namespace ExternalChannel.Business
                         if (element.Price != null && element.Price.Any() &&  element.ExportElementAction != EExportElementAction.Delete)
                         {
                             GeneralLog.TraceVerbose("occupancy count: {0}", element.Price.Count);
-                            if (element.RatePriceType.GetValueOrDefault() == ExternalChannelsCommon.ERatePriceType.PerRoom)
+                            if (element.RatePriceType.GetValueOrDefault() == ExternalChannelsCommon.ERatePriceType.PricePerRoom)
                             {
                                 GeneralLog.TraceVerbose("enviar precio base");
 

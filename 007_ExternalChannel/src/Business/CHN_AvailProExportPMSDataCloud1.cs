@@ -32,7 +32,7 @@ namespace ExternalChannel.Business
 
             // An unset price type reads as the enum default, so it only takes this branch if that
             // default is hotel rate.
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.CHAR_HotelRate)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
             {
                 guestCountType = new GuestCountType();
                 guestCountType.IsPerRoomSpecified= true;

@@ -30,7 +30,7 @@ namespace ExternalChannel.Business
             GuestCountType guestCountType = null;
 
             // An unset price type counts as the enum default value.
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.CHAR_HotelRate)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
             {
                 guestCountType = new GuestCountType();
                 guestCountType.IsPerRoomSpecified = true;

@@ -47,8 +47,8 @@ namespace ExternalChannel.Business
             // timeout.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetReservations, out urlAvailProGetHotelReservations);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReservationsConfirmation, out urlAvailProSendReservationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetPullReservations, out urlAvailProGetHotelReservations);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ConfirmNewReservationsPull, out urlAvailProSendReservationsConfirmation);
             }
             UrlAvailProGetHotelReservations = !string.IsNullOrEmpty(urlAvailProGetHotelReservations) ? urlAvailProGetHotelReservations : defaultConfigurations.UrlGetReservations;            
             UrlAvailProSendReservationsConfirmation = !string.IsNullOrEmpty(urlAvailProSendReservationsConfirmation) ? urlAvailProSendReservationsConfirmation : defaultConfigurations.UrlReservationsConfirmation;
@@ -343,9 +343,9 @@ namespace ExternalChannel.Business
                     // The booking is NEW only when every room is Confirmed. Any other room status,
                     // cancelled rooms included, makes it a modification.
                     if (hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Confirmed))
-                        currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.NEW;
+                        currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                     else
-                        currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.MOD;
+                        currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.Modified;
                     currentRese.ChannelReseTypeInformedByChannel = currentRese.ChannelReseType;
                 }
                 else
@@ -358,7 +358,7 @@ namespace ExternalChannel.Business
                 currentRese.ChannelPrimaryCode = hotelReservation.originId;
                 currentRese.ExtranetName = hotelReservation.origin;
                 currentRese.ExtranetID = hotelReservation.distributorId;
-                if ((_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.Vochers || _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.PriceRateCode_Vouchers)
+                if ((_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCodeAndPromotion)
                     && !string.IsNullOrEmpty(hotelReservation.distributorId))
                 {
                     currentRese.PMSVoucher = hotelReservation.distributorId;
@@ -634,7 +634,7 @@ namespace ExternalChannel.Business
                         payment = new ReservationPayment();
                         payments.Add(payment);
                         payment.ChannelPaymentType = "OnlinePayment";
-                        payment.PaymentType = ExternalChannelsCommon.EPaymentType.CreditCard;
+                        payment.PaymentType = ExternalChannelsCommon.EPaymentType.PaymentCard;
                         payment.ChannelPaymentReference = hotelReservation.payment.psp.reference;
                         payment.PaymentValue = hotelReservation.payment.psp.amount;
                         payment.ChannelCurrency = hotelReservation.currency;
@@ -671,7 +671,7 @@ namespace ExternalChannel.Business
                     {
                         // Larger differences are only spread over the days when the hotel is set
                         // to Distribute. Otherwise the whole booking becomes a price error.
-                        if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.Distribute)
+                        if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference)
                         {
                             decimal temporalValue = 0;
                             decimal temporalTotal = 0;
@@ -796,7 +796,7 @@ namespace ExternalChannel.Business
                                 if (!string.IsNullOrEmpty(hotelReservation.id) && hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Cancelled))
                                 {
                                     ChannelReservationInformation cancelRese = new ChannelReservationInformation(_hotel);
-                                    cancelRese.ChannelReseType = ExternalChannelsCommon.EReseType.CANCELLATION;
+                                    cancelRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                                     cancelRese.ChannelReseTypeInformedByChannel = cancelRese.ChannelReseType;
                                     cancelRese.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     cancelRese.ChannelHotelName = _hotel.ChannelHotelName;
@@ -860,7 +860,7 @@ namespace ExternalChannel.Business
                         bookingRoomConfirmation = new BookingRoomConfirmation { id = ListRese[index.Key].ChannelReseCode, uniqueId = responseRoomConfirmation.Key, status = responseRoomConfirmation.Value.AvailProRoom.status };
                         // Cancelled rooms report the channel's own booking code as providerId;
                         // other rooms report the internal reservation code.
-                        currentProviderId = responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.CANCELLATION ? responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].ChannelReseCode : responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].NhReseCode;
+                        currentProviderId = responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Cancelled ? responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].ChannelReseCode : responseRoomConfirmation.Value.ReservationsByChannelRoomId[0].NhReseCode;
                         bookingRoomConfirmation.providerId = currentProviderId;
                         bookingRoomConfirmations.Add(bookingRoomConfirmation);
                     }

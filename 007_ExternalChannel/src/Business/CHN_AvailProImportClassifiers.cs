@@ -40,7 +40,7 @@ namespace ExternalChannel.Business
         {
             string urlAvailProGetMappings = string.Empty;
             if(specificUrls != null && specificUrls.Any())
-                specificUrls.TryGetValue(EUrlType.GetMappings, out urlAvailProGetMappings);
+                specificUrls.TryGetValue(EUrlType.AskMappings, out urlAvailProGetMappings);
             UrlAvailProGetMappings = !string.IsNullOrEmpty(urlAvailProGetMappings) ? urlAvailProGetMappings : defaultConfigurations.UrlGetClassifiers;
             TimeOutAvailProGetMappings = timeout ?? defaultConfigurations.TimeOutGetClassifiers;
         }

@@ -86,8 +86,8 @@ namespace ExternalChannel.Business
             // SpecificUrls may be null or empty. In that case both URLs come from the defaults.
             if(hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetReservations, out urlRetr);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReservationsConfirmation, out urlReserCopn);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetPullReservations, out urlRetr);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ConfirmNewReservationsPull, out urlReserCopn);
             }
 
             // A hotel-specific URL, timeout or caller id overrides the default configuration. An
@@ -285,11 +285,11 @@ namespace ExternalChannel.Business
                 // its default value.
                 if (hotelReservation.ResStatus == StateNew)
                 {
-                    itemRese.ChannelReseType = ExternalChannelsCommon.EReseType.Insert;
+                    itemRese.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                 }
                 else if (hotelReservation.ResStatus == StateCancel)
                 {
-                    itemRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelation;
+                    itemRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                 }
 
                 // The status as sent by the channel is kept separately, because report headings
@@ -1126,11 +1126,11 @@ namespace ExternalChannel.Business
                 strErrorCode += " " + ListRese[i].ErrorMsg;
             error += base.Html.CreateRowTable2colError("Error! Code", strErrorCode, null, null);
 
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Insert)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.New)
                 error += base.Html.CreateRowTable2colError("Reservation INSERTION failed! ",
                                                        "Please contact with external channel!", null, null);
 
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Modification)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Modified)
             {
                 if (ListRese[index.Key].ErrorCode == ChannelReservationInformation.EError.WSCancelFailed)
                     error += base.Html.CreateRowTable2colError(
@@ -1140,7 +1140,7 @@ namespace ExternalChannel.Business
                     error += base.Html.CreateRowTable2colError("Reservation MODIFICATION failed! ",
                                                            "Please contact with external channel!", null, null);
             }
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Cancelation)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Cancelled)
                 error += base.Html.CreateRowTable2colError("Reservation CANCELATION failed! ",
                                                        "Please contact with external channel!", null, null);
 
@@ -1242,7 +1242,7 @@ namespace ExternalChannel.Business
                     item = new OTA_NotifReportRQNotifDetailsHotelNotifReportHotelReservationsHotelReservation();
 
                     // Every reservation that is not an insert is confirmed with the Cancel status.
-                    item.ResStatus = ((ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Insert) ? StateNew : StateCancel);
+                    item.ResStatus = ((ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.New) ? StateNew : StateCancel);
 
                     item.ResGlobalInfo = new ResGlobalInfoType();
 

@@ -70,7 +70,7 @@ namespace ExternalChannel.Business
             {
                 // If the key is absent, TryGetValue resets getClassifiersUrl to null. The fallback
                 // below treats that the same as empty.
-                specificUrls.TryGetValue(EUrlType.GetClassifiers, out getClassifiersUrl);
+                specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out getClassifiersUrl);
             }
 
             // An explicit timeout, including zero, takes precedence over the default.

@@ -68,8 +68,8 @@ namespace ExternalChannel.Business
             string pmsUrlHotelSendPrices = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.BookingSendHotelExportDataUrl, out pmsUrlHotelSendAvailability);
-                hotel.SpecificUrls.TryGetValue(EUrlType.BookingHotelExportPricesUrl, out pmsUrlHotelSendPrices);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out pmsUrlHotelSendAvailability);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out pmsUrlHotelSendPrices);
             }
 
             FixUserComunication = defaultConfigurations.FixUserComunication;
@@ -978,7 +978,7 @@ namespace ExternalChannel.Business
                 // guests. Without it, the per-room price is used. If there is no match, no base
                 // amount is sent.
                 if ((chPMSInfo.MaxAdults ?? 0) > 0)
-                    amountPrice = chPMSInfo.Price.FirstOrDefault(x => x.OcupancyType == EOccupancyType.Adults && x.OcupancyCount == chPMSInfo.MaxAdults.Value);
+                    amountPrice = chPMSInfo.Price.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == chPMSInfo.MaxAdults.Value);
                 else amountPrice = chPMSInfo.Price.FirstOrDefault(x => x.IsPerRoom);
 
                 int sendSingleRoomRate = 0;
@@ -1010,7 +1010,7 @@ namespace ExternalChannel.Business
 
                 if (sendSingleRoomRate > 0)
                 {
-                    amountPrice = chPMSInfo.Price.FirstOrDefault(x => x.OcupancyType == EOccupancyType.Adults && x.OcupancyCount == sendSingleRoomRate);
+                    amountPrice = chPMSInfo.Price.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == sendSingleRoomRate);
                     if (amountPrice != null)
                     {
                         newAmount = new RateUploadTypeBaseByGuestAmt()

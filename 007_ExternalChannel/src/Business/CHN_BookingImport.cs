@@ -63,10 +63,10 @@ namespace ExternalChannel.Business
             {
                 // TryGetValue leaves the string null for a missing key, which the IsNullOrEmpty
                 // checks below treat as absent.
-                hotel.SpecificUrls.TryGetValue(EUrlType.Reservations, out urlBookingGetHotelReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsConfirmation, out urlBookingGetHotelReservationsConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsModify, out urlBookingGetHotelModify);               
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsModifyConfirmation, out urlBookingGetModifyConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlBookingGetHotelReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlBookingGetHotelReservationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullModifyReservation, out urlBookingGetHotelModify);               
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmModifyReservationsPull, out urlBookingGetModifyConfirmation);
             }
 
             this.UrlBookingGetHotelReservations = (!string.IsNullOrEmpty(urlBookingGetHotelReservations)) ? urlBookingGetHotelReservations : defaultConfigurations.UrlGetReservations;
@@ -155,7 +155,7 @@ namespace ExternalChannel.Business
                 reseId.Add(reseIdItem);
                 // Cancellations are confirmed with the internal code of the reservation being
                 // cancelled, because no new internal reservation exists for them.
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancel)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
                 {
                     reseIdItem = new HotelReservationIDsTypeHotelReservationID();
                     reseIdItem.ResID_Type = MESSAGENUMBER_UNIQUEIDTYPE;
@@ -460,7 +460,7 @@ namespace ExternalChannel.Business
                         else
                         {
                             ChannelReservationInformation rese = new ChannelReservationInformation(Hotel);
-                            rese.ChannelReseType = EReseType.Cancel;
+                            rese.ChannelReseType = EReseType.Cancelled;
                             rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
                             rese.ChannelHotelCode = Hotel.ChannelHotelCode;
                             rese.ChannelHotelName = Hotel.ChannelHotelCode;
@@ -807,7 +807,7 @@ namespace ExternalChannel.Business
                         if (guarantee.Item != null)
                         {
                             paymentCard = guarantee.Item as PaymentCardType;
-                            if (paymentCard != null && _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.NoIntegration)
+                            if (paymentCard != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                             {
                                 rese.CreditCardInformation = new CreditCardInformation();
                                 rese.CreditCardInformation.ChannelCreditCardCode = paymentCard.CardCode;
@@ -932,9 +932,9 @@ namespace ExternalChannel.Business
             powValue = GetPowValue(!string.IsNullOrEmpty(priceInformation.DecimalPlaces) ? priceInformation.DecimalPlaces : 2.ToString());
             // A tax-exclusive message with only a before-tax amount uses that amount as the rate
             // price.
-            if (informedTaxes == TaxesValueType.ContainsNoTax && !priceInformation.AmountAfterTaxSpecified && priceInformation.AmountBeforeTaxSpecified)
+            if (informedTaxes == TaxesValueType.TaxesNotIncluded && !priceInformation.AmountAfterTaxSpecified && priceInformation.AmountBeforeTaxSpecified)
                 return priceInformation.AmountBeforeTax / (decimal)powValue;
-            else if (informedTaxes == TaxesValueType.ContainsDefaultTax && priceInformation.AmountAfterTaxSpecified)
+            else if (informedTaxes == TaxesValueType.TaxesIncluded && priceInformation.AmountAfterTaxSpecified)
                 return priceInformation.AmountAfterTax / (decimal)powValue;
             else if (priceInformation.AmountAfterTaxSpecified)
                 return priceInformation.AmountAfterTax / (decimal)powValue;
@@ -1254,7 +1254,7 @@ namespace ExternalChannel.Business
                 // comment, depending on the hotel setting.
                 if (hotelReservation.RoomStays != null && hotelReservation.RoomStays.Any(x => x.Total == null))
                 {
-                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.ABORT)
+                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationRoomStayPriceNotInformed;
                         errorDescription = "Invalid room stay total price information";
@@ -1407,7 +1407,7 @@ namespace ExternalChannel.Business
                 // CreateReservationList instead.
                 rese.ChannelReseType = EReseType.New;
                 if (hotelReservation is HotelResModifyTypeHotelResModify)
-                    rese.ChannelReseType = EReseType.Modify;
+                    rese.ChannelReseType = EReseType.Modified;
                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
 
                 if (hotelReservation.ResGlobalInfo != null)
@@ -1419,9 +1419,9 @@ namespace ExternalChannel.Business
                             // The group total follows the same tax rule as room stays. It is what
                             // the computed total is compared against at the end.
                             powValue = GetPowValue(hotelReservation.ResGlobalInfo.Total.DecimalPlaces);
-                            if (rese.InformedTaxes == TaxesValueType.ContainsNoTax)
+                            if (rese.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountBeforeTax / (decimal)powValue;
-                            else if (rese.InformedTaxes == TaxesValueType.ContainsDefaultTax)
+                            else if (rese.InformedTaxes == TaxesValueType.TaxesIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax / (decimal)powValue;
                             else if (hotelReservation.ResGlobalInfo.Total.AmountAfterTaxSpecified)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax / (decimal)powValue;
@@ -1511,9 +1511,9 @@ namespace ExternalChannel.Business
                         // The reference price follows the tax mode: before tax for tax-exclusive,
                         // after tax for default tax. Otherwise it uses after tax when present and
                         // falls back to before tax. A missing amount counts as 0.
-                        if (rese.InformedTaxes == TaxesValueType.ContainsNoTax)
+                        if (rese.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                             fixPrice = roomPriceBeforeTax.GetValueOrDefault();
-                        else if (rese.InformedTaxes == TaxesValueType.ContainsDefaultTax)
+                        else if (rese.InformedTaxes == TaxesValueType.TaxesIncluded)
                             fixPrice = roomPriceAfterTax.GetValueOrDefault();
                         else if (roomPriceAfterTax.HasValue)
                             fixPrice= roomPriceAfterTax.GetValueOrDefault();
@@ -1822,7 +1822,7 @@ namespace ExternalChannel.Business
                                 lastRoomStayRes.AddWarning(new IntegrationWarning() { Code = ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 calculateRoomStayPrice += fixPrice;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.ADJUST && calculateRoomPrice != decimal.Zero)
+                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && calculateRoomPrice != decimal.Zero)
                             {
                                 decimal totalFixPrice = 0;
 
@@ -1916,7 +1916,7 @@ namespace ExternalChannel.Business
                     // A mismatch between the informed group total and the computed total rejects
                     // the reservation only when the hotel is set to abort. Otherwise every room is
                     // given the computed total with a warning.
-                    if (rese.ChannelGroupTotalPriceAfterTax != calculateRoomStayPrice && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.ABORT)
+                    if (rese.ChannelGroupTotalPriceAfterTax != calculateRoomStayPrice && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                     {
                         //Total price does not match with daily prices information
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;

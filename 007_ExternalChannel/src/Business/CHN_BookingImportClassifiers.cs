@@ -57,9 +57,9 @@ namespace ExternalChannel.Business
             // takes its default below.
             if (specificUrls != null && specificUrls.Any())
             {
-                specificUrls.TryGetValue(EUrlType.ChannelRoomRateRQ, out urlBookingGetClassifiers);
-                specificUrls.TryGetValue(EUrlType.ChannelCurrenciesRQ, out urlBookingGetCurrencies);
-                specificUrls.TryGetValue(EUrlType.ChannelCreditCardsRQ, out urlBookingGetCreditCards);
+                specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out urlBookingGetClassifiers);
+                specificUrls.TryGetValue(EUrlType.GetCurrencies, out urlBookingGetCurrencies);
+                specificUrls.TryGetValue(EUrlType.GetCreditCards, out urlBookingGetCreditCards);
             }
             this.UrlBookingGetClassifiers = !string.IsNullOrEmpty(urlBookingGetClassifiers) ? urlBookingGetClassifiers : defaultConfigurations.UrlGetClassifiers;
             this.UrlBookingGetCurrencies = !string.IsNullOrEmpty(urlBookingGetCurrencies) ? urlBookingGetCurrencies : defaultConfigurations.UrlGetCurrencies;

@@ -238,7 +238,7 @@ namespace ExternalChannel.Business
             //Added for Alternative URLs
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.BookingRetrievalRQ, out urlGetReservationSummary);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetReservationsSummary, out urlGetReservationSummary);
             }
             this.UrlBookingGetReservationsSummary = !string.IsNullOrEmpty( urlGetReservationSummary ) ? urlGetReservationSummary : defaultConfigurations.UrlGetReservationsSummary;
             this.TimeoutGetReservationsSummary = hotel.TimeoutGetReservationsSummary ?? defaultConfigurations.TimeoutGetReservationsSummary;

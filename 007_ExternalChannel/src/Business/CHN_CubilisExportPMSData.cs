@@ -61,7 +61,7 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null
                 && hotel.SpecificUrls.Any())
-                hotel.SpecificUrls.TryGetValue(EUrlType.Availabilty, out urlAction);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlAction);
 
             UrlCubilisSendHotelExportData = !string.IsNullOrEmpty(urlAction) ? urlAction : defaultConfigurations.UrlExportAvailability;
             TimeoutGetReservations = hotel.AvailabilityTimeOut ?? defaultConfigurations.TimeOutExportAvailability;

@@ -80,9 +80,9 @@ namespace ExternalChannel.Business
             // Missing dictionary entries leave the URL null, which then falls back to the default.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.AvalabilityUpdateURL, out availUrl);
-                hotel.SpecificUrls.TryGetValue(EUrlType.PriceUpdateURL, out pricesUrl);
-                hotel.SpecificUrls.TryGetValue(EUrlType.RestrictionUpdateURL, out restrictUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out availUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out pricesUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendRestrictions, out restrictUrl);
             }
 
             // Each setting takes the hotel's own value when present and otherwise the default
@@ -1012,7 +1012,7 @@ namespace ExternalChannel.Business
                                 //In Cubilis the rate and guests are associated (GuestCount -> RateCode). Dispatch as single and double rate.
                                 //Ej. GuestCount -> RateCode :: 1 -> Single, 2 -> NONDOBLE
                                 if (element.MaxAdults.HasValue && element.MaxAdults.Value > 0)
-                                    firstPrice = element.Price.FirstOrDefault(x => x.OcupancyType == EOccupancyType.Adult && x.OcupancyCount == element.MaxAdults.Value); //Max
+                                    firstPrice = element.Price.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == element.MaxAdults.Value); //Max
                                 else
                                     firstPrice = element.Price.FirstOrDefault(x => x.IsPerRoom);  // Por habitacion.
 
@@ -1044,7 +1044,7 @@ namespace ExternalChannel.Business
 
                                 if (sendSingleRoomRate > 0)
                                 {
-                                    firstPrice = element.Price.FirstOrDefault(x => x.OcupancyType == EOccupancyType.Adult && x.OcupancyCount == sendSingleRoomRate); //Min
+                                    firstPrice = element.Price.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == sendSingleRoomRate); //Min
                                     if (firstPrice != null)
                                     {
                                         bestAvailableRate = new CubilisMessages.AvailStatusMessageTypeBestAvailableRate { RatePlanCode = "Single", AmountSpecified = true };

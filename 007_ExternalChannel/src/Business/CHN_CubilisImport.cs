@@ -50,7 +50,7 @@ namespace ExternalChannel.Business
             string specificUrl = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.GetReservation, out specificUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out specificUrl);
             }
             // A hotel-specific reservation URL takes precedence over the default one; the hotel
             // timeout does likewise.
@@ -422,7 +422,7 @@ namespace ExternalChannel.Business
                             // Card details are only taken when the hotel's integration type sends
                             // cards, and only from the first accepted guarantee that is a payment
                             // card.
-                            if (creditCardInfo != null && (_hotel.CreditCardIntegrationType != ECreditCardIntegrationType.NoSend))
+                            if (creditCardInfo != null && (_hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None))
                             {
                                 rese.CreditCardInformation = new ExternalChannel.Data.CreditCardInformation();
                                 rese.CreditCardInformation.ChannelCreditCardCode = creditCardInfo.CardCode;
@@ -1016,7 +1016,7 @@ namespace ExternalChannel.Business
                                 total = 0;
                                 // Larger mismatches are only accepted when the hotel is set to
                                 // divide the amount; otherwise the booking is rejected.
-                                if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DivideAmount && roomStaysTotal.GetValueOrDefault() != 0)
+                                if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference && roomStaysTotal.GetValueOrDefault() != 0)
                                 {
                                     foreach (ChannelReservationInformation reseInformation in listComplete)
                                     {
@@ -1087,7 +1087,7 @@ namespace ExternalChannel.Business
 
                     // The complete total is compared with the group total sent by the channel;
                     // when they differ and the hotel is set to reject, the booking is refused.
-                    if (rese.ChannelGroupTotalPriceAfterTax != valueCompleteTotal && _hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.RejectReservation)
+                    if (rese.ChannelGroupTotalPriceAfterTax != valueCompleteTotal && _hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                         rese.ErrorMsg = "Invalid total price information";
@@ -1205,7 +1205,7 @@ namespace ExternalChannel.Business
                                 case RESSTATUSDELETED:
                                 case RESSTATUSCANCELED:
                                     ChannelReservationInformation reseCancel = new ChannelReservationInformation(_hotel);
-                                    reseCancel.ChannelReseType = ExternalChannelsCommon.EReseType.Cancellation;
+                                    reseCancel.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                                     reseCancel.ChannelReseTypeInformedByChannel = reseCancel.ChannelReseType;
                                     reseCancel.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     reseCancel.ChannelHotelName = _hotel.ChannelHotelName;

@@ -95,8 +95,8 @@ namespace ExternalChannel.Business
             // Specific URLs -------------------------
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.Pull, out url);
-                hotel.SpecificUrls.TryGetValue(EUrlType.PullConfirmation, out urlConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out url);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlConfirmation);
             }
             this.UrlCubilisGetHotelReservations = !string.IsNullOrEmpty(url) ? url : defaultConfigurations.UrlGetReservations;
 
@@ -538,7 +538,7 @@ namespace ExternalChannel.Business
                             paymentInfo = guarantee.Item as PaymentCardType;
                             // Card data is read only when the hotel integrates credit cards, and
                             // only the first payment card is used.
-                            if (paymentInfo != null && _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.None)
+                            if (paymentInfo != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                             {
                                 rese.CreditCardInformation = new CreditCardInformation();
                                 rese.CreditCardInformation.ChannelCreditCardCode = paymentInfo.CardCode;
@@ -745,7 +745,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.ResStatus == RESSTATUSNEW)
                     rese.ChannelReseType = EReseType.New;
                 else
-                    rese.ChannelReseType = EReseType.Modify;
+                    rese.ChannelReseType = EReseType.Modified;
 
                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
 
@@ -1094,7 +1094,7 @@ namespace ExternalChannel.Business
                                 mf.Comments = "Prices adjusted by integration service " + mf.Comments;
                                 servicesPriceInformation += hStayPrice;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeHotelPrice && rStayTotal != 0)
+                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && rStayTotal != 0)
                             {
                                 decimal price;
                                 decimal almeVoTotalPriceCalc;
@@ -1179,7 +1179,7 @@ namespace ExternalChannel.Business
                     // general services. A mismatch with the channel's global total rejects the
                     // reservation only when the hotel's action for total price errors is None.
                     // Otherwise every room takes the computed total.
-                    if (rese.ChannelGroupTotalPriceAfterTax != servicesPriceInformation && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.None)
+                    if (rese.ChannelGroupTotalPriceAfterTax != servicesPriceInformation && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                         rese.ErrorMsg = "Invalid total price information";
@@ -1303,7 +1303,7 @@ namespace ExternalChannel.Business
                             else if (channelReservation.ResStatus == RESSTATUSDELETED || channelReservation.ResStatus == RESSTATUSCANCELED)
                             {
                                 ChannelReservationInformation rese = new ChannelReservationInformation(this._hotel);
-                                rese.ChannelReseType = EReseType.Cancel;
+                                rese.ChannelReseType = EReseType.Cancelled;
                                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
                                 rese.ChannelHotelCode = this._hotel.ChannelHotelCode;
                                 rese.ChannelHotelName = this._hotel.ChannelHotelName;

@@ -74,8 +74,8 @@ namespace ExternalChannel.Business
 
             if (specificUrls != null && specificUrls.Any())
             {
-                specificUrls.TryGetValue(EUrlType.Classifier, out urlCombosGetClassifiers);
-                specificUrls.TryGetValue(EUrlType.Services, out urlCombosGetServices);
+                specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out urlCombosGetClassifiers);
+                specificUrls.TryGetValue(EUrlType.GetServices, out urlCombosGetServices);
             }
 
             // A URL specific to this hotel wins only if it is non-empty. A null timeout falls back

@@ -137,10 +137,10 @@ namespace ExternalChannel.Business
             //Load specific urls
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLGETRESERVATIONS, out urlReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLRESERVATIONSCONFIRMATION, out urlConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLRESERVATIONSMODIFYCONFIRMATION, out urlModify);
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLRESERVATIONSCANCELATIONCONFIRMATION, out urlCancelation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmModifyReservationsPull, out urlModify);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmCancelReservationsPull, out urlCancelation);
             }
 
             // A hotel-specific URL wins when present and non-empty; otherwise the default
@@ -417,7 +417,7 @@ namespace ExternalChannel.Business
                     if (string.IsNullOrEmpty(payment.AlmeVoPaymentCode))
                         payment.AlmeVoPaymentCode = _hotel.DefaultPMSPaymentCode;
 
-                    if (payment.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.NoCharge)
+                    if (payment.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None)
                     {
                         //Account Type 
                         //Account Type provides the possibility to complement Payment Type Code. 
@@ -430,7 +430,7 @@ namespace ExternalChannel.Business
 
                     // With NoCharge, missing section, payment or currency mappings are tolerated.
                     // Any other integration type requires all three.
-                    if (payment.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.NoCharge && (string.IsNullOrEmpty(payment.AlmeVoSectionCode) || string.IsNullOrEmpty(payment.AlmeVoPaymentCode) || string.IsNullOrEmpty(payment.AlmeVoCurrency)))
+                    if (payment.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None && (string.IsNullOrEmpty(payment.AlmeVoSectionCode) || string.IsNullOrEmpty(payment.AlmeVoPaymentCode) || string.IsNullOrEmpty(payment.AlmeVoCurrency)))
                     {
                         if (reseObj.ErrorCode == ChannelReservationInformation.EError.None)
                         {
@@ -509,24 +509,24 @@ namespace ExternalChannel.Business
                 {
                     // ByDefaultCode and NoData apply whether or not a mapping exists. The Mapping
                     // modes raise an error or fall back only when the mapping is missing.
-                    case EUseReservationOrigin.ByDefaultCode:
+                    case EUseReservationOrigin.UseDefault:
                         reseObj.WnhConvMarketSegmentCode = null;
                         //reservation market origin set to time sharing
                         reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
                         reseObj.NhMarketSegmentName = _hotel.MarketSegmentName;
                         break;
-                    case EUseReservationOrigin.NoData:
+                    case EUseReservationOrigin.DoNotUse:
                         reseObj.WnhConvMarketSegmentCode = null;
                         //reservation market origin set to empty
                         reseObj.NhMarketSegmentCode = string.Empty;
                         reseObj.NhMarketSegmentName = string.Empty;
                         break;
-                    case EUseReservationOrigin.Mapping:
-                    case EUseReservationOrigin.MappingElseByDefaultCode:
-                    case EUseReservationOrigin.MappingElseNoData:
+                    case EUseReservationOrigin.ChannelByAutomaticMapping:
+                    case EUseReservationOrigin.DefaultIfNotExist:
+                    case EUseReservationOrigin.ChannelByCode:
                         // Plain Mapping treats a missing segment as an error. The other two
                         // Mapping modes fall back to the default code or to empty.
-                        if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.Mapping)
+                        if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByAutomaticMapping)
                         {
                             CommonTraceLog.GeneralLog.TraceVerbose("NoNhMarketSegmentCode");
                             if (reseObj.ErrorCode == ChannelReservationInformation.EError.None)
@@ -535,14 +535,14 @@ namespace ExternalChannel.Business
                                 reseObj.ErrorMsg = "Channel market segment: " + reseObj.ChannelMarketSegmentCode;
                             }
                         }
-                        else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.MappingElseByDefaultCode)
+                        else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.DefaultIfNotExist)
                         {
                             reseObj.WnhConvMarketSegmentCode = null;
                             //reservation market origin set to time sharing
                             reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
                             reseObj.NhMarketSegmentName = _hotel.MarketSegmentName;
                         }
-                        else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.MappingElseNoData)
+                        else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByCode)
                         {
                             reseObj.WnhConvMarketSegmentCode = null;
                             //reservation market origin set to empty
@@ -564,23 +564,23 @@ namespace ExternalChannel.Business
             {
                 switch (_hotel.UseReservationMarketOrigin)
                 {
-                    case EUseReservationOrigin.ByDefaultCode:
+                    case EUseReservationOrigin.UseDefault:
                         reseObj.WnhConvMarketOriginCode = null;
                         //reservation market origin set to time sharing
                         reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
                         reseObj.NhMarketOriginName = _hotel.MarketOriginName;
                         break;
-                    case EUseReservationOrigin.NoData:
+                    case EUseReservationOrigin.DoNotUse:
                         reseObj.WnhConvMarketOriginCode = null;
                         //reservation market origin set to empty
                         reseObj.NhMarketOriginCode = string.Empty;
                         reseObj.NhMarketOriginName = string.Empty;
                         break;
-                    case EUseReservationOrigin.Mapping:
-                    case EUseReservationOrigin.MappingElseByDefaultCode:
-                    case EUseReservationOrigin.MappingElseNoData:
+                    case EUseReservationOrigin.ChannelByAutomaticMapping:
+                    case EUseReservationOrigin.DefaultIfNotExist:
+                    case EUseReservationOrigin.ChannelByCode:
                         // Same rules as for the market segment, applied to the market origin.
-                        if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.Mapping)
+                        if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByAutomaticMapping)
                         {
                             CommonTraceLog.GeneralLog.TraceVerbose("NoNhMarketOriginCode");
                             if (reseObj.ErrorCode == ChannelReservationInformation.EError.None)
@@ -589,14 +589,14 @@ namespace ExternalChannel.Business
                                 reseObj.ErrorMsg = "Channel market source: " + reseObj.ChannelMarketOriginCode;
                             }
                         }
-                        else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.MappingElseByDefaultCode)
+                        else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.DefaultIfNotExist)
                         {
                             reseObj.WnhConvMarketOriginCode = null;
                             //reservation market origin set to time sharing
                             reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
                             reseObj.NhMarketOriginName = _hotel.MarketOriginName;
                         }
-                        else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.MappingElseNoData)
+                        else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByCode)
                         {
                             reseObj.WnhConvMarketOriginCode = null;
                             //reservation market origin set to empty
@@ -1092,7 +1092,7 @@ namespace ExternalChannel.Business
                             if (deposit.AcceptedPayments.Any(x => (x.Item != null && x.Item is BankAcctType)))
                             {
                                 payment.ChannelPaymentType = "BankAcct";
-                                payment.PaymentType = EPaymentType.BankAccount;
+                                payment.PaymentType = EPaymentType.BankAcct;
                                 payment.ChannelPaymentReference = ((BankAcctType)(deposit.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is BankAcctType).Item)).BankAcctName;
                             }
                             else if (deposit.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentFormTypeCash))
@@ -1270,17 +1270,17 @@ namespace ExternalChannel.Business
         /// <returns></returns>
         protected virtual EReseType GetChannelReservationType(HotelReservationType hotelReservation)
         {
-            EReseType type = EReseType.Booking;
+            EReseType type = EReseType.New;
             // Only a HotelResModify counts as a modification; every other reservation is a
             // booking.
             HotelResModifyTypeHotelResModify modified = hotelReservation as HotelResModifyTypeHotelResModify;
             if (modified != null)
             {
-                type = EReseType.Modification;
+                type = EReseType.Modified;
             }
             else
             {
-                type = EReseType.Booking;
+                type = EReseType.New;
             }
             return type;
         }
@@ -1527,7 +1527,7 @@ namespace ExternalChannel.Business
                         {
                             baseReservation.ExtranetName = eGDSReseCode.ResID_Source;
                             baseReservation.ExtranetID = eGDSReseCode.ResID_Value;
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.ExternalCode || _hotel.BookingVoucherType == EBookingVoucherType.UseExternalCodeAndAddsDiscountCode)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 baseReservation.PMSVoucher = eGDSReseCode.ResID_Value;
                                 reseVoucher = baseReservation.PMSVoucher;
@@ -1643,7 +1643,7 @@ namespace ExternalChannel.Business
                             if (taxes != null)
                             {
                                 baseReservation.InformedFixedTaxes = (TaxesValueType)Enum.Parse(typeof(TaxesValueType), taxes.Value.ToString(), false);
-                                if (baseReservation.InformedFixedTaxes == TaxesValueType.Included)
+                                if (baseReservation.InformedFixedTaxes == TaxesValueType.TaxesIncluded)
                                 {
                                     baseReservation.ReservationsSpecificFixTaxIncluded = new List<string>();
                                     if (taxes.SpecificFixTaxesIncludedList != null)
@@ -1687,7 +1687,7 @@ namespace ExternalChannel.Business
                             if (generalServices != null)
                             {
                                 baseReservation.InformedGeneralServices = (TaxesValueType)Enum.Parse(typeof(TaxesValueType), generalServices.Value.ToString(), false);
-                                if (baseReservation.InformedGeneralServices == TaxesValueType.Included)
+                                if (baseReservation.InformedGeneralServices == TaxesValueType.TaxesIncluded)
                                 {
                                     baseReservation.ReservationsGeneralServicesIncluded = new List<string>();
                                     if (generalServices.SpecificGeneralServicesIncludedList != null)
@@ -1717,7 +1717,7 @@ namespace ExternalChannel.Business
                             {
                                 baseReservation.IntegratePricesTypeSpecified = true;
                                 if (integratePrices.Value == OTA_EGDSMessages.IntegratePricesType.Yes)
-                                    baseReservation.IntegratePrices = ExternalChannelsCommon.IntegratePricesType.Yes;
+                                    baseReservation.IntegratePrices = ExternalChannelsCommon.IntegratePricesType.UseChannelPrices;
                             }
                         }
 
@@ -1778,9 +1778,9 @@ namespace ExternalChannel.Business
                             // type.
                             baseReservation.PMSReservationOffer = roomStay.Discount.DiscountCode;
                         }
-                        if ((_hotel.BookingVoucherType == EBookingVoucherType.DiscountCode || _hotel.BookingVoucherType == EBookingVoucherType.UseExternalCodeAndAddsDiscountCode) && roomStay.Discount != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountCode))
+                        if ((_hotel.BookingVoucherType == EBookingVoucherType.PromoCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion) && roomStay.Discount != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountCode))
                         {
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.UseExternalCodeAndAddsDiscountCode)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 //Concatenates with ExternalCode
                                 baseReservation.PMSVoucher = (string.IsNullOrEmpty(reseVoucher)) ? roomStay.Discount.DiscountCode : reseVoucher + "(" + roomStay.Discount.DiscountCode + ")";
@@ -1789,7 +1789,7 @@ namespace ExternalChannel.Business
                                 baseReservation.PMSVoucher = roomStay.Discount.DiscountCode;
                             if (roomStay.Discount.DiscountReason != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountReason.Name))
                             {
-                                if (_hotel.BookingVoucherType == EBookingVoucherType.UseExternalCodeAndAddsDiscountCode)
+                                if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                                 {
                                     //Concatenates with ExternalDescription
                                     baseReservation.PMSVoucherDescription = (string.IsNullOrEmpty(reseVoucherDescription)) ? roomStay.Discount.DiscountReason.Name : reseVoucherDescription + "(" + roomStay.Discount.DiscountReason.Name + ")";
@@ -2575,7 +2575,7 @@ namespace ExternalChannel.Business
                                 // UpdatePrices, the channel total is non-zero and the corrected
                                 // amount stays positive. Otherwise the whole message is rejected
                                 // with ChannelInvalidRoomStayPriceInformation.
-                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.UpdatePrices && resePriceValue.HasValue && resePriceValue.Value != 0 && (roomStayPricesTotal + afTaxTotal) > 0)
+                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && resePriceValue.HasValue && resePriceValue.Value != 0 && (roomStayPricesTotal + afTaxTotal) > 0)
                                 {
                                     decimal total = 0;
                                     decimal newPriceAux = 0;
@@ -2778,7 +2778,7 @@ namespace ExternalChannel.Business
                                 if (cancelRequest.UniqueID != null)
                                 {
                                     ChannelReservationInformation cancellation = new ChannelReservationInformation(_hotel);
-                                    cancellation.ChannelReseType = EReseType.Cancellation;
+                                    cancellation.ChannelReseType = EReseType.Cancelled;
                                     cancellation.ChannelReseTypeInformedByChannel = cancellation.ChannelReseType;
                                     cancellation.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     cancellation.ChannelHotelName = _hotel.ChannelHotelName;
@@ -2866,7 +2866,7 @@ namespace ExternalChannel.Business
                 extensionItems.Add(warnings);
             }
 
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancellation)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 OTA_CancelRQ cancel = new OTA_CancelRQ();
                 cancel.TimeStamp = DateTime.Now;
@@ -2937,7 +2937,7 @@ namespace ExternalChannel.Business
 
                 // The reply type follows the type the channel sent, not any type changed later
                 // during import.
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Booking)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.New)
                 {
                     OTA_HotelResNotifRQ notification = new OTA_HotelResNotifRQ();
                     notification.HotelReservations = new HotelReservationsType();

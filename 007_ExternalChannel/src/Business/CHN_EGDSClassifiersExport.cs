@@ -47,7 +47,7 @@ namespace ExternalChannel.Business
             // default URL is used.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.GeneralClassifiers, out urlFromHotel);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendClassifiers, out urlFromHotel);
             }
             // An empty string found in SpecificUrls counts as "not set", so it also falls back to
             // the default URL.

@@ -57,8 +57,8 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ChannelExportAvailability, out hotelUrlAvailability);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ChannelExportPrices, out hotelUrlPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out hotelUrlAvailability);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out hotelUrlPrices);
             }
 
             this.UrlEGDSExportHotelAvailability = !string.IsNullOrEmpty(hotelUrlAvailability) ? hotelUrlAvailability : defaultConfigurations.UrlExportAvailability;

@@ -50,10 +50,10 @@ namespace ExternalChannel.Business
         /// </summary>
         protected override EReseType GetChannelReservationType(HotelReservationType hotelReservation)
         {
-            EReseType channelReseType = EReseType.NewReservation;
+            EReseType channelReseType = EReseType.New;
 
-            if (hotelReservation.ResStatus == BOOK) channelReseType = EReseType.NewReservation;
-            else channelReseType = EReseType.Modification;
+            if (hotelReservation.ResStatus == BOOK) channelReseType = EReseType.New;
+            else channelReseType = EReseType.Modified;
 
             return channelReseType;
         }
@@ -106,7 +106,7 @@ namespace ExternalChannel.Business
                         {
                             ChannelReservationInformation reseObj = new ChannelReservationInformation(_hotel);
 
-                            reseObj.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelation;
+                            reseObj.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                             reseObj.ChannelReseTypeInformedByChannel = reseObj.ChannelReseType;
                             reseObj.ChannelHotelCode = _hotel.ChannelHotelCode;
                             reseObj.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -308,12 +308,12 @@ namespace ExternalChannel.Business
             // reported as a new booking still answers with the channel's own status.
             switch (ListRese[index.Key].ChannelReseTypeInformedByChannel)
             {
-                case EReseType.Modification:
+                case EReseType.Modified:
                     {
                         hotelReservations.ResStatus = MODIFY;
                         break;
                     }
-                case EReseType.Cancelation:
+                case EReseType.Cancelled:
                     {
                         hotelReservations.ResStatus = CANCEL;
                         break;
@@ -341,7 +341,7 @@ namespace ExternalChannel.Business
                 TPA_ExtensionsType tpa_Extensions = new TPA_ExtensionsType();
                 List<object> items = new List<object>();
 
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancelation)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancelled)
                 {
                     List<object> results = new List<object>();
 

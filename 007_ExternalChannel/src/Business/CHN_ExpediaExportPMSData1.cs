@@ -158,7 +158,7 @@ namespace ExternalChannel.Business
 			string valAux = string.Empty;
 			if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
 			{
-				hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AvailabilityUpdate, out valAux);
+				hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out valAux);
 			}
 
 			// An empty hotel-specific URL counts as absent and falls back to the default
@@ -246,7 +246,7 @@ namespace ExternalChannel.Business
 		{
 			// Per-person hotels key prices including the person counts, so prices for different
 			// occupancies stay apart; per-room hotels key without them.
-			if (_hotel.ExportPriceType == EExpediaExportPriceType.PerPerson)
+			if (_hotel.ExportPriceType == EExpediaExportPriceType.PerGuest)
 				return this.GetPriceKeyWithPersons(pmsData);
 			else
 				return this.GetPriceKeyWithoutPersons(pmsData);
@@ -257,7 +257,7 @@ namespace ExternalChannel.Business
 		/// </summary>
 		protected override bool AnalizePriceResponseWithPersons()
 		{
-			return _hotel.ExportPriceType == EExpediaExportPriceType.PerPerson;
+			return _hotel.ExportPriceType == EExpediaExportPriceType.PerGuest;
 		}
 
 		/// <summary>
@@ -267,7 +267,7 @@ namespace ExternalChannel.Business
 		{
 			// Per-room export sends a single guest count flagged as per room, whatever occupancy
 			// limits the data carries.
-			if (_hotel.ExportPriceType == EExpediaExportPriceType.PerRoom)
+			if (_hotel.ExportPriceType == EExpediaExportPriceType.PerDay)
 			{
 				DralaTec.GuestCountType perRoomGuestCount = new DralaTec.GuestCountType();
 				perRoomGuestCount.IsPerRoomSpecified = true;
@@ -449,7 +449,7 @@ namespace ExternalChannel.Business
 						// The first price for a day is kept unless, for per-person export, a later
 						// element allows more adults; then it replaces the prices and the
 						// occupancy limits together.
-						if ((chPMSInfo.Price == null || !chPMSInfo.Price.Any()) || (_hotel.ExportPriceType == EExpediaExportPriceType.PerPerson && chPMSAuxiliar.MaxAdults.HasValue && chPMSAuxiliar.MaxAdults.Value > chPMSInfo.MaxAdults.GetValueOrDefault()))
+						if ((chPMSInfo.Price == null || !chPMSInfo.Price.Any()) || (_hotel.ExportPriceType == EExpediaExportPriceType.PerGuest && chPMSAuxiliar.MaxAdults.HasValue && chPMSAuxiliar.MaxAdults.Value > chPMSInfo.MaxAdults.GetValueOrDefault()))
 						{							
 							chPMSInfo.Price = chPMSAuxiliar.ListOccupancyPrice;
 							chPMSInfo.TaxIncluded = chPMSAuxiliar.PMSTaxIncluded;
@@ -484,7 +484,7 @@ namespace ExternalChannel.Business
 			List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> lengthOfStayCandidateList = new List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
 			// Only the candidate types matching the hotel's LOS mode are requested: arrival-date
 			// based for ArriveDate, stay-through for ThroughDate; any other mode requests none.
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				// A general Restrictions element requests both min and max; a specific element
 				// type requests just its own.
@@ -497,7 +497,7 @@ namespace ExternalChannel.Business
 					lengthOfStayCandidateList.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate { MinMaxMessageTypeSpecified = true, MinMaxMessageType = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS, ArrivalDateBasedSpecified = true, ArrivalDateBased = true });
 				}
 			}
-			else if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			else if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (elementType == ExternalChannel.Data.EExportElementType.Restrictions || elementType == ExternalChannel.Data.EExportElementType.StayThroughMinLOS)
 				{
@@ -526,7 +526,7 @@ namespace ExternalChannel.Business
 			// Same candidate selection as the NH variant, built with the Cloud message types.
 			WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates restrictionCandidates = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates();
 			List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> lengthOfStayCandidateList = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				if (elementType == ExternalChannel.Data.EExportElementType.Restrictions || elementType == ExternalChannel.Data.EExportElementType.ArrivalMinLOS)
 				{
@@ -537,7 +537,7 @@ namespace ExternalChannel.Business
 					lengthOfStayCandidateList.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate { MinMaxMessageTypeSpecified = true, MinMaxMessageType = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS, ArrivalDateBasedSpecified = true, ArrivalDateBased = true });
 				}
 			}
-			else if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			else if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (elementType == ExternalChannel.Data.EExportElementType.Restrictions || elementType == ExternalChannel.Data.EExportElementType.StayThroughMinLOS)
 				{
@@ -564,7 +564,7 @@ namespace ExternalChannel.Business
 			// Same candidate selection as the NH variant, built with the HTML5 message types.
 			WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidates restrictionCandidates = new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidates();
 			List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> lengthOfStayCandidateList = new List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				if (elementType == ExternalChannel.Data.EExportElementType.Restrictions || elementType == ExternalChannel.Data.EExportElementType.ArrivalMinLOS)
 				{
@@ -575,7 +575,7 @@ namespace ExternalChannel.Business
 					lengthOfStayCandidateList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate { MinMaxMessageTypeSpecified = true, MinMaxMessageType = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS, ArrivalDateBasedSpecified = true, ArrivalDateBased = true });
 				}
 			}
-			else if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			else if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (elementType == ExternalChannel.Data.EExportElementType.Restrictions || elementType == ExternalChannel.Data.EExportElementType.StayThroughMinLOS)
 				{
@@ -617,7 +617,7 @@ namespace ExternalChannel.Business
 
 			// A delete is queued only when the reply's LOS basis matches the hotel's mode and the
 			// reply carries no value of that min or max type for the period.
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && !availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -645,7 +645,7 @@ namespace ExternalChannel.Business
 
 			// Arrival-based deletes use the arrival-specific update types, so they feed
 			// ArrivalMinLOS and ArrivalMaxLOS instead of MinLOS and MaxLOS.
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -691,7 +691,7 @@ namespace ExternalChannel.Business
 		protected override void InsertHTML5DeleteLenthOfStayElementsByType(EExportElementType elementType, string pmsDataIdentifier, DateTime pmsFromDate, DateTime pmsToDate, string pmsRoomTypeCode, string pmsOperatorCode, string pmsAllotmentCode, string pmsVirtualAvailabilityProjectionCode, string pmsPriceRateCode, string pmsPackageCode, string pmsRatePlanCode, string pmsCurrencyCode, string pmsEntityCode, string pmsAgencyCode, string weekDays, WSHTML5Support.Models.LengthsOfStayType availStatusMessageLengthsOfStay)
 		{
 			List<PMSDataInfo> chPMSInfo = new List<PMSDataInfo>();
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && !availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -718,7 +718,7 @@ namespace ExternalChannel.Business
 				}
 			}
 
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -768,7 +768,7 @@ namespace ExternalChannel.Business
 			// Same delete rules as the NH variant, read from the Cloud reply types.
 			List<PMSDataInfo> chPMSInfo = new List<PMSDataInfo>();
 
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ThroughDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.StayThrough)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && !availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -791,7 +791,7 @@ namespace ExternalChannel.Business
 				}
 			}
 
-			if (_hotel.ExportLOSType == EExpediaExportLOSType.ArriveDate)
+			if (_hotel.ExportLOSType == EExpediaExportLOSType.Arrival)
 			{
 				if (availStatusMessageLengthsOfStay.ArrivalDateBasedSpecified && availStatusMessageLengthsOfStay.ArrivalDateBased)
 				{
@@ -1068,7 +1068,7 @@ namespace ExternalChannel.Business
 							availStatusMessage.RoomType[0].RatePlan[0].Rate = new ExpediaMessages2015.AR.RatePlanTypeRate[1];
 							availStatusMessage.RoomType[0].RatePlan[0].Rate[0] = new ExpediaMessages2015.AR.RatePlanTypeRate { currency = chPMSInfo.Currency };
 							var priceRateList = new List<object>();
-							if (_hotel.ExportPriceType == EExpediaExportPriceType.PerPerson && chPMSInfo.Price.Any(x => x.OcupancyType == EOcupancyType.Adult))
+							if (_hotel.ExportPriceType == EExpediaExportPriceType.PerGuest && chPMSInfo.Price.Any(x => x.OcupancyType == EOcupancyType.Adult))
 							{
 								// The adult range starts at the lowest adult price occupancy;
 								// MinAdults replaces it when it is not lower, or when a fill price
@@ -1132,7 +1132,7 @@ namespace ExternalChannel.Business
 									}
 								}
 							}
-							else if (_hotel.ExportPriceType == EExpediaExportPriceType.PerRoom && chPMSInfo.Price.Any(x => x.IsPerRoom))
+							else if (_hotel.ExportPriceType == EExpediaExportPriceType.PerDay && chPMSInfo.Price.Any(x => x.IsPerRoom))
 							{
 								// Per-room export sends a single per-day rate from the first
 								// per-room price, using the same tax rules.

@@ -67,7 +67,7 @@ namespace ExternalChannel.Business
         /// </returns>
         protected override object ParticularGetGuestCount(PMSData pmsData)
         {
-            if (this._hotel.ExportPriceType == EExpediaExportPriceType.PriceOnePerson)
+            if (this._hotel.ExportPriceType == EExpediaExportPriceType.PerDay)
             {
                 // In the one person price mode no adult counts are listed; the single price
                 // applies to the whole room.

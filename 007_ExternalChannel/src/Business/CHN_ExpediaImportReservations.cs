@@ -52,8 +52,8 @@ namespace ExternalChannel.Business
             string urlConfirmReservations = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.GetReservations, out urlGetReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlReservationsConfirmation, out urlConfirmReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlGetReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlConfirmReservations);
             }
             // Hotel-specific URLs win over the defaults only when they are non-empty. Timeouts
             // fall back to the defaults only when the hotel value is null.
@@ -241,7 +241,7 @@ namespace ExternalChannel.Business
             // Card data is read only when the hotel has some card integration type. If card
             // parsing fails, the error code is set and the exception is rethrown, so the outer
             // handler keeps the credit-card error.
-            if (paymentCard != null && _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.None)
+            if (paymentCard != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
             {
                 try
                 {
@@ -319,7 +319,7 @@ namespace ExternalChannel.Business
 
                 // Any type other than a reservation is handled as a cancellation. Only
                 // reservations and cancellations reach this method.
-                if (booking.type == BookingRetrievalRSBookingsBookingType.HotelReservation) res.ChannelReseType = EReseType.BOOKING; else res.ChannelReseType = EReseType.CANCEL;
+                if (booking.type == BookingRetrievalRSBookingsBookingType.HotelReservation) res.ChannelReseType = EReseType.New; else res.ChannelReseType = EReseType.Cancelled;
                 res.ChannelReseTypeInformedByChannel = res.ChannelReseType;
 
                 try
@@ -358,7 +358,7 @@ namespace ExternalChannel.Business
                     res.ChannelMarketOriginCode = booking.source;
                 }
 
-                res.InformedTaxes = TaxesValueType.TAXESINCLUDED;
+                res.InformedTaxes = TaxesValueType.TaxesIncluded;
 
                 Decimal? totalRoomRate = null;
                 Decimal toPay = 0;
@@ -577,7 +577,7 @@ namespace ExternalChannel.Business
                             baseBalanceSum += toPay;
                         }
                         //if the total reservation value is different action according to configuration
-                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.ADJUST && totalRoomRate.Value != 0)
+                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && totalRoomRate.Value != 0)
                         {
                             decimal auxSum;
                             decimal valAdj;
@@ -637,7 +637,7 @@ namespace ExternalChannel.Business
                 // If it doesn't, the booking is rejected only when the hotel is configured to
                 // raise an exception; otherwise the adjusted total is kept and noted below.
                 if (res.ChannelGroupTotalPriceAfterTax != baseBalanceSum &&
-                    (_hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.EXCEPTION))
+                    (_hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError))
                 {
                     res.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                     res.ErrorMsg = "Invalid total price information";
@@ -742,11 +742,11 @@ namespace ExternalChannel.Business
                         // least one entry by this point.
                         confirmNumber.confirmNumber = rese.NhOldGroupListReservation[0].NHReseCode;
                         break;
-                    case EReseType.BOOKING:
+                    case EReseType.New:
                         confirmNumber.bookingType = BookingConfirmRQBookingConfirmNumberBookingType.HotelReservation;
                         confirmNumber.confirmNumber = rese.NhReseCode;
                         break;
-                    case EReseType.CANCEL:
+                    case EReseType.Cancelled:
                         confirmNumber.bookingType = BookingConfirmRQBookingConfirmNumberBookingType.HotelCancellation;
                         confirmNumber.confirmNumber = rese.NhReseCode;
                         break;

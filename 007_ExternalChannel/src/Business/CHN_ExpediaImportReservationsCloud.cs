@@ -90,7 +90,7 @@ namespace ExternalChannel.Business
             // back to the default configuration URL.
             if (specificUrls != null && specificUrls.Any())
             {
-                if (specificUrls.TryGetValue(EUrlType.classifierUrl, out string value)) classifiersExpediaUrl = value;
+                if (specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out string value)) classifiersExpediaUrl = value;
             }
             // A null timeout means the configured default is used.
             TimeOutGetClassifiers = timeout ?? defaultConfigurations.TimeOutGetClassifiers;

@@ -377,13 +377,13 @@ namespace ExternalChannel.Business
                 else if (acceptedPayments.Any(x => x.Item != null && x.Item is DirectBillType))
                 {
                     payment.ChannelPaymentType = "DirectBill";
-                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.BillToCompany;
+                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.DirectBill;
                     payment.ChannelPaymentReference = ((DirectBillType)acceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is DirectBillType).Item).DirectBill_ID;
                 }
                 else if (acceptedPayments.Any(x => x.Item != null && x.Item is PaymentCardType))
                 {
                     payment.ChannelPaymentType = "PaymentCard";
-                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.CreditCardGuarateeOrPrePayment;
+                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.PaymentCard;
                     PaymentCardType creditCard = (PaymentCardType)acceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType).Item;
                     payment.CreditCardInformation = BuildCreditCardInformation(creditCard);
                 }
@@ -763,9 +763,9 @@ namespace ExternalChannel.Business
             decimal? ratePriceAfterTax = null;
 
             int decimalPlaces = !string.IsNullOrEmpty(priceInformation.DecimalPlaces) ? int.Parse(priceInformation.DecimalPlaces) : 2;
-            if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.Before && priceInformation.AmountBeforeTaxSpecified)
+            if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesNotIncluded && priceInformation.AmountBeforeTaxSpecified)
                 return priceInformation.AmountBeforeTax;
-            else if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.After && priceInformation.AmountAfterTaxSpecified)
+            else if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded && priceInformation.AmountAfterTaxSpecified)
                 return priceInformation.AmountAfterTax;
             else if (priceInformation.AmountAfterTaxSpecified == true)
                 return priceInformation.AmountAfterTax;
@@ -886,7 +886,7 @@ namespace ExternalChannel.Business
                 //Check hotel prices in reservation message
                 if (hotelReservation.RoomStays != null && hotelReservation.RoomStays.Any(x => x.Total == null))
                 {
-                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.ReturnError)
+                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationRoomStayPriceNotInformed;
                         errorMsg = "Invalid room stay total price information";
@@ -1021,7 +1021,7 @@ namespace ExternalChannel.Business
                 rese.ChannelReseDateTime = hotelReservation.CreateDateTime;
                 // Anything other than a Commit status is stored as NoShow.
                 if (hotelReservation.ResStatus == HotelResStatusTypeBook) 
-                    rese.ChannelReseType = EReseType.Effective;
+                    rese.ChannelReseType = EReseType.New;
                 else
                     rese.ChannelReseType = EReseType.NoShow;
                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
@@ -1036,9 +1036,9 @@ namespace ExternalChannel.Business
                             // The group total follows the tax side the reservation was informed
                             // with. Without one, the after-tax amount is used when present,
                             // otherwise the before-tax amount.
-                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.Before)
+                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesNotIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountBeforeTax;
-                            else if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.After)
+                            else if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax;
                             else
                             {
@@ -1075,7 +1075,7 @@ namespace ExternalChannel.Business
                             rese.ChannelPrimaryCode = reseID.ResID_Source;
                             rese.ChannelMarketOriginCode = reseID.ResID_Source;
 
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.ChannelVoucherOnPMS || _hotel.BookingVoucherType == EBookingVoucherType.BothVouchers)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 rese.PMSVoucher = reseID.ResID_Value;
                                 rese.PMSVoucherDescription = reseID.ResID_SourceContext + " " + reseID.ResID_Source;
@@ -1146,9 +1146,9 @@ namespace ExternalChannel.Business
                         // This is the running balance the room prices are subtracted from. It uses
                         // the same tax side as the rates: before tax, after tax, or after tax when
                         // present, falling back to before tax.
-                        if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.Before)
+                        if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesNotIncluded)
                             generalTotalAfterTax = roomStayTotalBeforeTax.GetValueOrDefault();
-                        else if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.After)
+                        else if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                             generalTotalAfterTax = roomStayTotalAfterTax.GetValueOrDefault();
                         else
                         {
@@ -1700,7 +1700,7 @@ namespace ExternalChannel.Business
                                 // A larger gap is rejected when the hotel is configured to return
                                 // an error. It is also rejected when the stay total is zero, since
                                 // there is nothing to scale the nightly prices against.
-                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.ReturnError || roomStayTotal == 0)
+                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.NotifyError || roomStayTotal == 0)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelInvalidRoomStayPriceInformation;
                                     throw new Exception("Invalid room stay total price information");
@@ -1793,7 +1793,7 @@ namespace ExternalChannel.Business
                     }
 
                     //Validates the sum of the daily amounts VS total amount of the stay
-                    if (rese.ChannelGroupTotalPriceAfterTax != ratesTotal && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.ReturnError)
+                    if (rese.ChannelGroupTotalPriceAfterTax != ratesTotal && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                         rese.ErrorMsg = "Invalid total price information";

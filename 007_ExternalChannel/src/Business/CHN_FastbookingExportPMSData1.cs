@@ -106,8 +106,8 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.HAvailability, out urlAvailStatusMessage);
-                hotel.SpecificUrls.TryGetValue(EUrlType.HPrices, out urlRateMessage);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlAvailStatusMessage);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out urlRateMessage);
 
             }
 
@@ -477,7 +477,7 @@ namespace ExternalChannel.Business
 
         protected override string GetPriceKey(PMSData pmsData)
         {
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PerPerson)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerPerson)
                 return GetPriceKeyWithPersons(pmsData);
             else
                 return GetPriceKeyWithoutPersons(pmsData);
@@ -489,7 +489,7 @@ namespace ExternalChannel.Business
     
 			ExternalChannel.DralaTec.GuestCountType guestCountType = null;
 
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PerRoom)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
             {
                 guestCountType = new ExternalChannel.DralaTec.GuestCountType();
                 guestCountType.IsPerRoomSpecified = true;
@@ -720,7 +720,7 @@ namespace ExternalChannel.Business
 
             // In Rq mode the rate plan is blanked before keying, so identical availability across
             // rate plans collapses to one room-level entry.
-            if (_hotel.AvailabilityExportType == EFastbookingExportType.Rq)
+            if (_hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment)
             {
                 List<PMSDataInfo> optiPMSInfoRel = new List<PMSDataInfo>();
                 optiPMSInfoRel.AddRange(PMSDataInformation.Where(x => x.ElemenType == EExportElementType.Availability));
@@ -730,7 +730,7 @@ namespace ExternalChannel.Business
                 string optimizeAvailKey = String.Empty;
                 foreach (PMSDataInfo optPMSInfo in optiPMSInfoRel)
                 {
-                    if (_hotel.AvailabilityExportType == EFastbookingExportType.Rq)
+                    if (_hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment)
                         optPMSInfo.ChannelRatePlanCode = String.Empty;
 
                     // Empty parts become "_" so that keys stay distinct. The dates use a fixed
@@ -1036,7 +1036,7 @@ namespace ExternalChannel.Business
 
                 List<FastbookingMessages.RateUploadTypeBaseByGuestAmt> prices = new List<FastbookingMessages.RateUploadTypeBaseByGuestAmt>();
 
-                if (chPMSInfo.RatePriceType.GetValueOrDefault() == ERatePriceType.PerRoom)
+                if (chPMSInfo.RatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
                 {
                     OccupancyPrice occupation = chPMSInfo.Price.FirstOrDefault(x => x.IsPerRoom);
 

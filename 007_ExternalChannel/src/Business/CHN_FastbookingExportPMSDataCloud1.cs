@@ -32,7 +32,7 @@ namespace ExternalChannel.Business
 
             // Per-room pricing sends only the IsPerRoom flag and no guest counts;
             // IsPerRoomSpecified must be set or the serializer omits IsPerRoom.
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PerRoom)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
             {
                 guestCountTypeLocal = new WSCloud.GuestCountType();
                 guestCountTypeLocal.IsPerRoomSpecified = true;

@@ -32,7 +32,7 @@ namespace ExternalChannel.Business
 
             // Per-room pricing is sent as the flag alone; IsPerRoomSpecified must be true for
             // IsPerRoom to be written.
-            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PerRoom)
+            if (pmsData.ChannelRatePriceType.GetValueOrDefault() == ERatePriceType.PricePerRoom)
             {
                 guestCountTypeLocal = new WSHTML5HotelAdminRQModels.GuestCountType();
                 guestCountTypeLocal.IsPerRoomSpecified = true;

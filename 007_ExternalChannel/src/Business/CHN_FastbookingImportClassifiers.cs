@@ -36,7 +36,7 @@ namespace ExternalChannel.Business
         /// Defaults to Extended, which adds availability markers to rate plan labels in
         /// ProcessChannelResponse.
         /// </summary>
-        public ExternalChannelsCommon.EFastbookingExportType _fastbookingExportType = ExternalChannelsCommon.EFastbookingExportType.Extended;
+        public ExternalChannelsCommon.EFastbookingExportType _fastbookingExportType = ExternalChannelsCommon.EFastbookingExportType.RoomRateBasedAllotment;
 
         /// <summary>
         /// Rate plans with this code are skipped and never listed.
@@ -80,7 +80,7 @@ namespace ExternalChannel.Business
 
             if (specificUrls != null && specificUrls.Any())
             {
-                specificUrls.TryGetValue(EUrlType.UrlClassifier, out urlClassifiers);
+                specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out urlClassifiers);
             }
             // A null timeout falls back to the configured classifier timeout.
             this.ExternalTimeOut = timeout ?? defaultConfigurations.TimeOutGetClassifiers;
@@ -302,7 +302,7 @@ namespace ExternalChannel.Business
                                             // NO_UPDATES implies all three markers; the
                                             // availability marker is shown only for the Extended
                                             // export type.
-                                            if (FastbookingExportType == ExternalChannelsCommon.EFastbookingExportType.Extended)
+                                            if (FastbookingExportType == ExternalChannelsCommon.EFastbookingExportType.RoomRateBasedAllotment)
                                                 detail.Add("not avail");
                                             detail.Add("not rate");
                                             detail.Add("not rest");
@@ -313,7 +313,7 @@ namespace ExternalChannel.Business
                                         if (ratePlanItem.AdditionalDetails != null
                                             && ratePlanItem.AdditionalDetails.Any(x => x.Code == NO_AVAILABILITY))
                                         {
-                                            if (FastbookingExportType == ExternalChannelsCommon.EFastbookingExportType.Extended)
+                                            if (FastbookingExportType == ExternalChannelsCommon.EFastbookingExportType.RoomRateBasedAllotment)
                                                 detail.Add("not avail");
                                         }
 

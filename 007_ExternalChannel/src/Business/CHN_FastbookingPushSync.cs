@@ -70,7 +70,7 @@ namespace ExternalChannel.Business
                            (so_hr.ResGlobalInfo.HotelReservationIDs.Any(x => x.ResID_Type == FASTBOOKINGRESIDTYPE)))
                   {
                      ChannelReservationInformation o_rese = new ChannelReservationInformation(_hotel);
-                     o_rese.ChannelReseType = EReseType.Cancel;
+                     o_rese.ChannelReseType = EReseType.Cancelled;
                      o_rese.ChannelReseTypeInformedByChannel = o_rese.ChannelReseType;
                      o_rese.ChannelHotelCode = _hotel.ChannelHotelCode;
                      o_rese.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -167,7 +167,7 @@ namespace ExternalChannel.Business
          oResponse.ResResponseTypeSpecified = true;
          // The response type comes only from the first entry, so a mixed batch is reported as
          // whatever the first booking was. This throws when ListRese is empty.
-         oResponse.ResResponseType = (ListRese[0].ChannelReseTypeInformedByChannel == EReseType.Cancel ? FastbookingMessages.TransactionStatusType.Cancelled : ListRese[0].ChannelReseTypeInformedByChannel == EReseType.Modification ? FastbookingMessages.TransactionStatusType.Modified : FastbookingMessages.TransactionStatusType.Committed);
+         oResponse.ResResponseType = (ListRese[0].ChannelReseTypeInformedByChannel == EReseType.Cancelled ? FastbookingMessages.TransactionStatusType.Cancelled : ListRese[0].ChannelReseTypeInformedByChannel == EReseType.Modified ? FastbookingMessages.TransactionStatusType.Modified : FastbookingMessages.TransactionStatusType.Committed);
 
          // Success and Errors are mutually exclusive in the response; warnings and reservations
          // may come with either.
@@ -239,7 +239,7 @@ namespace ExternalChannel.Business
 
             // New and modified bookings list one internal ID per room in the group. Cancels list
             // the IDs of the replaced reservations held on the first entry.
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancel)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancelled)
             {
                for (int i = index.Key; i < (index.Key + index.Value); i++)
                {

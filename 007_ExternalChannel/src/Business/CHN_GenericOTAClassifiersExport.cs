@@ -40,7 +40,7 @@ namespace ExternalChannel.Business
                 // none under that key, TryGetValue sets the URL to null. If the hotel has no
                 // specific URLs, the URL is never set here.
                 var SpecificUrl = string.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.None, out SpecificUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendClassifiers, out SpecificUrl);
                 this.UrlSendHotelExportClassifiers = SpecificUrl;
             }
 

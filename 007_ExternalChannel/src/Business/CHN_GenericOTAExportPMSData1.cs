@@ -57,11 +57,11 @@ namespace ExternalChannel.Business
                 string urlTemp = string.Empty;
 
                 //send Availability, Inventory, Restrictions
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GenericOTAAvailabilityService, out urlTemp);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out urlTemp);
                 UrlSendAvailability = urlTemp;
 
                 //send Rate
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GenericOTAPriceService, out urlTemp);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out urlTemp);
                 UrlSendPrices = urlTemp;
             }
 

@@ -54,11 +54,11 @@ namespace ExternalChannel.Business
                 string urlGetMappings = string.Empty;
                 // TryGetValue sets the out value to null when the key is missing, so the empty
                 // string set just above never survives.
-                hotel.SpecificUrls.TryGetValue(EUrlType.GetMappings, out urlGetMappings);
+                hotel.SpecificUrls.TryGetValue(EUrlType.AskMappings, out urlGetMappings);
                 UrlGetMappings = urlGetMappings;
             	
                 string urlMappingsConfirmation = string.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.MappingsConfirmation, out urlMappingsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmMappings, out urlMappingsConfirmation);
                 UrlMappingsConfirmation = urlMappingsConfirmation;
             }
 

@@ -124,19 +124,19 @@ namespace ExternalChannel.Business
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
                 string urlGetHotelReservations = String.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.RetrieveBookings, out urlGetHotelReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlGetHotelReservations);
                 UrlGetHotelReservations = urlGetHotelReservations;
 
                 string urlSendNewReservationsConfirmation = String.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.NewBooking, out urlSendNewReservationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlSendNewReservationsConfirmation);
                 UrlSendNewReservationsConfirmation = urlSendNewReservationsConfirmation;
 
                 string urlSendHotelModifyConfirmation = String.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.ModifyBooking, out urlSendHotelModifyConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmModifyReservationsPull, out urlSendHotelModifyConfirmation);
                 UrlSendHotelModifyConfirmation = urlSendHotelModifyConfirmation;
 
                 string urlSendHotelCancelationsConfirmation = String.Empty;
-                hotel.SpecificUrls.TryGetValue(EUrlType.CancelBooking, out urlSendHotelCancelationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmCancelReservationsPull, out urlSendHotelCancelationsConfirmation);
                 UrlSendHotelCancelationsConfirmation = urlSendHotelCancelationsConfirmation;
             }
             // Timeouts and the retrieve count use the hotel's own value when set, otherwise the
@@ -438,14 +438,14 @@ namespace ExternalChannel.Business
                         paym.AlmeVoSectionCode = _hotel.DefaultPMSPaymentSectionCode;
                     if (String.IsNullOrEmpty(paym.AlmeVoPaymentCode))
                         paym.AlmeVoPaymentCode = _hotel.DefaultPMSPaymentCode;
-                    if (paym.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.Disabled && paym.AlmeVoAccountType == null)
+                    if (paym.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None && paym.AlmeVoAccountType == null)
                     {
                         paym.AlmeVoAccountType = _hotel.DefaultPMSPaymentAccountType;
                     }
 
                     // With payment integration enabled, a payment needs a section, a payment code
                     // and a currency mapping. The first failing payment stops the check.
-                    if (paym.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.Disabled && 
+                    if (paym.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None && 
                         (String.IsNullOrEmpty(paym.AlmeVoSectionCode) ||
                         String.IsNullOrEmpty(paym.AlmeVoPaymentCode) ||                        
                         String.IsNullOrEmpty(paym.AlmeVoCurrency)))
@@ -518,25 +518,25 @@ namespace ExternalChannel.Business
                 // is flagged.
                 switch (_hotel.UseReservationMarketSegment)
                 {
-                    case EUseReservationOrigin.AlmeVoDefinitionFromAll:
+                    case EUseReservationOrigin.UseDefault:
                         {
                             reseObj.WnhConvMarketSegmentCode = null;
                             reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
                             reseObj.NhMarketSegmentName = _hotel.MarketSegmentName;
                             break;
                         }
-                    case EUseReservationOrigin.ChannelByAllWithoutDefaultInformation:
+                    case EUseReservationOrigin.DoNotUse:
                         {
                             reseObj.WnhConvMarketSegmentCode = null;
                             reseObj.NhMarketSegmentCode = String.Empty;
                             reseObj.NhMarketSegmentName = String.Empty;
                             break;
                         }
-                    case EUseReservationOrigin.ChannelByAllWithDefaultInformation:
-                    case EUseReservationOrigin.ChannelByEmptyWithDefaultInformation:
-                    case EUseReservationOrigin.ChannelByAllOrAlmeVoDefinitionByEmpty:
+                    case EUseReservationOrigin.ChannelByAutomaticMapping:
+                    case EUseReservationOrigin.ChannelByCode:
+                    case EUseReservationOrigin.DefaultIfNotExist:
                         {
-                            if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByAllWithDefaultInformation)
+                            if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByAutomaticMapping)
                             {
                                 CommonTraceLog.GeneralLog.TraceVerbose("NoNhMarketSegmentCode");
                                 if (reseObj.ErrorCode == ChannelReservationInformation.EError.None)
@@ -545,13 +545,13 @@ namespace ExternalChannel.Business
                                     reseObj.ErrorMsg = "Channel market segment: " + reseObj.ChannelMarketSegmentCode;
                                 }
                             }
-                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByAllOrAlmeVoDefinitionByEmpty)
+                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.DefaultIfNotExist)
                             {
                                 reseObj.WnhConvMarketSegmentCode = null;
                                 reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
                                 reseObj.NhMarketSegmentName = _hotel.MarketSegmentName;
                             }
-                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByEmptyWithDefaultInformation)
+                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByCode)
                             {
                                 reseObj.WnhConvMarketSegmentCode = null;
                                 reseObj.NhMarketSegmentCode = String.Empty;
@@ -574,25 +574,25 @@ namespace ExternalChannel.Business
                 // Same rules as the market segment, applied to the market source.
                 switch (_hotel.UseReservationMarketOrigin)
                 {
-                    case EUseReservationOrigin.AlmeVoDefinitionFromAll:
+                    case EUseReservationOrigin.UseDefault:
                         {
                             reseObj.WnhConvMarketOriginCode = null;
                             reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
                             reseObj.NhMarketOriginName = _hotel.MarketOriginName;
                             break;
                         }
-                    case EUseReservationOrigin.ChannelByAllWithoutDefaultInformation:
+                    case EUseReservationOrigin.DoNotUse:
                         {
                             reseObj.WnhConvMarketOriginCode = null;
                             reseObj.NhMarketOriginCode = String.Empty;
                             reseObj.NhMarketOriginName = String.Empty;
                             break;
                         }
-                    case EUseReservationOrigin.ChannelByAllWithDefaultInformation:
-                    case EUseReservationOrigin.ChannelByEmptyWithDefaultInformation:
-                    case EUseReservationOrigin.ChannelByAllOrAlmeVoDefinitionByEmpty:
+                    case EUseReservationOrigin.ChannelByAutomaticMapping:
+                    case EUseReservationOrigin.ChannelByCode:
+                    case EUseReservationOrigin.DefaultIfNotExist:
                         {
-                            if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByAllWithDefaultInformation)
+                            if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByAutomaticMapping)
                             {
                                 CommonTraceLog.GeneralLog.TraceVerbose("NoNhMarketOriginCode");
                                 if (reseObj.ErrorCode == ChannelReservationInformation.EError.None)
@@ -601,13 +601,13 @@ namespace ExternalChannel.Business
                                     reseObj.ErrorMsg = "Channel market source: " + reseObj.ChannelMarketOriginCode;
                                 }
                             }
-                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByAllOrAlmeVoDefinitionByEmpty)
+                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.DefaultIfNotExist)
                             {
                                 reseObj.WnhConvMarketOriginCode = null;
                                 reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
                                 reseObj.NhMarketOriginName = _hotel.MarketOriginName;
                             }
-                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByEmptyWithDefaultInformation)
+                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByCode)
                             {
                                 reseObj.WnhConvMarketOriginCode = null;
                                 reseObj.NhMarketOriginCode = String.Empty;
@@ -1086,7 +1086,7 @@ namespace ExternalChannel.Business
                             if (deposit.AcceptedPayments.Any(x => x.Item != null && x.Item is GenericOTAMessages.BankAcctType))
                             {
                                 payment.ChannelPaymentType = "BankAcct";
-                                payment.PaymentType = EPaymentType.BankAccount;
+                                payment.PaymentType = EPaymentType.BankAcct;
                                 payment.ChannelPaymentReference = ((GenericOTAMessages.BankAcctType)deposit.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is GenericOTAMessages.BankAcctType).Item).BankAcctName;
                             }
                             else if (deposit.AcceptedPayments.Any(x => x.Item != null && x.Item is GenericOTAMessages.PaymentFormTypeCash))
@@ -1233,7 +1233,7 @@ namespace ExternalChannel.Business
             // new.
             GenericOTAMessages.HotelResModifyTypeHotelResModify reseModif = hotelReservation as GenericOTAMessages.HotelResModifyTypeHotelResModify;
             if (reseModif != null)
-                resType = EReseType.Modify;
+                resType = EReseType.Modified;
             else
                 resType = EReseType.New;
             return resType;
@@ -1371,9 +1371,9 @@ namespace ExternalChannel.Business
             int decimals = !String.IsNullOrEmpty(priceInformation.DecimalPlaces) ? Int32.Parse(priceInformation.DecimalPlaces) : 2;
             // The amount taken follows the reservation's declared tax basis first. Without that,
             // the after-tax amount wins, and the before-tax amount is the last resort.
-            if (channelReservationInformation.InformedTaxes == TaxesValueType.BeforeTaxes && priceInformation.AmountBeforeTaxSpecified) 
+            if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesNotIncluded && priceInformation.AmountBeforeTaxSpecified) 
                 return (priceInformation.AmountBeforeTax);
-            else if (channelReservationInformation.InformedTaxes == TaxesValueType.AfterTaxes && priceInformation.AmountAfterTaxSpecified)
+            else if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesIncluded && priceInformation.AmountAfterTaxSpecified)
                 return (priceInformation.AmountAfterTax);
             else if (priceInformation.AmountAfterTaxSpecified)
                 return (priceInformation.AmountAfterTax);
@@ -1548,7 +1548,7 @@ namespace ExternalChannel.Business
                 // warning and a comment, depending on the hotel setting.
                 if (hotelReservation.RoomStays != null && hotelReservation.RoomStays.Any(x => x.Total == null))
                 {
-                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.NotImportReservation)
+                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationRoomStayPriceNotInformed;
                         auxErrorMsg = "Invalid room stay total price information";
@@ -1577,9 +1577,9 @@ namespace ExternalChannel.Business
                         {
                             // The group total follows the same tax-basis precedence as the room
                             // stays. It is overwritten at the end by the sum actually assigned.
-                            if (rese.InformedTaxes == TaxesValueType.BeforeTaxes)
+                            if (rese.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountBeforeTax;
-                            else if (rese.InformedTaxes == TaxesValueType.AfterTaxes)
+                            else if (rese.InformedTaxes == TaxesValueType.TaxesIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax;
                             else if (hotelReservation.ResGlobalInfo.Total.AmountAfterTaxSpecified)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax;
@@ -1661,7 +1661,7 @@ namespace ExternalChannel.Business
                     
                     try
                     {
-                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingChannelCreditCardsIntegrationType.Disabled)
+                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             GenericOTAMessages.PaymentCardType card = null;
                             foreach (GenericOTAMessages.GuaranteeTypeGuaranteeAccepted gua in hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted)
@@ -1710,7 +1710,7 @@ namespace ExternalChannel.Business
                         {
                             rese.ExtranetName = resIdInfo.ResID_Source;
                             rese.ExtranetID = resIdInfo.ResID_Value;
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.ChannelReference || _hotel.BookingVoucherType == EBookingVoucherType.ChannelAndAlmeVoReference)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 rese.PMSVoucher = resIdInfo.ResID_Value;
                                 rese.PMSVoucherDescription = resIdInfo.ResID_SourceContext + " " + resIdInfo.ResID_Source;
@@ -1932,7 +1932,7 @@ namespace ExternalChannel.Business
                         }
 
 
-                        if ((_hotel.BookingVoucherType == EBookingVoucherType.ChannelPromotion || _hotel.BookingVoucherType == EBookingVoucherType.ChannelAndAlmeVoReference) && roomStay.Discount != null)
+                        if ((_hotel.BookingVoucherType == EBookingVoucherType.PromoCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion) && roomStay.Discount != null)
                         {
                             if (!String.IsNullOrEmpty(roomStay.Discount.DiscountCode))
                             {
@@ -1960,9 +1960,9 @@ namespace ExternalChannel.Business
 
                         // Same basis rule as the rates: declared tax basis first, then after tax,
                         // then before tax. A missing amount counts as 0.
-                        if (rese.InformedTaxes == TaxesValueType.BeforeTaxes)
+                        if (rese.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                             roomStayAmount = stayPriceBeforeTax.GetValueOrDefault();
-                        else if (rese.InformedTaxes == TaxesValueType.AfterTaxes)
+                        else if (rese.InformedTaxes == TaxesValueType.TaxesIncluded)
                             roomStayAmount = stayPriceAfterTax.GetValueOrDefault();
                         else if (stayPriceAfterTax.HasValue)
                             roomStayAmount = stayPriceAfterTax.GetValueOrDefault();
@@ -2077,7 +2077,7 @@ namespace ExternalChannel.Business
                         {
                             // Only the first Guarantee element of the stay is read for cards, and
                             // only a card whose type starts with '1' (credit) is taken.
-                            if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingChannelCreditCardsIntegrationType.Disabled)
+                            if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                             {
                                 GenericOTAMessages.PaymentCardType card = null;
                                 foreach (GenericOTAMessages.GuaranteeTypeGuaranteeAccepted gua in roomStay.Guarantee[0].GuaranteesAccepted)
@@ -2647,7 +2647,7 @@ namespace ExternalChannel.Business
                                 lastReservation.Comments = "Prices adjusted by integration service " + lastReservation.Comments;
                                 reseAmount = reseAmount + roomStayAmount;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.AdjustRatePricesRatioToTotal && stayPriceAfterTax != null && stayPriceAfterTax != 0)
+                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && stayPriceAfterTax != null && stayPriceAfterTax != 0)
                             {//Prices per day
                                 decimal auxNightSumation = 0;
                                 decimal auxNightPrice;
@@ -2757,7 +2757,7 @@ namespace ExternalChannel.Business
                 }
 
 
-                channelInformedTaxes = TaxesValueType.None;
+                channelInformedTaxes = TaxesValueType.NotInformed;
                 if (hotelReservation.TPA_Extensions != null)
                 {
                     GenericOTAMessages.TPAMapping mapping = hotelReservation.TPA_Extensions.Items.FirstOrDefault(x => x is GenericOTAMessages.TPAMapping) as GenericOTAMessages.TPAMapping;
@@ -2776,7 +2776,7 @@ namespace ExternalChannel.Business
                     // Every room of the group carries the same group total: the sum of all
                     // assigned nightly prices, services and adjustments.
                     resi.ChannelGroupTotalPriceAfterTax = reseAmount;
-                    if (channelInformedTaxes != TaxesValueType.None)
+                    if (channelInformedTaxes != TaxesValueType.NotInformed)
                         resi.InformedTaxes = channelInformedTaxes;
                 }
             }
@@ -2820,8 +2820,8 @@ namespace ExternalChannel.Business
         {
             switch (errorCode)
             {
-                case (int)ChannelReservationInformation.EError.ChannelReservationsRejectedForeignHotelCode: return "Share-With Reservations";
-                case (int)ChannelReservationInformation.EError.ChannelReservationsInvalidDate: return "Invalid date format";
+                case (int)ChannelReservationInformation.EError.UnsupportedShare_WithFeature: return "Share-With Reservations";
+                case (int)ChannelReservationInformation.EError.ChannelReservationInvalidReservationDate: return "Invalid date format";
                 default: return "";
             }
         }
@@ -2871,7 +2871,7 @@ namespace ExternalChannel.Business
                                 if (otaCancelRQ.UniqueID != null)
                                 {
                                     ChannelReservationInformation resi = new ChannelReservationInformation(_hotel);
-                                    resi.ChannelReseType = EReseType.Cancel;
+                                    resi.ChannelReseType = EReseType.Cancelled;
                                     resi.ChannelReseTypeInformedByChannel = resi.ChannelReseType;
                                     resi.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     resi.ChannelHotelName = _hotel.ChannelHotelName;
@@ -2951,7 +2951,7 @@ namespace ExternalChannel.Business
                 warningsItems.Add(innerWh);
             }
 
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancel)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 reseObj = new GenericOTAMessages.OTA_CancelRQ();
                 ((GenericOTAMessages.OTA_CancelRQ)reseObj).TimeStamp = DateTime.Now;

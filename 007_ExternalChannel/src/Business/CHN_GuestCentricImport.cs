@@ -88,7 +88,7 @@ namespace ExternalChannel.Business
             // back too.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.URL_RESERVATIONSGET, out url);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out url);
             }
             UrlGuestCentricGetReservations = !string.IsNullOrEmpty(url) ? url : defaultConfigurations.UrlGetReservations;
             GetHotelReservationsTimeOut = (hotel.PullReservationsTimeOut ?? defaultConfigurations.TimeOutPullReservations);
@@ -882,7 +882,7 @@ namespace ExternalChannel.Business
                 HotelResModifyTypeHotelResModify resModify = (hotelReservation as HotelResModifyTypeHotelResModify);
                 if (resModify != null)
                 {
-                    rese.ChannelReseType = EReseType.Modify;
+                    rese.ChannelReseType = EReseType.Modified;
                 }
                 else
                     rese.ChannelReseType = EReseType.New;
@@ -943,7 +943,7 @@ namespace ExternalChannel.Business
                     {
                         // Card data is read only when the hotel has a credit card integration
                         // type. Otherwise guarantee cards are ignored.
-                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != ECreditCard.None)
+                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             PaymentCardType card = null;
                             foreach (GuaranteeTypeGuaranteeAccepted item3 in hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted)
@@ -1135,7 +1135,7 @@ namespace ExternalChannel.Business
                     {
                         // Indexes Guarantee[0] without checking the array length, unlike the
                         // guarantee block above.
-                        if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != ECreditCard.None)
+                        if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             PaymentCardType card = null;
                             foreach (GuaranteeTypeGuaranteeAccepted item3 in roomStay.Guarantee[0].GuaranteesAccepted)
@@ -1622,7 +1622,7 @@ namespace ExternalChannel.Business
                             reseAdjust.Comments = "Prices adjusted by integration service " + reseAdjust.Comments;
                             reservationsTotalPrice += roomTotalPriceBeforeTaxAdjust;
                         }
-                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.Force_Pro_Rate && roomTotalPriceAfterTax.GetValueOrDefault() != 0)
+                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && roomTotalPriceAfterTax.GetValueOrDefault() != 0)
                         {
                             decimal totalRate = 0;
                             decimal rate = 0;
@@ -1777,7 +1777,7 @@ namespace ExternalChannel.Business
                                 if (cancelReservation.UniqueID != null)
                                 {
                                     ChannelReservationInformation rese = new ChannelReservationInformation(_hotel);
-                                    rese.ChannelReseType = EReseType.Cancel;
+                                    rese.ChannelReseType = EReseType.Cancelled;
                                     rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
                                     rese.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     rese.ChannelHotelName = _hotel.ChannelHotelName;
@@ -1854,7 +1854,7 @@ namespace ExternalChannel.Business
                 wts.Warning = lwt.ToArray();
                 warnings.Items = new object[] { wts };
             }
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancel)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 result = new OTA_CancelRQ();
                 ((OTA_CancelRQ)result).TimeStamp = DateTime.Now;

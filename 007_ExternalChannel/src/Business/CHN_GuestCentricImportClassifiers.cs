@@ -39,7 +39,7 @@ namespace ExternalChannel.Business
 
             if (specificUrls != null && specificUrls.Any())
             {
-                specificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.UrlGetClassifiers, out url);
+                specificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AskExternalRoomRate, out url);
             }
 
             // A configured specific URL wins; an empty one falls back to the default, so an empty

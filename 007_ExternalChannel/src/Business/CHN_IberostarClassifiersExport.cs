@@ -43,7 +43,7 @@ namespace ExternalChannel.Business
             // channel defaults below.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.ClassifiersUpdateRQ, out url);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendClassifiers, out url);
                 hotel.SpecificUrls.TryGetValue(EUrlType.ActionSendClassifiers, out action);
             }
 

@@ -64,9 +64,9 @@ namespace  ExternalChannel.Business
             // lines below then fall back to the defaults.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.ExportAvailability, out availabilityUrl);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ExportSOAPAction, out updateAvailabilityAction);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ExportSOAPActionPrice, out updatePricesAction);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out availabilityUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ActionSendAvailability, out updateAvailabilityAction);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ActionSendPrices, out updatePricesAction);
             }
 
             // Restrictions and prices reuse the availability URL, timeout and period length. No

@@ -371,9 +371,9 @@ namespace ExternalChannel.Business
             // Only the exact status "Book" is a reservation. "Modify", "Cancelled" and any other
             // status count as cancellation.
             if (hotelReservation.ResStatus == BOOK)
-                reseType = ExternalChannelsCommon.EReseType.Reservation;
+                reseType = ExternalChannelsCommon.EReseType.New;
             else
-                reseType = ExternalChannelsCommon.EReseType.Cancellation;
+                reseType = ExternalChannelsCommon.EReseType.Cancelled;
 
             return reseType;
         }
@@ -599,7 +599,7 @@ namespace ExternalChannel.Business
                 }
 
                 // Nightly prices below are after-tax values.
-                chnRese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.AllTaxes;
+                chnRese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.TaxesIncluded;
 
                 Dictionary<string, ExternalChannel.Data.CustomerInformation> guests = new Dictionary<string, ExternalChannel.Data.CustomerInformation>();
 

@@ -119,9 +119,9 @@ namespace ExternalChannel.Business
             string urlIdisoSendExportRestrictions = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AvailRateUpdateRQ, out urlIdisoSendExportAvailability);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RateUpdateRQ, out urlIdisoSendExportPrices);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RestrictionsUpdateRQ, out urlIdisoSendExportRestrictions);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out urlIdisoSendExportAvailability);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out urlIdisoSendExportPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendRestrictions, out urlIdisoSendExportRestrictions);
             }
             // Hotel-specific URLs override the defaults; a missing or empty entry falls back to
             // the default configuration.

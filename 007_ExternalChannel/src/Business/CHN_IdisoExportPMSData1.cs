@@ -62,9 +62,9 @@ namespace ExternalChannel.Business
 
             if ((hotel.SpecificUrls != null) && (hotel.SpecificUrls.Any()))
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ExportAvailability, out specificUrlAvailability);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ExportPrices, out specificUrlPrices);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ExportRestrictions, out specificUrlRestrictions);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out specificUrlAvailability);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out specificUrlPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendRestrictions, out specificUrlRestrictions);
             }
 
             UrlIdisoSendExportAvailability = !string.IsNullOrEmpty(specificUrlAvailability) ? specificUrlAvailability : defaultConfigurations.UrlExportAvailability;

@@ -64,7 +64,7 @@ namespace ExternalChannel.Business
                                 if (idisoReservation.ResGlobalInfo.HotelReservationIDs.Any(x => x.ResID_Source == CRSRESIDSOURCE))
                                 {
                                     ChannelReservationInformation reservation = new ChannelReservationInformation(_hotel);
-                                    reservation.ChannelReseType = EReseType.Cancel;
+                                    reservation.ChannelReseType = EReseType.Cancelled;
                                     reservation.ChannelReseTypeInformedByChannel = reservation.ChannelReseType;
                                     reservation.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     reservation.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -236,7 +236,7 @@ namespace ExternalChannel.Business
                 hotelReservation.ResGlobalInfo.HotelReservationIDs[0] = new HotelReservationIDsTypeHotelReservationID2 { ResID_Source = CRSRESIDSOURCE, ResID_Value = resId };
                 // For a cancellation the internal number is taken from the first reservation of
                 // the earlier group. For any other booking it is the newly assigned NhReseCode.
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancel)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancelled)
                     hotelReservation.ResGlobalInfo.HotelReservationIDs[1] = new HotelReservationIDsTypeHotelReservationID2 { ResID_Source = PMSCLOUDRESIDSOURCE, ResID_Value = ListRese[index.Key].NhReseCode };
                 else
                     hotelReservation.ResGlobalInfo.HotelReservationIDs[1] = new HotelReservationIDsTypeHotelReservationID2 { ResID_Source = PMSCLOUDRESIDSOURCE, ResID_Value = ListRese[index.Key].NhOldGroupListReservation[0].NHReseCode };

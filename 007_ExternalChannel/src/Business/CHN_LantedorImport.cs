@@ -66,8 +66,8 @@ namespace ExternalChannel.Business {
 
             // Hotel-specific URLs override the defaults only when they are present and non-empty.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any()) {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetReservations, out urlReservations);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReservationsConfirmation, out urlConfirmation);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.GetPullReservations, out urlReservations);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ConfirmNewReservationsPull, out urlConfirmation);
             }
 
             UrlLantedorGetReservations = !string.IsNullOrEmpty(urlReservations) ? urlReservations : defaultConfigurations.UrlGetReservations;
@@ -853,7 +853,7 @@ namespace ExternalChannel.Business {
                             // Building payment
                             if (deposit.AcceptedPayments.Any(x => x.Item != null && x.Item is ElriRio.BankAcctType)) {
                                 payment.ChannelPaymentType = "BankAcct";
-                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.BankTransfer;
+                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.BankAcct;
                                 payment.ChannelPaymentReference = ((ElriRio.BankAcctType)deposit.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is ElriRio.BankAcctType).Item).BankAcctName;
                             }
                             else if (deposit.AcceptedPayments.Any(x => x.Item != null && x.Item is ElriRio.PaymentFormTypeCash)) {
@@ -938,7 +938,7 @@ namespace ExternalChannel.Business {
 
                             // The origin code becomes the voucher only for hotels that are set to
                             // put the channel code in the voucher.
-                            if (!string.IsNullOrEmpty(primaryCodes.ResID_Value) && (_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.CHNCodeInVoucher || _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.BothCodesInVoucher)) {
+                            if (!string.IsNullOrEmpty(primaryCodes.ResID_Value) && (_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCodeAndPromotion)) {
                                 reseInfo.PMSVoucher = primaryCodes.ResID_Value;
                                 reseInfo.PMSVoucherDescription = primaryCodes.ResID_Value + (string.IsNullOrEmpty(primaryCodes.ResID_Source) ? string.Empty : " " + primaryCodes.ResID_Source);
                             }
@@ -955,7 +955,7 @@ namespace ExternalChannel.Business {
                 }
 
                 //Inicializa
-                reseInfo.InformedTaxes = ExternalChannelsCommon.TaxesValueType.NoTaxesIncluded;
+                reseInfo.InformedTaxes = ExternalChannelsCommon.TaxesValueType.TaxesNotIncluded;
 
                 // Contiene a todos los guest que se recibieron en la reserva
                 Dictionary<string, ExternalChannel.Data.CustomerInformation> allGuests = new Dictionary<string, Data.CustomerInformation>();
@@ -1079,7 +1079,7 @@ namespace ExternalChannel.Business {
                 if (hotelReservation.ResStatus == ElriRio.HotelResStatusType.Commit)
                     reseInfo.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                 else
-                    reseInfo.ChannelReseType = ExternalChannelsCommon.EReseType.Modification;
+                    reseInfo.ChannelReseType = ExternalChannelsCommon.EReseType.Modified;
 
                 reseInfo.ChannelReseTypeInformedByChannel = reseInfo.ChannelReseType;
 
@@ -1246,8 +1246,8 @@ namespace ExternalChannel.Business {
                                     // set to put the rate description in the voucher. This
                                     // overwrites any voucher taken from the origin code.
                                     if (rtpName != null &&
-                                        (_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.CHNVoucherDescriptionId ||
-                                      _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.BothCodesInVoucher)) {
+                                        (_hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.PromoCode ||
+                                      _hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCodeAndPromotion)) {
                                         roomTypeReseInfo.PMSVoucher = rtpName.RatePlanID;
                                         roomTypeReseInfo.PMSVoucherDescription = rtpName.RatePlanName;
                                     }
@@ -1635,7 +1635,7 @@ namespace ExternalChannel.Business {
                         lastRese.AddDailyAdjustComments("Daily prices adjusted by integration service");
                         lastRese.AddWarning(new Data.IntegrationWarning() { Code = ExternalChannel.Data.ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                     }
-                    else if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.ForceRoomPriceToPriceReservation) {
+                    else if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference) {
                         // We must adjust the price if not it will be set as error
                         var auxPricesAdjusted = 0.0M;
                         decimal auxPriceAsign;
@@ -1748,7 +1748,7 @@ namespace ExternalChannel.Business {
 
                                 ExternalChannel.Data.ChannelReservationInformation canceledRese = new Data.ChannelReservationInformation(_hotel);
 
-                                canceledRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancellation;
+                                canceledRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                                 canceledRese.ChannelReseTypeInformedByChannel = canceledRese.ChannelReseType;
 
                                 canceledRese.ChannelHotelCode = _hotel.ChannelHotelCode;
@@ -1868,10 +1868,10 @@ namespace ExternalChannel.Business {
 
             // Returns the Reservation Status
             switch (ListRese[index.Key].ChannelReseTypeInformedByChannel) {
-                case ExternalChannelsCommon.EReseType.Modification:
+                case ExternalChannelsCommon.EReseType.Modified:
                     reservation.ResStatus = ElriRio.HotelResStatusType.Modify;
                     break;
-                case ExternalChannelsCommon.EReseType.Cancellation:
+                case ExternalChannelsCommon.EReseType.Cancelled:
                     reservation.ResStatus = ElriRio.HotelResStatusType.Cancel;
                     break;
                 default:

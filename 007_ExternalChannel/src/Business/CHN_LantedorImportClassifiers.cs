@@ -88,8 +88,8 @@ namespace ExternalChannel.Business
 
             if (specificUrls != null && specificUrls.Any())
             {
-                specificUrls.TryGetValue(EUrlType.LANTEDOR_GET_CLASSIFIERS, out getClassifiersUrl);
-                specificUrls.TryGetValue(EUrlType.LANTEDOR_GET_HOTELS, out getHotelDataUrl);
+                specificUrls.TryGetValue(EUrlType.AskExternalRoomRate, out getClassifiersUrl);
+                specificUrls.TryGetValue(EUrlType.AskExternalHotels, out getHotelDataUrl);
             }
 
             // A supplied timeout of 0 is kept as it is; only a null timeout falls back to the

@@ -365,7 +365,7 @@ namespace ExternalChannel.Business
                         channelPayment = new Data.ReservationPayment();
                         payments.Add(channelPayment);
                         channelPayment.ChannelPaymentType = "PaymentCard";
-                        channelPayment.PaymentType = ExternalChannelsCommon.EPaymentType.CreditCard;
+                        channelPayment.PaymentType = ExternalChannelsCommon.EPaymentType.PaymentCard;
                         if (channelPaymentCard.ThreeDomainSecurity != null && channelPaymentCard.ThreeDomainSecurity.Results != null && !string.IsNullOrEmpty(channelPaymentCard.ThreeDomainSecurity.Results.XID))
                         {
                             channelPayment.ChannelPaymentReference = channelPaymentCard.ThreeDomainSecurity.Results.XID;
@@ -422,7 +422,7 @@ namespace ExternalChannel.Business
                             PaymentCardType channelPaymentCard = channelGuarantee.GuaranteesAccepted.FirstOrDefault(x => x.PaymentCard != null).PaymentCard;
                             // Card details are copied only when the hotel integrates credit cards
                             // and both a card code and a card number are present.
-                            if (_hotel.CreditCardIntegrationType != ExternalChannelsCommon.EBookingCreditCardIntegrationType.NotIntegrate && !string.IsNullOrEmpty(channelPaymentCard.CardCode) && channelPaymentCard.CardNumber != null && !string.IsNullOrEmpty(channelPaymentCard.CardNumber.PlainText))
+                            if (_hotel.CreditCardIntegrationType != ExternalChannelsCommon.EBookingCreditCardIntegrationType.None && !string.IsNullOrEmpty(channelPaymentCard.CardCode) && channelPaymentCard.CardNumber != null && !string.IsNullOrEmpty(channelPaymentCard.CardNumber.PlainText))
                             {
                                 rese.CreditCardInformation = new CreditCardInformation();
                                 rese.CreditCardInformation.ChannelCreditCardCode = channelPaymentCard.CardCode;
@@ -492,7 +492,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.ResStatus == BOOK)
                     groupRese.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                 else
-                    groupRese.ChannelReseType = ExternalChannelsCommon.EReseType.Modification;
+                    groupRese.ChannelReseType = ExternalChannelsCommon.EReseType.Modified;
                 groupRese.ChannelReseTypeInformedByChannel = groupRese.ChannelReseType;
                 string channelMarketOriginName = string.Empty;
                 if (hotelReservation.POS != null)
@@ -514,7 +514,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.ResGlobalInfo != null)
                 {
                     // Amounts from this channel are always treated as after tax.
-                    groupRese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.AfterTax;
+                    groupRese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.TaxesIncluded;
 
                     try
                     {                        
@@ -556,7 +556,7 @@ namespace ExternalChannel.Business
                         {
                             groupRese.ExtranetName = channelMarketOriginName;
                             groupRese.ExtranetID = groupRese.ChannelPrimaryCode;
-                            if (this._hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.CrsConfirmationNumber || this._hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.ExternalConfirmationNumber)
+                            if (this._hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCode || this._hotel.BookingVoucherType == ExternalChannelsCommon.EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 groupRese.PMSVoucher = extReseValue.ResID_Value;
                                 groupRese.PMSVoucherDescription = channelMarketOriginName;
@@ -1061,7 +1061,7 @@ namespace ExternalChannel.Business
                                 errorRese.AddWarning(new Data.IntegrationWarning() { Code = Data.ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 channelResePriceValue += channelPriceValue;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.NormalizeDailyPrices && roomStayTotalPriceAfterTax.GetValueOrDefault() != 0)
+                            else if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference && roomStayTotalPriceAfterTax.GetValueOrDefault() != 0)
                             {
                                 decimal adjustDailyPrice;
                                 decimal dailyPriceValue = 0;
@@ -1166,7 +1166,7 @@ namespace ExternalChannel.Business
                 }
 
                 // Test if the prices are ok
-                if (groupRese.ChannelGroupTotalPriceAfterTax != channelResePriceValue && this._hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.Error)
+                if (groupRese.ChannelGroupTotalPriceAfterTax != channelResePriceValue && this._hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.NotifyError)
                 {
                     groupRese.ErrorCode = ExternalChannel.Data.ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                     groupRese.ErrorMsg = "Invalid total price information";
@@ -1234,7 +1234,7 @@ namespace ExternalChannel.Business
                     else if (hotelResa.ResStatus == CANCEL)
                     {
                         ExternalChannel.Data.ChannelReservationInformation CancelRese = new Data.ChannelReservationInformation(this._hotel);
-                        CancelRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancellation;
+                        CancelRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                         CancelRese.ChannelReseTypeInformedByChannel = CancelRese.ChannelReseType;
                         CancelRese.ChannelHotelCode = this._hotel.ChannelHotelCode;
                         // ChannelHotelName is set from the hotel code here, unlike new bookings,

@@ -120,8 +120,8 @@ namespace ExternalChannel.Business
                                                                              _hotel.CreditCardMapingDefaultIfNoExist);
             if (cardConversion != null)
             {
-                reseObj.CreditCardMappingUsed = (cardConversion.SelectAsDefault) ? EMappingUsed.AllCardsMappingByDefault :
-                                                                                   EMappingUsed.CardMapping;
+                reseObj.CreditCardMappingUsed = (cardConversion.SelectAsDefault) ? EMappingUsed.Default :
+                                                                                   EMappingUsed.Specific;
                 if (cardConversion.SelectAsDefault)
                 {
                     string warning = string.Format("Mapping for credit card type {0} not found, use Default mapping",
@@ -401,7 +401,7 @@ namespace ExternalChannel.Business
                 // In split mode the reference is read as at least three ';'-separated parts. The
                 // text after ':' in the second part becomes the transaction ID and the reference,
                 // and the text after ':' in the third part becomes the authorisation ID.
-                if (!string.IsNullOrEmpty(payment.ChannelPaymentReference) && _hotel.UsePaymentReference == EUsePaymentReference.Split)
+                if (!string.IsNullOrEmpty(payment.ChannelPaymentReference) && _hotel.UsePaymentReference == EUsePaymentReference.AsSpecificPaymentInformation)
                 {
                     string[] reference = payment.ChannelPaymentReference.Split(';');
                     if (reference != null && reference.Length > 2)
@@ -427,7 +427,7 @@ namespace ExternalChannel.Business
                 if (!string.IsNullOrEmpty(reqPayValue.PaymentCard.CardCode) && reqPayValue.PaymentCard.CardNumber != null &&
                     !string.IsNullOrEmpty(reqPayValue.PaymentCard.CardNumber.PlainText))
                 {
-                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.CreditCard;
+                    payment.PaymentType = ExternalChannelsCommon.EPaymentType.PaymentCard;
                     payment.CreditCardInformation = new CreditCardInformation();
                     payment.CreditCardInformation.ChannelCreditCardCode = reqPayValue.PaymentCard.CardCode;
                     payment.CreditCardInformation.CreditCardNumber = reqPayValue.PaymentCard.CardNumber.PlainText;
@@ -541,7 +541,7 @@ namespace ExternalChannel.Business
                             rese.ChannelGuaranteeCode = "PaymentCard";
                             var guarantee = channelGuarantee.GuaranteesAccepted.FirstOrDefault(x => x.PaymentCard != null).PaymentCard;
 
-                            if (_hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.OnlyHotelWay &&
+                            if (_hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None &&
                                 !string.IsNullOrEmpty(guarantee.CardCode) && guarantee.CardNumber != null &&
                                 !string.IsNullOrEmpty(guarantee.CardNumber.PlainText))
                             {
@@ -598,7 +598,7 @@ namespace ExternalChannel.Business
                 else if (hotReserv.ResStatus == CANCEL)
                 {
                     ChannelReservationInformation rese = new ChannelReservationInformation(_hotel);
-                    rese.ChannelReseType = EReseType.Cancellation;
+                    rese.ChannelReseType = EReseType.Cancelled;
                     rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
                     rese.ChannelHotelCode = _hotel.ChannelHotelCode;
                     rese.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -876,7 +876,7 @@ namespace ExternalChannel.Business
 
                 if (hotelReservation.ResGlobalInfo != null)
                 {
-                    rese.InformedTaxes = TaxesValueType.Included;
+                    rese.InformedTaxes = TaxesValueType.TaxesIncluded;
 
                     try
                     {
@@ -938,8 +938,8 @@ namespace ExternalChannel.Business
                             rese.ExtranetName = resePOSCode;
                             rese.ExtranetID = orgId.ResID_Value;
 
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.BookingCode ||
-                                _hotel.BookingVoucherType == EBookingVoucherType.BookingCodeForHotelChain)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode ||
+                                _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 rese.PMSVoucher = orgId.ResID_Value;
                                 rese.PMSVoucherDescription = resePOSCode;
@@ -1614,7 +1614,7 @@ namespace ExternalChannel.Business
 
                                 totalPriceAfterTaxRoomStay = totalPriceAfterTaxRoomStay + totalPriceAfterTax;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.AdjustPriceForEachDay &&
+                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference &&
                                      resePriceAfterTaxRoomStay.GetValueOrDefault() != default(decimal))
                             {
                                 decimal resePriceValueByDayAfterTaxAuxTotal = default(decimal);
@@ -1747,7 +1747,7 @@ namespace ExternalChannel.Business
                 // prices and services, including any adjustments. A mismatch fails the whole
                 // booking only when the hotel is set to raise an exception; otherwise every room
                 // gets the rebuilt total and a comment.
-                if (rese.ChannelGroupTotalPriceAfterTax != totalPriceAfterTaxRoomStay && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.RaiseException)
+                if (rese.ChannelGroupTotalPriceAfterTax != totalPriceAfterTaxRoomStay && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                 {
                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                     rese.ErrorMsg = "Invalid total price information";

@@ -83,8 +83,8 @@ namespace ExternalChannel.Business
             string result2 = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.Get_Reservations, out result);
-                hotel.SpecificUrls.TryGetValue(EUrlType.Confirm_Reservations, out result2);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out result);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out result2);
             }
 
             // Precedence per operation: the specific URL for the operation, then ExternalEndPoint,
@@ -395,7 +395,7 @@ namespace ExternalChannel.Business
             {
                 // A group reservation reports the first entry of NhOldGroupListReservation, which
                 // therefore must hold at least one item in that case.
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.GROUP)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Grouped)
                     lresids.Add(new ArrayOfHotelReservationIDHotelReservationID
                     {   ResID_Type = this.MESSAGENUMBER_UNIQUEIDTYPE,
                         ResID_Value = this.ListRese[index.Key].NhReseCode,

@@ -185,8 +185,8 @@ namespace ExternalChannel.Business
             string ratesUrl = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.AvailabilityRQ, out avaiUrl);
-                hotel.SpecificUrls.TryGetValue(EUrlType.RateRQ, out ratesUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out avaiUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out ratesUrl);
             }
 
             // The availability URL is chosen in order of precedence: the hotel-specific

@@ -121,7 +121,7 @@ namespace ExternalChannel.Business
         protected override string GetComunicationUser()
         {
             // Hotels on any provider other than Provider2WD use the RoomCloud credentials.
-            return _hotel.ParityRateChannelType == EParityRateChannelType.Provider2WD ? FixUserComunication2WD : FixUserComunicationRoomCloud;
+            return _hotel.ParityRateChannelType == EParityRateChannelType.TwoWayDistribution ? FixUserComunication2WD : FixUserComunicationRoomCloud;
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected override string GetComunicationPassword()
         {
-            return _hotel.ParityRateChannelType == EParityRateChannelType.Provider2WD ? FixPasswordComunication2WD : FixPasswordComunicationRoomCloud;
+            return _hotel.ParityRateChannelType == EParityRateChannelType.TwoWayDistribution ? FixPasswordComunication2WD : FixPasswordComunicationRoomCloud;
         }
 
         /// <summary>
@@ -167,16 +167,16 @@ namespace ExternalChannel.Business
             var urlParityRateConfirmReservations = string.Empty;
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlBookingConfirmation, out urlParityRateGetReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlBookingConfirmation, out urlParityRateConfirmReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlParityRateGetReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlParityRateConfirmReservations);
             }
             // The hotel-specific URL is used first, then the hotel's external endpoint, then the
             // default for the hotel's provider.
-            UrlParityRateGetReservations = !string.IsNullOrEmpty(urlParityRateGetReservations) ? urlParityRateGetReservations : !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : _hotel.ParityRateChannelType == EParityRateChannelType.Provider2WD ? UrlParityRateGetReservationsDefault2WD : UrlParityRateGetReservationsDefaultRoomCloud;
-            UrlParityRateConfirmReservations = !string.IsNullOrEmpty(urlParityRateConfirmReservations) ? urlParityRateConfirmReservations : !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : _hotel.ParityRateChannelType == EParityRateChannelType.Provider2WD ? UrlParityRateConfirmReservationsDefault2WD : UrlParityRateConfirmReservationsDefaultRoomCloud;
+            UrlParityRateGetReservations = !string.IsNullOrEmpty(urlParityRateGetReservations) ? urlParityRateGetReservations : !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : _hotel.ParityRateChannelType == EParityRateChannelType.TwoWayDistribution ? UrlParityRateGetReservationsDefault2WD : UrlParityRateGetReservationsDefaultRoomCloud;
+            UrlParityRateConfirmReservations = !string.IsNullOrEmpty(urlParityRateConfirmReservations) ? urlParityRateConfirmReservations : !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : _hotel.ParityRateChannelType == EParityRateChannelType.TwoWayDistribution ? UrlParityRateConfirmReservationsDefault2WD : UrlParityRateConfirmReservationsDefaultRoomCloud;
             // A per-hotel key stored in ExternalTwoWayEndPoint takes priority over the provider
             // default.
-            ApiKey = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : hotel.ParityRateChannelType == EParityRateChannelType.Provider2WD ? ApiKeyDefault2WD : ApiKeyDefaultRoomCloud;
+            ApiKey = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : hotel.ParityRateChannelType == EParityRateChannelType.TwoWayDistribution ? ApiKeyDefault2WD : ApiKeyDefaultRoomCloud;
         }
 
         /// <summary>
@@ -803,7 +803,7 @@ namespace ExternalChannel.Business
                             if (depositPayment.AcceptedPayments.Any(x => x.Item != null && x.Item is BankAcctType))
                             {
                                 payment.ChannelPaymentType = "BankAcct";
-                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.BankTransfer;
+                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.BankAcct;
                                 payment.ChannelPaymentReference = ((BankAcctType)depositPayment.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is BankAcctType).Item).BankAcctName;
                             }
                             else if (depositPayment.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentFormTypeCash))
@@ -826,7 +826,7 @@ namespace ExternalChannel.Business
                             else if (depositPayment.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentCardType))
                             {
                                 payment.ChannelPaymentType = "PaymentCard";
-                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.CreditCard;
+                                payment.PaymentType = ExternalChannelsCommon.EPaymentType.PaymentCard;
                                 var paymentCard = (PaymentCardType)depositPayment.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType).Item;
                                 // Card details are stored only when both the card code and the
                                 // number are present.
@@ -922,7 +922,7 @@ namespace ExternalChannel.Business
                 }
                 // Before-tax bookings are marked as excluding taxes and all others as including
                 // them. A TaxesType mapping in the extensions can override this below.
-                confirmObj.InformedTaxes = informedPriceType == EPriceType.BeforeTax ? TaxesValueType.Excluded : TaxesValueType.Included;
+                confirmObj.InformedTaxes = informedPriceType == EPriceType.BeforeTax ? TaxesValueType.TaxesNotIncluded : TaxesValueType.TaxesIncluded;
                 var guests = new List<CustomerInformation>();
                 var primaryGuest = default(CustomerInformation);
                 var primaryGuestInformation = default(CustomerInformation);
@@ -1014,7 +1014,7 @@ namespace ExternalChannel.Business
                 var modifiedReservation = hotelReservation as HotelResModifyTypeHotelResModify;
                 if (modifiedReservation != null)
                 {
-                    confirmObj.ChannelReseType = EReseType.Modification;
+                    confirmObj.ChannelReseType = EReseType.Modified;
                 }
                 else
                     confirmObj.ChannelReseType = EReseType.New;
@@ -1112,7 +1112,7 @@ namespace ExternalChannel.Business
                             confirmObj.ExtranetID = hotelReservationId.ResID_Value;
                             // Hotels set to use the extranet code as voucher get that ID as PMS
                             // voucher.
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.ExtranetCode)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode)
                             {
                                 confirmObj.PMSVoucher = hotelReservationId.ResID_Value;
                                 confirmObj.PMSVoucherDescription = confirmObj.ChannelMarketOriginCode;
@@ -1516,7 +1516,7 @@ namespace ExternalChannel.Business
                                 lastRoom.AddWarning(new IntegrationWarning() { Code = ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 expectedTotalPriceValue += roomPriceValue;
                             }
-                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributePriceToDays && roomTotalAfterTax.GetValueOrDefault() != 0.0m)
+                            else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && roomTotalAfterTax.GetValueOrDefault() != 0.0m)
                             {
                             // distribute the price over all the days
                             var eachPrice = 0.0m;
@@ -1626,7 +1626,7 @@ namespace ExternalChannel.Business
                 // The channel's after-tax group total must equal the room prices plus all
                 // non-inclusive service prices. When the hotel asks for an error on a mismatch,
                 // the whole booking is rejected.
-                if (confirmObj.ChannelGroupTotalPriceAfterTax != expectedTotalPriceValue + totalPriceValue && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.ReturnError)
+                if (confirmObj.ChannelGroupTotalPriceAfterTax != expectedTotalPriceValue + totalPriceValue && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                 {
                     confirmObj.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                     confirmObj.ErrorMsg = "Invalid total price information";
@@ -1878,7 +1878,7 @@ namespace ExternalChannel.Business
                                 if (cancelRequest.UniqueID != null)
                                 {
                                     var cancelRese = new ChannelReservationInformation(_hotel);
-                                    cancelRese.ChannelReseType = EReseType.Cancellation;
+                                    cancelRese.ChannelReseType = EReseType.Cancelled;
                                     cancelRese.ChannelReseTypeInformedByChannel = cancelRese.ChannelReseType;
                                     cancelRese.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     cancelRese.ChannelHotelName = _hotel.ChannelHotelName;
@@ -1957,7 +1957,7 @@ namespace ExternalChannel.Business
                 tpaItems.Add(warnings);
             }
             tpaExtensions.Items = tpaItems.ToArray();
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancellation)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 var cancelRequest = new OTA_CancelRQ();
                 cancelRequest.TransactionIdentifier = TransactionIdentifier.ToHex();

@@ -1150,7 +1150,7 @@ namespace ExternalChannel.Business
 
             foreach (PMSDataInfo pmsAux in pmsDataOptimized)
             {
-                if (_hotel.AvailabilityExportType == ExternalChannelsCommon.EFastbookingExportType.ByRoom)
+                if (_hotel.AvailabilityExportType == ExternalChannelsCommon.EFastbookingExportType.RoomBasedAllotment)
                 {
                     // When availability is exported by room, the rate plan code is cleared on the
                     // entry itself. This merges rate-level duplicates, and later messages from

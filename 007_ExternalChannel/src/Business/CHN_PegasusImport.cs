@@ -641,7 +641,7 @@ namespace ExternalChannel.Business
 
             try
             {
-                if (channelGuarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.NoCreditCardIntegration)
+                if (channelGuarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                 {
                     PaymentCardType creditCard = null;
                     foreach (GuaranteeTypeGuaranteeAccepted guarantee in channelGuarantee.GuaranteesAccepted)
@@ -1072,7 +1072,7 @@ namespace ExternalChannel.Business
 
                 // Anything other than before-tax, including the Both result when no prices were
                 // given, is reported to the property as after-tax.
-                rese.InformedTaxes = priceType == EPriceType.BeforeTax ? TaxesValueType.BeforeTax : TaxesValueType.AfterTax;
+                rese.InformedTaxes = priceType == EPriceType.BeforeTax ? TaxesValueType.TaxesNotIncluded : TaxesValueType.TaxesIncluded;
 
                 #endregion
 
@@ -1785,7 +1785,7 @@ namespace ExternalChannel.Business
                                 lastroomReservation.ResePriceValue += totalAfterTax;
                                 reseTotalCLPAfterTax += totalAfterTax;
                             }
-                            else if(_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.SplitPriceBetweenDates && reseTotalAfterTax.GetValueOrDefault() != 0)
+                            else if(_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference && reseTotalAfterTax.GetValueOrDefault() != 0)
                             {
                                 decimal totalUpdateAfterTax = 0;
                                 decimal newPrice;
@@ -2022,11 +2022,11 @@ namespace ExternalChannel.Business
             {
                 listResponses.Add(new SuccessType());
 
-                if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != IntegrationWarning.EWarningCode.None))
+                if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
                 {
                     PegasusMessages.WarningsType warning = new PegasusMessages.WarningsType();
                     List<WarningType> warningLst = new List<WarningType>();
-                    foreach (IntegrationWarning iWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != IntegrationWarning.EWarningCode.None))
+                    foreach (IntegrationWarning iWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                     {
                         warningLst.Add(new WarningType() { Value = ChannelReservationInformation.GetErrorMsg((((int)iWarning.Code).ToString()))});
                     }

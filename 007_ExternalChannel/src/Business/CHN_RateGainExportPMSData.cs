@@ -51,8 +51,8 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {                
-                hotel.SpecificUrls.TryGetValue(EUrlType.AvailUpdateMessageUrl, out url);
-                hotel.SpecificUrls.TryGetValue(EUrlType.RatesUpdateMessageUrl, out hotelPriceUrl);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out url);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out hotelPriceUrl);
             }           
 
             UrlExportHotelAvailability = !string.IsNullOrEmpty(url) ? url : defaultConfigurations.UrlExportAvailability;

@@ -65,10 +65,10 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.GetReservations, out urlGetReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsConfirmation, out urlReservationsConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsModifconfirmation, out urlModifyConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsCancelationsconfirmation, out urlCancelationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlGetReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlReservationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmModifyReservationsPull, out urlModifyConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmCancelReservationsPull, out urlCancelationsConfirmation);
             }
 
             // A URL set for this hotel wins over the default configuration. An empty value counts
@@ -849,7 +849,7 @@ namespace ExternalChannel.Business
 
                 // Before-tax prices are flagged only when the booking gives before-tax amounts
                 // alone. Both, or after-tax alone, count as after tax.
-                rese.InformedTaxes = (generalPriceType == EPriceType.BeforeTax) ? TaxesValueType.BeforeTaxesIncluded : TaxesValueType.AfterTaxesIncluded;
+                rese.InformedTaxes = (generalPriceType == EPriceType.BeforeTax) ? TaxesValueType.TaxesNotIncluded : TaxesValueType.TaxesIncluded;
 
                 #region GuestInformation
                 Dictionary<string, CustomerInformation> customers = new Dictionary<string, CustomerInformation>();
@@ -944,7 +944,7 @@ namespace ExternalChannel.Business
                 HotelResModifyTypeHotelResModify modificationObject = hotelReservation as HotelResModifyTypeHotelResModify;
                 if (modificationObject != null)
                 {
-                    rese.ChannelReseType = EReseType.Modify;
+                    rese.ChannelReseType = EReseType.Modified;
                 }
                 else
                     rese.ChannelReseType = EReseType.New;
@@ -1030,7 +1030,7 @@ namespace ExternalChannel.Business
                         // The booking-level card is used only when card integration is enabled and
                         // at least one guarantee is a card whose type starts with '1' (credit).
                         // Debit and central-bill cards are ignored.
-                        if (_hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.Disabled && hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null &&
+                        if (_hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None && hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null &&
                             hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted.Any(x => x.Item != null && x.Item is PaymentCardType && !string.IsNullOrEmpty(((PaymentCardType)x.Item).CardType) && ((PaymentCardType)x.Item).CardType[0] == (char)ECardType.Credit))
                         {
                             GuaranteeTypeGuaranteeAccepted creditCardSelected = hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType && !string.IsNullOrEmpty(((PaymentCardType)x.Item).CardType) && ((PaymentCardType)x.Item).CardType[0] == (char)ECardType.Credit);
@@ -1073,7 +1073,7 @@ namespace ExternalChannel.Business
 
                             // The channel's external ID becomes the PMS voucher only when the
                             // hotel is set to use voucher codes.
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.VoucherCode || _hotel.BookingVoucherType == EBookingVoucherType.VoucherAndDiscountCode)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 rese.PMSVoucher = rateGainResId.ResID_Value;
                                 rese.PMSVoucherDescription = rateGainResId.ResID_SourceContext + " " + rateGainResId.ResID_Source;
@@ -1147,7 +1147,7 @@ namespace ExternalChannel.Business
                     // A room stay discount code replaces any voucher taken from the external
                     // reservation ID when the hotel uses discount codes. With several room stays,
                     // the last one that has a code wins.
-                    if ((_hotel.BookingVoucherType == EBookingVoucherType.DiscountCode || _hotel.BookingVoucherType == EBookingVoucherType.VoucherAndDiscountCode) && roomStay.Discount != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountCode))
+                    if ((_hotel.BookingVoucherType == EBookingVoucherType.PromoCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion) && roomStay.Discount != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountCode))
                     {
                         rese.PMSVoucher = roomStay.Discount.DiscountCode;
                         if (roomStay.Discount.DiscountReason != null && !string.IsNullOrEmpty(roomStay.Discount.DiscountReason.Name))
@@ -1280,7 +1280,7 @@ namespace ExternalChannel.Business
                         // A credit card is taken only when card integration is enabled. The first
                         // accepted guarantee whose card type starts with '1' (credit) is used, and
                         // a missing card number rejects the booking as invalid card information.
-                        if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.Disabled)
+                        if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             PaymentCardType cardInformation = null;
                             foreach (GuaranteeTypeGuaranteeAccepted guaranteeType in roomStay.Guarantee[0].GuaranteesAccepted)
@@ -1833,7 +1833,7 @@ namespace ExternalChannel.Business
                             roomStayErrorInformationReservation.Comments = "Prices adjusted by integration service " + roomStayErrorInformationReservation.Comments;
                             mainCurrencyPriceDivergence += roomStayDifference;
                         }
-                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.RecalculatePriceInterface && roomStayAfter.GetValueOrDefault() != 0)
+                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && roomStayAfter.GetValueOrDefault() != 0)
                         {
                             decimal divid = 0m;
                             foreach (ChannelReservationInformation roomReservation in listReseRoomStay)
@@ -1902,7 +1902,7 @@ namespace ExternalChannel.Business
                 // adjustment that will be sent. If the hotel is set to cancel on a total mismatch,
                 // any difference from the channel's group total rejects the whole booking.
                 // Otherwise the computed sum replaces the channel's total below.
-                if (rese.ChannelGroupTotalPriceAfterTax != mainCurrencyPriceDivergence && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.Cancel)
+                if (rese.ChannelGroupTotalPriceAfterTax != mainCurrencyPriceDivergence && _hotel.ActionWhenReservationTotalPriceError == EActionWhenTotalPriceError.NotifyError)
                 {
                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                     rese.ErrorMsg = "Invalid total price information";
@@ -2051,7 +2051,7 @@ namespace ExternalChannel.Business
                                 if (ResRQ.UniqueID != null)
                                 {
                                     ChannelReservationInformation res = new ChannelReservationInformation(_hotel);
-                                    res.ChannelReseType = EReseType.Cancel;
+                                    res.ChannelReseType = EReseType.Cancelled;
                                     res.ChannelReseTypeInformedByChannel = res.ChannelReseType;
                                     res.ChannelHotelCode = _hotel.ChannelHotelCode;
                                     res.ChannelHotelName = _hotel.ChannelHotelName;
@@ -2129,7 +2129,7 @@ namespace ExternalChannel.Business
             WarningType warning;
             // Erros or warnings after validations
             if (ListRese[index.Key].ErrorCode != ChannelReservationInformation.EError.None ||
-                (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EIntegrationWarnings.None)))
+                (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None)))
             {
                 warnings = new WarningsType();
                 warningList = new List<WarningType>();
@@ -2148,7 +2148,7 @@ namespace ExternalChannel.Business
                 }
                 else
                 {
-                    foreach (var validationWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EIntegrationWarnings.None))
+                    foreach (var validationWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                         warningList.Add(new WarningType() { Value = ChannelReservationInformation.GetErrorMsg(((int)validationWarning.Code).ToString()) });
                 }
 
@@ -2162,7 +2162,7 @@ namespace ExternalChannel.Business
             #region message acording to the type
             // The reply type follows the type the channel sent: cancel, new, or modify. This holds
             // even if processing changed ChannelReseType.
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancel)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 request = new OTA_CancelRQ();
                 ((OTA_CancelRQ)request).TransactionIdentifier = this.TransactionIdentifier.ToHex();

@@ -109,8 +109,8 @@ namespace ExternalChannel.Business
             // default configuration URL applies.
             if(hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.SiteMinderExportHotelAvailability, out urlSiteMinderExportHotelAvailability);
-                hotel.SpecificUrls.TryGetValue(EUrlType.SiteMinderExportHotelPrices, out urlSiteMinderExportHotelPrices);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlSiteMinderExportHotelAvailability);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out urlSiteMinderExportHotelPrices);
             }
             FixUserComunication = defaultConfigurations.FixUserComunication;
             FixPasswordComunication = defaultConfigurations.FixPasswordComunication;
@@ -278,7 +278,7 @@ namespace ExternalChannel.Business
             ExternalChannel.DralaTec.GuestCountType retorno = new ExternalChannel.DralaTec.GuestCountType();
             // For per-person pricing the guest count is one adult, using code ADULTCODE. Otherwise
             // the price is flagged as per room.
-            if (_hotel.ExportPriceType == EExpediaExportPriceType.PerPerson)
+            if (_hotel.ExportPriceType == EExpediaExportPriceType.PerGuest)
             {
                 retorno.IsPerRoomSpecified = false;
                 retorno.GuestCount = new ExternalChannel.DralaTec.GuestCountTypeGuestCount[1] { new ExternalChannel.DralaTec.GuestCountTypeGuestCount() { AgeQualifyingCode = ADULTCODE, Count = 1 } };

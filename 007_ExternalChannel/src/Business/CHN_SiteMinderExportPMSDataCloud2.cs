@@ -21,7 +21,7 @@ namespace ExternalChannel.Business
         protected override object ParticularGetGuestCount(PMSData pmsData)
         {
             GuestCountType gcTE = new GuestCountType();
-            if (_hotel.ExportPriceType == ExternalChannelsCommon.EExpediaExportPriceType.PersonDayPlan)
+            if (_hotel.ExportPriceType == ExternalChannelsCommon.EExpediaExportPriceType.PerGuest)
             {
                 // IsPerRoomSpecified false keeps IsPerRoom out of the serialized message, so only
                 // the single-adult guest count qualifies the price.

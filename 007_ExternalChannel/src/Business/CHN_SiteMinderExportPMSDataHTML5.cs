@@ -21,7 +21,7 @@ namespace ExternalChannel.Business
         protected override object ParticularGetGuestCount(PMSData pmsData)
         {
             GuestCountType gcTE = new GuestCountType();
-            if (_hotel.ExportPriceType == ExternalChannelsCommon.EExpediaExportPriceType.PersonDayPlan)
+            if (_hotel.ExportPriceType == ExternalChannelsCommon.EExpediaExportPriceType.PerGuest)
             {
                 // With IsPerRoomSpecified false the IsPerRoom flag is left out of the message.
                 gcTE.IsPerRoomSpecified = false;

@@ -64,8 +64,8 @@ namespace ExternalChannel.Business
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.GetReservations, out specificUrlSiteMinderGetHotelReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.ReservationsConfirmation, out specificUrlSiteMinderHotelReservationResponse);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out specificUrlSiteMinderGetHotelReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out specificUrlSiteMinderHotelReservationResponse);
             }
 
             UrlSiteMinderGetHotelReservations = !string.IsNullOrEmpty(specificUrlSiteMinderGetHotelReservations) ? specificUrlSiteMinderGetHotelReservations : defaultConfigurations.UrlGetReservations;
@@ -868,7 +868,7 @@ namespace ExternalChannel.Business
             {
                 // Card data is read only when the hotel has a credit card integration type.
                 // Otherwise the card in the guarantee is ignored.
-                if (channelGuarantee.GuaranteesAccepted != null && this._hotel.CreditCardIntegrationType != ECreditCardIntegrationType.None)
+                if (channelGuarantee.GuaranteesAccepted != null && this._hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                 {
                     SiteMinderMessages.WSSiteMinder.PaymentCardType cardInformation = null;
                     foreach (SiteMinderMessages.WSSiteMinder.GuaranteeTypeGuaranteeAccepted accepted in channelGuarantee.GuaranteesAccepted)
@@ -1123,7 +1123,7 @@ namespace ExternalChannel.Business
                             if (depositPayment.AcceptedPayments.Any(x => x.Item != null && x.Item is SiteMinderMessages.WSSiteMinder.PaymentCardType))
                             {
                                 auxPayment.ChannelPaymentType = "PaymentCard";
-                                auxPayment.PaymentType = EPaymentType.CreditCard;
+                                auxPayment.PaymentType = EPaymentType.PaymentCard;
                                 cardInformation = (SiteMinderMessages.WSSiteMinder.PaymentCardType)depositPayment.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is SiteMinderMessages.WSSiteMinder.PaymentCardType).Item;
                                 // Card details are copied only when both the card code and the
                                 // number are present. The payment stays typed as CreditCard either
@@ -1250,7 +1250,7 @@ namespace ExternalChannel.Business
                 // checks in CheckInformedPrices still apply afterwards.
                 if (hotelReservation.RoomStays != null && hotelReservation.RoomStays.Any(x => x.Total == null))
                 {
-                    if (_hotel.ActionWhenNoPricesInformed == ExternalChannelsCommon.EActionWhenNoPricesInformed.GenerateError)
+                    if (_hotel.ActionWhenNoPricesInformed == ExternalChannelsCommon.EActionWhenNoPricesInformed.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationRoomStayPriceNotInformed;
                         priceErrorDescription = "Invalid room stay total price information";
@@ -1361,9 +1361,9 @@ namespace ExternalChannel.Business
                 // treated as a modification. Cancellations are built separately in
                 // CreateReservationList.
                 if (hotelReservation.ResStatus == HotelResStatusTypeBook)
-                    rese.ChannelReseType = ExternalChannelsCommon.EReseType.BookRese;
+                    rese.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                 else
-                    rese.ChannelReseType = ExternalChannelsCommon.EReseType.ModifyRese;
+                    rese.ChannelReseType = ExternalChannelsCommon.EReseType.Modified;
                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
 
                 if (hotelReservation.POS != null && hotelReservation.POS.Any())
@@ -1390,10 +1390,10 @@ namespace ExternalChannel.Business
                             // The group total is taken according to the InformedTaxes mode.
                             // Without a mode, AmountAfterTax is used when present and
                             // AmountBeforeTax otherwise.
-                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.IncludedInPrice)
+                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountBeforeTax;
                             else
-                                if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.AfterTax)
+                                if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                                 rese.ChannelGroupTotalPriceAfterTax = hotelReservation.ResGlobalInfo.Total.AmountAfterTax;
                             else
                                 if (hotelReservation.ResGlobalInfo.Total.AmountAfterTaxSpecified)
@@ -1560,7 +1560,7 @@ namespace ExternalChannel.Business
                     decimal totalReseBeforeTax = 0;
                     RoomStayPrice auxRoomPrice = null;
                     List<RoomStayPrice> roomsPrice = null;
-                    if (_hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.GenerateReservationsForRooms)
+                    if (_hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.ReservationGeneralTotal)
                     {
                         roomsPrice = new List<RoomStayPrice>();
                         foreach (SiteMinderMessages.WSSiteMinder.RoomStaysTypeRoomStay roomStay in hotelReservation.RoomStays)
@@ -1619,7 +1619,7 @@ namespace ExternalChannel.Business
                             rese.ChannelGroupCurrencyCode = roomStay.Total.CurrencyCode;
                             rese.ChannelCurrencyCode = rese.ChannelGroupCurrencyCode;
 
-                            if (_hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.GenerateReservationsForRooms)
+                            if (_hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.ReservationGeneralTotal)
                             {
                                 // roomsPrice was filled in the same RoomStays order, so
                                 // roomStayIndex picks the matching entry. roomsPrice only exists
@@ -1679,10 +1679,10 @@ namespace ExternalChannel.Business
                         // following the InformedTaxes mode. When neither mode applies,
                         // roomTotalBeforeTax is preferred if present. A missing amount counts as
                         // 0.
-                        if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.IncludedInPrice)
+                        if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                             roomTotalInformedPriceAfterTax = roomTotalAfterTax ?? 0;
                         else
-                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.AfterTax)
+                            if (rese.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded)
                             roomTotalInformedPriceAfterTax = roomTotalBeforeTax ?? 0;
                         else
                             if (roomTotalBeforeTax != null) roomTotalInformedPriceAfterTax = roomTotalBeforeTax ?? 0;
@@ -2162,7 +2162,7 @@ namespace ExternalChannel.Business
                                  totalPriceChecked += totalInformedPrice;
                              }
                              else
-                                 if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.SharePriceValue && roomTotalInformedPriceAfterTax != decimal.Zero)
+                                 if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference && roomTotalInformedPriceAfterTax != decimal.Zero)
                              {
                                  decimal checkValue;
                                  decimal auxCheckValue = Decimal.Zero;
@@ -2280,7 +2280,7 @@ namespace ExternalChannel.Business
 
                     //Total amount checks for multiple RoomStays
                     if (rese.ChannelGroupTotalPriceAfterTax != totalPriceChecked &&
-                        _hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.GenerateError)
+                        _hotel.ActionWhenReservationTotalPriceError == ExternalChannelsCommon.EActionWhenTotalPriceError.NotifyError)
                     {
                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
                         rese.ErrorMsg = "Invalid total price information";
@@ -2399,10 +2399,10 @@ namespace ExternalChannel.Business
             // non-numeric value throws.
             int decimalPlaces = (!string.IsNullOrEmpty(priceInformation.DecimalPlaces)) ? Int32.Parse(priceInformation.DecimalPlaces) : 2;
 
-            if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.IncludedInPrice && priceInformation.AmountBeforeTaxSpecified)
+            if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded && priceInformation.AmountBeforeTaxSpecified)
                 return priceInformation.AmountBeforeTax;
             else
-                if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.AfterTax && priceInformation.AmountAfterTaxSpecified)
+                if (channelReservationInformation.InformedTaxes == ExternalChannelsCommon.TaxesValueType.TaxesIncluded && priceInformation.AmountAfterTaxSpecified)
                 return priceInformation.AmountAfterTax;
             else
                     if (priceInformation.AmountAfterTaxSpecified)
@@ -2481,7 +2481,7 @@ namespace ExternalChannel.Business
                                 if (auxObj.ResStatus == HotelResStatusTypeCancel)
                             {
                                 ChannelReservationInformation rese = new ChannelReservationInformation(_hotel);
-                                rese.ChannelReseType = ExternalChannelsCommon.EReseType.CancelRese;
+                                rese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;
                                 rese.ChannelReseTypeInformedByChannel = rese.ChannelReseType;
                                 rese.ChannelHotelCode = _hotel.ChannelHotelCode;
                                 rese.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -2607,10 +2607,10 @@ namespace ExternalChannel.Business
 
             switch (ListRese[index.Key].ChannelReseTypeInformedByChannel)
             {
-                case ExternalChannelsCommon.EReseType.ModifyRese:
+                case ExternalChannelsCommon.EReseType.Modified:
                     aux.ResStatus = HotelResStatusTypeModify;
                     break;
-                case ExternalChannelsCommon.EReseType.CancelRese:
+                case ExternalChannelsCommon.EReseType.Cancelled:
                     aux.ResStatus = HotelResStatusTypeCancel;
                     break;
                 default:

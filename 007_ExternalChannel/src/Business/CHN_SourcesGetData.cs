@@ -127,13 +127,13 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.Source && sourceList != null)
+            if (OriginMappingType == EOriginMappingType.ChannelOrigin && sourceList != null)
             {
                 foreach (GenericChannelSource gcs in sourceList)
                     ((List<DropDownElement>)this.ChannelOriginList).Add(new DropDownElement() { Key = gcs.SourceCode, Value = gcs.SourceDescription });
             }
 
-            if (OriginMappingType == EOriginMappingType.MarketOrigin && marketOriginList != null)
+            if (OriginMappingType == EOriginMappingType.ChannelMarketOrigin && marketOriginList != null)
             {
                 foreach (GenericChannelMarketOrigin gcmo in marketOriginList)
                     ((List<DropDownElement>)this.ChannelOriginList).Add(new DropDownElement() { Key = gcmo.MarketOriginCode, Value = gcmo.MarketOriginDescription });
@@ -164,9 +164,9 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.Source)
+            if (OriginMappingType == EOriginMappingType.ChannelOrigin)
                 sourceList = GenericChannelSource.GetAllByChannelType(ChannelType);
-            else if (OriginMappingType == EOriginMappingType.MarketOrigin)
+            else if (OriginMappingType == EOriginMappingType.ChannelMarketOrigin)
                 marketOriginList = GenericChannelMarketOrigin.GetAllByChannelType(ChannelType);
 
             // Must run after the lists are loaded, because the base only copies non-null lists.
@@ -197,13 +197,13 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.Source || OriginMappingType == EOriginMappingType.RoomType
-                                                               || OriginMappingType == EOriginMappingType.PriceRate)
+            if (OriginMappingType == EOriginMappingType.ChannelOrigin || OriginMappingType == EOriginMappingType.ChannelRoomType
+                                                               || OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 // One importer is built for all three mapping types; only one of the branches
                 // below ever runs for a given type.
                 CHN_AvailProImportClassifiers importer = new CHN_AvailProImportClassifiers(DefaultConfigurations, ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, Timeout);
-                if (OriginMappingType == EOriginMappingType.Source)
+                if (OriginMappingType == EOriginMappingType.ChannelOrigin)
                 {
                     // If retrieval fails, ChannelOriginList is left as it was and no channel
                     // origins are saved.
@@ -225,7 +225,7 @@ namespace ExternalChannel.Business
                     }
                 }
 
-                if (OriginMappingType == EOriginMappingType.RoomType)
+                if (OriginMappingType == EOriginMappingType.ChannelRoomType)
                 {
                     if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     {
@@ -234,7 +234,7 @@ namespace ExternalChannel.Business
                         ChannelOriginList = importer.ChannelRoomTypeList;
                     }
                 }
-                else if (OriginMappingType == EOriginMappingType.PriceRate)
+                else if (OriginMappingType == EOriginMappingType.ChannelRate)
                 {
                     if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     {
@@ -281,7 +281,7 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_BookAssistImportClassifiers importer = new CHN_BookAssistImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, ChannelKey, SpecificUrls, DefaultConfigurations, Timeout);
                 // If retrieval fails the list keeps its earlier content, empty from the
@@ -289,7 +289,7 @@ namespace ExternalChannel.Business
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_BookAssistImportClassifiers importer = new CHN_BookAssistImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, ChannelKey, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -333,13 +333,13 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_BookingImportClassifiers importer = new CHN_BookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_BookingImportClassifiers importer = new CHN_BookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -382,13 +382,13 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_CubilisImportClassifiers importer = new CHN_CubilisImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout,GetServicesTimeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_CubilisImportClassifiers importer = new CHN_CubilisImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout,GetServicesTimeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -430,13 +430,13 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_ExpediaImportClassifiers importer = new CHN_ExpediaImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_ExpediaImportClassifiers importer = new CHN_ExpediaImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -487,13 +487,13 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_FastbookingImportClassifiers importer = new CHN_FastbookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, FastbookingExportType, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_FastbookingImportClassifiers importer = new CHN_FastbookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, FastbookingExportType, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -539,13 +539,13 @@ namespace ExternalChannel.Business
     {
         public override void LoadChannelData()
         {
-            if (OriginMappingType == EOriginMappingType.RoomType)
+            if (OriginMappingType == EOriginMappingType.ChannelRoomType)
             {
                 CHN_LantedorImportClassifiers importer = new CHN_LantedorImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     ChannelOriginList = importer.ChannelRoomTypeList;
             }
-            else if (OriginMappingType == EOriginMappingType.PriceRate)
+            else if (OriginMappingType == EOriginMappingType.ChannelRate)
             {
                 CHN_LantedorImportClassifiers importer = new CHN_LantedorImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 if (importer.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))

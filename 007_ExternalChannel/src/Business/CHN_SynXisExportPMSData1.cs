@@ -79,9 +79,9 @@ namespace ExternalChannel.Business
 			{
 				// TryGetValue writes null to the out variable when the key is missing, so the
 				// IsNullOrEmpty checks below still fall back correctly.
-				hotel.SpecificUrls.TryGetValue(EUrlType.Availability, out exportSellLimitUrl);
-				hotel.SpecificUrls.TryGetValue(EUrlType.Prices, out exportPricesUrl);
-				hotel.SpecificUrls.TryGetValue(EUrlType.Restrictions, out exportRestrictionsUrl);
+				hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out exportSellLimitUrl);
+				hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out exportPricesUrl);
+				hotel.SpecificUrls.TryGetValue(EUrlType.SendRestrictions, out exportRestrictionsUrl);
 			}
 			this.UrlExportHotelAvailability = !string.IsNullOrEmpty(exportSellLimitUrl) ? exportSellLimitUrl : defaultConfigurations.UrlExportAvailability;
 			this.UrlExportHotelPrices = !string.IsNullOrEmpty(exportPricesUrl) ? exportPricesUrl : defaultConfigurations.UrlExportPrices;
@@ -809,7 +809,7 @@ namespace ExternalChannel.Business
         protected override void OptimizePMSDataInformation()
 		{
 			List<PMSDataInfo> optimizedPmsInformation = new List<PMSDataInfo>();
-            if (this._hotel.AvailabilityExportType == EFastbookingExportType.RoomType)
+            if (this._hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment)
 			{
 				List<PMSDataInfo> availabilityMessages = new List<PMSDataInfo>();
 				availabilityMessages.AddRange(this.PMSDataInformation.Where(x => x.ElemenType == EExportElementType.Availability));
@@ -817,7 +817,7 @@ namespace ExternalChannel.Business
 				string strKey = string.Empty;
 				foreach (PMSDataInfo item in availabilityMessages)
 				{
-                    if (this._hotel.AvailabilityExportType == EFastbookingExportType.RoomType)
+                    if (this._hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment)
 						item.ChannelRatePlanCode = string.Empty;
 					// Empty parts become "_" so that a null code and an empty code give the same
 					// key.
@@ -1410,7 +1410,7 @@ namespace ExternalChannel.Business
 		private void AnalizeAvailabilityWithStopSale()
 		{
 			ManageSynXisAvailabilityClose manageSynXisAvailabilityClose= new ManageSynXisAvailabilityClose();
-            if (this._hotel.AvailabilityExportType == EFastbookingExportType.RatePlan)
+            if (this._hotel.AvailabilityExportType == EFastbookingExportType.RoomRateBasedAllotment)
 			{
 				Dictionary<string, Dictionary<DateTime, SynXisSendAvailabilityClose>> dictSendDataByRoomType = new Dictionary<string, Dictionary<DateTime, SynXisSendAvailabilityClose>>();
 				SynXisSendAvailabilityClose sendData = null;

@@ -31,9 +31,9 @@ namespace ExternalChannel.Business
             String urlEspecificaReglas = String.Empty;
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any()) {
-                hotel.SpecificUrls.TryGetValue(EUrlType.Availability, out urlEspecificaDisponibilidad);
-                hotel.SpecificUrls.TryGetValue(EUrlType.Prices, out urlEspecificaPrecios);
-                hotel.SpecificUrls.TryGetValue(EUrlType.Restrictions, out urlEspecificaReglas);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlEspecificaDisponibilidad);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out urlEspecificaPrecios);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendRestrictions, out urlEspecificaReglas);
             }
 
             // Set urls for general restrictions
@@ -700,7 +700,7 @@ namespace ExternalChannel.Business
             Dictionary<string,PMSDataInfo> passWithoutDuplicates;
             string key;
             // Traigo los datos de disponibilidad
-            if (_hotel.AvailabilityExportType == EFastbookingExportType.GeneralAvail)
+            if (_hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment)
             {
                 List<PMSDataInfo> availRows = new List<PMSDataInfo>();
                 availRows.AddRange(PMSDataInformation.Where(x => x.ElemenType == EExportElementType.Availability));
@@ -710,7 +710,7 @@ namespace ExternalChannel.Business
 
                 foreach (PMSDataInfo info in availRows)
                 {
-                    if (_hotel.AvailabilityExportType == EFastbookingExportType.GeneralAvail) info.ChannelRatePlanCode = string.Empty;
+                    if (_hotel.AvailabilityExportType == EFastbookingExportType.RoomBasedAllotment) info.ChannelRatePlanCode = string.Empty;
                     key = (!String.IsNullOrEmpty(info.ChannelRoomTypeCode) ? info.ChannelRoomTypeCode : "_") + "|" +
                           (!String.IsNullOrEmpty(info.ChannelRatePlanCode) ? info.ChannelRatePlanCode : "_") + "|" +
                           info.FromDate.ToString("dd-MM-yyyy HH:mm:ss") + "|" + info.ToDate.ToString("dd-MM-yyyy HH:mm:ss") + "|" +
@@ -1241,7 +1241,7 @@ namespace ExternalChannel.Business
         /// </summary>
         private void AnalizeAvailabilityWithStopSale() {
             ManageSynXisAvailabilityClose manageSynXisAvailabilityClose = new ManageSynXisAvailabilityClose();
-            if (_hotel.AvailabilityExportType == EFastbookingExportType.Room_Rate) {
+            if (_hotel.AvailabilityExportType == EFastbookingExportType.RoomRateBasedAllotment) {
                 Dictionary<String, Dictionary<DateTime, SynXisSendAvailabilityClose>> synxisSendDataByRoomType = new Dictionary<string, Dictionary<DateTime, SynXisSendAvailabilityClose>>();
                 SynXisSendAvailabilityClose synxisSendData = null;
                 if (_roomRatesProcessedBySellLimit != null && _roomRatesProcessedBySellLimit.Any()) {

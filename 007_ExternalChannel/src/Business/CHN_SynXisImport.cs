@@ -102,10 +102,10 @@ namespace ExternalChannel.Business
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
                 // O URL relaciona a URL normal do hotel específico
-                hotel.SpecificUrls.TryGetValue(EUrlType.HotelBookingRetrieval, out urlGetReservations);
-                hotel.SpecificUrls.TryGetValue(EUrlType.HotelBookingConfirm, out urlSendReservationsConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.HotelBookingModifyConfirm, out urlModifyConfirmation);
-                hotel.SpecificUrls.TryGetValue(EUrlType.HotelBookingCancelConfirm, out urlCancelationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.GetPullReservations, out urlGetReservations);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmNewReservationsPull, out urlSendReservationsConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmModifyReservationsPull, out urlModifyConfirmation);
+                hotel.SpecificUrls.TryGetValue(EUrlType.ConfirmCancelReservationsPull, out urlCancelationsConfirmation);
             }
 
             UrlSynxisGetReservations = !string.IsNullOrEmpty(urlGetReservations) ? urlGetReservations : defaultConfigurations.UrlGetReservations;
@@ -650,10 +650,10 @@ namespace ExternalChannel.Business
 
             // The declared tax basis of the reservation decides which amount is used, and the
             // after-tax amount is preferred when no basis is declared.
-            if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountBeforeTax &&
+            if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesNotIncluded &&
                 !string.IsNullOrEmpty(priceInformation.AmountBeforeTax))
                 return CommonCulture.AlternateCulture.StringToDecimal(priceInformation.AmountBeforeTax).Value;
-            else if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountAfterTax &&
+            else if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesIncluded &&
                 !string.IsNullOrEmpty(priceInformation.AmountAfterTax))
                 return CommonCulture.AlternateCulture.StringToDecimal(priceInformation.AmountAfterTax).Value;
             else if (!string.IsNullOrEmpty(priceInformation.AmountAfterTax))
@@ -716,7 +716,7 @@ namespace ExternalChannel.Business
 
                 HotelResModify hotelResModify = hotelReservation as HotelResModify;
                 if (hotelResModify != null)
-                    channelReservationInformation.ChannelReseType = EReseType.Modify;
+                    channelReservationInformation.ChannelReseType = EReseType.Modified;
                 else
                     channelReservationInformation.ChannelReseType = EReseType.New;
 
@@ -743,7 +743,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.RoomStays != null && hotelReservation.RoomStays.Any(x=> x.Total == null))
                 {
 
-                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.ImportReservationError)
+                    if (_hotel.ActionWhenNoPricesInformed == EActionWhenNoPricesInformed.NotifyError)
                     {
                         channelReservationInformation.ErrorCode = ChannelReservationInformation.EError.ChannelReservationRoomStayPriceNotInformed;
                         errorDescription = "Invalid room stay total price information";
@@ -776,9 +776,9 @@ namespace ExternalChannel.Business
                             CommonCulture.AlternateCulture.NumberDecimalSeparator = ".";
                             CommonCulture.AlternateCulture.NumberDecimalDigits = (int)hotelReservation.ResGlobalInfo.Total.DecimalPlaces;
 
-                            if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountBeforeTax)
+                            if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                                 channelReservationInformation.ChannelGroupTotalPriceAfterTax = CommonCulture.AlternateCulture.StringToDecimal(hotelReservation.ResGlobalInfo.Total.AmountBeforeTax).Value;
-                            else if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountAfterTax)
+                            else if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesIncluded)
                                 channelReservationInformation.ChannelGroupTotalPriceAfterTax = CommonCulture.AlternateCulture.StringToDecimal(hotelReservation.ResGlobalInfo.Total.AmountAfterTax).Value;
                             else if (!string.IsNullOrEmpty(hotelReservation.ResGlobalInfo.Total.AmountAfterTax))
                                 channelReservationInformation.ChannelGroupTotalPriceAfterTax = CommonCulture.AlternateCulture.StringToDecimal(hotelReservation.ResGlobalInfo.Total.AmountAfterTax).Value;
@@ -860,7 +860,7 @@ namespace ExternalChannel.Business
                         if (hotelReservationID != null)
                         {
                             channelReservationInformation.ExtranetID = hotelReservationID.ResID_Value; // We dont have extrenet id, so we are loading it with the synxis id, since ResId_Value comes identified as Synxis
-                            if (_hotel.BookingVoucherType == EBookingVoucherType.UseReceivedFromExtranet || _hotel.BookingVoucherType == EBookingVoucherType.UseReceivedFromExtranetWithPNR)
+                            if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode || _hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             {
                                 channelReservationInformation.PMSVoucher = hotelReservationID.ResID_Value;
                                 channelReservationInformation.PMSVoucherDescription = hotelReservationID.ResID_SourceContext;
@@ -1064,9 +1064,9 @@ namespace ExternalChannel.Business
                     }
 
                     // Prepare room information
-                    if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountBeforeTax)
+                    if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesNotIncluded)
                         reservationTotal = roomStayBeforeTax != null ? (decimal)roomStayBeforeTax : 0;
-                    else if (channelReservationInformation.InformedTaxes == TaxesValueType.AmountAfterTax)
+                    else if (channelReservationInformation.InformedTaxes == TaxesValueType.TaxesIncluded)
                         reservationTotal = roomStayAfterTax != null ? (decimal)roomStayAfterTax : 0;
                     else if (roomStayAfterTax != null)
                         reservationTotal = (decimal)roomStayAfterTax;
@@ -1354,7 +1354,7 @@ namespace ExternalChannel.Business
                         }
 
                         // Permitir que os ajuste sejam realizados conforme a configuração da pousada
-                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.AdjustDailyValues && reservationTotal != 0)
+                        else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && reservationTotal != 0)
                         {
                             ratesTotal = 0;
 

@@ -542,9 +542,9 @@ namespace ExternalChannel.Business
         /// </summary>
         protected ExternalChannelsCommon.EReseType GetChannelReservationType(HotelReservationsTypeHotelReservation hotelReservation)
         {
-            ExternalChannelsCommon.EReseType res = ExternalChannelsCommon.EReseType.Confirmed;
+            ExternalChannelsCommon.EReseType res = ExternalChannelsCommon.EReseType.New;
             if (hotelReservation.ResStatus == BOOK)
-                res = ExternalChannelsCommon.EReseType.Confirmed;
+                res = ExternalChannelsCommon.EReseType.New;
             else
                 res = ExternalChannelsCommon.EReseType.Cancelled;
             return res;
@@ -727,7 +727,7 @@ namespace ExternalChannel.Business
                             else if (depositPayment.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentCardType))
                             {
                                 payment.ChannelPaymentType = "PaymentCard";
-                                payment.PaymentType = EPaymentType.CreditCard;
+                                payment.PaymentType = EPaymentType.PaymentCard;
                                 PaymentCardType creditCard = (PaymentCardType)depositPayment.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType).Item;
                                 if (!string.IsNullOrEmpty(creditCard.CardCode) && !string.IsNullOrEmpty(creditCard.CardNumber))
                                 {
@@ -868,7 +868,7 @@ namespace ExternalChannel.Business
                 }
 
                 // Prices are treated as including taxes, because room prices are stored after tax.
-                rese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.Included;
+                rese.InformedTaxes = ExternalChannelsCommon.TaxesValueType.TaxesIncluded;
 
                 Dictionary<string, CustomerInformation> customers = new Dictionary<string, CustomerInformation>();
                 CustomerInformation customer = null;
@@ -1050,7 +1050,7 @@ namespace ExternalChannel.Business
 
                         // In extranet voucher mode, the voucher is the extranet ID, or the channel
                         // reservation code when there is no extranet ID.
-                        if (this._hotel.BookingVoucherType == EBookingVoucherType.ExtranerID)
+                        if (this._hotel.BookingVoucherType == EBookingVoucherType.OriginalCode)
                         {
                             if (!String.IsNullOrEmpty(rese.ExtranetID))
                                 rese.PMSVoucher = rese.ExtranetID;
@@ -1220,7 +1220,7 @@ namespace ExternalChannel.Business
                                 // Card data is copied only for CardType "1" and only when the
                                 // hotel has a card integration configured.
                                 if (creditCard != null && creditCard.CardType != null && creditCard.CardType == "1")
-                                    if (this._hotel.CreditCardIntegrationType != ECreditCardType.None)
+                                    if (this._hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                                         resCust.CreditCardInformation = this.BuildCreditCardInformation(creditCard);
                             }
                         }
@@ -1571,7 +1571,7 @@ namespace ExternalChannel.Business
                                 reservation.AddWarning(new IntegrationWarning { Code = ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 serviceTotal += globalResLastPrice;
                             }
-                            else if (this._hotel.ActionWhenPriceReservationError == EActionWhenPriceError.Adjust
+                            else if (this._hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference
                                 && roomResAfterTax.GetValueOrDefault() != 0)
                             {
                                 decimal aux = 0;

@@ -88,8 +88,8 @@ namespace ExternalChannel.Business
             // IsNullOrEmpty checks below treat that case the same as an empty value.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLExternalChannelAvailabilityEndPoint, out urlTravelClickGMSSendAvailability);
-                hotel.SpecificUrls.TryGetValue(EUrlType.URLExternalChannelPricesEndPoint, out urlTravelClickGMSSendRates);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendAvailability, out urlTravelClickGMSSendAvailability);
+                hotel.SpecificUrls.TryGetValue(EUrlType.SendPrices, out urlTravelClickGMSSendRates);
             }
 
             // Endpoint precedence: a hotel-specific URL for this type wins. Next comes the hotel's

@@ -215,7 +215,7 @@ namespace ExternalChannel.Business
 
                                 ChannelReservationInformation channelResInfo = new ChannelReservationInformation(_hotel);
 
-                                channelResInfo.ChannelReseType = EReseType.Cancellation;
+                                channelResInfo.ChannelReseType = EReseType.Cancelled;
                                 channelResInfo.ChannelReseTypeInformedByChannel = channelResInfo.ChannelReseType;
                                 channelResInfo.ChannelHotelCode = _hotel.ChannelHotelCode;
                                 channelResInfo.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -348,13 +348,13 @@ namespace ExternalChannel.Business
             // calls below.
             switch (ListRese[0].ChannelReseTypeInformedByChannel)
             {
-                case EReseType.Reservation:
+                case EReseType.New:
                     ChannelAsyncResponse.ResResponseType = TransactionStatusType.Commit;
                     break;
-                case EReseType.Cancellation:
+                case EReseType.Cancelled:
                     ChannelAsyncResponse.ResResponseType = TransactionStatusType.Cancel;
                     break;
-                case EReseType.Modification:
+                case EReseType.Modified:
                     ChannelAsyncResponse.ResResponseType = TransactionStatusType.Book;
                     break;
             }
@@ -415,9 +415,9 @@ namespace ExternalChannel.Business
 
             // Warnings with code None are filtered out, so a dictionary holding only None entries
             // adds nothing.
-            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EWarning.None))
+            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
             {
-                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EWarning.None))
+                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                 {
                     ret.Add(new WarningType() { Type = "3", Code = ((int)warning.Code).ToString(), Value = ChannelReservationInformation.GetErrorMsg(((int)warning.Code).ToString()) });
                 }
@@ -438,7 +438,7 @@ namespace ExternalChannel.Business
                 HotelReservationIDsTypeHotelReservationID idType = new HotelReservationIDsTypeHotelReservationID() { ResID_Source = "TRAVELCLICK", ResID_Value = ListRese[index.Key].ChannelReseCode, ResID_Type = "14" };
                 hotelReservationIDs.Add(idType);
 
-                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancellation)
+                if (ListRese[index.Key].ChannelReseTypeInformedByChannel != EReseType.Cancelled)
                 {
                     // New reservations and modifications return the property reservation code of
                     // the record itself.

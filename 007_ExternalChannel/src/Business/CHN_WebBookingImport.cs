@@ -386,7 +386,7 @@ namespace ExternalChannel.Business
 
                 //Tipo de Reserva
                 if (hotelReservation is HotelResModify)
-                    rese.ChannelReseType = EReseType.Confirmed;
+                    rese.ChannelReseType = EReseType.Modified;
                 else
                     rese.ChannelReseType = EReseType.New;
 
@@ -430,7 +430,7 @@ namespace ExternalChannel.Business
                     {
                         if (hotelReservation.ResGlobalInfo.Guarantee != null &&
                                 hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null &&
-                                _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.None)
+                                _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             // Only the first guarantee whose card type starts with the Credit code
                             // is taken. Debit and other card types are skipped, and so is every
@@ -1091,7 +1091,7 @@ namespace ExternalChannel.Business
                         // PMS context.
                         ChannelReservationInformation cancelInformation = new ChannelReservationInformation(_hotel);
 
-                        cancelInformation.ChannelReseType = EReseType.Cancel;
+                        cancelInformation.ChannelReseType = EReseType.Cancelled;
                         cancelInformation.ChannelReseTypeInformedByChannel = cancelInformation.ChannelReseType;
                         cancelInformation.ChannelHotelCode = _hotel.ChannelHotelCode;
                         cancelInformation.ChannelHotelName = _hotel.ChannelHotelCode;
@@ -1194,7 +1194,7 @@ namespace ExternalChannel.Business
             }
 
             //Monta diferentes retornos para reservas e cancelamentos
-            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancel)
+            if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
             {
                 result = new OTA_CancelRQ();
 

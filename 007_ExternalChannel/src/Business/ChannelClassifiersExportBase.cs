@@ -822,7 +822,7 @@ namespace ExternalChannel.Business
                         hotelEntitiesFilters.Where(x => x.Key == EEntityFilterType.Category);
 
                     hotelEntitySegmentation =
-                        hotelEntitiesFilters.Where(x => x.Key == EEntityFilterType.Segmentation);
+                        hotelEntitiesFilters.Where(x => x.Key == EEntityFilterType.Type);
                 }
 
                 if (hotelEntityCategoryFilters != null)
@@ -834,11 +834,11 @@ namespace ExternalChannel.Business
                         // WSException / Pending.
                         categoryFilterType = (ECategoryFilterType)(int.Parse(hotelEntityCategoryFilters.First().Value[0]));
                     }
-                    if (categoryFilterType == ECategoryFilterType.Customer)
+                    if (categoryFilterType == ECategoryFilterType.Company)
                     {
                         nomenclatureCloudFilter = WSCloud.NomenclatureID.Company;
                     }
-                    else if (categoryFilterType == ECategoryFilterType.Supplier)
+                    else if (categoryFilterType == ECategoryFilterType.Agency)
                     {
                         nomenclatureCloudFilter = WSCloud.NomenclatureID.Agencies;
                     }
@@ -916,7 +916,7 @@ namespace ExternalChannel.Business
                         hotelEntitiesFilters.Where(x => x.Key == EAgencyFilterType.Category);
 
                     hotelEntitySegmentation =
-                        hotelEntitiesFilters.Where(x => x.Key == EAgencyFilterType.Segmentation);
+                        hotelEntitiesFilters.Where(x => x.Key == EAgencyFilterType.Type);
                 }
 
                 if (hotelEntityCategoryFilters != null)
@@ -927,11 +927,11 @@ namespace ExternalChannel.Business
                         // thrown.
                         categoryFilterType = (ECategoryFilterType)(int.Parse(hotelEntityCategoryFilters.First().Value[0]));
                     }
-                    if (categoryFilterType == ECategoryFilterType.Customer)
+                    if (categoryFilterType == ECategoryFilterType.Company)
                     {
                         nomenclatureCloudFilter = WSCloud.NomenclatureID.Company;
                     }
-                    else if (categoryFilterType == ECategoryFilterType.Supplier)
+                    else if (categoryFilterType == ECategoryFilterType.Agency)
                     {
                         nomenclatureCloudFilter = WSCloud.NomenclatureID.Agencies;
                     }

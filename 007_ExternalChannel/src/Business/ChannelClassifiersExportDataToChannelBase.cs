@@ -60,20 +60,20 @@ namespace ExternalChannel.Business
             {
                 GeneralLog.TraceVerbose("Executing ExportClassifiers method with parameter channelId[{0}]", channelId);
 
-                GeneralLog.TraceVerbose("Executing GetClassifiersByChannelId method with parameters channelId[{0}]; EExportClassifiersState[{1}]; NumberOfRecordsToProcess[{2}]", channelId, EExportClassifiersState.ToBeExported, NumberOfRecordsToProcess);
+                GeneralLog.TraceVerbose("Executing GetClassifiersByChannelId method with parameters channelId[{0}]; EExportClassifiersState[{1}]; NumberOfRecordsToProcess[{2}]", channelId, EExportClassifiersState.Pending, NumberOfRecordsToProcess);
 
                 CWNHExportedClassifiers cWNHExportedClassifiers = new CWNHExportedClassifiers();
-                IEnumerable<ClassifierDataToChannel> listToBeProcessed = cWNHExportedClassifiers.GetClassifiersByChannelId(channelId, EExportClassifiersState.ToBeExported, NumberOfRecordsToProcess);
+                IEnumerable<ClassifierDataToChannel> listToBeProcessed = cWNHExportedClassifiers.GetClassifiersByChannelId(channelId, EExportClassifiersState.Pending, NumberOfRecordsToProcess);
 
                 // Materialised once so the count in the traces and the processing work on the same
                 // rows.
                 List<ClassifierDataToChannel> listToBeProcessedFulFilled = listToBeProcessed.ToList();
 
                 GeneralLog.TraceVerbose("START - Executing ProcessClassifiers method with parameters listToBeProcessed[NumRows:{0}]; classifierLevel[{1}]", listToBeProcessedFulFilled.Count, _hotel.ClassifierLevel.ToString());
-                if (_hotel.ClassifierLevel == EClassifierLevel.HOTEL)
+                if (_hotel.ClassifierLevel == EClassifierLevel.Hotel)
                     ProcessClassifiers(listToBeProcessedFulFilled, SynXisProfileMessages.CompanyProfile.UniqueID_TypeCompanyNameCodeContext.HOTEL);
                 else
-                    if (_hotel.ClassifierLevel == EClassifierLevel.CHAIN)
+                    if (_hotel.ClassifierLevel == EClassifierLevel.Chain)
                     ProcessClassifiers(listToBeProcessedFulFilled, SynXisProfileMessages.CompanyProfile.UniqueID_TypeCompanyNameCodeContext.CHAIN);
                 
                 GeneralLog.TraceVerbose("END - Executing ProcessClassifiers method with parameters listToBeProcessed[NumRows:{0}]; classifierLevel[{1}]", listToBeProcessedFulFilled.Count, _hotel.ClassifierLevel.ToString());

@@ -133,7 +133,7 @@ namespace ExternalChannel.Business
                 }
                 roomStay.ResGuestRPHs.ResGuestRPH = resGuestRPHType.ToArray();
 
-                if (rese.AdditionalsIncluded != null && rese.AdditionalsIncluded.Any() && _hotel.UseAdditionals == EUseAdditionals.Yes)
+                if (rese.AdditionalsIncluded != null && rese.AdditionalsIncluded.Any() && _hotel.UseAdditionals == EUseAdditionals.AsIncludedServices)
                 {
                     rese.AddIncludeComments(string.Join(", ", rese.AdditionalsIncluded.Where(x => x.IncludedOnRate).Select(x => x.AdditionalIncludeOnRateDescription(MailDateFormat)).ToList()));
                 }
@@ -403,7 +403,7 @@ namespace ExternalChannel.Business
                 }
                 if (
                     rese.CreditCardInformation != null
-                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MappedWithPms
+                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                     && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode)
                     )
                 {
@@ -480,7 +480,7 @@ namespace ExternalChannel.Business
                 if (!string.IsNullOrEmpty(rese.PMSVoucher))
                     guarantees.Add(GetCloudVoucherInformation(rese));
 
-                if ((rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MappedWithPms
+                if ((rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                     && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode)) || !string.IsNullOrEmpty(rese.NhGuarenteeCode))
                     guarantees.Add(GetCloudGuarantee(rese));
 
@@ -493,7 +493,7 @@ namespace ExternalChannel.Business
 
                 // Deposits are sent only if at least one payment is set to integrate. The whole
                 // payment list is then passed on.
-                if (rese.ReservationPayments != null && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationSettingType.DoNotIntegrate))
+                if (rese.ReservationPayments != null && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
                 {
                     List<WSCloud.ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment>
                         guarantee = GetCloudDepositPaymentsList(rese.ReservationPayments);
@@ -520,22 +520,22 @@ namespace ExternalChannel.Business
 
             List<WSCloud.ArrayOfProfilesTypeProfileInfoProfileInfo> listProfileInfo = new List<WSCloud.ArrayOfProfilesTypeProfileInfoProfileInfo>();
 
-            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == EBookingTravelAgencyIntegrationType.MappedWithPms)
+            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == EBookingTravelAgencyIntegrationType.AsTravelAgency)
             {
                 listProfileInfo.Add(BuildTravelAgencyProfileInfo(rese.ChannelAgency));
             }
 
-            if(rese.ChannelCompany != null && _hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.MappedWithPms)
+            if(rese.ChannelCompany != null && _hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
                 listProfileInfo.Add(BuildCompanyGroupProfileInfo("4", "3", rese.ChannelCompany));
             }
 
-            if (rese.ChannelRepresentativeCorporation != null && _hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.MappedWithPms)
+            if (rese.ChannelRepresentativeCorporation != null && _hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
                 listProfileInfo.Add(BuildCompanyGroupProfileInfo("3", "3", rese.ChannelCompany));
             }
 
-            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == EBookingGroupIntegrationType.MappedWithPms)
+            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == EBookingGroupIntegrationType.AsGroup)
             {
                 listProfileInfo.Add(BuildCompanyGroupProfileInfo("4", "6", rese.ChannelGroup));
             }
@@ -556,7 +556,7 @@ namespace ExternalChannel.Business
             // card or guarantee code.
             result.ResGlobalInfo.Guarantee = GetCloudGuarantee(rese);
 
-            if(rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationSettingType.DoNotIntegrate))
+            if(rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 List<WSCloud.ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment>
                     guarantee = GetCloudDepositPaymentsList(rese.GeneralReservationPayments);
@@ -569,7 +569,7 @@ namespace ExternalChannel.Business
 
             if (
                 rese.CreditCardInformation != null 
-                && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MappedWithPms
+                && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                 && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode))
             {
                 tpaMapping = new WSCloud.TPAMapping();
@@ -600,41 +600,41 @@ namespace ExternalChannel.Business
             reservationDynamicTypes.Add(reservationTaxes);
 
             reservationTaxes.TaxInclusiveSpecified = true;
-            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.Yes)
+            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 // With the hotel's tax setting enabled, the booking's mapping tax decides. When
                 // that is missing or NULL, the sub-channel decides, or the hotel when there is no
                 // sub-channel.
-                reservationTaxes.TaxInclusive = (rese.MappingTax == null || rese.MappingTax.Taxes == EHotelChannelTaxesType.NULL)
-                    ? (rese.SubChannel == null ? _hotel.Taxes == EHotelChannelTaxesType.Yes : rese.SubChannel.Taxes == EHotelChannelTaxesType.Yes)
-                    : rese.MappingTax.Taxes == EHotelChannelTaxesType.Yes;
+                reservationTaxes.TaxInclusive = (rese.MappingTax == null || rese.MappingTax.Taxes == EHotelChannelTaxesType.ChannelSubchannelDefinition)
+                    ? (rese.SubChannel == null ? _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded : rese.SubChannel.Taxes == EHotelChannelTaxesType.TaxesIncluded)
+                    : rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded;
             }
             else
             {
                 // Otherwise the taxes reported by the channel take priority, and the same mapping,
                 // sub-channel and hotel chain applies only when none were reported.
-                reservationTaxes.TaxInclusive = (rese.InformedTaxes != TaxesValueType.NULL)
-                    ? rese.InformedTaxes == TaxesValueType.Yes
-                    : (rese.MappingTax == null || rese.MappingTax.Taxes == EHotelChannelTaxesType.NULL)
-                    ? (rese.SubChannel == null ? _hotel.Taxes == EHotelChannelTaxesType.Yes : rese.SubChannel.Taxes == EHotelChannelTaxesType.Yes)
-                    : rese.MappingTax.Taxes == EHotelChannelTaxesType.Yes;
+                reservationTaxes.TaxInclusive = (rese.InformedTaxes != TaxesValueType.NotInformed)
+                    ? rese.InformedTaxes == TaxesValueType.TaxesIncluded
+                    : (rese.MappingTax == null || rese.MappingTax.Taxes == EHotelChannelTaxesType.ChannelSubchannelDefinition)
+                    ? (rese.SubChannel == null ? _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded : rese.SubChannel.Taxes == EHotelChannelTaxesType.TaxesIncluded)
+                    : rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded;
             }
 
             reservationTaxes.FixedTaxInclusiveSpecified = true;
-            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.Yes)
+            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
-                reservationTaxes.FixedTaxInclusive = (rese.MappingTax == null || rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.NULL)
-                    ? (rese.SubChannel == null ? _hotel.FixedTaxes == EHotelChannelTaxesType.Yes : rese.SubChannel.FixedTaxes == EHotelChannelTaxesType.Yes)
-                    : rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.Yes;
+                reservationTaxes.FixedTaxInclusive = (rese.MappingTax == null || rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.ChannelSubchannelDefinition)
+                    ? (rese.SubChannel == null ? _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded : rese.SubChannel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded)
+                    : rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
             }
             else
             {
                 // Fixed taxes follow the same priority order as the tax flag above.
-                reservationTaxes.FixedTaxInclusive = (rese.InformedFixedTaxes != TaxesValueType.NULL)
-                    ? rese.InformedFixedTaxes == TaxesValueType.Yes
-                    : (rese.MappingTax == null || rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.NULL)
-                    ? (rese.SubChannel == null ? _hotel.FixedTaxes == EHotelChannelTaxesType.Yes : rese.SubChannel.FixedTaxes == EHotelChannelTaxesType.Yes)
-                    : rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.Yes;
+                reservationTaxes.FixedTaxInclusive = (rese.InformedFixedTaxes != TaxesValueType.NotInformed)
+                    ? rese.InformedFixedTaxes == TaxesValueType.TaxesIncluded
+                    : (rese.MappingTax == null || rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.ChannelSubchannelDefinition)
+                    ? (rese.SubChannel == null ? _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded : rese.SubChannel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded)
+                    : rese.MappingTax.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
             }
 
             // reservation supplements
@@ -644,7 +644,7 @@ namespace ExternalChannel.Business
                 // Supplements come from the tax mapping only when a mapping exists with
                 // ReservationSupplement set to No. Otherwise they come from the sub-channel, or
                 // the hotel when there is no sub-channel.
-                reservationSupplements = !(rese.MappingTax == null || rese.MappingTax.ReservationSupplement != EHotelChannelTaxesType.No)
+                reservationSupplements = !(rese.MappingTax == null || rese.MappingTax.ReservationSupplement != EHotelChannelTaxesType.TaxesNotIncluded)
                     ? rese.MappingTax.ReservationSupplements
                     : rese.SubChannel != null ? rese.SubChannel.ReservationSupplements : _hotel.ReservationSupplements;
             }

@@ -54,7 +54,7 @@ namespace ExternalChannel.Business
                 //check if any of the previous payments don't exist in the current payments sent, in that case create new records that should be sent to AlmeVo.
                 foreach (var paymentToDelete in prevReservationPayments.Where(x => x.Used == false))
                 {
-                    paymentToDelete.PMSPaymentOperationType = EPMSPaymentOperationType.Delete;
+                    paymentToDelete.PMSPaymentOperationType = EPMSPaymentOperationType.Cancel;
                     paymentInformation = new ReservationPayment();
                     DataUtils.ShadowCopy(paymentInformation, paymentToDelete);
                     paymentsToReturn.Add(paymentInformation);
@@ -75,17 +75,17 @@ namespace ExternalChannel.Business
             List<object> tpaMappingItems = null;
             TPAMapping tpaMapping = null;
 
-            foreach (var reservationPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationType.None))
+            foreach (var reservationPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 cloudDepositPayments = new ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment();
                 cloudDepositPaymentsList.Add(cloudDepositPayments);
-                if (reservationPayment.PaymentType != EPaymentType.NONE)
+                if (reservationPayment.PaymentType != EPaymentType.NotInformed)
                 {
                     cloudDepositPayments.AcceptedPayments = new ArrayOfAcceptedPaymentsTypeAcceptedPaymentAcceptedPayment[1];
                     cloudDepositPayments.AcceptedPayments[0] = new ArrayOfAcceptedPaymentsTypeAcceptedPaymentAcceptedPayment();
                     switch (reservationPayment.PaymentType)
                     {
-                        case EPaymentType.TRANSFER:
+                        case EPaymentType.BankAcct:
                             cloudDepositPayments.AcceptedPayments[0].Item = new BankAcctType()
                                                                                 {
                                                                                     BankAcctName =
@@ -93,10 +93,10 @@ namespace ExternalChannel.Business
                                                                                         ChannelPaymentReference
                                                                                 };
                             break;
-                        case EPaymentType.CASH:
+                        case EPaymentType.Cash:
                             cloudDepositPayments.AcceptedPayments[0].Item = new PaymentFormTypeCash();
                             break;
-                        case EPaymentType.CITYACCOUNT:
+                        case EPaymentType.DirectBill:
                             cloudDepositPayments.AcceptedPayments[0].Item = new DirectBillType()
                                                                                 {
                                                                                     DirectBill_ID =
@@ -104,7 +104,7 @@ namespace ExternalChannel.Business
                                                                                         ChannelPaymentReference
                                                                                 };
                             break;
-                        case EPaymentType.CHEQUE:
+                        case EPaymentType.Voucher:
                             cloudDepositPayments.AcceptedPayments[0].Item = new PaymentFormTypeVoucher()
                                                                                 {
                                                                                     SeriesCode =
@@ -112,7 +112,7 @@ namespace ExternalChannel.Business
                                                                                         ChannelPaymentReference
                                                                                 };
                             break;
-                        case EPaymentType.CREDITCARD:
+                        case EPaymentType.PaymentCard:
                             if (reservationPayment.CreditCardInformation != null)
                                 cloudDepositPayments.AcceptedPayments[0].Item = new PaymentCardType()
                                                                                 {
@@ -245,7 +245,7 @@ namespace ExternalChannel.Business
 
             if ((rese.CreditCardInformation != null
                  && _hotel.CreditCardIntegrationType ==
-                 EBookingCreditCardIntegrationType.Optional
+                 EBookingCreditCardIntegrationType.AsCreditCard
                  && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode))
                 ||
                 !string.IsNullOrEmpty(rese.NhGuarenteeCode))
@@ -383,7 +383,7 @@ namespace ExternalChannel.Business
                             //Create Payments
                             var existingRese = ListRese[index.Key + i];
                             List<ReservationPayment> payments = GetUpdatePaymentsToSend(existingRese.ReservationPayments, null, rese.NhOldGroupListReservation[i].LogReservationCode);
-                            if (payments != null && payments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationType.None))
+                            if (payments != null && payments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
                             {
                                 List<ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment> cloudDepositPaymentsList = GetCloudDepositPaymentsList(payments);
                                 cloudReservation.RoomStays[i].DepositPayments =
@@ -449,7 +449,7 @@ namespace ExternalChannel.Business
                     if (rese.NhOldGroupListReservation != null && rese.NhOldGroupListReservation.Any())
                     {
                         List<ReservationPayment> payments = GetUpdatePaymentsToSend(rese.GeneralReservationPayments, rese.NhOldGroupListReservation[0].LogGeneralReservationCode, null);
-                        if (payments != null && payments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationType.None))
+                        if (payments != null && payments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
                         {
                             List<ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment> cloudDepositPaymentsList = GetCloudDepositPaymentsList(payments);
                             cloudReservation.ResGlobalInfo.DepositPayments =

@@ -93,9 +93,9 @@ namespace ExternalChannel.Business
                 {
                     if (ListRese[index.Key].ChannelReseType == EReseType.New)
                         CallWSCloudInsertMethod(index);
-                    else if (ListRese[index.Key].ChannelReseType == EReseType.Cancel)
+                    else if (ListRese[index.Key].ChannelReseType == EReseType.Cancelled)
                         CallWSCloudCancelMethod(index);
-                    else if (ListRese[index.Key].ChannelReseType == EReseType.Update)
+                    else if (ListRese[index.Key].ChannelReseType == EReseType.Modified)
                         CallWSCloudUpdateMethod(index);
                 }
             }
@@ -137,7 +137,7 @@ namespace ExternalChannel.Business
 
             // Card data is sent only for native integration and when the card maps to a known card
             // type code.
-            if (rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.PosNative && rese.CreditCardInformation.NhCreditCardCode != null)
+            if (rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard && rese.CreditCardInformation.NhCreditCardCode != null)
             {
                 int? month = null;
                 int? year = null;
@@ -230,7 +230,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected void FillFixedTaxInformationByDefinitions(ChannelReservationInformation rese, DralaTec.RqRoomReservation rqRoom)
         {
-            if (rese.MappingTax != null && rese.MappingTax.FixedTaxes != EHotelChannelTaxesType.NotImported)
+            if (rese.MappingTax != null && rese.MappingTax.FixedTaxes != EHotelChannelTaxesType.ChannelSubchannelDefinition)
             {
                 FillFixedTaxInformation(rese.MappingTax.FixedTaxes, rese.MappingTax.SpecificFixedTaxes, rqRoom);
             }
@@ -248,7 +248,7 @@ namespace ExternalChannel.Business
         {
             // Specific and plain modes are exclusive: the specific list is sent and the flag
             // cleared to null. An empty or null list still sends an empty array.
-            if (fixedTaxes == EHotelChannelTaxesType.Specific)
+            if (fixedTaxes == EHotelChannelTaxesType.Specifics)
             {
                 List<DralaTec.FixedTaxIncluded> specificList = new List<DralaTec.FixedTaxIncluded>();
                 if (specificFixedTaxes != null && specificFixedTaxes.Any())
@@ -265,7 +265,7 @@ namespace ExternalChannel.Business
             else
             {
                 // Any value other than Included, NotImported among them, sends false.
-                rqRoom.FixTaxIncluded = (fixedTaxes == EHotelChannelTaxesType.Included);
+                rqRoom.FixTaxIncluded = (fixedTaxes == EHotelChannelTaxesType.TaxesIncluded);
             }
         }
 
@@ -274,7 +274,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected void FillOtherServicesInformationByDefinitions(ChannelReservationInformation rese, DralaTec.RqRoomReservation rqRoom)
         {
-            if (rese.MappingTax != null && rese.MappingTax.ReservationOtherServices != EHotelChannelTaxesType.NotImported)
+            if (rese.MappingTax != null && rese.MappingTax.ReservationOtherServices != EHotelChannelTaxesType.ChannelSubchannelDefinition)
             {
                 FillOtherServicesInformation(rese.MappingTax.ReservationOtherServices, rese.MappingTax.SpecificReservationOtherServices, rqRoom);
             }
@@ -294,7 +294,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected void FillOtherServicesInformation(EHotelChannelTaxesType reservationOtherServices, List<string> specificOtherServices, DralaTec.RqRoomReservation rqRoom)
         {
-            if (reservationOtherServices == EHotelChannelTaxesType.Specific)
+            if (reservationOtherServices == EHotelChannelTaxesType.Specifics)
             {
                 List<DralaTec.GeneralServiceIncluded> specificList = new List<DralaTec.GeneralServiceIncluded>();
                 if (specificOtherServices != null && specificOtherServices.Any())
@@ -309,7 +309,7 @@ namespace ExternalChannel.Business
             }
             else
             {
-                rqRoom.GeneralServicesIncluded = (reservationOtherServices == EHotelChannelTaxesType.Included);
+                rqRoom.GeneralServicesIncluded = (reservationOtherServices == EHotelChannelTaxesType.TaxesIncluded);
             }
         }
 

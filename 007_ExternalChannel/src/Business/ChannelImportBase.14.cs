@@ -64,7 +64,7 @@ namespace ExternalChannel.Business
                 reservation.CompanyMiddleman = GetMiddlemanCompany(rese.ChannelAgency);
             }
             if (rese.ChannelCompany != null
-                && (_hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.UseMiddlemanCompany)
+                && (_hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.AsMiddlemanCompany)
                 )
             {
                 reservation.CompanyMiddleman = GetMiddlemanCompany(rese.ChannelCompany);
@@ -107,7 +107,7 @@ namespace ExternalChannel.Business
             reservation.RoomType = rese.NhRoomTypeCode;
             //Additionals uses RateExtra
             if (rese.AdditionalsIncluded != null && rese.AdditionalsIncluded.Any()
-                && (_hotel.UseAdditionals == EUseAdditionals.UseRateExtra)
+                && (_hotel.UseAdditionals == EUseAdditionals.AsIncludedServices)
                 )
             {
                 // Only additionals flagged IncludedOnRate are described in the comments.
@@ -176,7 +176,7 @@ namespace ExternalChannel.Business
             // This path is used only when the hotel uses per-guest-type breakdown and occupancy
             // prices exist. Otherwise the flat per-day prices are used.
             if (rese.ChannelOccupancyPriceDate != null && rese.ChannelOccupancyPriceDate.Any()
-                && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.UseDailyPriceByGuestType)
+                && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.FixPriceByPaxType)
             {
                 var pricesList = new List<DralaTec.RqDayPriceByGuestType>();
                 DralaTec.RqDayPriceByGuestType rqDayPriceByGuestType = null;
@@ -219,31 +219,31 @@ namespace ExternalChannel.Business
             reservation.TotalPrice = totalPrice;
             reservation.CurrencyCode = rese.NhCurrencyCode;
             reservation.Voucher = rese.PMSVoucher;
-            if (_hotel.BookingOfferIntegrationType == EBookingOfferIntegrationType.FindForID
+            if (_hotel.BookingOfferIntegrationType == EBookingOfferIntegrationType.PromoCode
                 && !string.IsNullOrEmpty(rese.PMSReservationOffer)
                 && !string.IsNullOrEmpty(rese.NhEntityCode)
                 )
                 reservation.EntityOffer = rese.PMSReservationOffer;
             // UseUnknowReference leaves Reference unset on purpose.
-            if (_hotel.BookingPMSReferenceType != EBookingPMSReferenceType.UseUnknowReference)
+            if (_hotel.BookingPMSReferenceType != EBookingPMSReferenceType.None)
             {
                 // Some hotels (e.g. PMSes that repeat PK codes wo segregation) requires to create bookings wo ANY references to avoid duplicate references depeding on how the channel provide IDs (e.g. use reference type 5 wo IDS from channel)
                 // (this leads endpoint to error response)
-                if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.UseChannelReservationCode)
+                if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.ChannelCode)
                     reservation.Reference = rese.ChannelReseCode;
-                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.UseExtranetNumberReference)
+                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.OriginalCode)
                     reservation.Reference = !string.IsNullOrEmpty(rese.ExtranetID) ? rese.ExtranetID : rese.ChannelReseCode;
-                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.UseOfferIDReference
+                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.PromoCode
                     && !string.IsNullOrEmpty(rese.PMSReservationOffer))
                     reservation.Reference = rese.PMSReservationOffer;
-                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.UseExtranetNumberWithReferenceAndOffer)
+                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.OriginalCodeAndPromotion)
                 {
                     var resaNr = !string.IsNullOrEmpty(rese.ExtranetID) ? rese.ExtranetID : rese.ChannelReseCode;
                     // For example, extranet "X1" with offer "O9" gives "X1(O9)". Without an offer
                     // it gives only "X1".
                     reservation.Reference = resaNr + (!string.IsNullOrEmpty(rese.PMSReservationOffer) ? "(" + rese.PMSReservationOffer + ")" : string.Empty);
                 }
-                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.UseItineraryIdReference)
+                else if (_hotel.BookingPMSReferenceType == EBookingPMSReferenceType.ItineraryCode)
                 {
                     reservation.Reference = rese.ItineraryID;
                 }
@@ -259,13 +259,13 @@ namespace ExternalChannel.Business
                 AddCustomPaymentInformation(rese, reservation);
             }
             // Hotel (not the reservation) tax config has the preference over NH calculations, otherwise use reservation info as fallback or if seted to not seted definition
-            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.NHUsesTaxInformationOfHotel)
+            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 // Precedence here: the mapping tax setting, unless it defers to the hotel, then
                 // the sub-channel, then the hotel. What the reservation itself reports is ignored
                 // in this branch.
                 reservation.TaxIncluded = ((rese.MappingTax != null
-                    && rese.MappingTax.Taxes != EHotelChannelTaxesType.UseHotelConfiguration) ? rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded :
+                    && rese.MappingTax.Taxes != EHotelChannelTaxesType.ChannelSubchannelDefinition) ? rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded :
                     rese.SubChannel != null ?
                         rese.SubChannel.Taxes == EHotelChannelTaxesType.TaxesIncluded : _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded);
             }
@@ -273,20 +273,20 @@ namespace ExternalChannel.Business
             {
                 // Precedence here: what the reservation reports comes first, then the mapping,
                 // then the sub-channel, then the hotel.
-                reservation.TaxIncluded = ((rese.InformedTaxes != TaxesValueType.ValueNotSeted) ? rese.InformedTaxes == TaxesValueType.AllTaxesIncluded :
-                    ((rese.MappingTax != null && rese.MappingTax.Taxes != EHotelChannelTaxesType.UseHotelConfiguration) ? rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded :
+                reservation.TaxIncluded = ((rese.InformedTaxes != TaxesValueType.NotInformed) ? rese.InformedTaxes == TaxesValueType.TaxesIncluded :
+                    ((rese.MappingTax != null && rese.MappingTax.Taxes != EHotelChannelTaxesType.ChannelSubchannelDefinition) ? rese.MappingTax.Taxes == EHotelChannelTaxesType.TaxesIncluded :
                     rese.SubChannel != null ?
                         rese.SubChannel.Taxes == EHotelChannelTaxesType.TaxesIncluded : _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded));
             }
-            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.NHUsesTaxInformationOfHotel)
+            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 FillFixedTaxInformationByDefinitions(rese, reservation);
             }
-            else if (rese.InformedFixedTaxes != TaxesValueType.ValueNotSeted)
+            else if (rese.InformedFixedTaxes != TaxesValueType.NotInformed)
             {
                 // When specific taxes are named, only the listed identifiers are sent. A null list
                 // sends an empty array rather than the boolean flag.
-                if (rese.InformedFixedTaxes == TaxesValueType.SpecificTaxesOfReservationIncluded)
+                if (rese.InformedFixedTaxes == TaxesValueType.SpecificTaxesIncluded)
                 {
                     var taxes = new List<DralaTec.FixedTaxIncluded>();
                     if (rese.ReservationsSpecificFixTaxIncluded != null)
@@ -297,35 +297,35 @@ namespace ExternalChannel.Business
                     reservation.SpecificFixTaxIncluded = taxes.ToArray();
                 }
                 else
-                    reservation.FixTaxIncluded = rese.InformedFixedTaxes == TaxesValueType.AllTaxesIncluded;
+                    reservation.FixTaxIncluded = rese.InformedFixedTaxes == TaxesValueType.TaxesIncluded;
             }
             else
                 FillFixedTaxInformationByDefinitions(rese, reservation);
             // Hotel (not the reservation) tax config has the preference over NH calculations, otherwise use reservation info as fallback or if seted to not seted definition
-            if (_hotel.UseReservationTuristicTaxInformation == EUseReservationTaxInformation.NHUsesTaxInformationOfHotel)
+            if (_hotel.UseReservationTuristicTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 // Same precedence as the tax flag above, applied to the city tax setting.
                 reservation.CityTaxIncluded = (rese.MappingTax != null
-                    && rese.MappingTax.ReservationTuristicTaxes != EHotelChannelTaxesType.UseHotelConfiguration ? rese.MappingTax.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded :
+                    && rese.MappingTax.ReservationTuristicTaxes != EHotelChannelTaxesType.ChannelSubchannelDefinition ? rese.MappingTax.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded :
                     rese.SubChannel != null ?
                         rese.SubChannel.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded : _hotel.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded);
             }
             else
             {
-                reservation.CityTaxIncluded = rese.InformedTuristicTaxes != TaxesValueType.ValueNotSeted ? rese.InformedTuristicTaxes == TaxesValueType.AllTaxesIncluded :
-                    ((rese.MappingTax != null && rese.MappingTax.ReservationTuristicTaxes != EHotelChannelTaxesType.UseHotelConfiguration) ? rese.MappingTax.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded :
+                reservation.CityTaxIncluded = rese.InformedTuristicTaxes != TaxesValueType.NotInformed ? rese.InformedTuristicTaxes == TaxesValueType.TaxesIncluded :
+                    ((rese.MappingTax != null && rese.MappingTax.ReservationTuristicTaxes != EHotelChannelTaxesType.ChannelSubchannelDefinition) ? rese.MappingTax.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded :
                     rese.SubChannel != null ?
                         rese.SubChannel.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded : _hotel.ReservationTuristicTaxes == EHotelChannelTaxesType.TaxesIncluded);
             }
-            if (_hotel.UseReservationOtherServicesInformation == EUseReservationTaxInformation.NHUsesTaxInformationOfHotel)
+            if (_hotel.UseReservationOtherServicesInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 FillOtherServicesInformationByDefinitions(rese, reservation);
             }
-            else if (rese.InformedGeneralServices != TaxesValueType.ValueNotSeted)
+            else if (rese.InformedGeneralServices != TaxesValueType.NotInformed)
             {
                 // Same pattern as the fixed taxes: named identifiers, an all-or-nothing flag, or
                 // the configured definitions.
-                if (rese.InformedGeneralServices == TaxesValueType.SpecificTaxesOfReservationIncluded)
+                if (rese.InformedGeneralServices == TaxesValueType.SpecificTaxesIncluded)
                 {
                     var servicesIncls = new List<DralaTec.GeneralServiceIncluded>();
                     if (rese.ReservationsGeneralServicesIncluded != null)
@@ -336,7 +336,7 @@ namespace ExternalChannel.Business
                     reservation.SpecificGeneralServicesIncluded = servicesIncls.ToArray();
                 }
                 else
-                    reservation.GeneralServicesIncluded = rese.InformedGeneralServices == TaxesValueType.AllTaxesIncluded;
+                    reservation.GeneralServicesIncluded = rese.InformedGeneralServices == TaxesValueType.TaxesIncluded;
             }
             else
                 FillOtherServicesInformationByDefinitions(rese, reservation);
@@ -346,7 +346,7 @@ namespace ExternalChannel.Business
             {
                 // A channel that sends IntegratePrices overrides the "6" set earlier.
                 // DontIntegratePrices forces "0" with no price check.
-                if (rese.IntegratePrices == IntegratePricesType.DontIntegratePrices)//hotel deve informar excessões de preco e forçar STD
+                if (rese.IntegratePrices == IntegratePricesType.UsePMSRatePrices)//hotel deve informar excessões de preco e forçar STD
                 {
                     reservation.CheckReservationPrice = false;
                     reservation.FixReservationPrice = "0";
@@ -354,13 +354,13 @@ namespace ExternalChannel.Business
                 else//assume o fixo que estiver para hotel
                 {
                     // Restores "6" only when per-guest-type prices were actually sent.
-                    if (reservation.DailyPricesByGuestType != null && reservation.DailyPricesByGuestType.Any() && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.UseDailyPriceByGuestType)
+                    if (reservation.DailyPricesByGuestType != null && reservation.DailyPricesByGuestType.Any() && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.FixPriceByPaxType)
                     {
                         reservation.FixReservationPrice = "6";
                     }
                     // This runs after the guest-type check, so the hotel's setting of "5" takes
                     // precedence over "6".
-                    if (_hotel.FixReservationPriceType.HasValue && _hotel.FixReservationPriceType.Value == EFixPriceType.TrueFixedPriceNone)
+                    if (_hotel.FixReservationPriceType.HasValue && _hotel.FixReservationPriceType.Value == EFixPriceType.RateDistribution)
                         reservation.FixReservationPrice = "5";
                 }
             }
@@ -386,7 +386,7 @@ namespace ExternalChannel.Business
             }
             //Payments
             if (rese.ReservationPayments != null
-                && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.NotIntegratePayment))
+                && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 var paymentsList = GetNHDepositPaymentsList(rese.ReservationPayments);
                 reservation.PaymentList = paymentsList.ToArray();
@@ -394,11 +394,11 @@ namespace ExternalChannel.Business
             // Room-charge payments can also appear in PaymentList above, because that list
             // includes every payment type except NotIntegratePayment.
             if (rese.ReservationPayments != null
-                && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.IntegrateAsRoomCharge))
-                rese.InvoicePayments.AddRange(rese.ReservationPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.IntegrateAsRoomCharge));
+                && rese.ReservationPayments.Any(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
+                rese.InvoicePayments.AddRange(rese.ReservationPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
             if (rese.GeneralReservationPayments != null
-                && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.IntegrateAsRoomCharge))
-                rese.InvoicePayments.AddRange(rese.GeneralReservationPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.IntegrateAsRoomCharge));
+                && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
+                rese.InvoicePayments.AddRange(rese.GeneralReservationPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
             // Final hotel configuration
             reservation.ConfirmationState = ((int)_hotel.ReservationConfirmationState).ToString();
             //Warnings
@@ -426,21 +426,21 @@ namespace ExternalChannel.Business
         {
             List<DralaTec.RqPaymentDetail> paymentList = new List<DralaTec.RqPaymentDetail>();
             DralaTec.RqPaymentDetail newPayment = null;
-            foreach (ReservationPayment resPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.NotIntegratePayment))
+            foreach (ReservationPayment resPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 newPayment = new DralaTec.RqPaymentDetail();
                 // Payment details that depend on the type are filled here. Unknown types get only
                 // the common fields.
-                if (resPayment.PaymentType != EPaymentType.UnknownPaymentType)
+                if (resPayment.PaymentType != EPaymentType.NotInformed)
                 {
                     switch (resPayment.PaymentType)
                     {
-                        case EPaymentType.BankCheck:
-                        case EPaymentType.Credits:
-                        case EPaymentType.BankTransfers:
+                        case EPaymentType.Voucher:
+                        case EPaymentType.DirectBill:
+                        case EPaymentType.BankAcct:
                             newPayment.PaymentReference = resPayment.ChannelPaymentReference;
                             break;
-                        case EPaymentType.CreditCard:
+                        case EPaymentType.PaymentCard:
                             newPayment.CreditCardType = resPayment.CreditCardInformation != null ? resPayment.CreditCardInformation.NhCreditCardCode : null;
                             newPayment.CreditCardNumber = resPayment.CreditCardInformation != null ? resPayment.CreditCardInformation.CreditCardNumber : null;
                             if (resPayment.CreditCardInformation != null && resPayment.CreditCardInformation.CreditCardExpirationDate.HasValue)
@@ -457,13 +457,13 @@ namespace ExternalChannel.Business
                 newPayment.PaymentValue = resPayment.PaymentValue;
                 switch (resPayment.PMSPaymentOperationType)
                 {
-                    case EPMSPaymentOperationType.ResetAmount:
+                    case EPMSPaymentOperationType.Insert:
                         newPayment.Operation = "0";
                         break;
-                    case EPMSPaymentOperationType.AddAmount:
+                    case EPMSPaymentOperationType.Modify:
                         newPayment.Operation = "1";
                         break;
-                    case EPMSPaymentOperationType.SubtractAmount:
+                    case EPMSPaymentOperationType.Cancel:
                         newPayment.Operation = "2";
                         break;
                     default:

@@ -32,25 +32,25 @@ namespace ExternalChannel.Business
 
             // Payments whose PMS integration type is None produce no guarantee payment entry at
             // all.
-            foreach (var reservationPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EPaymentIntegrationType.None))
+            foreach (var reservationPayment in reservationPayments.Where(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 depositPayment = new RequiredPaymentsTypeGuaranteePayment();
                 ret.Add(depositPayment);
 
                 // With an Undefined payment type, AcceptedPayments stays unset while amount and
                 // mapping data are still sent.
-                if (reservationPayment.PaymentType != EPaymentType.Undefined)
+                if (reservationPayment.PaymentType != EPaymentType.NotInformed)
                 {
                     depositPayment.AcceptedPayments = new AcceptedPaymentsTypeAcceptedPayment[1];
                     depositPayment.AcceptedPayments[0] = new AcceptedPaymentsTypeAcceptedPayment();                    
 
                     switch (reservationPayment.PaymentType)
                     {
-                        case EPaymentType.BankAccount: depositPayment.AcceptedPayments[0].Item = new BankAcctType { BankAcctName = reservationPayment.ChannelPaymentReference }; break;
+                        case EPaymentType.BankAcct: depositPayment.AcceptedPayments[0].Item = new BankAcctType { BankAcctName = reservationPayment.ChannelPaymentReference }; break;
                         case EPaymentType.Cash: depositPayment.AcceptedPayments[0].Item = new PaymentFormTypeCash(); break;
-                        case EPaymentType.Folio: depositPayment.AcceptedPayments[0].Item = new DirectBillType { DirectBill_ID = reservationPayment.ChannelPaymentReference }; break;
+                        case EPaymentType.DirectBill: depositPayment.AcceptedPayments[0].Item = new DirectBillType { DirectBill_ID = reservationPayment.ChannelPaymentReference }; break;
                         case EPaymentType.Voucher: depositPayment.AcceptedPayments[0].Item = new PaymentFormTypeVoucher { SeriesCode = reservationPayment.ChannelPaymentReference }; break;
-                        case EPaymentType.CreditCard:
+                        case EPaymentType.PaymentCard:
                             if (reservationPayment.CreditCardInformation != null)
                             {
                                 // Expiration dates are formatted as month and two-digit year, so
@@ -115,7 +115,7 @@ namespace ExternalChannel.Business
             // A guarantee is produced if either a PMS guarantee code exists or the hotel uses
             // credit cards as guarantees and the card has a PMS code; otherwise null is returned
             // and no guarantee is sent.
-            if ((rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.Guarantee && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode)) || !string.IsNullOrEmpty(rese.NhGuarenteeCode))
+            if ((rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard && !string.IsNullOrEmpty(rese.CreditCardInformation.NhCreditCardCode)) || !string.IsNullOrEmpty(rese.NhGuarenteeCode))
             {
                 ret = new GuaranteeType();
 

@@ -148,7 +148,7 @@ namespace ExternalChannel.Business
                 tmpRoomStay.ResGuestRPHs.ResGuestRPH = ideResg.ToArray();
 
                 #region COMMENTS AND ADDITION MAPING
-                if (ci.AdditionalsIncluded != null && ci.AdditionalsIncluded.Any() && _hotel.UseAdditionals == EUseAdditionals.YES)
+                if (ci.AdditionalsIncluded != null && ci.AdditionalsIncluded.Any() && _hotel.UseAdditionals == EUseAdditionals.AsIncludedServices)
                 {
                     ci.AddIncludeComments(
                         string.Join(", ", ci.AdditionalsIncluded.Where(x => x.IncludedOnRate).Select(x => x.AdditionalIncludeOnRateDescription(MailDateFormat))));
@@ -438,7 +438,7 @@ namespace ExternalChannel.Business
                 }
                 //Credit Cards:
                 if (ci.CreditCardInformation != null
-                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MAPPING
+                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                     && !string.IsNullOrEmpty(ci.CreditCardInformation.NhCreditCardCode))
                 {
                     reservationMapping.Add(new CreditCardMapping() { value = ci.CreditCardInformation.NhCreditCardCode });
@@ -507,7 +507,7 @@ namespace ExternalChannel.Business
                 // A guarantee is added when a mapped credit card is used or a guarantee code
                 // exists. A voucher comes first when there is one.
                 if ((ci.CreditCardInformation != null
-                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MAPPING
+                    && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                     && !string.IsNullOrEmpty(ci.CreditCardInformation.NhCreditCardCode))
                     || !string.IsNullOrEmpty(ci.NhGuarenteeCode))
                 {
@@ -564,19 +564,19 @@ namespace ExternalChannel.Business
             // Profiles are added only for entities the hotel integrates by MAPPING. The
             // representative-corporation and group profiles are built from ChannelCompany, and
             // only their own presence is checked.
-            if (ci.ChannelAgency != null && this._hotel.TravelAgencyIntegrationType == EBookingTravelAgencyIntegrationType.MAPPING)
+            if (ci.ChannelAgency != null && this._hotel.TravelAgencyIntegrationType == EBookingTravelAgencyIntegrationType.AsTravelAgency)
             {
                 profilesppp.Add(BuildHTML5TravelAgencyProfileInfo(ci.ChannelAgency));
             }
-            if (ci.ChannelCompany != null && this._hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.MAPPING)
+            if (ci.ChannelCompany != null && this._hotel.CompanyIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
                 profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("4", "3", ci.ChannelCompany));// 3 = Account
             }
-            if (ci.ChannelRepresentativeCorporation != null && this._hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.MAPPING)
+            if (ci.ChannelRepresentativeCorporation != null && this._hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
                 profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("3", "3", ci.ChannelCompany));// 3 = Account
             }
-            if (ci.ChannelGroup != null && this._hotel.GroupIntegrationType == EBookingGroupIntegrationType.MAPPING)
+            if (ci.ChannelGroup != null && this._hotel.GroupIntegrationType == EBookingGroupIntegrationType.AsGroup)
             {
                 profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("4", "6", ci.ChannelCompany));
             }
@@ -609,7 +609,7 @@ namespace ExternalChannel.Business
 
             //Credit Cards:
             if (ci.CreditCardInformation != null
-                && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.MAPPING
+                && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard
                 && !string.IsNullOrEmpty(ci.CreditCardInformation.NhCreditCardCode))
             {
                 TPAMapping glceditc=new TPAMapping();
@@ -639,50 +639,50 @@ namespace ExternalChannel.Business
             TPAReserMapping.Add(itax);
             itax.TaxInclusiveSpecified = true;
 
-            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.YES)
+            if (_hotel.UseReservationTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
                 // TaxInclusive is set true when the chosen source marks taxes as EXCLUDED. The
                 // sources are tried in order: mapping tax unless NOTSENT, then subchannel, then
                 // hotel. When the hotel does not force reservation tax information, taxes informed
                 // by the channel take precedence.
-                itax.TaxInclusive = ci.MappingTax != null && ci.MappingTax.Taxes != EHotelChannelTaxesType.NOTSENT
-                                        ? ci.MappingTax.Taxes == EHotelChannelTaxesType.EXCLUDED
+                itax.TaxInclusive = ci.MappingTax != null && ci.MappingTax.Taxes != EHotelChannelTaxesType.ChannelSubchannelDefinition
+                                        ? ci.MappingTax.Taxes == EHotelChannelTaxesType.TaxesNotIncluded
                                         : (ci.SubChannel != null
-                                               ? ci.SubChannel.Taxes == EHotelChannelTaxesType.EXCLUDED
-                                               : _hotel.Taxes == EHotelChannelTaxesType.EXCLUDED);
+                                               ? ci.SubChannel.Taxes == EHotelChannelTaxesType.TaxesNotIncluded
+                                               : _hotel.Taxes == EHotelChannelTaxesType.TaxesNotIncluded);
             }
             else
             {
-                itax.TaxInclusive = ci.InformedTaxes != TaxesValueType.NotSent
-                                        ? ci.InformedTaxes == TaxesValueType.Excluded
-                                        : ci.MappingTax != null && ci.MappingTax.Taxes != EHotelChannelTaxesType.NOTSENT
-                                              ? ci.MappingTax.Taxes == EHotelChannelTaxesType.EXCLUDED
+                itax.TaxInclusive = ci.InformedTaxes != TaxesValueType.NotInformed
+                                        ? ci.InformedTaxes == TaxesValueType.TaxesNotIncluded
+                                        : ci.MappingTax != null && ci.MappingTax.Taxes != EHotelChannelTaxesType.ChannelSubchannelDefinition
+                                              ? ci.MappingTax.Taxes == EHotelChannelTaxesType.TaxesNotIncluded
                                               : (ci.SubChannel != null
-                                                     ? ci.SubChannel.Taxes == EHotelChannelTaxesType.EXCLUDED
-                                                     : _hotel.Taxes == EHotelChannelTaxesType.EXCLUDED);
+                                                     ? ci.SubChannel.Taxes == EHotelChannelTaxesType.TaxesNotIncluded
+                                                     : _hotel.Taxes == EHotelChannelTaxesType.TaxesNotIncluded);
             }
 
             itax.FixedTaxInclusiveSpecified = true;
 
             // The fixed-tax flag follows the same precedence and the same EXCLUDED to true mapping
             // as TaxInclusive.
-            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.YES)
+            if (_hotel.UseReservationFixedTaxInformation == EUseReservationTaxInformation.UseDefinedDefinitions)
             {
-                itax.FixedTaxInclusive = ci.MappingTax != null && ci.MappingTax.FixedTaxes != EHotelChannelTaxesType.NOTSENT
-                                        ? ci.MappingTax.FixedTaxes == EHotelChannelTaxesType.EXCLUDED
+                itax.FixedTaxInclusive = ci.MappingTax != null && ci.MappingTax.FixedTaxes != EHotelChannelTaxesType.ChannelSubchannelDefinition
+                                        ? ci.MappingTax.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded
                                         : (ci.SubChannel != null
-                                               ? ci.SubChannel.FixedTaxes == EHotelChannelTaxesType.EXCLUDED
-                                               : _hotel.FixedTaxes == EHotelChannelTaxesType.EXCLUDED);
+                                               ? ci.SubChannel.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded
+                                               : _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded);
             }
             else
             {
-                itax.FixedTaxInclusive = ci.InformedFixedTaxes != TaxesValueType.NotSent
-                                        ? ci.InformedFixedTaxes == TaxesValueType.Excluded
-                                        : ci.MappingTax != null && ci.MappingTax.FixedTaxes != EHotelChannelTaxesType.NOTSENT
-                                              ? ci.MappingTax.FixedTaxes == EHotelChannelTaxesType.EXCLUDED
+                itax.FixedTaxInclusive = ci.InformedFixedTaxes != TaxesValueType.NotInformed
+                                        ? ci.InformedFixedTaxes == TaxesValueType.TaxesNotIncluded
+                                        : ci.MappingTax != null && ci.MappingTax.FixedTaxes != EHotelChannelTaxesType.ChannelSubchannelDefinition
+                                              ? ci.MappingTax.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded
                                               : (ci.SubChannel != null
-                                                     ? ci.SubChannel.FixedTaxes == EHotelChannelTaxesType.EXCLUDED
-                                                     : _hotel.FixedTaxes == EHotelChannelTaxesType.EXCLUDED);
+                                                     ? ci.SubChannel.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded
+                                                     : _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesNotIncluded);
             }
 
             IEnumerable<string> supplementCodes = null;
@@ -691,7 +691,7 @@ namespace ExternalChannel.Business
             // when it marks them INCLUDED, then the subchannel's, then the hotel's.
             if (!ci.ReservationsSupplementsSpecified)
             {
-                supplementCodes = ci.MappingTax != null && ci.MappingTax.ReservationSupplement == EHotelChannelTaxesType.INCLUDED
+                supplementCodes = ci.MappingTax != null && ci.MappingTax.ReservationSupplement == EHotelChannelTaxesType.TaxesIncluded
                                   ? ci.MappingTax.ReservationSupplements
                                   : (ci.SubChannel != null
                                          ? ci.SubChannel.ReservationSupplements
@@ -736,14 +736,14 @@ namespace ExternalChannel.Business
                 // When the channel states how prices integrate, only GROUPRESERVATION is passed on
                 // and anything else becomes NOTSENT. Otherwise NOT_SEND_PRICES on the subchannel,
                 // or else on the hotel, maps to GROUPRESERVATION.
-                ip.Value = ci.IntegratePrices == ExternalChannelsCommon.IntegratePricesType.GROUPRESERVATION ? WSHTML5Support.Models.IntegratePricesType.GROUPRESERVATION : WSHTML5Support.Models.IntegratePricesType.NOTSENT;
+                ip.Value = ci.IntegratePrices == ExternalChannelsCommon.IntegratePricesType.UseChannelPrices ? WSHTML5Support.Models.IntegratePricesType.UseChannelPrices : WSHTML5Support.Models.IntegratePricesType.NOTSENT;
             }
             else
             {
                 EFixPriceType? sbhfp = ci.SubChannel != null && ci.SubChannel.FixReservationPriceType.HasValue
                        ? ci.SubChannel.FixReservationPriceType.Value : _hotel.FixReservationPriceType;
 
-                ip.Value = sbhfp.HasValue && sbhfp.Value == EFixPriceType.NOT_SEND_PRICES ? WSHTML5Support.Models.IntegratePricesType.GROUPRESERVATION : WSHTML5Support.Models.IntegratePricesType.NOTSENT;
+                ip.Value = sbhfp.HasValue && sbhfp.Value == EFixPriceType.No ? WSHTML5Support.Models.IntegratePricesType.GROUPRESERVATION : WSHTML5Support.Models.IntegratePricesType.NOTSENT;
             }
             TPAReserMapping.Add(ip);
             // Taxes and IntegratePrices are always added, so this block always runs.

@@ -55,7 +55,7 @@ namespace ExternalChannel.Business
                     List<ClientInformationData> clientInformationList = null;
                     // Cancellations carry no payment or client data, so these lookups are made
                     // only for bookings and modifications.
-                    if (cri.ChannelReseType != EReseType.Cancellation)
+                    if (cri.ChannelReseType != EReseType.Cancelled)
                     {
                         paymentInformation = this.GetPaymentInformation(this.ListRese[index.Key]);
                         clientInformationList = this.GetReservationClientInformationList(cri);
@@ -67,11 +67,11 @@ namespace ExternalChannel.Business
                     // A modification whose room count equals the count of existing server rooms is
                     // resent as a full booking carrying the existing codes. Any other modification
                     // falls to the add/remove room path further down.
-                    if (cri.ChannelReseType == EReseType.Reservation || 
-                        (cri.ChannelReseType == EReseType.Modification && cri.NhOldGroupListReservation != null && index.Value == cri.NhOldGroupListReservation.Count))
+                    if (cri.ChannelReseType == EReseType.New || 
+                        (cri.ChannelReseType == EReseType.Modified && cri.NhOldGroupListReservation != null && index.Value == cri.NhOldGroupListReservation.Count))
                     {
                         //Se puede hacer individual o colectiva diferida
-                        if (index.Value == 1 && _hotel.GroupReferenceIntegration != EGroupReferenceIntegration.GroupReferenceInChannelFile)
+                        if (index.Value == 1 && _hotel.GroupReferenceIntegration != EGroupReferenceIntegration.AsReservationGroup)
                         {
                             //es reserva simple
                             individualRes = this.GetIndividualReservation(index, clientInformationList);
@@ -79,7 +79,7 @@ namespace ExternalChannel.Business
                             // booking or a modification.
                             individualRes.PaymentInformation = paymentInformation;
 
-                            if (cri.ChannelReseType == ExternalChannelsCommon.EReseType.Modification)
+                            if (cri.ChannelReseType == ExternalChannelsCommon.EReseType.Modified)
                             {
                                 // Setting the existing code and year on the request makes the
                                 // server update that booking instead of creating a new one.
@@ -108,7 +108,7 @@ namespace ExternalChannel.Business
                                 // A pending CancelPayment on an Invoice payment blocks the whole
                                 // modification. The error is set directly on cri, so the later
                                 // CheckErrors prevents the call.
-                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                 {
                                     //ERROR
                                     cri.ErrorCode = ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations;
@@ -121,7 +121,7 @@ namespace ExternalChannel.Business
                                     // deposit invoice step at the end.
                                     List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPayments);
                                     individualRes.RoomReservation.PaymentList = nhPaymentsList.ToArray();
-                                    cri.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                    cri.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                 }
                                 else
                                 {
@@ -144,7 +144,7 @@ namespace ExternalChannel.Business
                             groupRes = this.GetGroupReservation(index, clientInformationList);
                             groupRes.PaymentInformation = paymentInformation;
                             groupRes.Order = order;
-                            if (cri.ChannelReseType == ExternalChannelsCommon.EReseType.Modification)
+                            if (cri.ChannelReseType == ExternalChannelsCommon.EReseType.Modified)
                             {
                                 // RoomsReservationList is matched by position against
                                 // NhOldGroupListReservation and against ListRese[index.Key + i].
@@ -160,7 +160,7 @@ namespace ExternalChannel.Business
                                     criMod = this.ListRese[index.Key + i];
                                     List<ExternalChannel.Data.ReservationPayment> resPayments = null;
                                     resPayments = this.GetUpdatePaymentsToSend(criMod.ReservationPayments, null, cri.NhOldGroupListReservation[i].LogReservationCode);
-                                    if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType==EPMSPaymentOperationType.CancelPayment &&  x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                    if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType==EPMSPaymentOperationType.Cancel &&  x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                     {
                                         //ERROR
                                         this.InsertError(index, ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations, "Can´t modify reservation with invoice payments");
@@ -176,7 +176,7 @@ namespace ExternalChannel.Business
                                         // Invoice payments are stored on each room's own entry.
                                         // Each entry therefore produces its own deposit invoice
                                         // request later.
-                                        criMod.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                        criMod.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                     }
                                     else
                                     {
@@ -193,7 +193,7 @@ namespace ExternalChannel.Business
                                     // compared against the first old room's general log code and
                                     // placed on the group-level PaymentList.
                                     resPaymentsGeneral = this.GetUpdatePaymentsToSend(cri.GeneralReservationPayments, cri.NhOldGroupListReservation[0].LogGeneralReservationCode, null);
-                                    if (resPaymentsGeneral != null && resPaymentsGeneral.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                    if (resPaymentsGeneral != null && resPaymentsGeneral.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                     {
                                         //ERROR
                                         this.InsertError(index, ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations, "Can´t modify reservation with invoice payments");
@@ -202,7 +202,7 @@ namespace ExternalChannel.Business
                                     {
                                         List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPaymentsGeneral);
                                         groupRes.PaymentList = nhPaymentsList.ToArray();
-                                        cri.InvoicePayments.AddRange(resPaymentsGeneral.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                        cri.InvoicePayments.AddRange(resPaymentsGeneral.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                     }
                                     else
                                     {
@@ -219,7 +219,7 @@ namespace ExternalChannel.Business
                     //Es cancelacion
                     else
                     {
-                        if (cri.ChannelReseType == EReseType.Cancellation)
+                        if (cri.ChannelReseType == EReseType.Cancelled)
                         {
                             // A single existing server booking is cancelled individually by its
                             // server code. More than one is cancelled as a group.
@@ -246,7 +246,7 @@ namespace ExternalChannel.Business
                                 // The invoice check on a cancellation records
                                 // UnsupportedCancelInvoiceReservations. This is a separate code
                                 // from the one used for modifications.
-                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                 {
                                     //ERROR
                                     cri.ErrorCode = ChannelReservationInformation.EError.UnsupportedCancelInvoiceReservations;
@@ -257,7 +257,7 @@ namespace ExternalChannel.Business
                                     List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPayments);
                                     List<RqPaymentCancelation> rqPaymentCan = this.PaymentDetailListToPaymentCancelationList(nhPaymentsList);
                                     individual.ReservationCancelation.PaymentList = rqPaymentCan.ToArray();
-                                    cri.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                    cri.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                 }
                                 else
                                 {
@@ -347,7 +347,7 @@ namespace ExternalChannel.Business
                                 criMod = this.ListRese[index.Key + i];
                                 List<ExternalChannel.Data.ReservationPayment> resPayments = null;
                                 resPayments = this.GetUpdatePaymentsToSend(criMod.ReservationPayments, null, cri.NhOldGroupListReservation[i].LogReservationCode);
-                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                if (resPayments != null && resPayments.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                 {
                                     //ERROR
                                     this.InsertError(index, ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations, "Can´t modify reservation with invoice payments");
@@ -356,7 +356,7 @@ namespace ExternalChannel.Business
                                 {
                                     List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPayments);
                                     nhReservation.Modify.RoomsReservationList[i].PaymentList = nhPaymentsList.ToArray();
-                                    criMod.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                    criMod.InvoicePayments.AddRange(resPayments.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                 }
                                 else
                                 {
@@ -374,7 +374,7 @@ namespace ExternalChannel.Business
                             {
                                 List<ExternalChannel.Data.ReservationPayment> resPaymentsGeneral = null;
                                 resPaymentsGeneral = this.GetUpdatePaymentsToSend(cri.GeneralReservationPayments, cri.NhOldGroupListReservation[0].LogGeneralReservationCode, null);
-                                if (resPaymentsGeneral != null && resPaymentsGeneral.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                if (resPaymentsGeneral != null && resPaymentsGeneral.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                 {
                                     //ERROR
                                     this.InsertError(index, ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations, "Can´t modify reservation with invoice payments");
@@ -383,7 +383,7 @@ namespace ExternalChannel.Business
                                 {
                                     List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPaymentsGeneral);
                                     nhReservation.Modify.PaymentList = nhPaymentsList.ToArray();
-                                    cri.InvoicePayments.AddRange(resPaymentsGeneral.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                    cri.InvoicePayments.AddRange(resPaymentsGeneral.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                 }
                                 else
                                 {
@@ -429,7 +429,7 @@ namespace ExternalChannel.Business
                                     // under the removed room's code can come back. Any invoice
                                     // payments go to cri, not to the room's own entry.
                                     List<ExternalChannel.Data.ReservationPayment> resPaymentsAux2 = this.GetUpdatePaymentsToSend(resPayments, null, cri.NhOldGroupListReservation[i].LogReservationCode);
-                                    if (resPaymentsAux2 != null && resPaymentsAux2.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.CancelPayment && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice))
+                                    if (resPaymentsAux2 != null && resPaymentsAux2.Any(x => x.PMSPaymentOperationType == EPMSPaymentOperationType.Cancel && x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit))
                                     {
                                         //ERROR
                                         this.InsertError(index, ChannelReservationInformation.EError.UnsupportedModifyInvoiceReservations, "Can´t modify reservation with invoice payments");
@@ -439,7 +439,7 @@ namespace ExternalChannel.Business
                                         List<RqPaymentDetail> nhPaymentsList = this.GetNHDepositPaymentsList(resPaymentsAux2);
                                         List<RqPaymentCancelation> rqPaymentCan = this.PaymentDetailListToPaymentCancelationList(nhPaymentsList);
                                         nhReservation.Cancelation.ReservationCancelationList[i].PaymentList = rqPaymentCan.ToArray();
-                                        cri.InvoicePayments.AddRange(resPaymentsAux2.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.Invoice));
+                                        cri.InvoicePayments.AddRange(resPaymentsAux2.Where(x => x.PMSPaymentIntegrationType == EBookingChannelPaymentsIntegrationType.AsInvoiceAdvancedDeposit));
                                     }
                                     else
                                     {
@@ -529,7 +529,7 @@ namespace ExternalChannel.Business
                 for (int i = index.Key; i < index.Key + index.Value; i++)
                 {
                     ChannelReservationInformation criLoop = ListRese[i];
-                    if (criLoop.ChannelReseType != EReseType.Cancellation && string.IsNullOrEmpty(criLoop.NhReseCode) && criLoop.ErrorCode == ChannelReservationInformation.EError.None)
+                    if (criLoop.ChannelReseType != EReseType.Cancelled && string.IsNullOrEmpty(criLoop.NhReseCode) && criLoop.ErrorCode == ChannelReservationInformation.EError.None)
                     {
                         //Error debido a que el WS no nos ha devuelto código para la reserva
                         CommonTraceLog.GeneralLog.TraceVerbose("WSResponse not informed for: " + criLoop.ChannelReseCode +", " + criLoop.ChannelRoomReseCode);

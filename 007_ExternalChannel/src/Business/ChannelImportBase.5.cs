@@ -422,14 +422,14 @@ namespace ExternalChannel.Business
             // type starts straight with the channel line.
             if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.New)
                 strResponse += Html.CreateRowTable2colError("Reservation INSERTION failed ", "Please contact with support services or process manually");
-            else if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Mod)
+            else if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Modified)
             {
                 if (ListRese[index.Key].ErrorCode == ChannelReservationInformation.EError.WSCancelFailed)
                     strResponse += Html.CreateRowTable2colError("Reservation MODIFICATION failed. Old reservation can´t be cancel! ", "Please contact with support services or process manually");
                 else
                     strResponse += Html.CreateRowTable2colError("Reservation MODIFICATION failed ", "Please contact with support services or process manually");
             }
-            else if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Can)
+            else if (ListRese[index.Key].ChannelReseTypeInformedByChannel == EReseType.Cancelled)
                 strResponse += Html.CreateRowTable2colError("Reservation CANCELATION failed ", "Please contact with support services or process manually");
 
 			strResponse += Html.CreateRowTableEmpty();
@@ -601,7 +601,7 @@ namespace ExternalChannel.Business
                 // A mapping flagged SelectAsDefault stands in for a missing mapping. It is still
                 // used, but it is recorded as Default and raises a warning that names the channel
                 // card code.
-                reseObj.CreditCardMappingUsed = brilenorCreditCardDto.SelectAsDefault ? EMappingUsed.Default : EMappingUsed.Normal;
+                reseObj.CreditCardMappingUsed = brilenorCreditCardDto.SelectAsDefault ? EMappingUsed.Default : EMappingUsed.Specific;
                 if (brilenorCreditCardDto.SelectAsDefault)
                 {
                     string message = String.Format("Mapping for credit card type {0} not found, use Default mapping", reseObj.CreditCardInformation.ChannelCreditCardCode);
@@ -619,7 +619,7 @@ namespace ExternalChannel.Business
         {
             // Cards are mapped only under Full integration and when the channel sent a card code.
             // Otherwise the reservation is left unchanged.
-            if (reseObj.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.Full && !string.IsNullOrEmpty(reseObj.CreditCardInformation.ChannelCreditCardCode))
+            if (reseObj.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsCreditCard && !string.IsNullOrEmpty(reseObj.CreditCardInformation.ChannelCreditCardCode))
             {
                 try
                 {

@@ -44,16 +44,16 @@ namespace ExternalChannel.Business
             {
                 //Se for configurado para usar um código de tarifa específico o campo ChannelPaymentType alimentado pelo
                 //Booking, para mapear com a tabela de mapeamento direto.
-                if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.RatePlan 
-                    || _hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomType)
+                if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate 
+                    || _hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
                 {
                     // Any payment type sent by the channel is overwritten here, so with these
                     // settings every payment of the reservation looks up the same mapping row.
-                    if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.RatePlan)
+                    if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRate)
                     {
                         payment.ChannelPaymentType = reseObj.ChannelRatePlanCode;
                     }
-                    else if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.RoomType)
+                    else if (_hotel.SpecificPaymentMappingType == ESpecificPaymentMappingType.ChannelRoomType)
                     {
                         payment.ChannelPaymentType = reseObj.ChannelRoomTypeCode;
                     }
@@ -122,7 +122,7 @@ namespace ExternalChannel.Business
                     {
                         // This is set once per reservation but written for each payment, so the
                         // last payment with a card mapping decides the value.
-                        reseObj.CreditCardMappingUsed = creditCardMapping.SelectAsDefault ? EMappingUsed.ByDefaultMapping : EMappingUsed.ByExactMapping;
+                        reseObj.CreditCardMappingUsed = creditCardMapping.SelectAsDefault ? EMappingUsed.Default : EMappingUsed.Specific;
 
                         payment.CreditCardInformation.NhCreditCardCode = creditCardMapping.AlmevoCreditCard;
                         payment.CreditCardInformation.NhCreditCardName = creditCardMapping.AlmevoCreditCardName;
@@ -216,7 +216,7 @@ namespace ExternalChannel.Business
                                channelRatePlanCode, channelMealPlan, _hotel.RoomRateMapingDefaultIfNoExist);
 
             if (map != null)
-                reseObj.RoomRateMappingUsed = map.SelectAsDefaultByRoomType ? ERoomRateMappingUsed.ExactMappingWithDefaultByRoomType : (map.SelectAsDefault ? ERoomRateMappingUsed.ByDefaultMapping : ERoomRateMappingUsed.ByExactMapping);
+                reseObj.RoomRateMappingUsed = map.SelectAsDefaultByRoomType ? ERoomRateMappingUsed.DefaultByRoomType : (map.SelectAsDefault ? ERoomRateMappingUsed.Default : ERoomRateMappingUsed.Specific);
 
             if (map == null && reseObj.SubChannel != null && _hotel.RoomRateMapingGeneralIfNoExist)
             {
@@ -229,7 +229,7 @@ namespace ExternalChannel.Business
                     // This flag is set on the returned object so that the warning text below, and
                     // callers, can tell that a general mapping was used.
                     map.SelectAsGeneral = true;
-                    reseObj.RoomRateMappingUsed = map.SelectAsDefaultByRoomType ? ERoomRateMappingUsed.GeneralMappingWithDefaultByRoomType : (map.SelectAsDefault ? ERoomRateMappingUsed.GeneralMappingWithDefault : ERoomRateMappingUsed.GeneralMapping);
+                    reseObj.RoomRateMappingUsed = map.SelectAsDefaultByRoomType ? ERoomRateMappingUsed.GeneralDefaultByRoomType : (map.SelectAsDefault ? ERoomRateMappingUsed.GeneralDefault : ERoomRateMappingUsed.GeneralSpecific);
                 }
             }
 
@@ -345,16 +345,16 @@ namespace ExternalChannel.Business
         protected virtual void CheckMarketSegmentConversion(ChannelReservationInformation reseObj)
         {
             if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByAutomaticMapping
-                || _hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByManualMapping
+                || _hotel.UseReservationMarketSegment == EUseReservationOrigin.DefaultIfNotExist
                 || _hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByCode)
             {
-                if (_hotel.SegmentMappingType == ESegmentMappingType.ByRoomType)
+                if (_hotel.SegmentMappingType == ESegmentMappingType.ChannelRoomType)
                     reseObj.ChannelMarketSegmentCode = reseObj.ChannelRoomTypeCode;
-                else if (_hotel.SegmentMappingType == ESegmentMappingType.ByMarketOrigin)
+                else if (_hotel.SegmentMappingType == ESegmentMappingType.ChannelMarketOrigin)
                     reseObj.ChannelMarketSegmentCode = reseObj.ChannelMarketOriginCode;
                 else if (_hotel.SegmentMappingType == ESegmentMappingType.ByPrimaryCode)
                     reseObj.ChannelMarketSegmentCode = reseObj.ChannelPrimaryCode;
-                else if (_hotel.SegmentMappingType == ESegmentMappingType.ByRatePlan)
+                else if (_hotel.SegmentMappingType == ESegmentMappingType.ChannelRate)
                     reseObj.ChannelMarketSegmentCode = reseObj.ChannelRatePlanCode;
             }
 
@@ -362,7 +362,7 @@ namespace ExternalChannel.Business
             {
                 switch (_hotel.UseReservationMarketSegment)
                 {
-                    case EUseReservationOrigin.AlmeVoGeneric:
+                    case EUseReservationOrigin.UseDefault:
                         reseObj.WnhConvMarketSegmentCode = null;
                         reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
                         reseObj.NhMarketSegmentName = _hotel.MarketSegmentName;
@@ -372,7 +372,7 @@ namespace ExternalChannel.Business
                         reseObj.NhMarketSegmentCode = string.Empty;
                         reseObj.NhMarketSegmentName = string.Empty;
                         break;
-                    case EUseReservationOrigin.ChannelByManualMapping:
+                    case EUseReservationOrigin.DefaultIfNotExist:
                     case EUseReservationOrigin.ChannelByAutomaticMapping:
                     case EUseReservationOrigin.ChannelByCode:
                         CWNHMarketSegments marketDB = new CWNHMarketSegments();
@@ -404,7 +404,7 @@ namespace ExternalChannel.Business
                                     reseObj.ErrorMsg = "Channel market segment: " + reseObj.ChannelMarketSegmentCode;
                                 }
                             }
-                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.ChannelByManualMapping)
+                            else if (_hotel.UseReservationMarketSegment == EUseReservationOrigin.DefaultIfNotExist)
                             {
                                 reseObj.WnhConvMarketSegmentCode = null;
                                 reseObj.NhMarketSegmentCode = _hotel.MarketSegmentCode;
@@ -442,14 +442,14 @@ namespace ExternalChannel.Business
         protected virtual void CheckMarketSourceConversion(ChannelReservationInformation reseObj)
         {
             if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByAutomaticMapping
-                || _hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByManualMapping
+                || _hotel.UseReservationMarketOrigin == EUseReservationOrigin.DefaultIfNotExist
                 || _hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByCode)
             {
                 if (_hotel.OriginMappingType == EOriginMappingType.ByPrimaryCode)
                     reseObj.ChannelMarketOriginCode = reseObj.ChannelPrimaryCode;
-                else if (_hotel.OriginMappingType == EOriginMappingType.ByRoomType)
+                else if (_hotel.OriginMappingType == EOriginMappingType.ChannelRoomType)
                     reseObj.ChannelMarketOriginCode = reseObj.ChannelRoomTypeCode;
-                else if (_hotel.OriginMappingType == EOriginMappingType.ByRatePlan)
+                else if (_hotel.OriginMappingType == EOriginMappingType.ChannelRate)
                     reseObj.ChannelMarketOriginCode = reseObj.ChannelRatePlanCode;
             }
 
@@ -457,7 +457,7 @@ namespace ExternalChannel.Business
             {
                 switch (_hotel.UseReservationMarketOrigin)
                 {
-                    case EUseReservationOrigin.AlmeVoGeneric:
+                    case EUseReservationOrigin.UseDefault:
                         reseObj.WnhConvMarketOriginCode = null;
                         reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
                         reseObj.NhMarketOriginName = _hotel.MarketOriginName;
@@ -467,7 +467,7 @@ namespace ExternalChannel.Business
                         reseObj.NhMarketOriginCode = string.Empty;
                         reseObj.NhMarketOriginName = string.Empty;
                         break;
-                    case EUseReservationOrigin.ChannelByManualMapping:
+                    case EUseReservationOrigin.DefaultIfNotExist:
                     case EUseReservationOrigin.ChannelByAutomaticMapping:
                     case EUseReservationOrigin.ChannelByCode:
                         CWNHMarketOrigins orgDB = new CWNHMarketOrigins();
@@ -494,7 +494,7 @@ namespace ExternalChannel.Business
                                     reseObj.ErrorMsg = "Channel market source: " + reseObj.ChannelMarketOriginCode;
                                 }
                             }
-                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.ChannelByManualMapping)
+                            else if (_hotel.UseReservationMarketOrigin == EUseReservationOrigin.DefaultIfNotExist)
                             {
                                 reseObj.WnhConvMarketOriginCode = null;
                                 reseObj.NhMarketOriginCode = _hotel.MarketOriginCode;
@@ -665,7 +665,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected virtual void CheckAttentionConversion(ChannelReservationInformation reseObj)
         {
-            if (_hotel.AttentionMappingType == EAttentionMappingType.ByRoomType &&
+            if (_hotel.AttentionMappingType == EAttentionMappingType.ChannelRoomType &&
                 !string.IsNullOrEmpty(reseObj.ChannelRoomTypeCode))
                 reseObj.ChannelAttentionCode = reseObj.ChannelRoomTypeCode;
 

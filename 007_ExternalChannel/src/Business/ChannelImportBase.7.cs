@@ -19,7 +19,7 @@ namespace ExternalChannel.Business
 			try
 			{
 				//Information Guest Document
-				if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.DocumentTypeConversion)
+				if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.OnGuest)
 				{
 					ExternalChannel.Data.CWNHDocumentTypes almevoDocumentTypes = new Data.CWNHDocumentTypes();
 					ExternalChannel.Data.DocumentType nhDocumentType = null;
@@ -70,7 +70,7 @@ namespace ExternalChannel.Business
 		
 		protected void CheckOccupancyPriceConversion(ChannelReservationInformation reseObj)
 		{
-			if (_hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.Processing && reseObj.ChannelOccupancyPriceDate != null && reseObj.ChannelOccupancyPriceDate.Any())
+			if (_hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.FixPriceByPaxType && reseObj.ChannelOccupancyPriceDate != null && reseObj.ChannelOccupancyPriceDate.Any())
 			{
 				PriceByPaxTypeMapping mapping = null;
 				string warning = string.Empty;
@@ -190,14 +190,14 @@ namespace ExternalChannel.Business
 			// Conversions run only for a new booking that has no hotel reservation code and no
 			// error yet; modifications are skipped for the first record and for every later record
 			// in the group.
-			if (string.IsNullOrEmpty(reseObj.NhReseCode) && reseObj.ErrorCode == ChannelReservationInformation.EError.None && reseObj.ChannelReseType != EReseType.Modification)
+			if (string.IsNullOrEmpty(reseObj.NhReseCode) && reseObj.ErrorCode == ChannelReservationInformation.EError.None && reseObj.ChannelReseType != EReseType.Modified)
 			{
 				// The index pair is (first position in ListRese, number of records), so a pair of
 				// (4, 3) checks records 4, 5 and 6.
 				for (int i = index.Key; i < index.Key + index.Value; i++)
 				{
 					reseObj = ListRese[i];
-					if (reseObj.ChannelReseType != EReseType.Modification)
+					if (reseObj.ChannelReseType != EReseType.Modified)
 					{
 						CheckReservationConversions(reseObj);
 						if (reseObj.ErrorCode != ChannelReservationInformation.EError.None)
@@ -221,13 +221,13 @@ namespace ExternalChannel.Business
 			foreach (var i in ListReseIndex)
 			{
 				ChannelReservationInformation reseObj = ListRese[i.Key];
-				if (reseObj.ErrorCode != ChannelReservationInformation.EError.None || reseObj.ChannelReseType == EReseType.Modification)
+				if (reseObj.ErrorCode != ChannelReservationInformation.EError.None || reseObj.ChannelReseType == EReseType.Modified)
 					continue;
 					
 				for (int j = i.Key; j < i.Key + i.Value; j++)
 				{
 					reseObj = ListRese[j];
-					if (reseObj.ChannelReseType == EReseType.Modification)
+					if (reseObj.ChannelReseType == EReseType.Modified)
 						continue;
 						
 					CheckReservationConversions(reseObj);

@@ -257,15 +257,15 @@ namespace ExternalChannel.Business
                     {
                         // With ReportError, the error is stored on the reservation before the
                         // throw, so callers can still read it after catching.
-                        if (_hotel.ActionWhenInvalidTaxInformed == EActionWhenInvalidTaxInformed.ReportError)
+                        if (_hotel.ActionWhenInvalidTaxInformed == EActionWhenInvalidTaxInformed.NotifyError)
                         {
                             channelReservationInformation.ErrorCode = checkPriceErrorCode;
                             channelReservationInformation.ErrorMsg = msg;
                             throw new Exception(msg);
                         }
-                        else if (_hotel.ActionWhenInvalidTaxInformed == EActionWhenInvalidTaxInformed.UseDefinitions)
+                        else if (_hotel.ActionWhenInvalidTaxInformed == EActionWhenInvalidTaxInformed.UseDefinedDefinitions)
                         {
-                            channelReservationInformation.InformedTaxes = TaxesValueType.None;
+                            channelReservationInformation.InformedTaxes = TaxesValueType.NotInformed;
                             channelReservationInformation.AddInvalidTaxComments("Invalid channel tax type information, use definitions");
                             channelReservationInformation.AddWarning(new IntegrationWarning { Code = ChannelReservationInformation.EError.InvalidTaxInformedUseDefinitions});                              
                         }
@@ -282,7 +282,7 @@ namespace ExternalChannel.Business
             {
                 // Only BeforeTax means prices exclude taxes. Every other price type is treated as
                 // including taxes.
-                channelReservationInformation.InformedTaxes = priceTypeInformed == EPriceType.BeforeTax ? TaxesValueType.ReportWithoutTaxes : TaxesValueType.ReportWithTaxes;
+                channelReservationInformation.InformedTaxes = priceTypeInformed == EPriceType.BeforeTax ? TaxesValueType.TaxesNotIncluded : TaxesValueType.TaxesIncluded;
             }
         }
 
@@ -292,7 +292,7 @@ namespace ExternalChannel.Business
         /// </summary>
         protected virtual void GetOccupancyPriceAsComments(ChannelReservationInformation rese)
         {
-            if (rese.ChannelOccupancyPriceDate != null && rese.ChannelOccupancyPriceDate.Any() && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.UseByPaxType)
+            if (rese.ChannelOccupancyPriceDate != null && rese.ChannelOccupancyPriceDate.Any() && _hotel.UseOccupancyBreakdown == EUseOccupancyBreakdown.AsComments)
             {
                 string descriptiveOccupancyPrices = string.Empty;
                 List<string> occupancyPrices = new List<string>();
@@ -319,7 +319,7 @@ namespace ExternalChannel.Business
         protected virtual void GetCreditCardInformationAsComments(ChannelReservationInformation rese)
         {            
             string creditCardDesc = string.Empty;
-            if (rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsComment)
+            if (rese.CreditCardInformation != null && _hotel.CreditCardIntegrationType == EBookingCreditCardIntegrationType.AsComments)
             {
                 List<string> creditCardInfo = new List<string>();
                 creditCardInfo.Add(!string.IsNullOrEmpty(rese.CreditCardInformation.ChannelCreditCardCode) ? "Type: " + rese.CreditCardInformation.ChannelCreditCardCode : string.Empty);
@@ -341,7 +341,7 @@ namespace ExternalChannel.Business
         protected virtual string GetGuestDocumentInformationAsComments(DocumentInformation documentInformation)
         {
             string documentDesc = string.Empty;
-            if (documentInformation != null && _hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.AsComment)
+            if (documentInformation != null && _hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.AsComments)
             {
                 List<string> docInfo = new List<string>();
                 docInfo.Add(!string.IsNullOrEmpty(documentInformation.DocumentNumber) ? "Number: " + documentInformation.DocumentNumber : string.Empty);

@@ -79,7 +79,7 @@ namespace ExternalChannel.Business
 
             // Agency text is added only when the hotel's integration type asks for agency as
             // comments; this method lists only name and code for the agency.
-            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == ExternalChannelsCommon.EBookingTravelAgencyIntegrationType.TravelAgencyAsComments)
+            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == ExternalChannelsCommon.EBookingTravelAgencyIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Travel Agency:",
@@ -92,7 +92,7 @@ namespace ExternalChannel.Business
                 if (!String.IsNullOrEmpty(cmt))
                     commentList.Add(cmt.Trim());                
             }
-            if (rese.ChannelCompany != null && _hotel.CompanyIntegrationType == ExternalChannelsCommon.EBookingCompanyIntegrationType.CompanyAsComments)
+            if (rese.ChannelCompany != null && _hotel.CompanyIntegrationType == ExternalChannelsCommon.EBookingCompanyIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Company:",
@@ -111,7 +111,7 @@ namespace ExternalChannel.Business
                 if (!String.IsNullOrEmpty(cmt))
                     commentList.Add(cmt.Trim());
             }
-            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == ExternalChannelsCommon.EBookingGroupIntegrationType.GroupAsComments)
+            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == ExternalChannelsCommon.EBookingGroupIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Group:",
@@ -192,7 +192,7 @@ namespace ExternalChannel.Business
             if (!String.IsNullOrEmpty(rese.PMSReservationOffer))
                 commentList.Add("Promotion code: " + rese.PMSReservationOffer);
 
-            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == ExternalChannelsCommon.EBookingTravelAgencyIntegrationType.TravelAgencyAsComments)
+            if (rese.ChannelAgency != null && _hotel.TravelAgencyIntegrationType == ExternalChannelsCommon.EBookingTravelAgencyIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Travel Agency:",
@@ -211,7 +211,7 @@ namespace ExternalChannel.Business
                 if (!String.IsNullOrEmpty(cmt))
                     commentList.Add(cmt.Trim());
             }
-            if (rese.ChannelCompany != null && _hotel.CompanyIntegrationType == ExternalChannelsCommon.EBookingCompanyIntegrationType.CompanyAsComments)
+            if (rese.ChannelCompany != null && _hotel.CompanyIntegrationType == ExternalChannelsCommon.EBookingCompanyIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Company:",
@@ -230,7 +230,7 @@ namespace ExternalChannel.Business
                 if (!String.IsNullOrEmpty(cmt))
                     commentList.Add(cmt.Trim());
             }
-            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == ExternalChannelsCommon.EBookingGroupIntegrationType.GroupAsComments)
+            if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == ExternalChannelsCommon.EBookingGroupIntegrationType.AsComments)
             {
                 var ta = new List<String> {
                     "Group:",

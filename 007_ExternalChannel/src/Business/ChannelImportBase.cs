@@ -370,7 +370,7 @@ namespace ExternalChannel.Business
             // Deposits and payments are added only when at least one general payment has a PMS
             // integration type other than None. They are appended after any payments the room
             // itself already has.
-            if (rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationType.None))
+            if (rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 List<RqPaymentDetail> rqDepositsAndPaymentsList = GetNHDepositPaymentsList(rese.GeneralReservationPayments);
                 if (rqDepositsAndPaymentsList != null && rqDepositsAndPaymentsList.Any())
@@ -483,7 +483,7 @@ namespace ExternalChannel.Business
 
             gReser.RoomsReservationList = roomList.ToArray();
 
-            if (rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EPMSPaymentIntegrationType.None))
+            if (rese.GeneralReservationPayments != null && rese.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 List<RqPaymentDetail> rqDepositsAndPaymentsList = GetNHDepositPaymentsList(rese.GeneralReservationPayments);
                 gReser.PaymentList = rqDepositsAndPaymentsList.ToArray();
@@ -497,7 +497,7 @@ namespace ExternalChannel.Business
 
             // With reference number integration, the channel group reference alone decides
             // grouping, and this replaces the two rules above.
-            if (_hotel.GroupReferenceIntegration == EGroupReferenceIntegration.ReferenceNumber)
+            if (_hotel.GroupReferenceIntegration == EGroupReferenceIntegration.AsReservationGroup)
             {
                 gReser.InsertAsGroup = !string.IsNullOrEmpty(rese.ChannelGroupReference) ? "1" : "0";
                 gReser.GroupExternalReference = rese.ChannelGroupReference;
@@ -546,7 +546,7 @@ namespace ExternalChannel.Business
                 rqClientInformation.DocumentType = _hotel.DefaultGuestDocumentType;
                 rqClientInformation.DocumentNumber = _hotel.DefaultGuestDocumentNumber;
 
-                if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.Always)
+                if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.OnGuest)
                 {
                     if (guest.Document != null && !string.IsNullOrEmpty(guest.Document.NHDocumentType)) rqClientInformation.DocumentType = guest.Document.NHDocumentType;
                     if (guest.Document != null && !string.IsNullOrEmpty(guest.Document.DocumentNumber)) rqClientInformation.DocumentNumber = guest.Document.DocumentNumber;
@@ -557,7 +557,7 @@ namespace ExternalChannel.Business
                 rqClientInformation.DocumentTypeInformed = false;
                 rqClientInformation.DocumentNumberInformed = false;
 
-                if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.Always)
+                if (_hotel.GuestDocumentIntegrationType == EBookingGuestDocumentIntegrationType.OnGuest)
                 {
                     if (guest.Document != null && !string.IsNullOrEmpty(guest.Document.NHDocumentType))
                     {

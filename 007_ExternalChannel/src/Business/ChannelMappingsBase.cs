@@ -383,11 +383,11 @@ namespace ExternalChannel.Business
 
             // Each PMS type returns its code lists as differently typed items. The matching
             // CheckIfAllMappingsExistOnPMS* method casts to that type.
-            if (_hotel.HotelType == EHotelType.PMS)
+            if (_hotel.HotelType == EHotelType.AlmeVoPMS)
                 nomenclators = GetPrimePMSData();
-            else if (_hotel.HotelType == EHotelType.CloudPMS)
+            else if (_hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                 nomenclators = GetCloudPMSData();
-            else if (_hotel.HotelType == EHotelType.HTML5PMS)
+            else if (_hotel.HotelType == EHotelType.AlmeVoHTML5)
                 nomenclators = GetHTML5PMSData();
 
             List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
@@ -655,11 +655,11 @@ namespace ExternalChannel.Business
         /// </summary>
         private List<string> CheckIfAllMappingsExistOnPMS(MappingElement mapping, Dictionary<EWSDataType, IEnumerable> pmsData)
         {
-            if (_hotel.HotelType == EHotelType.PMS)
+            if (_hotel.HotelType == EHotelType.AlmeVoPMS)
                 return CheckIfAllMappingsExistOnPMSPrime(mapping, pmsData);
-            else if (_hotel.HotelType == EHotelType.CloudPMS)
+            else if (_hotel.HotelType == EHotelType.AlmeVoCloudPMS)
                 return CheckIfAllMappingsExistOnPMSCloud(mapping, pmsData);
-            else if (_hotel.HotelType == EHotelType.HTML5PMS)
+            else if (_hotel.HotelType == EHotelType.AlmeVoHTML5)
                 return CheckIfAllMappingsExistOnPMSHTML5(mapping, pmsData);
             else
                 return new List<string>();
@@ -1247,7 +1247,7 @@ namespace ExternalChannel.Business
 
                 // Mapping verification runs only for AirBnb and Rentalia. For other channels the
                 // report has no mapping section.
-                if (_hotel.ChannelType == ExternalChannelsCommon.EChannelType.AirBnb || _hotel.ChannelType == ExternalChannelsCommon.EChannelType.Rentalia)
+                if (_hotel.ChannelType == ExternalChannelsCommon.EChannelType.Airbnb || _hotel.ChannelType == ExternalChannelsCommon.EChannelType.Rentalia)
                     mappingsInvalids = VerifyIfMappingsAreCorrect(MappingList);
 
                 // Only mappings with at least one problem reach this list, so an empty list means

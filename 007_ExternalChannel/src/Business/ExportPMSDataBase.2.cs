@@ -362,8 +362,8 @@ namespace ExternalChannel.Business
                                 // A flag sent in the response overrides the hotel's configured tax
                                 // setting. When the response does not send it, the hotel setting
                                 // decides. Without any TPA extensions, both flags stay false.
-                                taxesincluded = taxesType != null && taxesType.TaxInclusiveSpecified ? taxesType.TaxInclusive : _hotel.Taxes == EHotelChannelTaxesType.WithTaxes;
-                                fixtaxesincluded = taxesType != null && taxesType.FixedTaxInclusiveSpecified ? taxesType.FixedTaxInclusive : _hotel.FixedTaxes == EHotelChannelTaxesType.WithTaxes;
+                                taxesincluded = taxesType != null && taxesType.TaxInclusiveSpecified ? taxesType.TaxInclusive : _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded;
+                                fixtaxesincluded = taxesType != null && taxesType.FixedTaxInclusiveSpecified ? taxesType.FixedTaxInclusive : _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
                             }
 
                             // The requested window is always taken from the first request only,

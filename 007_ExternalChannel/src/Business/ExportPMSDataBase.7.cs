@@ -479,9 +479,9 @@ namespace ExternalChannel.Business
                             {
                                 TaxesType taxPricing = (TaxesType)rateItem.TPA_Extensions.Items.FirstOrDefault(x => x is TaxesType);
                                 //Applicar impuestos
-                                taxInclusive = taxPricing != null && taxPricing.TaxInclusiveSpecified ? taxPricing.TaxInclusive : _hotel.Taxes == EHotelChannelTaxesType.AddedPMS;
+                                taxInclusive = taxPricing != null && taxPricing.TaxInclusiveSpecified ? taxPricing.TaxInclusive : _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded;
                                 //Apllicar impuestos fijos
-                                fixedTaxInclusive = taxPricing != null && taxPricing.FixedTaxInclusiveSpecified ? taxPricing.FixedTaxInclusive : _hotel.FixedTaxes == EHotelChannelTaxesType.AddedPMS;
+                                fixedTaxInclusive = taxPricing != null && taxPricing.FixedTaxInclusiveSpecified ? taxPricing.FixedTaxInclusive : _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
                             }
 
                             // The period limits always come from the first request, even when

@@ -163,8 +163,8 @@ namespace ExternalChannel.Business
 								var taxesConf = (TaxesType)nhRate.TPA_Extensions.Items.FirstOrDefault(x => x is TaxesType);
 								// The rate's own TaxInclusive wins when given; otherwise the
 								// hotel's tax setting decides.
-								taxesInc = (taxesConf != null && taxesConf.TaxInclusiveSpecified) ? taxesConf.TaxInclusive : _hotel.Taxes == ExternalChannelsCommon.EHotelChannelTaxesType.Inclusive;
-								fixedTaxesInc = (taxesConf != null && taxesConf.FixedTaxInclusiveSpecified) ? taxesConf.FixedTaxInclusive : _hotel.FixedTaxes == ExternalChannelsCommon.EHotelChannelTaxesType.Inclusive;
+								taxesInc = (taxesConf != null && taxesConf.TaxInclusiveSpecified) ? taxesConf.TaxInclusive : _hotel.Taxes == ExternalChannelsCommon.EHotelChannelTaxesType.TaxesIncluded;
+								fixedTaxesInc = (taxesConf != null && taxesConf.FixedTaxInclusiveSpecified) ? taxesConf.FixedTaxInclusive : _hotel.FixedTaxes == ExternalChannelsCommon.EHotelChannelTaxesType.TaxesIncluded;
                             }
 
 							// Only the first request's date range bounds the period, even when the

@@ -275,7 +275,7 @@ namespace ExternalChannel.Business
         protected virtual bool ExportAvailabilityConceptByChannel(PMSDataInfo pmsDataInfo)
         {
             return pmsDataInfo.ElemenType == EExportElementType.General
-                && _hotel.ExportAvailability != EExportAvailability.NoSend;
+                && _hotel.ExportAvailability != EExportAvailabilityType.None;
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace ExternalChannel.Business
         /// RoomRate is only the initial value. Every constructor shown overwrites it with its
         /// argument.
         /// </summary>
-        public EFastbookingExportType _fastbookingExportType = EFastbookingExportType.RoomRate;
+        public EFastbookingExportType _fastbookingExportType = EFastbookingExportType.RoomRateBasedAllotment;
 
         public PaymentsFastBookingGetData(EFastbookingExportType fastbookingExportType) : base()
         {

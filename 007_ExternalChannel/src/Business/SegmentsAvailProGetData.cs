@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.Sources || SegmentMappingType == ESegmentMappingType.RoomType || SegmentMappingType == ESegmentMappingType.PriceRate)
+            if (SegmentMappingType == ESegmentMappingType.ChannelOrigin || SegmentMappingType == ESegmentMappingType.ChannelRoomType || SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
 
                 CHN_AvailProImportClassifiers ClassifiersRQ = new CHN_AvailProImportClassifiers
@@ -44,14 +44,14 @@ namespace ExternalChannel.Business
 
                 // A failed retrieval in any branch leaves the list empty. No exception is raised
                 // here.
-                if (SegmentMappingType == ESegmentMappingType.RoomType)
+                if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
                 {
                     if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     {
                         this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
                     }
                 }
-                else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+                else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
                 {
                     if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                     {
@@ -66,7 +66,7 @@ namespace ExternalChannel.Business
 
                     }
                 }
-                else if (SegmentMappingType == ESegmentMappingType.Sources)
+                else if (SegmentMappingType == ESegmentMappingType.ChannelOrigin)
                 {
                     if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelSourcesRQ))
                     {
@@ -100,7 +100,7 @@ namespace ExternalChannel.Business
                 }
 
             }
-            else if (SegmentMappingType == ESegmentMappingType.Segments)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelSegment)
             {
                 // Segments come only from the local store, keyed by ChannelType.
                 base.LoadChannelData();

@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             {
                 CHN_BookAssistImportClassifiers ClassifiersRQ = new CHN_BookAssistImportClassifiers
                 (this.ChannelUserCommunication,
@@ -44,7 +44,7 @@ namespace ExternalChannel.Business
                     this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
                 }
             }
-            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 CHN_BookAssistImportClassifiers ClassifiersRQ = new CHN_BookAssistImportClassifiers
                 (this.ChannelUserCommunication,

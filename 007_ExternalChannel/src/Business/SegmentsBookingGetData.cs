@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             {
                 // A new request object is built in each branch with the same arguments. Nothing is
                 // shared between calls.
@@ -50,7 +50,7 @@ namespace ExternalChannel.Business
                 }
 
             }
-            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 CHN_BookingImportClassifiers ClassifiersRQ = new CHN_BookingImportClassifiers
                 (

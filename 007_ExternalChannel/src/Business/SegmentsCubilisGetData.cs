@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             {
                 // This channel also receives GetServicesTimeout as a separate timeout, and either
                 // timeout may be null.
@@ -46,7 +46,7 @@ namespace ExternalChannel.Business
                     this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
                 }
             }
-            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 CHN_CubilisImportClassifiers ClassifiersRQ = new CHN_CubilisImportClassifiers
                     (this.ChannelUserCommunication,

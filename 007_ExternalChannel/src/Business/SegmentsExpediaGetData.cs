@@ -25,7 +25,7 @@ namespace ExternalChannel.Business
         {
             // Room types and rate plans are fetched from Expedia here; any other mapping type
             // falls back to the base loader.
-            if (this.SegmentMappingType == ESegmentMappingType.RoomType)
+            if (this.SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             {
                 CHN_ExpediaImportClassifiers oHN_ExpediaImportClassifiers = new CHN_ExpediaImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, SpecificUrls, DefaultConfigurations, Timeout);
                 // On a failed retrieve ChannelSegmentList is left untouched, so the screen keeps
@@ -35,7 +35,7 @@ namespace ExternalChannel.Business
                     ChannelSegmentList = oHN_ExpediaImportClassifiers.ChannelRoomTypeList;
                 }
             }
-            else if (this.SegmentMappingType == ESegmentMappingType.RatePlan)
+            else if (this.SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 // Rate plans use the same room-rate request as room types; only the list read from
                 // the response differs.

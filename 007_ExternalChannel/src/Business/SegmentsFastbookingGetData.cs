@@ -41,7 +41,7 @@ namespace ExternalChannel.Business
 		{
 			// Room types and rate plans come from Fastbooking; other mapping types fall back to
 			// the base loader.
-			if (this.SegmentMappingType == ESegmentMappingType.RoomType)
+			if (this.SegmentMappingType == ESegmentMappingType.ChannelRoomType)
 			{
 				CHN_FastbookingImportClassifiers oHN_FastbookingImportClassifiers = new CHN_FastbookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, FastbookingExportType, SpecificUrls, DefaultConfigurations, Timeout);
 				if (oHN_FastbookingImportClassifiers.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -49,7 +49,7 @@ namespace ExternalChannel.Business
 					ChannelSegmentList = oHN_FastbookingImportClassifiers.ChannelRoomTypeList;
 				}
 			}
-			else if (this.SegmentMappingType == ESegmentMappingType.RatePlan)
+			else if (this.SegmentMappingType == ESegmentMappingType.ChannelRate)
 			{
 				CHN_FastbookingImportClassifiers cHN_FastbookingImportClassifiers = new CHN_FastbookingImportClassifiers(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, FastbookingExportType, SpecificUrls, DefaultConfigurations, Timeout);
 				if (cHN_FastbookingImportClassifiers.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))

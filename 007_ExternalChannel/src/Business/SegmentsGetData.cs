@@ -164,14 +164,14 @@ namespace ExternalChannel.Business
         /// </summary>
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.Segments && segmentList != null)
+            if (SegmentMappingType == ESegmentMappingType.ChannelSegment && segmentList != null)
             {
                 foreach (var item in segmentList)
                 {
                     (this.ChannelSegmentList as List<DropDownElement>).Add(new DropDownElement() { Key = item.SegmentCode, Value = item.SegmentDescription });
                 }
             }
-            if (SegmentMappingType == ESegmentMappingType.Sources && sourceList != null)
+            if (SegmentMappingType == ESegmentMappingType.ChannelOrigin && sourceList != null)
             {
                 foreach (var item in sourceList)
                 {

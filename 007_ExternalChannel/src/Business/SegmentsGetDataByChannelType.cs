@@ -25,9 +25,9 @@ namespace ExternalChannel.Business
         public override void LoadChannelData()
         {
             // get mapping
-            if (this.SegmentMappingType == ESegmentMappingType.Segments)
+            if (this.SegmentMappingType == ESegmentMappingType.ChannelSegment)
                 this.segmentList = Data.GenericChannelSegment.GetAllByChannelType(this.ChannelType);
-            else if (this.SegmentMappingType == ESegmentMappingType.Sources)
+            else if (this.SegmentMappingType == ESegmentMappingType.ChannelOrigin)
                 this.sourceList = Data.GenericChannelSource.GetAllByChannelType(this.ChannelType);
 
 

@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             { 
                 CHN_GuestCentricImportClassifiers ClassifiersRQ = new CHN_GuestCentricImportClassifiers
             ( this.ChannelUserCommunication,
@@ -45,7 +45,7 @@ namespace ExternalChannel.Business
                 }
 
             }
-            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 CHN_GuestCentricImportClassifiers ClassifiersRQ = new CHN_GuestCentricImportClassifiers
                 (this.ChannelUserCommunication,

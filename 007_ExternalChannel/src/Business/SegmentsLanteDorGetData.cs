@@ -27,7 +27,7 @@ namespace ExternalChannel.Business
 
         public override void LoadChannelData()
         {
-            if (SegmentMappingType == ESegmentMappingType.RoomType)
+            if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
             {
                 CHN_LantedorImportClassifiers ClassifiersRQ = new CHN_LantedorImportClassifiers
             ( this.ChannelUserCommunication,
@@ -43,7 +43,7 @@ namespace ExternalChannel.Business
                     this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
                 }
             }
-            else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+            else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
             {
                 CHN_LantedorImportClassifiers ClassifiersRQ = new CHN_LantedorImportClassifiers
                 (this.ChannelUserCommunication,

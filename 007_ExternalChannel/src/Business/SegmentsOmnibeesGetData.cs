@@ -22,7 +22,7 @@ namespace ExternalChannel.Business
         public override void LoadChannelData()
         {
             // Only booking origins come from Omnibees; other mapping types use the base loader.
-            if (SegmentMappingType == ESegmentMappingType.Origin)
+            if (SegmentMappingType == ESegmentMappingType.ChannelOrigin)
             {
                 var oHN_OmnibeesImportClassifiers = new CHN_OmnibeesImportClassifiers1(ChannelUserCommunication, ChannelPassCommunication, ChannelHotelCode, ChannelEndPoint, IsPush);
                 if (oHN_OmnibeesImportClassifiers.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelSourcesRQ))
@@ -36,7 +36,7 @@ namespace ExternalChannel.Business
                         // (12)", so equal names stay distinct.
                         channelOrigin.Add(new ChannelOrigin
                         {
-                            ChannelType = EChannelType.OmnibeesB,
+                            ChannelType = EChannelType.Omnibees,
                             ChannelOriginCode = item.Key.ToString(),
                             ChannelOriginName = item.Value + " (" + item.Key.ToString() + ")"
                         });

@@ -29,7 +29,7 @@ namespace ExternalChannel.Business
         {
             // Any other mapping type leaves ChannelSegmentList as the empty list made in the
             // constructor.
-            if (SegmentMappingType == ESegmentMappingType.Sources || SegmentMappingType == ESegmentMappingType.RoomType || SegmentMappingType == ESegmentMappingType.PriceRate || SegmentMappingType == ESegmentMappingType.Segments)
+            if (SegmentMappingType == ESegmentMappingType.ChannelOrigin || SegmentMappingType == ESegmentMappingType.ChannelRoomType || SegmentMappingType == ESegmentMappingType.ChannelRate || SegmentMappingType == ESegmentMappingType.ChannelSegment)
             {
 
                     // A single request object carries the channel credentials, endpoint, key and
@@ -44,7 +44,7 @@ namespace ExternalChannel.Business
                         this.ParityRateChannelType
                     );
 
-                    if (SegmentMappingType == ESegmentMappingType.RoomType)
+                    if (SegmentMappingType == ESegmentMappingType.ChannelRoomType)
                     {
                         // If retrieval fails, the list keeps its empty default.
                         if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
@@ -54,7 +54,7 @@ namespace ExternalChannel.Business
                             this.ChannelSegmentList = ClassifiersRQ.ChannelRoomTypeList;
                         }
                     }
-                    else if (SegmentMappingType == ESegmentMappingType.PriceRate)
+                    else if (SegmentMappingType == ESegmentMappingType.ChannelRate)
                     {
                         if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelRoomRateRQ))
                         {
@@ -70,7 +70,7 @@ namespace ExternalChannel.Business
 
                         }
                     }
-                    else if (SegmentMappingType == ESegmentMappingType.Sources)
+                    else if (SegmentMappingType == ESegmentMappingType.ChannelOrigin)
                     {
                         // Sources use a different request type from room types and price rates.
                         if (ClassifiersRQ.ClassifiersRetrieve(ChannelComunicationBase.EPostType.ChannelSourcesRQ))
@@ -83,7 +83,7 @@ namespace ExternalChannel.Business
                                 // example, "Web" with key 5 becomes "Web (5)".
                                 cr_origin.Add(new Data.ChannelOrigin()
                                 {
-                                    ChannelType = EChannelType.CTM,
+                                    ChannelType = EChannelType.ParityRate,
                                     ChannelOriginCode = elem.Key.ToString(),
                                     ChannelOriginName = elem.Value + " (" + elem.Key.ToString() + ")"
                                 });
@@ -99,7 +99,7 @@ namespace ExternalChannel.Business
                         // This runs even when retrieval fails, so stored sources still appear.
                         base.LoadChannelData();
                     }
-                    else if (SegmentMappingType == ESegmentMappingType.Segments)
+                    else if (SegmentMappingType == ESegmentMappingType.ChannelSegment)
                     {
                         base.LoadChannelData();
                     }

@@ -28,7 +28,7 @@ namespace ExternalChannel.Business
                 {
                     ListChannelOrigins.Add(new Data.ChannelOrigin()
                     {
-                        ChannelType = EChannelType.Other_AP,
+                        ChannelType = EChannelType.ParityRate,
                         ChannelOriginCode = Element.Key.ToString(),
                         ChannelOriginName = Element.Value + " (" + Element.Key.ToString() + ")",
                     });

@@ -59,22 +59,22 @@ namespace ExternalChannel.Business
 
                     switch (filtElem.Key)
                     {
-                        case EEntityFilterType.CATEGORY:
+                        case EEntityFilterType.Category:
                             rqEntities.CategoryInformation = new RqCategoryInformation();
                             rqEntities.CategoryInformation.AnyCategory = anyFilterValue;
                             rqEntities.CategoryInformation.Categories = filterData;
                             break;
-                        case EEntityFilterType.CHANNEL:
+                        case EEntityFilterType.ChannelType:
                             rqEntities.ChannelLinkInformation = new RqChannelLinkInformation();
                             rqEntities.ChannelLinkInformation.AnyChannelLink = anyFilterValue;
                             rqEntities.ChannelLinkInformation.ChannelLinks = filterData;
                             break;
-                        case EEntityFilterType.GROUP:
+                        case EEntityFilterType.Type:
                             rqEntities.TypeInformation = new RqTypeInformation();
                             rqEntities.TypeInformation.AnyType = anyFilterValue;
                             rqEntities.TypeInformation.Types = filterData;
                             break;
-                        case EEntityFilterType.CRITERIA1:
+                        case EEntityFilterType.Criteria1:
                             // All four criteria share one section, so it is created only once and
                             // each criterion fills its own fields in it.
                             if (rqEntities.CriteriaInformation == null)
@@ -83,21 +83,21 @@ namespace ExternalChannel.Business
                             rqEntities.CriteriaInformation.AnyCriteria1 = anyFilterValue;
                             rqEntities.CriteriaInformation.Criteria1 = filterData;
                             break;
-                        case EEntityFilterType.CRITERIA2:
+                        case EEntityFilterType.Criteria2:
                             if (rqEntities.CriteriaInformation == null)
                                 rqEntities.CriteriaInformation = new RqCriteriaInformation();
 
                             rqEntities.CriteriaInformation.AnyCriteria2 = anyFilterValue;
                             rqEntities.CriteriaInformation.Criteria2 = filterData;
                             break;
-                        case EEntityFilterType.CRITERIA3:
+                        case EEntityFilterType.Criteria3:
                             if (rqEntities.CriteriaInformation == null)
                                 rqEntities.CriteriaInformation = new RqCriteriaInformation();
 
                             rqEntities.CriteriaInformation.AnyCriteria3 = anyFilterValue;
                             rqEntities.CriteriaInformation.Criteria3 = filterData;
                             break;
-                        case EEntityFilterType.CRITERIA4:
+                        case EEntityFilterType.Criteria4:
                             if (rqEntities.CriteriaInformation == null)
                                 rqEntities.CriteriaInformation = new RqCriteriaInformation();
 

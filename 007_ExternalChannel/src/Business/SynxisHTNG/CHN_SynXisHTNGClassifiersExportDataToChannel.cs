@@ -57,9 +57,9 @@ namespace ExternalChannel.Business.SynxisHTNG
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
                 //get specific channel urls
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlFindProfile, out urlFindProfile);
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlCreateProfile, out urlCreateProfile);
-                hotel.SpecificUrls.TryGetValue(EUrlType.UrlUpdateProfile, out urlUpdateProfile);
+                hotel.SpecificUrls.TryGetValue(EUrlType.FindProfile, out urlFindProfile);
+                hotel.SpecificUrls.TryGetValue(EUrlType.CreateProfile, out urlCreateProfile);
+                hotel.SpecificUrls.TryGetValue(EUrlType.UpdateProfile, out urlUpdateProfile);
             }
 
             // A single ClassifiersTimeOut on the hotel, when set, replaces all three per-operation
@@ -267,7 +267,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     CompanyProfile.UniqueID_Type synXisID = synXisIDs.FirstOrDefault(x => x.ID_Context == CompanyProfile.UniqueID_TypeID_Context.CRS);
 
                     //Update classifier with SynXis information
-                    objClassiferUpdate.UpdateClassifierWithSynXisInformation(classifier.EntityCode, synXisID.ID, EExportClassifiersState.ProcessedSuccessfully);
+                    objClassiferUpdate.UpdateClassifierWithSynXisInformation(classifier.EntityCode, synXisID.ID, EExportClassifiersState.Exported);
 
                     //Return success
                     responseResultModel.EReponseResult = EReponseResult.Success;
@@ -328,7 +328,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     CompanyProfile.UniqueID_Type synXisID = synXisIDs.FirstOrDefault(x => x.ID_Context == CompanyProfile.UniqueID_TypeID_Context.CRS);
 
                     //Update classifier with SynXis information
-                    objClassiferUpdate.UpdateClassifierWithSynXisInformation(classifier.EntityCode, synXisID.ID, EExportClassifiersState.ProcessedSuccessfully);
+                    objClassiferUpdate.UpdateClassifierWithSynXisInformation(classifier.EntityCode, synXisID.ID, EExportClassifiersState.Exported);
 
                     responseResultModel.EReponseResult = EReponseResult.Success;
                     CommonTraceLog.GeneralLog.TraceVerbose("Company profile with PMSCode[{0}] was sucessfully [UPDATED] in SynXis with CRSCode[{1}].", classifier.EntityCode, synXisID.ID);

@@ -114,17 +114,17 @@ namespace ExternalChannel.Business.SynxisHTNG
                     {
                         // Only "P" counts as paying; any other marker counts as free. Babies are
                         // never split into paying and free.
-                        if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.EPMSPaxType_Adult)
+                        if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.Adult)
                             if (paxTypePaxFree == "P")
                                 reseObj.NumAdults += guestCount.Value;
                             else
                                 reseObj.NumAdultsFree += guestCount.Value;
-                        else if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.EPMSPaxType_Child)
+                        else if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.Child)
                             if (paxTypePaxFree == "P")
                                 reseObj.NumChilds += guestCount.Value;
                             else
                                 reseObj.NumChildsFree += guestCount.Value;
-                        else if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.EPMSPaxType_Baby)
+                        else if (priceByGuestTypeMapping.AlmevoPaxType.Value == EPMSPaxType.Baby)
                             reseObj.NumBabies += guestCount.Value;
                     }
                     else

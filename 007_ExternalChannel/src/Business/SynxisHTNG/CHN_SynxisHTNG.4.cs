@@ -60,7 +60,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     throw new Exception("Invalid channel reservation code");
                 }
 
-                reservation.InformedTaxes = TaxesValueType.Null;
+                reservation.InformedTaxes = TaxesValueType.NotInformed;
 
                 #endregion
 
@@ -341,7 +341,7 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                         // All prices in a room stay are treated as after tax.
                         GeneralPriceType = EPriceType.AfterTax;
-                        reservation.InformedTaxes = TaxesValueType.IncludedTaxesRoom;
+                        reservation.InformedTaxes = TaxesValueType.TaxesIncluded;
 
                         if (roomStay.Total != null)
                         {
@@ -536,7 +536,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                                         string tokenMask = tokenLast4.PadLeft(tokenInfo.Token.Length, '*');
                                         channelReservation.Comments += "Token information: Id: " + tokenInfo.TokenProviderID + " Token: " + tokenMask + ";";
                                     }
-                                    else if (tokenCard != null && tokenCard.CardType == "1" && _hotel.CreditCardIntegrationType != ECreditCardIntegrationType.NONE)
+                                    else if (tokenCard != null && tokenCard.CardType == "1" && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                                         channelReservation.CreditCardInformation = BuildCreditCardInformation(tokenCard);
 
 
@@ -578,7 +578,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                                 if (card != null)
                                     channelReservation.CreditCardInformation = BuildCreditCardInformation(card);
 
-                                if (_hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.CHANNEL_RESERVATION_COMMENTS)
+                                if (_hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.AsPaymentInformation)
                                     channelReservation.ChannelDepositValue = paymentInfo.AmountPercent.Amount;
 
                                 if (paymentInfo.Deadline != null && paymentInfo.Deadline.Any())
@@ -609,7 +609,7 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                                 FormattedTextTextType infoAdditional = (FormattedTextTextType)roomStay.Comments.FirstOrDefault().Items.FirstOrDefault();
 
-                                if (infoAdditional != null && !string.IsNullOrEmpty(infoAdditional.Value) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.CHANNEL_RESERVATION_COMMENTS)
+                                if (infoAdditional != null && !string.IsNullOrEmpty(infoAdditional.Value) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.AsPaymentInformation)
                                 {
                                     isFirts = false;
 
@@ -734,18 +734,18 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                         // ExtranetID falls back to the channel reservation code when no extranet
                         // ID is present.
-                        if (_hotel.BookingVoucherType == EBookingVoucherType.ExtranetID)
+                        if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCode)
                         {
                             if (!string.IsNullOrEmpty(channelReservation.ExtranetID))
                                 channelReservation.PMSVoucher = channelReservation.ExtranetID;
                             else
                                 channelReservation.PMSVoucher = reservation.ChannelReseCode;
                         }
-                        else if (_hotel.BookingVoucherType == EBookingVoucherType.RatePlanID)
+                        else if (_hotel.BookingVoucherType == EBookingVoucherType.PromoCode)
                             channelReservation.PMSVoucher = channelReservation.PMSReservationOffer;
-                        else if (_hotel.BookingVoucherType == EBookingVoucherType.ExtranetID_RatePlan)
+                        else if (_hotel.BookingVoucherType == EBookingVoucherType.OriginalCodeAndPromotion)
                             channelReservation.PMSVoucher = reservation.ExtranetName + "(" + channelReservation.PMSReservationOffer + ")";
-                        else if (_hotel.BookingVoucherType == EBookingVoucherType.ItinereryID)
+                        else if (_hotel.BookingVoucherType == EBookingVoucherType.ItineraryCode)
                             channelReservation.PMSVoucher = channelReservation.ItineraryID;
 
                         #endregion
@@ -1112,7 +1112,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                                 // A larger mismatch is only rewritten when the hotel is configured
                                 // to send prices and the booking total is non-zero. Every other
                                 // case fails the whole booking.
-                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.SEND_PRICES && priceReservation.HasValue && priceReservation != decimal.Zero)
+                                if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && priceReservation.HasValue && priceReservation != decimal.Zero)
                                 {
                                     decimal newPrice, sumNewPrice = decimal.Zero;
                                     decimal daysReservationPrice;

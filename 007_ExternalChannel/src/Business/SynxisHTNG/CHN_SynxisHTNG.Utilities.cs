@@ -123,9 +123,9 @@ namespace ExternalChannel.Business.SynxisHTNG
 
             // Any status other than BOOK, modifications included, is mapped to a cancellation.
             if (hotelReservation.ResStatus == BOOK)
-                reseType = EReseType.Reservation;
+                reseType = EReseType.New;
             else
-                reseType = EReseType.Cancel;
+                reseType = EReseType.Cancelled;
 
             return reseType;
         }
@@ -364,7 +364,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     if (depositInfo.AcceptedPayments.Any(x => x.Item != null && x.Item is DirectBillType))
                     {
                         reservationPayment.ChannelPaymentType = "DirectBill";
-                        reservationPayment.PaymentType = EPaymentType.Direct;
+                        reservationPayment.PaymentType = EPaymentType.DirectBill;
                         reservationPayment.ChannelPaymentReference = ((DirectBillType)depositInfo.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is DirectBillType).Item).DirectBill_ID;
                     }
                     else if (depositInfo.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentFormTypeVoucher))
@@ -376,7 +376,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     else if (depositInfo.AcceptedPayments.Any(x => x.Item != null && x.Item is PaymentCardType))
                     {
                         reservationPayment.ChannelPaymentType = "PaymentCard";
-                        reservationPayment.PaymentType = EPaymentType.Card;
+                        reservationPayment.PaymentType = EPaymentType.PaymentCard;
 
                         PaymentCardType channelCreditCard = (PaymentCardType)depositInfo.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType).Item;
 
@@ -480,7 +480,7 @@ namespace ExternalChannel.Business.SynxisHTNG
             // marker, so it can be found and removed as a whole.
             string depositCommentText = BeginDepositStrOnDepositComments + " " + ParseMessageBy(commentText, BeginDepositStrOnDepositComments, EndDepositStrOnDepositComments) + " " + EndDepositStrOnDepositComments;
 
-            if (!string.IsNullOrEmpty(depositCommentText) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.NotIncludeInformation)
+            if (!string.IsNullOrEmpty(depositCommentText) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.NoInfo)
             {
                 // In this mode the block is removed from the message items themselves, which
                 // changes the comment objects for later readers; the text already built is left as
@@ -494,7 +494,7 @@ namespace ExternalChannel.Business.SynxisHTNG
 
             // In this mode only the returned text loses the block, and the message items stay as
             // received.
-            if (!string.IsNullOrEmpty(depositCommentText) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.ExcludeInformation)
+            if (!string.IsNullOrEmpty(depositCommentText) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.NoInfo)
                 commentText = commentText.Replace(depositCommentText, "").Trim();
 
             return commentText;

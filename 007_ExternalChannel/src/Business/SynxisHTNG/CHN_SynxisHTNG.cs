@@ -140,7 +140,7 @@ namespace ExternalChannel.Business.SynxisHTNG
             if (mapData != null)
                 reseObj.RoomRateMappingUsed = mapData.SelectAsDefaultByRoomType ? ExternalChannelsCommon.ERoomRateMappingUsed.DefaultByRoomType :
                                               mapData.SelectAsDefault ? ExternalChannelsCommon.ERoomRateMappingUsed.Default :
-                                                                        ExternalChannelsCommon.ERoomRateMappingUsed.Mapping;
+                                                                        ExternalChannelsCommon.ERoomRateMappingUsed.Specific;
 
             // The general lookup without a sub-channel is tried only when the reservation came
             // through a sub-channel, the specific lookup found nothing and the hotel allows the
@@ -158,9 +158,9 @@ namespace ExternalChannel.Business.SynxisHTNG
                     // The flag is set here so that the warning below can say that the general
                     // mapping was used.
                     mapData.SelectAsGeneral = true;
-                    reseObj.RoomRateMappingUsed = mapData.SelectAsDefaultByRoomType ? ExternalChannelsCommon.ERoomRateMappingUsed.GeneralByRoomType :
+                    reseObj.RoomRateMappingUsed = mapData.SelectAsDefaultByRoomType ? ExternalChannelsCommon.ERoomRateMappingUsed.GeneralDefaultByRoomType :
                                                   mapData.SelectAsDefault ? ExternalChannelsCommon.ERoomRateMappingUsed.GeneralDefault :
-                                                                            ExternalChannelsCommon.ERoomRateMappingUsed.General;
+                                                                            ExternalChannelsCommon.ERoomRateMappingUsed.GeneralSpecific;
                 }
             }
 
@@ -197,7 +197,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                 var entity = reseObj.ChannelCompany != null && !String.IsNullOrEmpty(reseObj.ChannelCompany.PMSCode) ? reseObj.ChannelCompany.PMSCode : mapData.EntityCode;
                 // The Entity API is called only when mappings come from the mapping table and an
                 // entity code exists; otherwise nh_ is returned with the mapping values alone.
-                if (_hotel.UseRoomRateMappings == ExternalChannelsCommon.EUseRoomRateMappings.ViaMappingTable && !String.IsNullOrEmpty(entity))
+                if (_hotel.UseRoomRateMappings == ExternalChannelsCommon.EUseRoomRateMappings.AsDefined && !String.IsNullOrEmpty(entity))
                 {
                     bool conect = false;
                     string errorApi = string.Empty;
@@ -257,7 +257,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     // recorded as a warning and as an entity comment.
                     if (!conect)
                     {
-                        if (_hotel.ActionWhenInvalidEntity == ExternalChannelsCommon.EActionWhenInvalidEntity.LeaveErrorWhenEntityApiFail)
+                        if (_hotel.ActionWhenInvalidEntity == ExternalChannelsCommon.EActionWhenInvalidEntity.NotifyError)
                         {
                             reseObj.ErrorCode = Data.ChannelReservationInformation.EError.InvalidEntityApiInformation;
                             reseObj.ErrorMsg = "Entity code: " + entity + " Rate code: " + channelRateCode;
@@ -414,7 +414,7 @@ namespace ExternalChannel.Business.SynxisHTNG
             base.CheckPaymentConversion(reseObj, payments);
             // When any payment is integrated automatically, the channel deposit amount and due
             // date are cleared, so the deposit is not recorded twice.
-            if (payments != null && payments.Any() && payments.Any(x => x.PMSPaymentIntegrationType == ExternalChannelsCommon.EBookingChannelPaymentsIntegrationType.Automatic))
+            if (payments != null && payments.Any() && payments.Any(x => x.PMSPaymentIntegrationType == ExternalChannelsCommon.EBookingChannelPaymentsIntegrationType.AsAdvancedDeposit))
             {
                 reseObj.ChannelDepositValue = null;
                 reseObj.ChannelDepositDateToPaid = null;

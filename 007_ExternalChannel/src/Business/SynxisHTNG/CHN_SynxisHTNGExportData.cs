@@ -82,15 +82,15 @@ namespace ExternalChannel.Business.SynxisHTNG
             // key, and IsNullOrEmpty handles that.
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AvailabilityUrl, out urlAvail);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AvailabilityActionURL, out actionAvail);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.AvailabilityReplyUrl, out replyUrlAvail);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RestrictionsUrl, out urlRestri);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RestrictionsActionURL, out actionRestri);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RestrictionsReplyUrl, out replyUrlRestri);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.PricesUrl, out urlPrices);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.PricesActionURL, out actionPrices);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.RestrictionsReplyUrl, out replyUrlPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendAvailability, out urlAvail);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ActionSendAvailability, out actionAvail);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyAvailability, out replyUrlAvail);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendRestrictions, out urlRestri);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ActionSendRestrictions, out actionRestri);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyRestrictions, out replyUrlRestri);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out urlPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ActionSendPrices, out actionPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyRestrictions, out replyUrlPrices);
             }
 
             // Each setting resolves in the same way: the hotel's own value if present, otherwise
