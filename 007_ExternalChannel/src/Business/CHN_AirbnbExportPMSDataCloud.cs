@@ -2,7 +2,6 @@ using System;
 using ExternalChannel.Data;
 
 using CommonTraceLog;
-using AvailPro;
 using AirbnbMessages;
 
 namespace ExternalChannel.Business

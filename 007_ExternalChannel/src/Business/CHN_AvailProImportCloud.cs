@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ExternalChannel.Data;
 using Profile = CommonLogLib.Profile;
-using AvailPro;
 using WebBusinessLibrary;
 using CommonLib.Module;
 

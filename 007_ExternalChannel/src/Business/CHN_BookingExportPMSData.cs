@@ -1,8 +1,6 @@
 using System;
 using CalipsoDataGuarantees;
 using ExternalChannel.Data;
-using HTNG2011BMessages;
-using HTNG2011BMessages.OTA_HotelAvailNotifRQ;
 using System.Web.Services.Protocols;
 using NHibernate;
 using NHibernate.Criterion;
@@ -11,7 +9,6 @@ using System.Xml.Serialization;
 using System.Net.Http;
 using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using CubilisMessages;
-using CubilisMessages.CubilisHotelInvQueueRQ;
 using ExternalChannelsCommon;
 using BookingMessages;
 using HTML5Support;

@@ -4,7 +4,6 @@ using System.Linq;
 using ExternalChannel.Data;
 
 using CommonTraceLog;
-using AvailPro;
 using AirbnbMessages;
 using SystemDecimalExt;
 using GalreNex;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using GalreNex;
-using OTA_EGDSMessages;
 using OTA_EGDSMessages.OTA_2012A;
 using System.Xml.Serialization;
 using System.IO;

@@ -4,7 +4,6 @@ using OTA_EGDSMessages;
 using System;
 using ExternalChannelsCommon;
 using GalreNex;
-using GenericOTAMessages;
 
 namespace ExternalChannel.Business
 {

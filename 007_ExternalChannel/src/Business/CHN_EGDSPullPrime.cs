@@ -3,7 +3,6 @@ using OTA_EGDSMessages;
 using System;
 using ExternalChannelsCommon;
 using GalreNex;
-using GenericOTAMessages;
 
 namespace ExternalChannel.Business
 {

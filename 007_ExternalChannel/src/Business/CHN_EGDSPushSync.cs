@@ -5,7 +5,6 @@ using System;
 using ExternalChannelsCommon;
 using GalreNex;
 using System.Linq;
-using GenericOTAMessages;
 
 namespace ExternalChannel.Business
 {

@@ -7,7 +7,6 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using NewCentralApiClient;
 using OTA_EGDSMessages;
-using OTA_EGDSMessages.RS;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -25,7 +24,6 @@ using WSCloudSupport;
 using WSCloudSupport.Models.OTAHotelResNotiff;
 using ExternalChannelsCommon.PreImportTemporalData;
 using Newtonsoft.Json;
-using ReservationData = OTA_EGDSMessages.RS.ReservationData;
 
 namespace ExternalChannel.Business
 {

@@ -11,7 +11,6 @@ using System;
 using CommonWeb.Util;
 using ExternalChannel.Data;
 using VelvaZo.Common.Util;
-using ExternalMessages;
 using Newtonsoft.Json;
 using System.Net.Http;
 using NewCentralApiClient.Models.ChangeRequestDto;

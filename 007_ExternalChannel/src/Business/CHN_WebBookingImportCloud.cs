@@ -8,7 +8,6 @@ using ExternalChannel.CHNExceptions;
 using ExternalChannel.CommonData;
 using ExternalChannel.Constants;
 
-using OTA_EGDSMessages.CUL;
 using OTA_EGDSMessages.OTA_2012A;
 using ExternalChannelsCommon;
 

@@ -1,7 +1,6 @@
 using System;
 using OTA_EGDSMessages.OTA_2012A;
 using CommonTraceLog;
-using OTA_EGDSMessages.CUL;
 using ExternalChannel.BLCommon;
 
 namespace ExternalChannel.Business

@@ -10,7 +10,6 @@ using WSCloudServiceWrapper.WSAlmeVoCloudWrapper;
 using WSBusinessCloud;
 using WSHTML5ServiceWrapper.WSAlmeVoHTML5Wrapper;  //HTML5
 using WSBusinessHTML5;  //HTML5
-using NH_OTA;
 using NH_OTAService;
 
 

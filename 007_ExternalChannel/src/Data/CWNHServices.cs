@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using DataObjects;
 using ExternalChannelsCommon;
-using OTA_EGDSMessages;
 
 namespace ExternalChannel.Data
 {
