@@ -511,21 +511,10 @@ namespace GenericOTAMessages
         Unknown,
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlEnumAttribute("Male_No_Share")]
-        Male_No_Share,
+        Male_NoShare,
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlEnumAttribute("Female_No_Share")]
-        Female_No_Share,
-
-        /// <remarks/>
-        M,
-
-        /// <remarks/>
-        F,
-
-        /// <remarks/>
-        Custom,
+        Female_NoShare,
     }
 
     /// <remarks/>
