@@ -6,7 +6,6 @@ using OmnibeesMessages;
 using ExternalChannelsCommon;
 using CommonTraceLog = CommonTraceLog.CommonTraceLog;
 using BookingMessages;
-using Addressing;
 
 
 namespace ExternalChannel.Business

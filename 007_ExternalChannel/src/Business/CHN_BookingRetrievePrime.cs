@@ -15,7 +15,6 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using BookingMessages;
 using CubilisMessages;
-using Addressing;
 
 namespace ExternalChannel.Business
 {
