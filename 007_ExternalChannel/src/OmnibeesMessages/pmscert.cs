@@ -187,7 +187,52 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class WarningType : FreeTextType
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class FreeTextType
+    {
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class SuccessType
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class FormattedTextTextType
     {
         private string valueField;
 
@@ -215,6 +260,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     public partial class ParagraphType
     {
         private string nameField;
+        private FormattedTextTextType[] textField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -227,6 +273,20 @@ namespace OmnibeesMessages.com.omnibees.pmscert
             set
             {
                 this.nameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public FormattedTextTextType[] Text
+        {
+            get
+            {
+                return this.textField;
+            }
+            set
+            {
+                this.textField = value;
             }
         }
     }
@@ -588,7 +648,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     public partial class BaseInvCountTypeInvCount
     {
         private string countField;
-        private BaseInvCountTypeInvCountActionType actionTypeField;
+        private sequence_ActionType actionTypeField;
         private bool actionTypeFieldSpecified;
 
         /// <remarks/>
@@ -607,7 +667,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public BaseInvCountTypeInvCountActionType ActionType
+        public sequence_ActionType ActionType
         {
             get
             {
@@ -658,6 +718,53 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelInvCountNotifRS
     {
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -671,7 +778,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
         private UniqueID_Type[] uniqueIDField;
         private SourceType[] pOSField;
         private RoomStaysTypeRoomStay[] roomStaysField;
-        private ServiceType[] servicesField;
+        private ServicesType servicesField;
         private ResGuestType[] resGuestsField;
         private ResGlobalInfoType resGlobalInfoField;
         private System.DateTime createDateTimeField;
@@ -725,9 +832,8 @@ namespace OmnibeesMessages.com.omnibees.pmscert
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("Service", IsNullable = false)]
-        public ServiceType[] Services
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public ServicesType Services
         {
             get
             {
@@ -974,6 +1080,21 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ResGuestRPHsType
     {
+        private string[] textField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string[] Text
+        {
+            get
+            {
+                return this.textField;
+            }
+            set
+            {
+                this.textField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -984,11 +1105,11 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RoomStayTypeRoomRates
     {
-        private RoomStayTypeRoomRatesRoomRate[] roomRateField;
+        private RoomRate[] roomRateField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public RoomStayTypeRoomRatesRoomRate[] RoomRate
+        public RoomRate[] RoomRate
         {
             get
             {
@@ -1019,6 +1140,82 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RoomRateType
     {
+        private RateTypeRate[] ratesField;
+        private System.DateTime effectiveDateField;
+        private System.DateTime expireDateField;
+        private string roomTypeCodeField;
+        private string ratePlanCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Rate", IsNullable = false)]
+        public RateTypeRate[] Rates
+        {
+            get
+            {
+                return this.ratesField;
+            }
+            set
+            {
+                this.ratesField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime EffectiveDate
+        {
+            get
+            {
+                return this.effectiveDateField;
+            }
+            set
+            {
+                this.effectiveDateField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime ExpireDate
+        {
+            get
+            {
+                return this.expireDateField;
+            }
+            set
+            {
+                this.expireDateField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RoomTypeCode
+        {
+            get
+            {
+                return this.roomTypeCodeField;
+            }
+            set
+            {
+                this.roomTypeCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCode
+        {
+            get
+            {
+                return this.ratePlanCodeField;
+            }
+            set
+            {
+                this.ratePlanCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1365,6 +1562,36 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuaranteeTypeGuaranteeAccepted : PaymentFormType
     {
+        private PaymentCardType paymentCardField;
+        private DirectBillType directBillField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardType PaymentCard
+        {
+            get
+            {
+                return this.paymentCardField;
+            }
+            set
+            {
+                this.paymentCardField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public DirectBillType DirectBill
+        {
+            get
+            {
+                return this.directBillField;
+            }
+            set
+            {
+                this.directBillField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1386,8 +1613,8 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     public partial class PaymentCardType
     {
         private string cardHolderNameField;
-        private string cardNumberField;
-        private string seriesCodeField;
+        private EncryptionTokenType cardNumberField;
+        private EncryptionTokenType seriesCodeField;
         private PaymentCardTypeThreeDomainSecurity threeDomainSecurityField;
         private string cardCodeField;
         private string expireDateField;
@@ -1408,7 +1635,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public string CardNumber
+        public EncryptionTokenType CardNumber
         {
             get
             {
@@ -1422,7 +1649,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public string SeriesCode
+        public EncryptionTokenType SeriesCode
         {
             get
             {
@@ -1510,6 +1737,21 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class PaymentCardTypeThreeDomainSecurityResults
     {
+        private string xIDField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string XID
+        {
+            get
+            {
+                return this.xIDField;
+            }
+            set
+            {
+                this.xIDField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1545,6 +1787,47 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RequiredPaymentsTypeGuaranteePayment
     {
+        private AcceptedPaymentsTypeAcceptedPayment[] acceptedPaymentsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("AcceptedPayment", IsNullable = false)]
+        public AcceptedPaymentsTypeAcceptedPayment[] AcceptedPayments
+        {
+            get
+            {
+                return this.acceptedPaymentsField;
+            }
+            set
+            {
+                this.acceptedPaymentsField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class AcceptedPaymentsTypeAcceptedPayment : PaymentFormType
+    {
+        private PaymentCardType paymentCardField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardType PaymentCard
+        {
+            get
+            {
+                return this.paymentCardField;
+            }
+            set
+            {
+                this.paymentCardField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1578,6 +1861,31 @@ namespace OmnibeesMessages.com.omnibees.pmscert
             set
             {
                 this.rPHField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ServicesType
+    {
+        private ServiceType[] serviceField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public ServiceType[] Service
+        {
+            get
+            {
+                return this.serviceField;
+            }
+            set
+            {
+                this.serviceField = value;
             }
         }
     }
@@ -2422,13 +2730,13 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ResGlobalInfoType : ResCommonDetailType
     {
-        private RequiredPaymentsTypeGuaranteePayment[] depositPaymentsField;
+        private ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment[] depositPaymentsField;
         private HotelReservationIDsTypeHotelReservationID[] hotelReservationIDsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("GuaranteePayment", IsNullable = false)]
-        public RequiredPaymentsTypeGuaranteePayment[] DepositPayments
+        public ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment[] DepositPayments
         {
             get
             {
@@ -2505,12 +2813,13 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_ReadRQ
     {
-        private OTA_ReadRQReadRequests readRequestsField;
+        private HotelReadRequest[] readRequestsField;
         private decimal versionField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public OTA_ReadRQReadRequests ReadRequests
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReadRequest", IsNullable = false)]
+        public HotelReadRequest[] ReadRequests
         {
             get
             {
@@ -2556,46 +2865,63 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_ResRetrieveRS
     {
+        private HotelReservationType[] reservationsListField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReservation", IsNullable = false)]
+        public HotelReservationType[] ReservationsList
+        {
+            get
+            {
+                return this.reservationsListField;
+            }
+            set
+            {
+                this.reservationsListField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment
+    public partial class EncryptionTokenType
     {
-    }
+        private string plainTextField;
 
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class Channel
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ChannelsRQ
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ChannelsRS
-    {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public string PlainText
+        {
+            get
+            {
+                return this.plainTextField;
+            }
+            set
+            {
+                this.plainTextField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2606,6 +2932,51 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class HotelReadRequest
     {
+        private SelectionCriteria[] selectionCriteriaField;
+        private string hotelCodeField;
+        private string chainCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SelectionCriteria[] SelectionCriteria
+        {
+            get
+            {
+                return this.selectionCriteriaField;
+            }
+            set
+            {
+                this.selectionCriteriaField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string HotelCode
+        {
+            get
+            {
+                return this.hotelCodeField;
+            }
+            set
+            {
+                this.hotelCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ChainCode
+        {
+            get
+            {
+                return this.chainCodeField;
+            }
+            set
+            {
+                this.chainCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2616,6 +2987,36 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class SelectionCriteria
     {
+        private string startField;
+        private string endField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Start
+        {
+            get
+            {
+                return this.startField;
+            }
+            set
+            {
+                this.startField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string End
+        {
+            get
+            {
+                return this.endField;
+            }
+            set
+            {
+                this.endField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2624,8 +3025,130 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class sequence_ActionType
+    public partial class RoomRate : RoomRateType
     {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfRequiredPaymentsTypeGuaranteePaymentGuaranteePayment : RequiredPaymentsTypeGuaranteePayment
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum sequence_ActionType
+    {
+        /// <remarks/>
+        SET,
+
+        /// <remarks/>
+        ADJUST,
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class ChannelsRQ
+    {
+        private string echoTokenField;
+        private System.DateTime timeStampField;
+        private decimal versionField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string EchoToken
+        {
+            get
+            {
+                return this.echoTokenField;
+            }
+            set
+            {
+                this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime TimeStamp
+        {
+            get
+            {
+                return this.timeStampField;
+            }
+            set
+            {
+                this.timeStampField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Version
+        {
+            get
+            {
+                return this.versionField;
+            }
+            set
+            {
+                this.versionField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class ChannelsRS
+    {
+        private Channel[] channelsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Channel", IsNullable = false)]
+        public Channel[] Channels
+        {
+            get
+            {
+                return this.channelsField;
+            }
+            set
+            {
+                this.channelsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2634,7 +3157,37 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RoomRate
+    public partial class Channel
     {
+        private int uIDField;
+        private string nameField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int UID
+        {
+            get
+            {
+                return this.uIDField;
+            }
+            set
+            {
+                this.uIDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Name
+        {
+            get
+            {
+                return this.nameField;
+            }
+            set
+            {
+                this.nameField = value;
+            }
+        }
     }
 }

@@ -249,7 +249,22 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class WarningType : FreeTextType
     {
+        private string codeField;
         private string recordIDField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Code
+        {
+            get
+            {
+                return this.codeField;
+            }
+            set
+            {
+                this.codeField = value;
+            }
+        }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -307,9 +322,35 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class FormattedTextTextType
+    {
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ParagraphType
     {
         private string nameField;
+        private FormattedTextTextType[] textField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -322,6 +363,20 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.nameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public FormattedTextTextType[] Text
+        {
+            get
+            {
+                return this.textField;
+            }
+            set
+            {
+                this.textField = value;
             }
         }
     }
@@ -1068,37 +1123,6 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum LengthsOfStayTypeLengthOfStayMinMaxMessageType
-    {
-        /// <remarks/>
-        SetMinLOS,
-
-        /// <remarks/>
-        RemoveMinLOS,
-
-        /// <remarks/>
-        SetMaxLOS,
-
-        /// <remarks/>
-        RemoveMaxLOS,
-
-        /// <remarks/>
-        SetForwardMinStay,
-
-        /// <remarks/>
-        RemoveForwardMinStay,
-
-        /// <remarks/>
-        SetForwardMaxStay,
-
-        /// <remarks/>
-        RemoveForwardMaxStay,
-    }
-
-    /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1108,6 +1132,9 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class OTA_HotelAvailNotifRS
     {
         private string echoTokenField;
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -1120,6 +1147,50 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
             }
         }
     }
@@ -1274,7 +1345,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class RateAmountMessageType
     {
         private StatusApplicationControlType statusApplicationControlField;
-        private RateAmountMessageTypeRate[] ratesField;
+        private ArrayOfRateRate[] ratesField;
         private string locatorIDField;
 
         /// <remarks/>
@@ -1294,7 +1365,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("Rate", IsNullable = false)]
-        public RateAmountMessageTypeRate[] Rates
+        public ArrayOfRateRate[] Rates
         {
             get
             {
@@ -1380,6 +1451,66 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RateUploadTypeBaseByGuestAmt
     {
+        private decimal amountAfterTaxField;
+        private bool amountAfterTaxFieldSpecified;
+        private string ageQualifyingCodeField;
+        private string numberOfGuestsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal AmountAfterTax
+        {
+            get
+            {
+                return this.amountAfterTaxField;
+            }
+            set
+            {
+                this.amountAfterTaxField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool AmountAfterTaxSpecified
+        {
+            get
+            {
+                return this.amountAfterTaxFieldSpecified;
+            }
+            set
+            {
+                this.amountAfterTaxFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgeQualifyingCode
+        {
+            get
+            {
+                return this.ageQualifyingCodeField;
+            }
+            set
+            {
+                this.ageQualifyingCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
+        public string NumberOfGuests
+        {
+            get
+            {
+                return this.numberOfGuestsField;
+            }
+            set
+            {
+                this.numberOfGuestsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1392,6 +1523,9 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class OTA_HotelRateAmountNotifRS
     {
         private string echoTokenField;
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -1404,6 +1538,50 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
             }
         }
     }
@@ -1558,7 +1736,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class BaseInvCountType
     {
         private StatusApplicationControlType statusApplicationControlField;
-        private BaseInvCountTypeInvCount[] invCountsField;
+        private ArrayOfInvCountInvCount[] invCountsField;
         private UniqueID_Type uniqueIDField;
 
         /// <remarks/>
@@ -1578,7 +1756,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("InvCount", IsNullable = false)]
-        public BaseInvCountTypeInvCount[] InvCounts
+        public ArrayOfInvCountInvCount[] InvCounts
         {
             get
             {
@@ -1625,6 +1803,9 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class OTA_HotelInvCountNotifRS
     {
         private string echoTokenField;
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -1637,6 +1818,50 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
             }
         }
     }
@@ -1695,6 +1920,10 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         private System.DateTime timeStampField;
         private bool timeStampFieldSpecified;
         private decimal versionField;
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private HotelReservationsType hotelReservationsField;
+        private ErrorType[] errorsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -1751,6 +1980,64 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
                 this.versionField = value;
             }
         }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public HotelReservationsType HotelReservations
+        {
+            get
+            {
+                return this.hotelReservationsField;
+            }
+            set
+            {
+                this.hotelReservationsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1801,7 +2088,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         private RoomStaysTypeRoomStay[] roomStaysField;
         private ServiceType[] servicesField;
         private ResGuestType[] resGuestsField;
-        private ResGlobalInfoType resGlobalInfoField;
+        private HotelReservationTypeResGlobalInfo resGlobalInfoField;
         private System.DateTime createDateTimeField;
         private bool createDateTimeFieldSpecified;
         private System.DateTime lastModifyDateTimeField;
@@ -1884,7 +2171,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public ResGlobalInfoType ResGlobalInfo
+        public HotelReservationTypeResGlobalInfo ResGlobalInfo
         {
             get
             {
@@ -2143,6 +2430,21 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RoomStayTypeRoomRatesRoomRate : RoomRateType
     {
+        private string promotionCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string PromotionCode
+        {
+            get
+            {
+                return this.promotionCodeField;
+            }
+            set
+            {
+                this.promotionCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2685,6 +2987,36 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuaranteeTypeGuaranteeAccepted : PaymentFormType
     {
+        private PaymentCardType paymentCardField;
+        private DirectBillType directBillField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardType PaymentCard
+        {
+            get
+            {
+                return this.paymentCardField;
+            }
+            set
+            {
+                this.paymentCardField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public DirectBillType DirectBill
+        {
+            get
+            {
+                return this.directBillField;
+            }
+            set
+            {
+                this.directBillField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2695,6 +3027,196 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class PaymentFormType
     {
+        private string rPHField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RPH
+        {
+            get
+            {
+                return this.rPHField;
+            }
+            set
+            {
+                this.rPHField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class PaymentCardType
+    {
+        private string cardHolderNameField;
+        private string cardNumberField;
+        private string seriesCodeField;
+        private PaymentCardTypeThreeDomainSecurity threeDomainSecurityField;
+        private string cardCodeField;
+        private string expireDateField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public string CardHolderName
+        {
+            get
+            {
+                return this.cardHolderNameField;
+            }
+            set
+            {
+                this.cardHolderNameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public string CardNumber
+        {
+            get
+            {
+                return this.cardNumberField;
+            }
+            set
+            {
+                this.cardNumberField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public string SeriesCode
+        {
+            get
+            {
+                return this.seriesCodeField;
+            }
+            set
+            {
+                this.seriesCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardTypeThreeDomainSecurity ThreeDomainSecurity
+        {
+            get
+            {
+                return this.threeDomainSecurityField;
+            }
+            set
+            {
+                this.threeDomainSecurityField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string CardCode
+        {
+            get
+            {
+                return this.cardCodeField;
+            }
+            set
+            {
+                this.cardCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ExpireDate
+        {
+            get
+            {
+                return this.expireDateField;
+            }
+            set
+            {
+                this.expireDateField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class PaymentCardTypeThreeDomainSecurity
+    {
+        private PaymentCardTypeThreeDomainSecurityResults resultsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardTypeThreeDomainSecurityResults Results
+        {
+            get
+            {
+                return this.resultsField;
+            }
+            set
+            {
+                this.resultsField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class PaymentCardTypeThreeDomainSecurityResults
+    {
+        private string xIDField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string XID
+        {
+            get
+            {
+                return this.xIDField;
+            }
+            set
+            {
+                this.xIDField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class DirectBillType
+    {
+        private CompanyNameType companyNameField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public CompanyNameType CompanyName
+        {
+            get
+            {
+                return this.companyNameField;
+            }
+            set
+            {
+                this.companyNameField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2705,8 +3227,24 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RequiredPaymentsTypeGuaranteePayment
     {
+        private AcceptedPaymentsTypeAcceptedPayment[] acceptedPaymentsField;
         private AmountPercentType amountPercentField;
         private string paymentCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("AcceptedPayment", IsNullable = false)]
+        public AcceptedPaymentsTypeAcceptedPayment[] AcceptedPayments
+        {
+            get
+            {
+                return this.acceptedPaymentsField;
+            }
+            set
+            {
+                this.acceptedPaymentsField = value;
+            }
+        }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -2733,6 +3271,31 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.paymentCodeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class AcceptedPaymentsTypeAcceptedPayment : PaymentFormType
+    {
+        private PaymentCardType paymentCardField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PaymentCardType PaymentCard
+        {
+            get
+            {
+                return this.paymentCardField;
+            }
+            set
+            {
+                this.paymentCardField = value;
             }
         }
     }
@@ -3248,6 +3811,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class ProfileType
     {
         private CustomerType customerField;
+        private CompanyInfoType companyInfoField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -3260,6 +3824,20 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.customerField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public CompanyInfoType CompanyInfo
+        {
+            get
+            {
+                return this.companyInfoField;
+            }
+            set
+            {
+                this.companyInfoField = value;
             }
         }
     }
@@ -3940,8 +4518,23 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class HotelReservationIDsTypeHotelReservationID
     {
+        private string resID_TypeField;
         private string resID_ValueField;
         private string resID_SourceField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResID_Type
+        {
+            get
+            {
+                return this.resID_TypeField;
+            }
+            set
+            {
+                this.resID_TypeField = value;
+            }
+        }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -3986,6 +4579,10 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         private System.DateTime timeStampField;
         private bool timeStampFieldSpecified;
         private decimal versionField;
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
+        private UniqueID_Type uniqueIDField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -4056,6 +4653,64 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
                 this.versionField = value;
             }
         }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public UniqueID_Type UniqueID
+        {
+            get
+            {
+                return this.uniqueIDField;
+            }
+            set
+            {
+                this.uniqueIDField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4091,6 +4746,22 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_NotifReportRQNotifDetailsHotelNotifReport
     {
+        private OTA_NotifReportRQNotifDetailsHotelNotifReportHotelReservation[] hotelReservationsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReservation", IsNullable = false)]
+        public OTA_NotifReportRQNotifDetailsHotelNotifReportHotelReservation[] HotelReservations
+        {
+            get
+            {
+                return this.hotelReservationsField;
+            }
+            set
+            {
+                this.hotelReservationsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4102,6 +4773,21 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_NotifReportRS
     {
+        private SuccessType successField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4168,6 +4854,21 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_ReadRQReadRequests
     {
+        private OTA_ReadRQReadRequestsHotelReadRequest[] hotelReadRequestField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public OTA_ReadRQReadRequestsHotelReadRequest[] HotelReadRequest
+        {
+            get
+            {
+                return this.hotelReadRequestField;
+            }
+            set
+            {
+                this.hotelReadRequestField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4178,6 +4879,51 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_ReadRQReadRequestsHotelReadRequest
     {
+        private OTA_ReadRQReadRequestsHotelReadRequestSelectionCriteria[] selectionCriteriaField;
+        private string chainCodeField;
+        private string hotelCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public OTA_ReadRQReadRequestsHotelReadRequestSelectionCriteria[] SelectionCriteria
+        {
+            get
+            {
+                return this.selectionCriteriaField;
+            }
+            set
+            {
+                this.selectionCriteriaField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ChainCode
+        {
+            get
+            {
+                return this.chainCodeField;
+            }
+            set
+            {
+                this.chainCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string HotelCode
+        {
+            get
+            {
+                return this.hotelCodeField;
+            }
+            set
+            {
+                this.hotelCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4230,6 +4976,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class OTA_ResRetrieveRS
     {
         private string echoTokenField;
+        private OTA_ResRetrieveRSReservationsList reservationsListField;
+        private ErrorType[] errorsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -4244,115 +4992,106 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
                 this.echoTokenField = value;
             }
         }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public OTA_ResRetrieveRSReservationsList ReservationsList
+        {
+            get
+            {
+                return this.reservationsListField;
+            }
+            set
+            {
+                this.reservationsListField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfGuaranteePaymentGuaranteePayment
+    public partial class OTA_ResRetrieveRSReservationsList
     {
+        private HotelReservationType[] hotelReservationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public HotelReservationType[] HotelReservation
+        {
+            get
+            {
+                return this.hotelReservationField;
+            }
+            set
+            {
+                this.hotelReservationField = value;
+            }
+        }
     }
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfProfileInfoProfileInfo
+    public enum LengthsOfStayTypeLengthOfStayMinMaxMessageType
     {
+        /// <remarks/>
+        SetMinLOS,
+
+        /// <remarks/>
+        RemoveMinLOS,
+
+        /// <remarks/>
+        SetMaxLOS,
+
+        /// <remarks/>
+        RemoveMaxLOS,
+
+        /// <remarks/>
+        SetForwardMinStay,
+
+        /// <remarks/>
+        RemoveForwardMinStay,
+
+        /// <remarks/>
+        SetForwardMaxStay,
+
+        /// <remarks/>
+        RemoveForwardMaxStay,
+
+        /// <remarks/>
+        Minimum,
+
+        /// <remarks/>
+        Maximum,
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfBaseByGuestAmtBaseByGuestAmt
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfHotelReservationIDHotelReservationID
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfInvCountInvCount
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfInvCountInvCountActionType
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfRateRate
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class OTA_NotifReportRQNotifDetailsHotelNotifReportHotelReservation
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class Channel
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ChannelsRQ
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ChannelsRS
+    public partial class OTA_NotifReportRQNotifDetailsHotelNotifReportHotelReservation : HotelReservationType
     {
     }
 
@@ -4364,5 +5103,402 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class HotelReservationTypeResGlobalInfo
     {
+        private GuaranteeType guaranteeField;
+        private TotalType totalField;
+        private CommentTypeComment[] commentsField;
+        private ArrayOfGuaranteePaymentGuaranteePayment[] depositPaymentsField;
+        private ArrayOfHotelReservationIDHotelReservationID[] hotelReservationIDsField;
+        private ArrayOfProfileInfoProfileInfo[] profilesField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public GuaranteeType Guarantee
+        {
+            get
+            {
+                return this.guaranteeField;
+            }
+            set
+            {
+                this.guaranteeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public TotalType Total
+        {
+            get
+            {
+                return this.totalField;
+            }
+            set
+            {
+                this.totalField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Comment", IsNullable = false)]
+        public CommentTypeComment[] Comments
+        {
+            get
+            {
+                return this.commentsField;
+            }
+            set
+            {
+                this.commentsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("GuaranteePayment", IsNullable = false)]
+        public ArrayOfGuaranteePaymentGuaranteePayment[] DepositPayments
+        {
+            get
+            {
+                return this.depositPaymentsField;
+            }
+            set
+            {
+                this.depositPaymentsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReservationID", IsNullable = false)]
+        public ArrayOfHotelReservationIDHotelReservationID[] HotelReservationIDs
+        {
+            get
+            {
+                return this.hotelReservationIDsField;
+            }
+            set
+            {
+                this.hotelReservationIDsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("ProfileInfo", IsNullable = false)]
+        public ArrayOfProfileInfoProfileInfo[] Profiles
+        {
+            get
+            {
+                return this.profilesField;
+            }
+            set
+            {
+                this.profilesField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfHotelReservationIDHotelReservationID : HotelReservationIDsTypeHotelReservationID
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfGuaranteePaymentGuaranteePayment : RequiredPaymentsTypeGuaranteePayment
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfProfileInfoProfileInfo : ProfilesTypeProfileInfo
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfRateRate
+    {
+        private ArrayOfBaseByGuestAmtBaseByGuestAmt[] baseByGuestAmtsField;
+        private string currencyCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("BaseByGuestAmt", IsNullable = false)]
+        public ArrayOfBaseByGuestAmtBaseByGuestAmt[] BaseByGuestAmts
+        {
+            get
+            {
+                return this.baseByGuestAmtsField;
+            }
+            set
+            {
+                this.baseByGuestAmtsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string CurrencyCode
+        {
+            get
+            {
+                return this.currencyCodeField;
+            }
+            set
+            {
+                this.currencyCodeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfBaseByGuestAmtBaseByGuestAmt : RateUploadTypeBaseByGuestAmt
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ArrayOfInvCountInvCount
+    {
+        private string countField;
+        private ArrayOfInvCountInvCountActionType actionTypeField;
+        private bool actionTypeFieldSpecified;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
+        public string Count
+        {
+            get
+            {
+                return this.countField;
+            }
+            set
+            {
+                this.countField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public ArrayOfInvCountInvCountActionType ActionType
+        {
+            get
+            {
+                return this.actionTypeField;
+            }
+            set
+            {
+                this.actionTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ActionTypeSpecified
+        {
+            get
+            {
+                return this.actionTypeFieldSpecified;
+            }
+            set
+            {
+                this.actionTypeFieldSpecified = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum ArrayOfInvCountInvCountActionType
+    {
+        /// <remarks/>
+        Set,
+
+        /// <remarks/>
+        Adjust,
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class ChannelsRQ
+    {
+        private string echoTokenField;
+        private System.DateTime timeStampField;
+        private decimal versionField;
+        private string hotelCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string EchoToken
+        {
+            get
+            {
+                return this.echoTokenField;
+            }
+            set
+            {
+                this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime TimeStamp
+        {
+            get
+            {
+                return this.timeStampField;
+            }
+            set
+            {
+                this.timeStampField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Version
+        {
+            get
+            {
+                return this.versionField;
+            }
+            set
+            {
+                this.versionField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string HotelCode
+        {
+            get
+            {
+                return this.hotelCodeField;
+            }
+            set
+            {
+                this.hotelCodeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class ChannelsRS
+    {
+        private Channel[] channelsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Channel", IsNullable = false)]
+        public Channel[] Channels
+        {
+            get
+            {
+                return this.channelsField;
+            }
+            set
+            {
+                this.channelsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class Channel
+    {
+        private int uIDField;
+        private string nameField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int UID
+        {
+            get
+            {
+                return this.uIDField;
+            }
+            set
+            {
+                this.uIDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Name
+        {
+            get
+            {
+                return this.nameField;
+            }
+            set
+            {
+                this.nameField = value;
+            }
+        }
     }
 }
