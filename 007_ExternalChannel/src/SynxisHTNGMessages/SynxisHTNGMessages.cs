@@ -350,6 +350,8 @@ namespace SynxisHTNGMessages
         [System.Xml.Serialization.XmlElementAttribute("Warnings", typeof(WarningsType))]
         [System.Xml.Serialization.XmlElementAttribute("Taxes", typeof(TaxesType))]
         [System.Xml.Serialization.XmlElementAttribute("GuestCounts", typeof(GuestCountType))]
+        [System.Xml.Serialization.XmlElementAttribute("OccupancyRates", typeof(OccupancyRatesType))]
+        [System.Xml.Serialization.XmlElementAttribute("TokenInfo", typeof(TokenInfoType))]
         public object[] Items
         {
             get
@@ -493,6 +495,46 @@ namespace SynxisHTNGMessages
 
         /// <remarks/>
         RemoveCloseOnly,
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum TransactionActionType
+    {
+        /// <remarks/>
+        Book,
+
+        /// <remarks/>
+        Quote,
+
+        /// <remarks/>
+        Hold,
+
+        /// <remarks/>
+        Initiate,
+
+        /// <remarks/>
+        Ignore,
+
+        /// <remarks/>
+        Modify,
+
+        /// <remarks/>
+        Commit,
+
+        /// <remarks/>
+        Cancel,
+
+        /// <remarks/>
+        CommitOverrideEdits,
+
+        /// <remarks/>
+        VerifyPrice,
+
+        /// <remarks/>
+        Ticket,
     }
 
     /// <remarks/>
@@ -1007,37 +1049,6 @@ namespace SynxisHTNGMessages
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum LengthsOfStayTypeLengthOfStayMinMaxMessageType
-    {
-        /// <remarks/>
-        SetMinLOS,
-
-        /// <remarks/>
-        RemoveMinLOS,
-
-        /// <remarks/>
-        SetMaxLOS,
-
-        /// <remarks/>
-        RemoveMaxLOS,
-
-        /// <remarks/>
-        SetForwardMinStay,
-
-        /// <remarks/>
-        RemoveForwardMinStay,
-
-        /// <remarks/>
-        SetForwardMaxStay,
-
-        /// <remarks/>
-        RemoveForwardMaxStay,
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
@@ -1518,6 +1529,23 @@ namespace SynxisHTNGMessages
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelInvCountNotifRS
     {
+        private object[] itemsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        [System.Xml.Serialization.XmlElementAttribute("Warnings", typeof(WarningsType))]
+        public object[] Items
+        {
+            get
+            {
+                return this.itemsField;
+            }
+            set
+            {
+                this.itemsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1890,6 +1918,76 @@ namespace SynxisHTNGMessages
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelResNotifRQ
     {
+        private HotelReservationsType hotelReservationsField;
+        private TransactionActionType resStatusField;
+        private bool resStatusFieldSpecified;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public HotelReservationsType HotelReservations
+        {
+            get
+            {
+                return this.hotelReservationsField;
+            }
+            set
+            {
+                this.hotelReservationsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public TransactionActionType ResStatus
+        {
+            get
+            {
+                return this.resStatusField;
+            }
+            set
+            {
+                this.resStatusField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ResStatusSpecified
+        {
+            get
+            {
+                return this.resStatusFieldSpecified;
+            }
+            set
+            {
+                this.resStatusFieldSpecified = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class HotelReservationsType
+    {
+        private HotelReservationsTypeHotelReservation[] hotelReservationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public HotelReservationsTypeHotelReservation[] HotelReservation
+        {
+            get
+            {
+                return this.hotelReservationField;
+            }
+            set
+            {
+                this.hotelReservationField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2150,7 +2248,7 @@ namespace SynxisHTNGMessages
         private MembershipTypeMembership[] membershipsField;
         private CommentTypeComment[] commentsField;
         private SpecialRequestTypeSpecialRequest[] specialRequestsField;
-        private ResGuestRPHsType resGuestRPHsField;
+        private ResGuestRPH[] resGuestRPHsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
@@ -2312,8 +2410,9 @@ namespace SynxisHTNGMessages
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public ResGuestRPHsType ResGuestRPHs
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("ResGuestRPH", IsNullable = false)]
+        public ResGuestRPH[] ResGuestRPHs
         {
             get
             {
@@ -3888,6 +3987,7 @@ namespace SynxisHTNGMessages
         private CustomerTypeAddress[] addressField;
         private DocumentType[] documentField;
         private CustomerTypeCustLoyalty[] custLoyaltyField;
+        private RelatedTravelerType[] relatedTravelerField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -3970,6 +4070,20 @@ namespace SynxisHTNGMessages
             set
             {
                 this.custLoyaltyField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public RelatedTravelerType[] RelatedTraveler
+        {
+            get
+            {
+                return this.relatedTravelerField;
+            }
+            set
+            {
+                this.relatedTravelerField = value;
             }
         }
     }
@@ -4330,6 +4444,12 @@ namespace SynxisHTNGMessages
         private string docIDField;
         private string docTypeField;
         private string docIssueLocationField;
+        private string docHolderNationalityField;
+        private string docIssueCountryField;
+        private System.DateTime effectiveDateField;
+        private bool effectiveDateFieldSpecified;
+        private System.DateTime expireDateField;
+        private bool expireDateFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -4370,6 +4490,90 @@ namespace SynxisHTNGMessages
             set
             {
                 this.docIssueLocationField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string DocHolderNationality
+        {
+            get
+            {
+                return this.docHolderNationalityField;
+            }
+            set
+            {
+                this.docHolderNationalityField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string DocIssueCountry
+        {
+            get
+            {
+                return this.docIssueCountryField;
+            }
+            set
+            {
+                this.docIssueCountryField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime EffectiveDate
+        {
+            get
+            {
+                return this.effectiveDateField;
+            }
+            set
+            {
+                this.effectiveDateField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool EffectiveDateSpecified
+        {
+            get
+            {
+                return this.effectiveDateFieldSpecified;
+            }
+            set
+            {
+                this.effectiveDateFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime ExpireDate
+        {
+            get
+            {
+                return this.expireDateField;
+            }
+            set
+            {
+                this.expireDateField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ExpireDateSpecified
+        {
+            get
+            {
+                return this.expireDateFieldSpecified;
+            }
+            set
+            {
+                this.expireDateFieldSpecified = value;
             }
         }
     }
@@ -4426,6 +4630,7 @@ namespace SynxisHTNGMessages
         private CompanyInfoTypeAddressInfo[] addressInfoField;
         private CompanyInfoTypeTelephoneInfo[] telephoneInfoField;
         private CompanyInfoTypeEmail[] emailField;
+        private ContactPersonType[] contactPersonField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -4480,6 +4685,20 @@ namespace SynxisHTNGMessages
             set
             {
                 this.emailField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public ContactPersonType[] ContactPerson
+        {
+            get
+            {
+                return this.contactPersonField;
+            }
+            set
+            {
+                this.contactPersonField = value;
             }
         }
     }
@@ -4626,13 +4845,121 @@ namespace SynxisHTNGMessages
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RelatedTravelerType
+    public partial class AttributedURIType
     {
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class EndpointReferenceType
+    {
+        private AttributedURIType addressField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public AttributedURIType Address
+        {
+            get
+            {
+                return this.addressField;
+            }
+            set
+            {
+                this.addressField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class RelatesToType
+    {
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum LengthsOfStayTypeLengthOfStayMinMaxMessageType
+    {
+        /// <remarks/>
+        SetMinLOS,
+
+        /// <remarks/>
+        RemoveMinLOS,
+
+        /// <remarks/>
+        SetMaxLOS,
+
+        /// <remarks/>
+        RemoveMaxLOS,
+
+        /// <remarks/>
+        SetForwardMinStay,
+
+        /// <remarks/>
+        RemoveForwardMinStay,
+
+        /// <remarks/>
+        SetForwardMaxStay,
+
+        /// <remarks/>
+        RemoveForwardMaxStay,
+
+        /// <remarks/>
+        Arrival_Min,
+
+        /// <remarks/>
+        Arrival_Max,
+
+        /// <remarks/>
+        StayThrough_Min,
+
+        /// <remarks/>
+        StayThrough_Max,
     }
 
     /// <remarks/>
@@ -4641,8 +4968,68 @@ namespace SynxisHTNGMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class SynxisHTNGRequest
+    public partial class ContactPersonType
     {
+        private PersonNameType personNameField;
+        private ContactPersonTypeTelephone[] telephoneField;
+        private EmailType[] emailField;
+        private AddressInfoType[] addressField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PersonNameType PersonName
+        {
+            get
+            {
+                return this.personNameField;
+            }
+            set
+            {
+                this.personNameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public ContactPersonTypeTelephone[] Telephone
+        {
+            get
+            {
+                return this.telephoneField;
+            }
+            set
+            {
+                this.telephoneField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public EmailType[] Email
+        {
+            get
+            {
+                return this.emailField;
+            }
+            set
+            {
+                this.emailField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public AddressInfoType[] Address
+        {
+            get
+            {
+                return this.addressField;
+            }
+            set
+            {
+                this.addressField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4653,6 +5040,21 @@ namespace SynxisHTNGMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ContactPersonTypeTelephone
     {
+        private string phoneNumberField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string PhoneNumber
+        {
+            get
+            {
+                return this.phoneNumberField;
+            }
+            set
+            {
+                this.phoneNumberField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4661,18 +5063,23 @@ namespace SynxisHTNGMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class OccupancyRateType
+    public partial class RelatedTravelerType
     {
-    }
+        private PersonNameType personNameField;
 
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class OccupancyRatesType
-    {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public PersonNameType PersonName
+        {
+            get
+            {
+                return this.personNameField;
+            }
+            set
+            {
+                this.personNameField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4683,6 +5090,47 @@ namespace SynxisHTNGMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ResGuestRPH
     {
+        private string rPHField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RPH
+        {
+            get
+            {
+                return this.rPHField;
+            }
+            set
+            {
+                this.rPHField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute("OccupancyRates", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class OccupancyRatesType
+    {
+        private OccupancyRateType[] occupancyRateField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public OccupancyRateType[] OccupancyRate
+        {
+            get
+            {
+                return this.occupancyRateField;
+            }
+            set
+            {
+                this.occupancyRateField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -4691,7 +5139,175 @@ namespace SynxisHTNGMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class OccupancyRateType
+    {
+        private System.DateTime dateField;
+        private string ageQualifyingCodeField;
+        private string minAgeField;
+        private string maxAgeField;
+        private decimal amountField;
+        private bool amountFieldSpecified;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Date
+        {
+            get
+            {
+                return this.dateField;
+            }
+            set
+            {
+                this.dateField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgeQualifyingCode
+        {
+            get
+            {
+                return this.ageQualifyingCodeField;
+            }
+            set
+            {
+                this.ageQualifyingCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MinAge
+        {
+            get
+            {
+                return this.minAgeField;
+            }
+            set
+            {
+                this.minAgeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MaxAge
+        {
+            get
+            {
+                return this.maxAgeField;
+            }
+            set
+            {
+                this.maxAgeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Amount
+        {
+            get
+            {
+                return this.amountField;
+            }
+            set
+            {
+                this.amountField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool AmountSpecified
+        {
+            get
+            {
+                return this.amountFieldSpecified;
+            }
+            set
+            {
+                this.amountFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public string OccupcyRateTypeKey
+        {
+            get
+            {
+                return this.AgeQualifyingCode + "|" + this.MinAge + "|" + this.MaxAge;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute("TokenInfo", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class TokenInfoType
     {
+        private string tokenField;
+        private string tokenProviderIDField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Token
+        {
+            get
+            {
+                return this.tokenField;
+            }
+            set
+            {
+                this.tokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string TokenProviderID
+        {
+            get
+            {
+                return this.tokenProviderIDField;
+            }
+            set
+            {
+                this.tokenProviderIDField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped = false)]
+    public partial class SynxisHTNGRequest
+    {
+        /// <remarks/>
+        [System.ServiceModel.MessageHeaderAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
+        public AttributedURIType MessageID;
+
+        /// <remarks/>
+        [System.ServiceModel.MessageHeaderAttribute(Name = "RelatesTo", Namespace = "http://www.w3.org/2005/08/addressing")]
+        public RelatesToType RelatesToCorrelationID;
+
+        /// <remarks/>
+        [System.ServiceModel.MessageHeaderAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
+        public EndpointReferenceType ReplyTo;
+
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", Order = 0)]
+        public OTA_HotelResNotifRQ OTA_HotelResNotifRQ;
+
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", Order = 1)]
+        public OTA_HotelInvCountNotifRS OTA_HotelInvCountNotifRS;
     }
 }
