@@ -122,8 +122,155 @@ namespace IdisoMessages.Idiso
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class ErrorType : FreeTextType
+    {
+        private string shortTextField;
+        private string codeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ShortText
+        {
+            get
+            {
+                return this.shortTextField;
+            }
+            set
+            {
+                this.shortTextField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Code
+        {
+            get
+            {
+                return this.codeField;
+            }
+            set
+            {
+                this.codeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class WarningType : FreeTextType
+    {
+        private string codeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Code
+        {
+            get
+            {
+                return this.codeField;
+            }
+            set
+            {
+                this.codeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class FreeTextType
+    {
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class SuccessType
+    {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class MessageAcknowledgementType
     {
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -178,6 +325,8 @@ namespace IdisoMessages.Idiso
         private string ratePlanCodeField;
         private string invTypeCodeField;
         private string ratePlanCodeTypeField;
+        private string invCodeApplicationField;
+        private string ratePlanIDField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -444,6 +593,34 @@ namespace IdisoMessages.Idiso
                 this.ratePlanCodeTypeField = value;
             }
         }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string InvCodeApplication
+        {
+            get
+            {
+                return this.invCodeApplicationField;
+            }
+            set
+            {
+                this.invCodeApplicationField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanID
+        {
+            get
+            {
+                return this.ratePlanIDField;
+            }
+            set
+            {
+                this.ratePlanIDField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -550,7 +727,8 @@ namespace IdisoMessages.Idiso
         private bool amountAfterTaxFieldSpecified;
         private string currencyCodeField;
         private string ageQualifyingCodeField;
-        private string numberOfGuestsField;
+        private int numberOfGuestsField;
+        private bool numberOfGuestsFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -609,8 +787,8 @@ namespace IdisoMessages.Idiso
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
-        public string NumberOfGuests
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int NumberOfGuests
         {
             get
             {
@@ -619,6 +797,20 @@ namespace IdisoMessages.Idiso
             set
             {
                 this.numberOfGuestsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool NumberOfGuestsSpecified
+        {
+            get
+            {
+                return this.numberOfGuestsFieldSpecified;
+            }
+            set
+            {
+                this.numberOfGuestsFieldSpecified = value;
             }
         }
     }
@@ -631,14 +823,15 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RateUploadTypeAdditionalGuestAmount
     {
-        private string maxAdditionalGuestsField;
+        private int maxAdditionalGuestsField;
         private string ageQualifyingCodeField;
         private decimal amountField;
         private bool amountFieldSpecified;
+        private bool maxAdditionalGuestsFieldSpecified;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
-        public string MaxAdditionalGuests
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int MaxAdditionalGuests
         {
             get
             {
@@ -691,6 +884,20 @@ namespace IdisoMessages.Idiso
                 this.amountFieldSpecified = value;
             }
         }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool MaxAdditionalGuestsSpecified
+        {
+            get
+            {
+                return this.maxAdditionalGuestsFieldSpecified;
+            }
+            set
+            {
+                this.maxAdditionalGuestsFieldSpecified = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -727,7 +934,7 @@ namespace IdisoMessages.Idiso
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelInvCountNotifRQ
     {
-        private SourceType[] pOSField;
+        private SourceType2[] pOSField;
         private InvCountType inventoriesField;
         private decimal versionField;
         private string transactionIdentifierField;
@@ -735,7 +942,7 @@ namespace IdisoMessages.Idiso
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("Source", IsNullable = false)]
-        public SourceType[] POS
+        public SourceType2[] POS
         {
             get
             {
@@ -853,12 +1060,12 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class BaseInvCountType
     {
-        private StatusApplicationControlType statusApplicationControlField;
+        private StatusApplicationControlType1 statusApplicationControlField;
         private BaseInvCountTypeInvCount[] invCountsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public StatusApplicationControlType StatusApplicationControl
+        public StatusApplicationControlType1 StatusApplicationControl
         {
             get
             {
@@ -935,6 +1142,53 @@ namespace IdisoMessages.Idiso
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelInvCountNotifRS
     {
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1079,7 +1333,7 @@ namespace IdisoMessages.Idiso
         private string currencyCodeField;
         private string ratePlanCodeField;
         private string ratePlanCodeTypeField;
-        private HotelRatePlanTypeRatePlanNotifType ratePlanNotifTypeField;
+        private string ratePlanNotifTypeField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
@@ -1183,7 +1437,7 @@ namespace IdisoMessages.Idiso
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public HotelRatePlanTypeRatePlanNotifType RatePlanNotifType
+        public string RatePlanNotifType
         {
             get
             {
@@ -1354,6 +1608,53 @@ namespace IdisoMessages.Idiso
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelRatePlanNotifRS
     {
+        private SuccessType successField;
+        private WarningType[] warningsField;
+        private ErrorType[] errorsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SuccessType Success
+        {
+            get
+            {
+                return this.successField;
+            }
+            set
+            {
+                this.successField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Warning", IsNullable = false)]
+        public WarningType[] Warnings
+        {
+            get
+            {
+                return this.warningsField;
+            }
+            set
+            {
+                this.warningsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Error", IsNullable = false)]
+        public ErrorType[] Errors
+        {
+            get
+            {
+                return this.errorsField;
+            }
+            set
+            {
+                this.errorsField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1365,7 +1666,7 @@ namespace IdisoMessages.Idiso
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelBookingRuleNotifRQ
     {
-        private SourceType[] pOSField;
+        private SourceType1[] pOSField;
         private OTA_HotelBookingRuleNotifRQRuleMessages ruleMessagesField;
         private decimal versionField;
         private string transactionIdentifierField;
@@ -1373,7 +1674,7 @@ namespace IdisoMessages.Idiso
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("Source", IsNullable = false)]
-        public SourceType[] POS
+        public SourceType1[] POS
         {
             get
             {
@@ -1492,7 +1793,7 @@ namespace IdisoMessages.Idiso
     public partial class OTA_HotelBookingRuleNotifRQRuleMessagesRuleMessage
     {
         private StatusApplicationControlType statusApplicationControlField;
-        private BookingRulesTypeBookingRule[] bookingRulesField;
+        private BookingRulesTypeBookingRule3[] bookingRulesField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -1511,7 +1812,7 @@ namespace IdisoMessages.Idiso
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
         [System.Xml.Serialization.XmlArrayItemAttribute("BookingRule", IsNullable = false)]
-        public BookingRulesTypeBookingRule[] BookingRules
+        public BookingRulesTypeBookingRule3[] BookingRules
         {
             get
             {
@@ -1621,68 +1922,38 @@ namespace IdisoMessages.Idiso
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidates
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class BookingRulesTypeBookingRule3
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class BookingRulesTypeBookingRuleRestrictionStatus1
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class LengthsOfStayType1
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class LengthsOfStayTypeLengthOfStay1
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class SourceType1
     {
+        private SourceTypeRequestorID1 requestorIDField;
+        private string agentSineField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SourceTypeRequestorID1 RequestorID
+        {
+            get
+            {
+                return this.requestorIDField;
+            }
+            set
+            {
+                this.requestorIDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgentSine
+        {
+            get
+            {
+                return this.agentSineField;
+            }
+            set
+            {
+                this.agentSineField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1693,6 +1964,36 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class SourceType2
     {
+        private SourceTypeRequestorID2 requestorIDField;
+        private string agentSineField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public SourceTypeRequestorID2 RequestorID
+        {
+            get
+            {
+                return this.requestorIDField;
+            }
+            set
+            {
+                this.requestorIDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgentSine
+        {
+            get
+            {
+                return this.agentSineField;
+            }
+            set
+            {
+                this.agentSineField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1703,6 +2004,51 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class SourceTypeRequestorID1
     {
+        private string typeField;
+        private string iDField;
+        private string messagePasswordField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Type
+        {
+            get
+            {
+                return this.typeField;
+            }
+            set
+            {
+                this.typeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ID
+        {
+            get
+            {
+                return this.iDField;
+            }
+            set
+            {
+                this.iDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MessagePassword
+        {
+            get
+            {
+                return this.messagePasswordField;
+            }
+            set
+            {
+                this.messagePasswordField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1713,6 +2059,51 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class SourceTypeRequestorID2
     {
+        private string typeField;
+        private string iDField;
+        private string messagePasswordField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Type
+        {
+            get
+            {
+                return this.typeField;
+            }
+            set
+            {
+                this.typeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ID
+        {
+            get
+            {
+                return this.iDField;
+            }
+            set
+            {
+                this.iDField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MessagePassword
+        {
+            get
+            {
+                return this.messagePasswordField;
+            }
+            set
+            {
+                this.messagePasswordField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -1723,5 +2114,556 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType1
     {
+        private string startField;
+        private string endField;
+        private bool monField;
+        private bool monFieldSpecified;
+        private bool tueField;
+        private bool tueFieldSpecified;
+        private bool wedsField;
+        private bool wedsFieldSpecified;
+        private bool thurField;
+        private bool thurFieldSpecified;
+        private bool friField;
+        private bool friFieldSpecified;
+        private bool satField;
+        private bool satFieldSpecified;
+        private bool sunField;
+        private bool sunFieldSpecified;
+        private string ratePlanCodeField;
+        private string invTypeCodeField;
+        private string ratePlanCodeTypeField;
+        private string invCodeApplicationField;
+        private string ratePlanIDField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Start
+        {
+            get
+            {
+                return this.startField;
+            }
+            set
+            {
+                this.startField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string End
+        {
+            get
+            {
+                return this.endField;
+            }
+            set
+            {
+                this.endField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Mon
+        {
+            get
+            {
+                return this.monField;
+            }
+            set
+            {
+                this.monField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool MonSpecified
+        {
+            get
+            {
+                return this.monFieldSpecified;
+            }
+            set
+            {
+                this.monFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Tue
+        {
+            get
+            {
+                return this.tueField;
+            }
+            set
+            {
+                this.tueField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TueSpecified
+        {
+            get
+            {
+                return this.tueFieldSpecified;
+            }
+            set
+            {
+                this.tueFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Weds
+        {
+            get
+            {
+                return this.wedsField;
+            }
+            set
+            {
+                this.wedsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool WedsSpecified
+        {
+            get
+            {
+                return this.wedsFieldSpecified;
+            }
+            set
+            {
+                this.wedsFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Thur
+        {
+            get
+            {
+                return this.thurField;
+            }
+            set
+            {
+                this.thurField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ThurSpecified
+        {
+            get
+            {
+                return this.thurFieldSpecified;
+            }
+            set
+            {
+                this.thurFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Fri
+        {
+            get
+            {
+                return this.friField;
+            }
+            set
+            {
+                this.friField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool FriSpecified
+        {
+            get
+            {
+                return this.friFieldSpecified;
+            }
+            set
+            {
+                this.friFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Sat
+        {
+            get
+            {
+                return this.satField;
+            }
+            set
+            {
+                this.satField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SatSpecified
+        {
+            get
+            {
+                return this.satFieldSpecified;
+            }
+            set
+            {
+                this.satFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool Sun
+        {
+            get
+            {
+                return this.sunField;
+            }
+            set
+            {
+                this.sunField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SunSpecified
+        {
+            get
+            {
+                return this.sunFieldSpecified;
+            }
+            set
+            {
+                this.sunFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCode
+        {
+            get
+            {
+                return this.ratePlanCodeField;
+            }
+            set
+            {
+                this.ratePlanCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string InvTypeCode
+        {
+            get
+            {
+                return this.invTypeCodeField;
+            }
+            set
+            {
+                this.invTypeCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCodeType
+        {
+            get
+            {
+                return this.ratePlanCodeTypeField;
+            }
+            set
+            {
+                this.ratePlanCodeTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string InvCodeApplication
+        {
+            get
+            {
+                return this.invCodeApplicationField;
+            }
+            set
+            {
+                this.invCodeApplicationField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanID
+        {
+            get
+            {
+                return this.ratePlanIDField;
+            }
+            set
+            {
+                this.ratePlanIDField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class BookingRulesTypeBookingRule3
+    {
+        private LengthsOfStayType1 lengthsOfStayField;
+        private BookingRulesTypeBookingRuleRestrictionStatus1 restrictionStatusField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public LengthsOfStayType1 LengthsOfStay
+        {
+            get
+            {
+                return this.lengthsOfStayField;
+            }
+            set
+            {
+                this.lengthsOfStayField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public BookingRulesTypeBookingRuleRestrictionStatus1 RestrictionStatus
+        {
+            get
+            {
+                return this.restrictionStatusField;
+            }
+            set
+            {
+                this.restrictionStatusField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class BookingRulesTypeBookingRuleRestrictionStatus1
+    {
+        private string restrictionField;
+        private string[] statusField;
+        private bool sellThroughOpenIndicatorField;
+        private bool sellThroughOpenIndicatorFieldSpecified;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Restriction
+        {
+            get
+            {
+                return this.restrictionField;
+            }
+            set
+            {
+                this.restrictionField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string[] Status
+        {
+            get
+            {
+                return this.statusField;
+            }
+            set
+            {
+                this.statusField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool SellThroughOpenIndicator
+        {
+            get
+            {
+                return this.sellThroughOpenIndicatorField;
+            }
+            set
+            {
+                this.sellThroughOpenIndicatorField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SellThroughOpenIndicatorSpecified
+        {
+            get
+            {
+                return this.sellThroughOpenIndicatorFieldSpecified;
+            }
+            set
+            {
+                this.sellThroughOpenIndicatorFieldSpecified = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class LengthsOfStayType1
+    {
+        private LengthsOfStayTypeLengthOfStay1[] lengthOfStayField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public LengthsOfStayTypeLengthOfStay1[] LengthOfStay
+        {
+            get
+            {
+                return this.lengthOfStayField;
+            }
+            set
+            {
+                this.lengthOfStayField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class LengthsOfStayTypeLengthOfStay1
+    {
+        private string timeField;
+        private TimeUnitType1 timeUnitField;
+        private bool timeUnitFieldSpecified;
+        private string minMaxMessageTypeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Time
+        {
+            get
+            {
+                return this.timeField;
+            }
+            set
+            {
+                this.timeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public TimeUnitType1 TimeUnit
+        {
+            get
+            {
+                return this.timeUnitField;
+            }
+            set
+            {
+                this.timeUnitField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TimeUnitSpecified
+        {
+            get
+            {
+                return this.timeUnitFieldSpecified;
+            }
+            set
+            {
+                this.timeUnitFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MinMaxMessageType
+        {
+            get
+            {
+                return this.minMaxMessageTypeField;
+            }
+            set
+            {
+                this.minMaxMessageTypeField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum TimeUnitType1
+    {
+        /// <remarks/>
+        Year,
+
+        /// <remarks/>
+        Month,
+
+        /// <remarks/>
+        Week,
+
+        /// <remarks/>
+        Day,
+
+        /// <remarks/>
+        Hour,
+
+        /// <remarks/>
+        Second,
+
+        /// <remarks/>
+        FullDuration,
+
+        /// <remarks/>
+        Minute,
     }
 }
