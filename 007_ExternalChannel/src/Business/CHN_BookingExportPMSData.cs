@@ -1,12 +1,9 @@
 using System;
 using ExternalChannel.Data;
-using HTNG2011BMessages;
-using HTNG2011BMessages.OTA_HotelAvailNotifRQ;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 using System.Net.Http;
 using CubilisMessages;
-using CubilisMessages.CubilisHotelInvQueueRQ;
 using ExternalChannelsCommon;
 using BookingMessages;
 using VellaRel;

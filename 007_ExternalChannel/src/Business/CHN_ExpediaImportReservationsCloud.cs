@@ -7,7 +7,6 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using NewCentralApiClient;
 using OTA_EGDSMessages;
-using OTA_EGDSMessages.RS;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +20,6 @@ using System.Xml.Serialization;
 using WebBusiness;
 using WSCloudSupport;
 using Newtonsoft.Json;
-using ReservationData = OTA_EGDSMessages.RS.ReservationData;
 
 namespace ExternalChannel.Business
 {

@@ -3,7 +3,6 @@ using CommonTraceLog;
 using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
 
-using OTA_EGDSMessages.CUL;
 using OTA_EGDSMessages.OTA_2012A;
 using ExternalChannelsCommon;
 
