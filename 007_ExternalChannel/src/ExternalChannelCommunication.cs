@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using GalreNex;
 using WebBusiness.Objects;
 using HotelChannel = ExternalChannel.Data.HotelChannel;
 using ChannelConfigurationDefault = ExternalChannel.Data.ChannelConfigurationDefault;

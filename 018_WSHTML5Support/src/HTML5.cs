@@ -70,6 +70,24 @@ namespace WSHTML5Support
             return Post<OTA_HotelResNotifRS>("Booking", request, bookingChannelId);
         }
 
+        /// <summary>
+        /// Availability, booking limits and restrictions of the asked room types and rates, as the
+        /// PMS reads them for the channel given by the booking channel id.
+        /// </summary>
+        public OTA_HotelAvailGetRS GetExternalChannelAvailability(Guid? bookingChannelId, OTA_HotelAvailGetRQ request)
+        {
+            return Post<OTA_HotelAvailGetRS>("GetExternalChannelAvailability", request, bookingChannelId);
+        }
+
+        /// <summary>
+        /// Prices of the asked rate plans, as the PMS reads them for the channel given by the
+        /// booking channel id.
+        /// </summary>
+        public OTA_HotelRatePlanRS GetExternalChannelPrices(Guid? bookingChannelId, OTA_HotelRatePlanRQ request)
+        {
+            return Post<OTA_HotelRatePlanRS>("GetExternalChannelPrices", request, bookingChannelId);
+        }
+
         private static string FirstValue<TKey>(Dictionary<TKey, List<string>> filters, TKey key)
         {
             List<string> values;

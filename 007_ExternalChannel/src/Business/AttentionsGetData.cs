@@ -99,8 +99,8 @@ namespace ExternalChannel.Business
             // requested.
             CloudModels.NomenclatureResponse response = WSCloudSupport.Cloud.GetCloudData(
                 this.UrlCloud,
-                this.GeneralConfiguration.CloudTimeout,
-                this.GeneralConfiguration.CloudPublicKey,
+                GeneralConfiguration.CloudTimeout,
+                GeneralConfiguration.CloudPublicKey,
                 this.PMSUserCommunication,
                 this.PMSPasswordCommunication,
                 this.HotelCode,

@@ -546,7 +546,7 @@ namespace ExternalChannel.Business
                     if (itemReseByRoom.ChannelDepositValue != null && itemReseByRoom.ChannelDepositValue != 0)
                     {
                         itemReseByRoom.ChannelDepositPaid = true;
-                        itemReseByRoom.ChannelDepositType = ((char)ChannelReservationInformationBookAssist.EDepositType.Deposit).ToString();
+                        itemReseByRoom.ChannelDepositType = ((char)WebBusiness.EDepositType.Fixed).ToString();
                         itemReseByRoom.PaymentReference = hotelReservation.ResGlobalInfo.HotelReservationIDs[0].ResID_Value;
 
                         itemReseByRoom.Comments = itemReseByRoom.Comments + "(Deposit Payment Amount: " + CommonCulture.AlternateCulture.DecimalToString(itemReseByRoom.ChannelDepositValue.Value) + ") ";
@@ -554,7 +554,7 @@ namespace ExternalChannel.Business
                     else
                     {
                         itemReseByRoom.ChannelDepositPaid = false;
-                        itemReseByRoom.ChannelDepositType = ((char)ChannelReservationInformationBookAssist.EDepositType.DoNotRequestDeposit).ToString();
+                        itemReseByRoom.ChannelDepositType = ((char)WebBusiness.EDepositType.NoNeed).ToString();
                         itemReseByRoom.PaymentReference = string.Empty;
                     }
 
@@ -937,7 +937,7 @@ namespace ExternalChannel.Business
                 }
                 catch
                 {
-                    mask = this.MailDateFormat;
+                    mask = MailDateFormat;
                     date = ListRese[index.Key].ChannelReseDateTime.Value.ToString(mask);
                 }
             }
@@ -1018,7 +1018,7 @@ namespace ExternalChannel.Business
                             checkInDate = rese.CheckIn.ToString(mask + " HH:mm");
                         }catch
                         {
-                            mask = this.MailDateFormat;
+                            mask = MailDateFormat;
                             checkInDate = rese.CheckIn.ToString(mask + " HH:mm");
                         }
                     }
@@ -1031,7 +1031,7 @@ namespace ExternalChannel.Business
                         }
                         catch
                         {
-                            mask = this.MailDateFormat;
+                            mask = MailDateFormat;
                             checkOutDate = rese.CheckOut.ToString(mask + " HH:mm");
                         }
                     }
@@ -1066,7 +1066,7 @@ namespace ExternalChannel.Business
                             }
                             catch
                             {
-                                mask = this.MailDateFormat;
+                                mask = MailDateFormat;
                                 dateFrom = priceDate.FromDate.ToString(mask);
                             }
                             string dateTo = string.Empty;
@@ -1075,7 +1075,7 @@ namespace ExternalChannel.Business
                                 dateTo = priceDate.ToDate.ToString(mask);
                             }catch
                             {
-                                mask = this.MailDateFormat;
+                                mask = MailDateFormat;
                                 dateTo = priceDate.ToDate.ToString(mask);
                             }
 
@@ -1160,7 +1160,7 @@ namespace ExternalChannel.Business
                 }
                 catch
                 {
-                    mask = this.MailDateFormat;
+                    mask = MailDateFormat;
                     date = ListRese[index.Key].ChannelReseDateTime.Value.ToString(mask);
                 }
             }

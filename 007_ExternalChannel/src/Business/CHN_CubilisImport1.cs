@@ -108,7 +108,7 @@ namespace ExternalChannel.Business
             this.TimeoutGetReservationsResponse = hotel.PullReservationsTimeOut ?? defaultConfigurations.TimeOutPullReservations;
         }
 
-        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out WNHCommon.WS.Services.ECode errorCode)
+        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ECode errorCode)
         {
             retrievalResponse = null;
             errorCode = ECode.None;
@@ -1486,7 +1486,7 @@ namespace ExternalChannel.Business
             bool success = false;
             object responseObj = null;
             string error = string.Empty;
-            WNHCommon.WS.Services.ECode eCode = ECode.None;
+            ECode eCode = ECode.None;
             ChannelComunicationBase.EPostType postType = ChannelComunicationBase.EPostType.NewBookingRQ;
 
             try

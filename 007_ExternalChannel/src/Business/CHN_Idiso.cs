@@ -53,6 +53,30 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
+        /// The classes derived from this one (how the channel sends its reservations) hold the
+        /// reading, posting and retrieval; nothing is done here.
+        /// </summary>
+        protected override void CreateReservationList(object retrieval)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override object DeserializeObject(string responseObj, ChannelComunicationBase.EPostType postType)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override string SerializeObject(object requestObj, ChannelComunicationBase.EPostType postType)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ExternalChannelsCommon.ECode errorCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
         /// Checks run in order and stop at the first one that sets an error. Payments are checked
         /// only when there are any.
         /// </summary>

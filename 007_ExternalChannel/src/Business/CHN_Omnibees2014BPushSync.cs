@@ -163,9 +163,9 @@ namespace ExternalChannel.Business
 
             // Warnings with code None are filtered out; a reservation can carry both an error and
             // warnings.
-            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EWarning.None))
+            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
             {
-                foreach (IntegrationWarning warn in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EWarning.None))
+                foreach (IntegrationWarning warn in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                     objReturnNotification.Add(new WarningType { RecordID = ListRese[index.Key].ChannelReseCode, Value = ChannelReservationInformation.GetErrorMsg(((int)warn.Code).ToString()) });
             }
 

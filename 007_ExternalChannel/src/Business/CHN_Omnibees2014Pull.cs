@@ -377,9 +377,9 @@ namespace ExternalChannel.Business
             var li = new List<UniqueID_Type>();
             // Each identifier is added only when present, so the UniqueID array can end up empty.
             if (!string.IsNullOrEmpty(ListRese[index.Key].ChannelReseCode))
-                li.Add(new UniqueID_Type { Type = this.UNIQUEIDTYPENOTIFY, ID = this.ListRese[index.Key].ChannelReseCode });
+                li.Add(new UniqueID_Type { Type = UNIQUEIDTYPENOTIFY, ID = this.ListRese[index.Key].ChannelReseCode });
             if (!string.IsNullOrEmpty(ListRese[index.Key].ChannelReseTokenCode))
-                li.Add(new UniqueID_Type { Type = this.UNIQUETOKENIDTYPE, ID = this.ListRese[index.Key].ChannelReseTokenCode });
+                li.Add(new UniqueID_Type { Type = UNIQUETOKENIDTYPE, ID = this.ListRese[index.Key].ChannelReseTokenCode });
             notif.NotifDetails.HotelNotifReport.HotelReservations[0].UniqueID = li.ToArray();
 
             notif.NotifDetails.HotelNotifReport.HotelReservations[0].ResGlobalInfo = new HotelReservationTypeResGlobalInfo();

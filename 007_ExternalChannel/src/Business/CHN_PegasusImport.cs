@@ -2022,11 +2022,11 @@ namespace ExternalChannel.Business
             {
                 listResponses.Add(new SuccessType());
 
-                if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != IntegrationWarning.EWarningCode.None))
+                if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
                 {
                     PegasusMessages.WarningsType warning = new PegasusMessages.WarningsType();
                     List<WarningType> warningLst = new List<WarningType>();
-                    foreach (IntegrationWarning iWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != IntegrationWarning.EWarningCode.None))
+                    foreach (IntegrationWarning iWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                     {
                         warningLst.Add(new WarningType() { Value = ChannelReservationInformation.GetErrorMsg((((int)iWarning.Code).ToString()))});
                     }

@@ -2129,7 +2129,7 @@ namespace ExternalChannel.Business
             WarningType warning;
             // Erros or warnings after validations
             if (ListRese[index.Key].ErrorCode != ChannelReservationInformation.EError.None ||
-                (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EIntegrationWarnings.None)))
+                (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None)))
             {
                 warnings = new WarningsType();
                 warningList = new List<WarningType>();
@@ -2148,7 +2148,7 @@ namespace ExternalChannel.Business
                 }
                 else
                 {
-                    foreach (var validationWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EIntegrationWarnings.None))
+                    foreach (var validationWarning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                         warningList.Add(new WarningType() { Value = ChannelReservationInformation.GetErrorMsg(((int)validationWarning.Code).ToString()) });
                 }
 

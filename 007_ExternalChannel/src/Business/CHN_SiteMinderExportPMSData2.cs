@@ -545,7 +545,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }
@@ -558,7 +558,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }
@@ -582,7 +582,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }
@@ -595,7 +595,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }
@@ -620,7 +620,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }
@@ -633,7 +633,7 @@ namespace ExternalChannel.Business
                                                                  pmsFromDate, pmsToDate,
                                                                  pmsRoomTypeCode, pmsOperatorCode, pmsAllotmentCode, pmsVirtualAvailabilityprojectionCode, pmsPriceRateCode, pmsPackageCode,
                                                                  pmsRatePlanCode, null, pmsEntityCode, pmsAgencyCode, null, null, weekDays,
-                                                                 base.DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                                                                 DELETELENGTHOFSTAY, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                         this.PMSDataInformation.AddRangeSafe(pmsDataList);
                     }
                 }

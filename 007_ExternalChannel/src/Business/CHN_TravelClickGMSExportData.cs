@@ -1156,5 +1156,179 @@ namespace ExternalChannel.Business
             // Se recuperan datos del nuevo
             FindAlmeVoDataToExport();
         }
+
+        /// <summary>
+        /// Groups the merged PMS data into periods and sends it as GMS messages: availability and
+        /// restrictions as OTA_HotelAvailNotifRQ (one per room and rate) to the availability end
+        /// point, prices as OTA_HotelRateAmountNotifRQ (one per room and rate) to the rates end
+        /// point. Each kind stops at the first post that fails or gets no answer, and restrictions
+        /// go only after the availability was answered. Returns whether every post went through;
+        /// externalResponse tells whether the channel answered them all.
+        /// </summary>
+        protected override bool SendParticularData(out string error, out bool externalResponse)
+        {
+            externalResponse = true;
+            error = string.Empty;
+            ECode resCode = ECode.None;
+            object responseMsg = null;
+
+            List<ExportPMSInfo> chPMSInfoByPeriod = null;
+            Dictionary<string, Dictionary<string, List<AvailStatusMessageType>>> availStatusMessagesByRoom = new Dictionary<string, Dictionary<string, List<AvailStatusMessageType>>>();
+            Dictionary<string, Dictionary<string, List<AvailStatusMessageType>>> restrictionMessagesByRoomRate = new Dictionary<string, Dictionary<string, List<AvailStatusMessageType>>>();
+            Dictionary<string, Dictionary<string, List<RateAmountMessageTypeRate>>> ratesMessagesByRate = new Dictionary<string, Dictionary<string, List<RateAmountMessageTypeRate>>>();
+            Guid channelMessageId;
+
+            #region Prices
+            if (_exportPMSDataByRate != null && _exportPMSDataByRate.Any())
+            {
+                foreach (ExportData exp in _exportPMSDataByRate.Values)
+                {
+                    if (exp.RoomRateData != null && exp.RoomRateData.Values.Any())
+                    {
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exp.RoomRateData.Values)
+                        {
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.Price != null && x.Price.Any()).ToList(), null, EDataUpdateType.RPRates);
+                            this.AnalyzeIncludeOnRateMessage(chPMSInfoByPeriod, ratesMessagesByRate, EDataUpdateType.RPRates);
+                        }
+                    }
+                }
+            }
+            #endregion Prices
+
+            #region Availability and restrictions
+            if (_exportPMSDataByRoom != null && _exportPMSDataByRoom.Any())
+            {
+                foreach (ExportData exp in _exportPMSDataByRoom.Values)
+                {
+                    if (exp.RoomData != null && exp.RoomData.Values.Any(x => x.Availability.HasValue))
+                    {
+                        chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exp.RoomData.Values.Where(x => x.Availability.HasValue).ToList(), null, EDataUpdateType.RTInventory);
+                        this.IncludeQuantityPeriods(chPMSInfoByPeriod, availStatusMessagesByRoom);
+                    }
+
+                    if (exp.RoomRateData != null && exp.RoomRateData.Values.Any())
+                    {
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exp.RoomRateData.Values)
+                        {
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.Close.HasValue).ToList(), null, EDataUpdateType.RPClosed);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPClosed);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.CloseArrival.HasValue).ToList(), null, EDataUpdateType.RPArriveClosed);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPArriveClosed);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.CloseDeparture.HasValue).ToList(), null, EDataUpdateType.RPDepartureClosed);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPDepartureClosed);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.ArrivalMaxLOS.HasValue).ToList(), null, EDataUpdateType.RPArriveMaxNights);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPArriveMaxNights);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.ArrivalMinLOS.HasValue).ToList(), null, EDataUpdateType.RPArriveMinNights);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPArriveMinNights);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.MaxLOS.HasValue).ToList(), null, EDataUpdateType.RPMaxNights);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPMaxNights);
+                            chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.MinLOS.HasValue).ToList(), null, EDataUpdateType.RPMinNights);
+                            this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPMinNights);
+                        }
+                    }
+                }
+            }
+            #endregion Availability and restrictions
+
+            #region Sending
+            bool availSent = SendGMSAvailStatusMessages(availStatusMessagesByRoom, out error, ref externalResponse);
+
+            bool restrictionSent = true;
+            if (externalResponse)
+                restrictionSent = SendGMSAvailStatusMessages(restrictionMessagesByRoomRate, out error, ref externalResponse);
+
+            bool rateSent = true;
+            bool externalRateResponse = true;
+            if (ratesMessagesByRate.Values.Any(x => x.Any()))
+            {
+                List<PriceMessageInformation> priceInformation = new List<PriceMessageInformation>();
+
+                foreach (KeyValuePair<string, Dictionary<string, List<RateAmountMessageTypeRate>>> priceRate in ratesMessagesByRate.Where(y => y.Value.Any(x => x.Value.Any())))
+                {
+                    // The inner keys are room|rate|from|to: one message per room of this rate.
+                    foreach (var priceRoom in priceRate.Value.Where(x => x.Value.Any()).GroupBy(x => x.Key.Split('|')[0]))
+                    {
+                        PriceMessageInformation priceMessageInformation = new PriceMessageInformation();
+                        OTA_HotelRateAmountNotifRQ priceMessage = CreatePricesMessage(priceRate.Key != "_" ? priceRate.Key : null, priceRoom.Key != "_" ? priceRoom.Key : null, out channelMessageId);
+                        priceMessage.RateAmountMessages.RateAmountMessage[0].Rates = priceRoom.SelectMany(x => x.Value).ToArray();
+                        priceMessageInformation.PriceMessage = priceMessage;
+                        priceMessageInformation.PriceChannelMessage = new ExternalChannel.Data.ChannelMessage()
+                        {
+                            ChannelMessageId = channelMessageId,
+                            ExportDateUtc = DateTime.UtcNow,
+                            MessageIdentifier = priceMessage.EchoToken,
+                            ExportState = EChannelExportState.Fail
+                        };
+                        priceInformation.Add(priceMessageInformation);
+                    }
+                }
+
+                int index = 0;
+                while (rateSent && externalRateResponse && index < priceInformation.Count)
+                {
+                    priceInformation[index].PriceChannelMessage.ExportDateUtc = DateTime.UtcNow;
+                    ExportMessageInformation.MessagesIncluded.Add(priceInformation[index].PriceChannelMessage);
+                    rateSent = this.HTTPPost(UrlTravelClickGMSSendRates, PricesTimeOut, priceInformation[index].PriceMessage, ChannelComunicationBase.EPostType.RateUpdateRQ, out responseMsg, out error, out resCode);
+
+                    externalRateResponse = (responseMsg as OTA_HotelRateAmountNotifRS) != null;
+                    if (externalRateResponse)
+                        priceInformation[index].PriceChannelMessage.ExportState = EChannelExportState.SendToChannel;
+
+                    index++;
+                }
+            }
+            #endregion Sending
+
+            externalResponse = externalResponse && externalRateResponse;
+            return availSent && restrictionSent && rateSent;
+        }
+
+        /// <summary>
+        /// One OTA_HotelAvailNotifRQ per outer key (room and rate) holding all its status messages,
+        /// posted one after another to the availability end point until a post fails or is not
+        /// answered.
+        /// </summary>
+        private bool SendGMSAvailStatusMessages(Dictionary<string, Dictionary<string, List<AvailStatusMessageType>>> messagesByRoomRate, out string error, ref bool externalResponse)
+        {
+            error = string.Empty;
+            bool sent = true;
+            ECode resCode = ECode.None;
+            object responseMsg = null;
+            Guid channelMessageId;
+
+            List<AvailabilityMessageInformation> messageInformation = new List<AvailabilityMessageInformation>();
+            foreach (Dictionary<string, List<AvailStatusMessageType>> messagesByKey in messagesByRoomRate.Values.Where(x => x.Values.Any(y => y.Any())))
+            {
+                OTA_HotelAvailNotifRQ availMessage = CreateAvailabilityMessage(out channelMessageId);
+                availMessage.AvailStatusMessages.AvailStatusMessage = messagesByKey.Values.SelectMany(x => x).ToArray();
+                messageInformation.Add(new AvailabilityMessageInformation
+                {
+                    AvailabilityMessage = availMessage,
+                    AvailabilityChannelMessage = new ExternalChannel.Data.ChannelMessage()
+                    {
+                        ChannelMessageId = channelMessageId,
+                        ExportDateUtc = DateTime.UtcNow,
+                        MessageIdentifier = availMessage.EchoToken,
+                        ExportState = EChannelExportState.Fail
+                    }
+                });
+            }
+
+            int index = 0;
+            while (sent && externalResponse && index < messageInformation.Count)
+            {
+                messageInformation[index].AvailabilityChannelMessage.ExportDateUtc = DateTime.UtcNow;
+                ExportMessageInformation.MessagesIncluded.Add(messageInformation[index].AvailabilityChannelMessage);
+                sent = this.HTTPPost(UrlTravelClickGMSSendAvailability, AvailabilityTimeOut, messageInformation[index].AvailabilityMessage, ChannelComunicationBase.EPostType.AvailRateUpdateRQ, out responseMsg, out error, out resCode);
+
+                externalResponse = (responseMsg as OTA_HotelAvailNotifRS) != null;
+                if (externalResponse)
+                    messageInformation[index].AvailabilityChannelMessage.ExportState = EChannelExportState.SendToChannel;
+
+                index++;
+            }
+
+            return sent;
+        }
     }
 }

@@ -65,6 +65,15 @@ namespace ExternalChannel.Business
         
         protected string UrlTravelClickResponseReservation { get; set; }
 
+        /// <summary>
+        /// TravelClick pushes its reservations asynchronously (AnalizeAsyncReservationRequest);
+        /// there is no retrieval.
+        /// </summary>
+        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ECode errorCode)
+        {
+            throw new NotImplementedException();
+        }
+
         public override object AnalizeAsyncReservationRequest(AsyncReservationRequest reservationRequest)
         {
             // This is provisional. CreateReservationList overwrites it with the message's
@@ -415,9 +424,9 @@ namespace ExternalChannel.Business
 
             // Warnings with code None are filtered out, so a dictionary holding only None entries
             // adds nothing.
-            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EWarning.None))
+            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
             {
-                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EWarning.None))
+                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                 {
                     ret.Add(new WarningType() { Type = "3", Code = ((int)warning.Code).ToString(), Value = ChannelReservationInformation.GetErrorMsg(((int)warning.Code).ToString()) });
                 }

@@ -283,7 +283,7 @@ namespace ExternalChannel.Business
             {
                 // str2 is replaced here so that the footnote below names the format that was
                 // actually used.
-                str2 = base.MailDateFormat;
+                str2 = MailDateFormat;
                 str3 = this.DateTimeNow.ToString(str2);
             }
             // The "*" marks the date and points to the date-format footnote added near the end.

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Data;
 using System.Xml.Serialization;
 using ExternalChannelsCommon;
+using GalreNex;
 using ExternalChannel;
 using ExternalChannel.Business;
 using ExternalChannel.Data;

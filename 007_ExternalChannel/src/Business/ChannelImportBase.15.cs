@@ -129,7 +129,7 @@ namespace ExternalChannel.Business {
 							// Deposit payments are attached only when at least one payment has an
 							// integration type other than NONE. Otherwise DepositPayments is
 							// cleared, so no stale deposits go out with the room stay.
-							if(payments2Send != null && payments2Send.Any(x => x.PMSPaymentIntegrationType != ReservationPayment.EPMSPaymentIntegrationType.NONE)) {
+							if(payments2Send != null && payments2Send.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None)) {
 								List<RequiredPaymentsTypeGuaranteePayment> listGuaranteePayment = GetHTML5DepositPaymentsList(payments2Send);
 								((RoomStayType)hotelReservation.RoomStays[i]).DepositPayments = listGuaranteePayment.ToArray();
 							}
@@ -198,7 +198,7 @@ namespace ExternalChannel.Business {
 							rese.NhOldGroupListReservation[0].LogGeneralReservationCode,
 							null);
 
-						if (payments2Send != null && payments2Send.Any(x => x.PMSPaymentIntegrationType != ReservationPayment.EPMSPaymentIntegrationType.NONE)) {
+						if (payments2Send != null && payments2Send.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None)) {
 							List<RequiredPaymentsTypeGuaranteePayment> listGuaranteePayment = GetHTML5DepositPaymentsList(payments2Send);
 							((ResCommonDetailType)hotelReservation.ResGlobalInfo).DepositPayments = listGuaranteePayment.ToArray();
 						}

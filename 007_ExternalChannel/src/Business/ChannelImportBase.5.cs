@@ -23,7 +23,7 @@ namespace ExternalChannel.Business
 
 			strResponse += Html.CreateRowTable2col("Done! ", "No errors!");
 			strResponse += Html.CreateRowTableEmpty();
-			strResponse += Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel.ToString() + "&nbsp;reservation in external channel&nbsp;" + ListRese[index.Key].BrilenorHotel.ChannelType.ToString() + "!");
+			strResponse += Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel.ToString() + "&nbsp;reservation in external channel&nbsp;" + ListRese[index.Key].WnhHotel.ChannelType.ToString() + "!");
 
 			string strDate = string.Empty;
 			string strDateFormat = _hotel.DateFormat;
@@ -433,7 +433,7 @@ namespace ExternalChannel.Business
                 strResponse += Html.CreateRowTable2colError("Reservation CANCELATION failed ", "Please contact with support services or process manually");
 
 			strResponse += Html.CreateRowTableEmpty();
-			strResponse += Html.CreateRowTable1col("" + ListRese[index.Key].ChannelReseTypeInformedByChannel.ToString() + "&nbsp;reservation in external channel&nbsp;" + ListRese[index.Key].BrilenorHotel.ChannelType.ToString() + "!");
+			strResponse += Html.CreateRowTable1col("" + ListRese[index.Key].ChannelReseTypeInformedByChannel.ToString() + "&nbsp;reservation in external channel&nbsp;" + ListRese[index.Key].WnhHotel.ChannelType.ToString() + "!");
 
 			string strDate = string.Empty;
 
@@ -560,7 +560,7 @@ namespace ExternalChannel.Business
             {
                 var subchannelClass = new CWNHHotelChannelSubChannels();
             
-                subChannel = subchannelClass.GetSubChannel(reseObj.BrilenorHotel.HotelChannelRelationCode.Value, reseObj.ChannelSecundaryCode, reseObj.ChannelPrimaryCode);
+                subChannel = subchannelClass.GetSubChannel(reseObj.WnhHotel.HotelChannelRelationCode.Value, reseObj.ChannelSecundaryCode, reseObj.ChannelPrimaryCode);
             
             }
             
@@ -595,7 +595,7 @@ namespace ExternalChannel.Business
         protected virtual CreditCard FindCreditCardConversion(ChannelReservationInformation reseObj)
         {
             CWNHCreditCards brilenorCreditCardDa = new CWNHCreditCards();
-            CreditCard brilenorCreditCardDto = brilenorCreditCardDa.GetCreditCardByChannelCode(reseObj.BrilenorHotel.HotelChannelRelationCode.Value, reseObj.CreditCardInformation.ChannelCreditCardCode, _hotel.CreditCardMapingDefaultIfNoExist);
+            CreditCard brilenorCreditCardDto = brilenorCreditCardDa.GetCreditCardByChannelCode(reseObj.WnhHotel.HotelChannelRelationCode.Value, reseObj.CreditCardInformation.ChannelCreditCardCode, _hotel.CreditCardMapingDefaultIfNoExist);
             if (brilenorCreditCardDto != null)
             {
                 // A mapping flagged SelectAsDefault stands in for a missing mapping. It is still
@@ -627,7 +627,7 @@ namespace ExternalChannel.Business
 
                     if (brilenorCreditCard != null)
                     {
-                        reseObj.BrilenorConvCreditCardCode = brilenorCreditCard.CreditCardConversionCode;
+                        reseObj.WnhConvCreditCardCode = brilenorCreditCard.CreditCardConversionCode;
                         reseObj.CreditCardInformation.NhCreditCardCode = brilenorCreditCard.AlmevoCreditCard;
                         reseObj.CreditCardInformation.NhCreditCardName = brilenorCreditCard.AlmevoCreditCardName;
                     }

@@ -1188,6 +1188,24 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
+        /// The message that tells the channel how the mappings it sent were taken; channels that
+        /// confirm their mappings build it. None by default.
+        /// </summary>
+        protected virtual object BuildMappingConfirmationObject()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Sends the confirmation built by BuildMappingConfirmationObject and tells whether the
+        /// channel accepted it; by default there is no confirmation to send.
+        /// </summary>
+        protected virtual bool SendMappingConfirmation(object response)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Email with info, for ROOM/RATEPLAN RESERVATIONS PROCESS
         /// </summary>
         public virtual void NotifyStateProcess(bool sendEmailNotification)

@@ -26,6 +26,12 @@ namespace ExternalChannel.Business
     protected abstract bool SendParticularData(out string error, out bool externalResponse);
 
     /// <summary>
+    /// Implemented on each particular: turns one merged PMS record (all its weekdays joined by
+    /// BuildExport) into the channel's export data.
+    /// </summary>
+    protected abstract void BuilParticularMessage(PMSDataInfo pmsData);
+
+    /// <summary>
     /// Sends the prepared data inside a single session and transaction. It commits only when the
     /// particular sender returns true and the channel reports success. In every other case it rolls
     /// back and rethrows, so the failure reaches the classification in ExportPMSData.

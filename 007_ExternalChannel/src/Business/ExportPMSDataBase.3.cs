@@ -88,6 +88,56 @@ namespace ExternalChannel.Business
             return lengthOfStayCandidates;
         }
 
+        /// <summary>
+        /// HTML5 twin of GetCloudRestrictionStatusCandidates: Restrictions asks for every
+        /// restriction, Master, Arrival and Departure each for that one, any other type for none.
+        /// </summary>
+        protected virtual WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates GetHTML5RestrictionStatusCandidates(EExportElementType elementType)
+        {
+            WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates exportSingleElement = new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates();
+
+            if (elementType == EExportElementType.Restrictions)
+            {
+                exportSingleElement.SendAllRestrictionsSpecified = true;
+                exportSingleElement.SendAllRestrictions = true;
+            }
+            else
+            {
+                List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> exportRestrictionStatusCandidatePropertyElementList = new List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
+
+                if (elementType == EExportElementType.Master)
+                    exportRestrictionStatusCandidatePropertyElementList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master });
+                else if (elementType == EExportElementType.Arrival)
+                    exportRestrictionStatusCandidatePropertyElementList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Arrival });
+                else if (elementType == EExportElementType.Departure)
+                    exportRestrictionStatusCandidatePropertyElementList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Departure });
+
+                exportSingleElement.RestrictionStatusCandidate = exportRestrictionStatusCandidatePropertyElementList.ToArray();
+            }
+
+            return exportSingleElement;
+        }
+
+        /// <summary>
+        /// HTML5 twin of GetCloudLengthsOfStayCandidates: arrival based, MinLOS and MaxLOS for
+        /// Restrictions, one of them for ArrivalMinLOS or ArrivalMaxLOS, none otherwise.
+        /// </summary>
+        protected virtual WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidates GetHTML5LengthsOfStayCandidates(EExportElementType elementType)
+        {
+            WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidates lengthOfStayCandidates = new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidates();
+
+            List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate> exportLengthsOfStayPropertyElementList = new List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate>();
+
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMinLOS)
+                exportLengthsOfStayPropertyElementList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate { MinMaxMessageTypeSpecified = true, MinMaxMessageType = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MinLOS, ArrivalDateBasedSpecified = true, ArrivalDateBased = true });
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.ArrivalMaxLOS)
+                exportLengthsOfStayPropertyElementList.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidate { MinMaxMessageTypeSpecified = true, MinMaxMessageType = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestLengthsOfStayCandidatesLengthOfStayCandidateMinMaxMessageType.MaxLOS, ArrivalDateBasedSpecified = true, ArrivalDateBased = true });
+
+            lengthOfStayCandidates.LengthOfStayCandidate = exportLengthsOfStayPropertyElementList.ToArray();
+
+            return lengthOfStayCandidates;
+        }
+
 
 
 
@@ -547,6 +597,44 @@ namespace ExternalChannel.Business
         /// sequential.
         /// </summary>
         protected virtual int GetExternalAsyncQuantity() { return 1; }
+        /// <summary>
+        /// Wait for one batch of CallExternalMethodAsync; channels add their post timeout to the
+        /// general asynchronous margin.
+        /// </summary>
+        protected virtual int GetExternalAsyncTimeout() { return GeneralConfiguration.WSAsyncTimeOut; }
+
+        /// <summary>
+        /// Sends one prepared message to the channel, filling the error, communication and warning
+        /// lists; channels that send through CallExternalMethodAsync override it. By default there
+        /// is nothing to send.
+        /// </summary>
+        protected virtual ECode SendMessageToChannel(ExternalRequest externalRequest, string messagePosition, List<Tuple<string, string>> errorList,
+            List<Tuple<string, string>> communicationList, List<string> warningList)
+        {
+            return ECode.None;
+        }
+
+        /// <summary>
+        /// Reads the deserialized channel answer to one message; by default any answer is taken as
+        /// accepted.
+        /// </summary>
+        protected virtual ECode AnalizeParticularChannelResponse(object responseObj, ChannelComunicationBase.EPostType postType, List<Tuple<string, string>> errorList,
+            List<Tuple<string, string>> communicationList, List<string> warningList)
+        {
+            return ECode.None;
+        }
+
+        /// <summary>
+        /// The text of the collected channel errors and communication failures, each distinct
+        /// message once, separated by "<br></br>".
+        /// </summary>
+        protected virtual string GetErrors()
+        {
+            List<Tuple<string, string>> messages = new List<Tuple<string, string>>();
+            messages.AddRange(ErrorListAll);
+            messages.AddRange(ComunicationListAll);
+            return string.Join("<br></br>", messages.Where(x => !string.IsNullOrEmpty(x.Item2)).Select(x => x.Item2.Trim()).Distinct());
+        }
 
         protected virtual void SetOKExportState(ExternalRequest externalRequest)
         {

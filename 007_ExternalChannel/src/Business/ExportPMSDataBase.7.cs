@@ -243,8 +243,8 @@ namespace ExternalChannel.Business
             {
                 // Each guest-type segment is count_type_price_beforeTax_tax. Type is the numeric
                 // value of the occupancy enum, and each segment ends with ';'.
-                occupanceValuePMS += oportmp.OcupancyCount.ToString() + "_" + ((int)oportmp.OcupancyType).ToString() + "_" + oportmp.Price.DecimalToString() + "_" +
-                    oportmp.PriceBeforeTax.DecimalToString() + "_" + oportmp.Tax.DecimalToString() + ";";
+                occupanceValuePMS += oportmp.OcupancyCount.ToString() + "_" + ((int)oportmp.OcupancyType).ToString() + "_" + AlternateCulture.DecimalToString(oportmp.Price) + "_" +
+                    AlternateCulture.DecimalToString(oportmp.PriceBeforeTax) + "_" + AlternateCulture.DecimalToString(oportmp.Tax) + ";";
             }
 
             // Drops the trailing ';'. For example, two segments give

@@ -149,6 +149,52 @@ namespace ExternalChannel.Business
 
         }
 
+        /// <summary>
+        /// Cloud twin of LoadNHData: room types, entities and price rates from the cloud PMS
+        /// nomenclatures (it has none for packages).
+        /// </summary>
+        protected void LoadCloudData()
+        {
+            NomenclatureResponse response = WSCloudSupport.Cloud.GetCloudData(UrlCloud, GeneralConfiguration.CloudTimeout, GeneralConfiguration.CloudPublicKey,
+                PMSUserCommunication, PMSPasswordCommunication, HotelCode, this.EntityFilters, this.AgencyFilters,
+                NomenclatureID.RoomTypes, NomenclatureID.Entities, NomenclatureID.PriceRate);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement() { Key = x.Key, Value = x.Value }));
+        }
+
+        /// <summary>
+        /// HTML5 twin of LoadCloudData, through the HTML5 PMS client.
+        /// </summary>
+        protected void LoadHTML5Data()
+        {
+            WSHTML5Support.HTML5 html5 = new WSHTML5Support.HTML5(UrlCloud, PMSUserCommunication, PMSPasswordCommunication, HotelCode);
+            WSHTML5Support.Models.NomenclatureResponse response = html5.GetPMSData(this.EntityFilters, this.AgencyFilters,
+                WSHTML5Support.Models.NomenclatureID.RoomTypes, WSHTML5Support.Models.NomenclatureID.Entities, WSHTML5Support.Models.NomenclatureID.PriceRate);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSHTML5Support.Models.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement() { Key = x.Key, Value = x.Value }));
+        }
+
+        /// <summary>
+        /// Appends the items of one nomenclature (named as in both PMS enumerations) to its list;
+        /// other nomenclatures are ignored.
+        /// </summary>
+        private void AddPMSNomenclature(string nomenclature, IEnumerable<DropDownElement> items)
+        {
+            IEnumerable list = null;
+            switch (nomenclature)
+            {
+                case "RoomTypes": list = this.RoomTypeList; break;
+                case "Entities": list = this.EntityList; break;
+                case "PriceRate": list = this.PriceRateList; break;
+            }
+            if (list != null)
+                ((List<DropDownElement>)list).AddRange(items);
+        }
+
         public virtual void LoadPMSData()
         {
             LoadNHData();

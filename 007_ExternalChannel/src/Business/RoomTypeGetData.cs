@@ -299,6 +299,73 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
+        /// Cloud twin of LoadNHData: room types, allotments, price rates, entities and currencies
+        /// from the cloud PMS nomenclatures (it has none for packages, fixed taxes, general
+        /// services or virtual projections), and the meal plans every cloud mapping uses.
+        /// </summary>
+        protected void LoadCloudData()
+        {
+            WSCloudSupport.WSAlmeVoCloud.NomenclatureResponse response = WSCloudSupport.Cloud.GetCloudData(UrlCloud, GeneralConfiguration.CloudTimeout, GeneralConfiguration.CloudPublicKey,
+                PMSUserCommunication, PMSPasswordCommunication, HotelCode, EntityFilters, AgencyFilters,
+                WSCloudSupport.WSAlmeVoCloud.NomenclatureID.RoomTypes, WSCloudSupport.WSAlmeVoCloud.NomenclatureID.Allotments,
+                WSCloudSupport.WSAlmeVoCloud.NomenclatureID.PriceRate, WSCloudSupport.WSAlmeVoCloud.NomenclatureID.Entities,
+                WSCloudSupport.WSAlmeVoCloud.NomenclatureID.Currencys);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSCloudSupport.WSAlmeVoCloud.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement() { Key = x.Key, Value = x.Value }));
+
+            AddPMSRatePlans();
+        }
+
+        /// <summary>
+        /// HTML5 twin of LoadCloudData, through the HTML5 PMS client.
+        /// </summary>
+        protected void LoadHTML5Data()
+        {
+            WSHTML5Support.HTML5 html5 = new WSHTML5Support.HTML5(UrlCloud, PMSUserCommunication, PMSPasswordCommunication, HotelCode);
+            WSHTML5Support.Models.NomenclatureResponse response = html5.GetPMSData(EntityFilters, AgencyFilters,
+                WSHTML5Support.Models.NomenclatureID.RoomTypes, WSHTML5Support.Models.NomenclatureID.Allotments,
+                WSHTML5Support.Models.NomenclatureID.PriceRate, WSHTML5Support.Models.NomenclatureID.Entities,
+                WSHTML5Support.Models.NomenclatureID.Currencys);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSHTML5Support.Models.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement() { Key = x.Key, Value = x.Value }));
+
+            AddPMSRatePlans();
+        }
+
+        /// <summary>
+        /// Appends the items of one nomenclature (named as in both PMS enumerations) to its list;
+        /// other nomenclatures are ignored.
+        /// </summary>
+        private void AddPMSNomenclature(string nomenclature, IEnumerable<DropDownElement> items)
+        {
+            IEnumerable list = null;
+            switch (nomenclature)
+            {
+                case "RoomTypes": list = RoomTypeList; break;
+                case "Allotments": list = AllotmentList; break;
+                case "PriceRate": list = PriceRateList; break;
+                case "Entities": list = EntityList; break;
+                case "Currencys": list = CurrenciesList; break;
+            }
+            if (list != null)
+                ((List<DropDownElement>)list).AddRange(items);
+        }
+
+        /// <summary>
+        /// The meal plans of the cloud and HTML5 PMS: the rate plan code is the one-based value of
+        /// PMSRatePlans ("1" room only ... "5" all inclusive), as the exports read it back.
+        /// </summary>
+        private void AddPMSRatePlans()
+        {
+            foreach (ExternalChannel.Data.PMSRatePlans ratePlan in Enum.GetValues(typeof(ExternalChannel.Data.PMSRatePlans)))
+                ((List<DropDownElement>)RatePlanList).Add(new DropDownElement() { Key = ((int)ratePlan + 1).ToString(), Value = ratePlan.ToString() });
+        }
+
+        /// <summary>
         /// Virtual so that the Cloud and HTML5 variants can swap the PMS source while keeping the
         /// channel load they inherit.
         /// </summary>

@@ -108,7 +108,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                     // A channel mapping to a guest type takes precedence. Without one, the raw
                     // channel codes are compared directly.
                     priceByGuestTypeMapping = PriceByGuestTypeMappingsManagement
-                        .GetPriceByGuestTypeMappingByChannelInformation(reseObj.BrilenorHotel.HotelChannelRelationCode.Value,
+                        .GetPriceByGuestTypeMappingByChannelInformation(reseObj.WnhHotel.HotelChannelRelationCode.Value,
                                                                         guestType, minAge, maxAge);
                     if ((priceByGuestTypeMapping != null) && priceByGuestTypeMapping.AlmevoPaxType.HasValue)
                     {

@@ -199,7 +199,7 @@ namespace ExternalChannel.Business.SynxisHTNG
 
             if (rese.Warnings != null)
             {
-                foreach (IntegrationWarning warning in rese.Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EWarning.None))
+                foreach (IntegrationWarning warning in rese.Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                     ret.Add(new WarningType() { Type = "3", Code = ((int)warning.Code).ToString(), Value = ChannelReservationInformation.GetErrorMsg(((int)warning.Code).ToString()) });
             }
 

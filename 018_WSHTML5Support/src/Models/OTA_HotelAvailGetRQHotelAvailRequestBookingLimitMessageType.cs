@@ -1,0 +1,7 @@
+namespace WSHTML5Support.Models
+{
+    public enum OTA_HotelAvailGetRQHotelAvailRequestBookingLimitMessageType
+    {
+        SetLimit
+    }
+}
