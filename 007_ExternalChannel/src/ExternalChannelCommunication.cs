@@ -721,7 +721,7 @@ namespace ExternalChannel
             CWNHExportedClassifiers dataAccess = new CWNHExportedClassifiers();
 
             ClassifierExportRequest classifierExportRequest = null;
-            Hotel hotelData = null;
+            ExternalChannel.Data.Hotel hotelData = null;
 
             //Buscar si hay que exportar algún pedido de exportación en estado pendiente y exportarlo
             //el método por debajo solo traerá los registros de la bbdd si hay algo modificado
@@ -738,7 +738,7 @@ namespace ExternalChannel
                         // channel is contacted.
                         if (classifierExportRequest.ExportData)
                         {
-                            hotelData = Hotel.GetById(classifierExportRequest.HotelId);
+                            hotelData = ExternalChannel.Data.Hotel.GetById(classifierExportRequest.HotelId);
 
                             if (classifierExportRequest.ClassifiersDetail != null && classifierExportRequest.ClassifiersDetail.Length > 0)
                             {

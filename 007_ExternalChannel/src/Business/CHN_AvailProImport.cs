@@ -629,7 +629,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.payment != null && hotelReservation.payment.psp != null)
                 {
                     if (hotelReservation.payment.psp.amount > 0
-                        && hotelReservation.payment.psp.paymentType == EPaymentType.authorization)
+                        && hotelReservation.payment.psp.paymentType == VellaRel.EPaymentType.authorization)
                     {
                         payment = new ReservationPayment();
                         payments.Add(payment);

@@ -140,7 +140,7 @@ namespace ExternalChannel.Business
                         {
                             // Origins are keyed by groupId, so two rate plans in the same group
                             // give duplicate keys.
-                            ChannelOriginList.Add(new DropDownElement{ Key = strOrigin.groupId, Value = strOrigin.Value });
+                            ((List<DropDownElement>)ChannelOriginList).Add(new DropDownElement{ Key = strOrigin.groupId, Value = strOrigin.Value });
                         }
                         
                     }
@@ -214,7 +214,7 @@ namespace ExternalChannel.Business
                                     // The AvailPro code is appended in brackets when present, e.g.
                                     // "Double (DBL)"; otherwise just the name.
                                     roomElement.Value = (!string.IsNullOrEmpty(dicRooms[roomMap.availproRoomId].AvailProCode)) ? dicRooms[roomMap.availproRoomId].Name + " (" + dicRooms[roomMap.availproRoomId].AvailProCode + ")" : dicRooms[roomMap.availproRoomId].Name; 
-                                    ChannelRoomTypeList.Add( roomElement);
+                                    ((List<DropDownElement>)ChannelRoomTypeList).Add( roomElement);
 
                                     //por cada tarifa
                                     foreach (RoomRateExtrasRoomRate rateMap in roomMap.rates)
@@ -244,7 +244,7 @@ namespace ExternalChannel.Business
                                             // A rate is listed under each active room it is joined
                                             // to, so the same rate key can appear for several
                                             // parents.
-                                            ChannelPriceRateList.Add(rateElement);
+                                            ((List<DropDownChild>)ChannelPriceRateList).Add(rateElement);
                                         }
                                     }
                                 }
@@ -270,7 +270,7 @@ namespace ExternalChannel.Business
                             // rates do.
                             foreach (MappingExtra strExtras in hotelResp.extras.mappedExtras.Where(x => x.isActiveSpecified && x.isActive))
                             {
-                                ChannelServicesList.Add(new DropDownElement { Key = strExtras.extraPartnerCode, Value = strExtras.name });
+                                ((List<DropDownElement>)ChannelServicesList).Add(new DropDownElement { Key = strExtras.extraPartnerCode, Value = strExtras.name });
                             }
                         }
                     }

@@ -869,15 +869,15 @@ namespace ExternalChannel.Business
         {
             string error = string.Empty;
             
-            error += base.Html.CreateRowTableEmpty();
+            error += Html.CreateRowTableEmpty();
 
             if (rese.CreditCardInformation != null)
             {
                 if (rese.CreditCardInformation.ChannelCreditCardCode != null &&
                 rese.CreditCardInformation.ChannelCreditCardCode != string.Empty)
                 {
-                    error += base.Html.CreateRowTable1col("Credit card information");
-                    error += base.Html.CreateRowTable2col("Type (Channel)", rese.CreditCardInformation.ChannelCreditCardCode, "Type (NH)", rese.CreditCardInformation.NhCreditCardCode);
+                    error += Html.CreateRowTable1col("Credit card information");
+                    error += Html.CreateRowTable2col("Type (Channel)", rese.CreditCardInformation.ChannelCreditCardCode, "Type (NH)", rese.CreditCardInformation.NhCreditCardCode);
 
                     string CCardNumberDisplay = string.Empty;
                     // For example, a 16-digit number becomes 12 asterisks followed by the last
@@ -887,7 +887,7 @@ namespace ExternalChannel.Business
 
                     CCardNumberDisplay += rese.CreditCardInformation.CreditCardNumber.Substring(rese.CreditCardInformation.CreditCardNumber.Length - 4, 4);
 
-                    error += base.Html.CreateRowTable2col("Number", CCardNumberDisplay, "Name", rese.CreditCardInformation.CreditCardName);
+                    error += Html.CreateRowTable2col("Number", CCardNumberDisplay, "Name", rese.CreditCardInformation.CreditCardName);
 
 
                     string strExpDate = string.Empty;
@@ -905,10 +905,10 @@ namespace ExternalChannel.Business
                             strExpDate = (rese.CreditCardInformation.CreditCardExpirationDate.Value.Date).ToString(MailDateFormat);
                         }
                         
-                        error += base.Html.CreateRowTable2col("Expiration date", strExpDate + "*", null, null);
+                        error += Html.CreateRowTable2col("Expiration date", strExpDate + "*", null, null);
                     }
 
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTableEmpty();
                 }
             }
             
@@ -919,9 +919,9 @@ namespace ExternalChannel.Business
         {
             string error = string.Empty;
 
-            error += base.Html.CreateRowTable2col("Done! ", "No errors!", null, null);
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel +
+            error += Html.CreateRowTable2col("Done! ", "No errors!", null, null);
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel +
                                              "&nbsp;reservation in external channel&nbsp;" +
                                              ListRese[index.Key].WnhHotel.ChannelType + '!');
 
@@ -942,49 +942,49 @@ namespace ExternalChannel.Business
                 }
             }
 
-            error += base.Html.CreateRowTable2col("Date", date + "*", "Time",
+            error += Html.CreateRowTable2col("Date", date + "*", "Time",
                                                    (ListRese[index.Key].ChannelReseDateTime != null) ? 
                                                    ListRese[index.Key].ChannelReseDateTime.Value.ToString(MailTimeFormat): 
                                                    string.Empty);
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col("Hotel");
-            error += base.Html.CreateRowTable2col("Name", _hotel.HotelName, null, null);
-            error += base.Html.CreateRowTable2col("Code (WNH)", _hotel.HotelCode.ToString(), "Code (Channel)",
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col("Hotel");
+            error += Html.CreateRowTable2col("Name", _hotel.HotelName, null, null);
+            error += Html.CreateRowTable2col("Code (WNH)", _hotel.HotelCode.ToString(), "Code (Channel)",
                                                    _hotel.ChannelHotelCode);
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col("Reservation code (Channel): " +
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col("Reservation code (Channel): " +
                                                ListRese[index.Key].ChannelReseCode);
-            error += base.Html.CreateRowTableEmpty();
+            error += Html.CreateRowTableEmpty();
 
             if (ListRese[index.Key].NhOldGroupListReservation != null &&
                 ListRese[index.Key].NhOldGroupListReservation.Count != 0)
             {
-                error += base.Html.CreateRowTable1col("Old Reservation Codes (NH): ");
+                error += Html.CreateRowTable1col("Old Reservation Codes (NH): ");
                 foreach (OldReservation oldReservation in ListRese[index.Key].NhOldGroupListReservation)
-                    error += base.Html.CreateRowTable1col(oldReservation.NHReseCode);
-                error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable1col(oldReservation.NHReseCode);
+                error += Html.CreateRowTableEmpty();
             }
 
 
             if (ListRese[index.Key].NhGroupOldReseCode != null && ListRese[index.Key].NhGroupOldReseCode != string.Empty)
             {
-                error += base.Html.CreateRowTable1col("Old Group Reservation Name (NH): " +
+                error += Html.CreateRowTable1col("Old Group Reservation Name (NH): " +
                                                    ListRese[index.Key].NhGroupOldReseCode);
-                error += base.Html.CreateRowTableEmpty();
+                error += Html.CreateRowTableEmpty();
             }
 
             // The new-group section appears only for reservations that produced more than one
             // record and have no old group list.
             if (ListRese[index.Key].NhOldGroupListReservation == null && index.Value > 1)
             {
-                error += base.Html.CreateRowTable1col("New Group Reservation");
+                error += Html.CreateRowTable1col("New Group Reservation");
 
                 if (ListRese[index.Key].NhGroupReseCode != null)
-                    error += base.Html.CreateRowTable1col("Name (NH): " + ListRese[index.Key].NhGroupReseCode);
+                    error += Html.CreateRowTable1col("Name (NH): " + ListRese[index.Key].NhGroupReseCode);
               
-                error += base.Html.CreateRowTable2col("Total price", ListRese[index.Key].ChannelGroupTotalPriceAfterTax.ToString(), "Currency code (IDS)", ListRese[index.Key].ChannelGroupCurrencyCode);
+                error += Html.CreateRowTable2col("Total price", ListRese[index.Key].ChannelGroupTotalPriceAfterTax.ToString(), "Currency code (IDS)", ListRese[index.Key].ChannelGroupCurrencyCode);
               
-                error += base.Html.CreateRowTableEmpty();
+                error += Html.CreateRowTableEmpty();
             }
             ChannelReservationInformation rese = null;
             for (int i = index.Key; i < index.Key + index.Value; i++)
@@ -993,22 +993,22 @@ namespace ExternalChannel.Business
 
                 if (rese.NhReseCode != null)
                 {
-                    error += base.Html.CreateRowTable1col("New Reservation Code (NH): " +
+                    error += Html.CreateRowTable1col("New Reservation Code (NH): " +
                                                        rese.NhReseCode);
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTableEmpty();
                 }
 
                 if (rese.NhRoomTypeCode != null && rese.NhRoomTypeCode != string.Empty)
                 {
-                    error += base.Html.CreateRowTable1col("Room information");
+                    error += Html.CreateRowTable1col("Room information");
                     string ratePlanInfo = string.Empty;
 
-                    error += base.Html.CreateRowTable2col("Name (Channel)", rese.ChannelRoomTypeName, "Code (Channel)",
+                    error += Html.CreateRowTable2col("Name (Channel)", rese.ChannelRoomTypeName, "Code (Channel)",
                                                        rese.ChannelRoomTypeCode);
-                    error += base.Html.CreateRowTable2col("Code (NH)", rese.NhRoomTypeCode, null, null);
+                    error += Html.CreateRowTable2col("Code (NH)", rese.NhRoomTypeCode, null, null);
 
-                    error += base.Html.CreateRowTable2col("Rate plan (Channel)", ratePlanInfo, null, null);
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable2col("Rate plan (Channel)", ratePlanInfo, null, null);
+                    error += Html.CreateRowTableEmpty();
 
                     string checkInDate = string.Empty;
                     if (rese.CheckIn != DateTime.MinValue)
@@ -1043,18 +1043,18 @@ namespace ExternalChannel.Business
                         adultInformation = rese.NumAdults.ToString();
                     childInformation = (rese.NumChilds).ToString();
 
-                    error += base.Html.CreateRowTable2col("Check-in", checkInDate + '*', "Check-out", checkOutDate + '*');
-                    error += base.Html.CreateRowTable2col("Adults", adultInformation, "Childs", childInformation);
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable2col("Check-in", checkInDate + '*', "Check-out", checkOutDate + '*');
+                    error += Html.CreateRowTable2col("Adults", adultInformation, "Childs", childInformation);
+                    error += Html.CreateRowTableEmpty();
 
-                    error += base.Html.CreateRowTable2col("Entity code (NH)", rese.NhEntityCode, "Operator name (NH)", rese.NhOperatorName);
-                    error += base.Html.CreateRowTable2col("Price rate code (NH)", rese.NhPriceRateCode, null, null);
+                    error += Html.CreateRowTable2col("Entity code (NH)", rese.NhEntityCode, "Operator name (NH)", rese.NhOperatorName);
+                    error += Html.CreateRowTable2col("Price rate code (NH)", rese.NhPriceRateCode, null, null);
 
                     foreach (RatesInformation rateInfo in rese.Rates.Values)
                     {
-                        error += base.Html.CreateRowTableEmpty();
+                        error += Html.CreateRowTableEmpty();
 
-                        error += base.Html.CreateRowTable2col("Price rate code (Channel)", rateInfo.ChannelRatePlanCode, null, null);
+                        error += Html.CreateRowTable2col("Price rate code (Channel)", rateInfo.ChannelRatePlanCode, null, null);
 
 
                         foreach (PriceDate priceDate in rateInfo.Prices)
@@ -1079,38 +1079,38 @@ namespace ExternalChannel.Business
                                 dateTo = priceDate.ToDate.ToString(mask);
                             }
 
-                            error += base.Html.CreateRowTable2col(dateFrom + "* to " + dateTo + '*', priceDate.Price.ToString(), null, null);
+                            error += Html.CreateRowTable2col(dateFrom + "* to " + dateTo + '*', priceDate.Price.ToString(), null, null);
                         }
                     }
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTableEmpty();
 
-                    error += base.Html.CreateRowTable2col("Total Price", rese.ResePriceValue.ToString(), "tax value", (rese.IdsCommissionAmount.HasValue ? rese.IdsCommissionAmount.Value.ToString() : string.Empty));
-                    error += base.Html.CreateRowTable2col("Currency code (Channel)", rese.ChannelCurrencyCode, "Currency code (NH)", rese.NhCurrencyCode);
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable2col("Total Price", rese.ResePriceValue.ToString(), "tax value", (rese.IdsCommissionAmount.HasValue ? rese.IdsCommissionAmount.Value.ToString() : string.Empty));
+                    error += Html.CreateRowTable2col("Currency code (Channel)", rese.ChannelCurrencyCode, "Currency code (NH)", rese.NhCurrencyCode);
+                    error += Html.CreateRowTableEmpty();
                 }
             }
             if (ListRese[index.Key].Customers.Count > 0)
             {
-                error += base.Html.CreateRowTable1col("Customer information");
+                error += Html.CreateRowTable1col("Customer information");
                 foreach (CustomerInformation customer in ListRese[index.Key].Customers)
                 {
-                    error += base.Html.CreateRowTable2col("Name", customer.GuestName, "Surname",
+                    error += Html.CreateRowTable2col("Name", customer.GuestName, "Surname",
                                                    customer.GuestLastName);
-                    error += base.Html.CreateRowTable2col("Telephone", customer.Telephone, "Email",
+                    error += Html.CreateRowTable2col("Telephone", customer.Telephone, "Email",
                                                    customer.Email);
-                    error += base.Html.CreateRowTable2col("Address", customer.Address, null, null);
-                    error += base.Html.CreateRowTable2col("Country", customer.ChannelCountryCode, null,
+                    error += Html.CreateRowTable2col("Address", customer.Address, null, null);
+                    error += Html.CreateRowTable2col("Country", customer.ChannelCountryCode, null,
                                                    null);
-                    error += base.Html.CreateRowTable2col("Company", customer.Company, null, null);
-                    error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable2col("Company", customer.Company, null, null);
+                    error += Html.CreateRowTableEmpty();
                 }
             }
 
-            error += base.Html.CreateRowTable2col("Comments", ListRese[index.Key].Comments, null, null);
+            error += Html.CreateRowTable2col("Comments", ListRese[index.Key].Comments, null, null);
 
             error += CreateCreditCardResponseInformation(ListRese[index.Key],mask);
 
-            error += base.Html.CreateRowTable1colNote("* date format (" + mask + ")");
+            error += Html.CreateRowTable1colNote("* date format (" + mask + ")");
 
             return error;
         }
@@ -1124,28 +1124,28 @@ namespace ExternalChannel.Business
                 ((int)ListRese[index.Key].ErrorCode).ToString());
             for (int i = index.Key; i < index.Key + index.Value; i++)
                 strErrorCode += " " + ListRese[i].ErrorMsg;
-            error += base.Html.CreateRowTable2colError("Error! Code", strErrorCode, null, null);
+            error += Html.CreateRowTable2colError("Error! Code", strErrorCode, null, null);
 
             if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Insert)
-                error += base.Html.CreateRowTable2colError("Reservation INSERTION failed! ",
+                error += Html.CreateRowTable2colError("Reservation INSERTION failed! ",
                                                        "Please contact with external channel!", null, null);
 
             if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Modification)
             {
                 if (ListRese[index.Key].ErrorCode == ChannelReservationInformation.EError.WSCancelFailed)
-                    error += base.Html.CreateRowTable2colError(
+                    error += Html.CreateRowTable2colError(
                         "Reservation MODIFICATION failed! Old reservation cancelled, but new reservation failed! ",
                         "Please contact with external channel!", null, null);
                 else
-                    error += base.Html.CreateRowTable2colError("Reservation MODIFICATION failed! ",
+                    error += Html.CreateRowTable2colError("Reservation MODIFICATION failed! ",
                                                            "Please contact with external channel!", null, null);
             }
             if (ListRese[index.Key].ChannelReseTypeInformedByChannel == ExternalChannelsCommon.EReseType.Cancelation)
-                error += base.Html.CreateRowTable2colError("Reservation CANCELATION failed! ",
+                error += Html.CreateRowTable2colError("Reservation CANCELATION failed! ",
                                                        "Please contact with external channel!", null, null);
 
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel +
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col(ListRese[index.Key].ChannelReseTypeInformedByChannel +
                                              "&nbsp;reservation in external channel&nbsp;" +
                                              ListRese[index.Key].WnhHotel.ChannelType + '!');
             
@@ -1165,37 +1165,37 @@ namespace ExternalChannel.Business
                 }
             }
 
-            error += base.Html.CreateRowTable2col("Date", date + "*",
+            error += Html.CreateRowTable2col("Date", date + "*",
                                                    "Time",
                                                    (ListRese[index.Key].ChannelReseDateTime != null)
                                                        ? ListRese[index.Key].ChannelReseDateTime.Value.ToString(MailTimeFormat)
                                                        : string.Empty);
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col("Hotel");
-            error += base.Html.CreateRowTable2col("Name", _hotel.HotelName, null, null);
-            error += base.Html.CreateRowTable2col("Code (WNH)", _hotel.HotelCode.ToString(), "Code (Channel)",
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col("Hotel");
+            error += Html.CreateRowTable2col("Name", _hotel.HotelName, null, null);
+            error += Html.CreateRowTable2col("Code (WNH)", _hotel.HotelCode.ToString(), "Code (Channel)",
                                                    _hotel.ChannelHotelCode);
-            error += base.Html.CreateRowTableEmpty();
-            error += base.Html.CreateRowTable1col("Reservation code (Channel): " +
+            error += Html.CreateRowTableEmpty();
+            error += Html.CreateRowTable1col("Reservation code (Channel): " +
                                                ListRese[index.Key].ChannelReseCode);
-            error += base.Html.CreateRowTableEmpty();
+            error += Html.CreateRowTableEmpty();
 
             if (ListRese[index.Key].NhOldGroupListReservation != null &&
                 ListRese[index.Key].NhOldGroupListReservation.Count != 0)
             {
-                error += base.Html.CreateRowTable1col("Old Reservation Codes (Channel): ");
+                error += Html.CreateRowTable1col("Old Reservation Codes (Channel): ");
                 foreach (OldReservation oldReservation in ListRese[index.Key].NhOldGroupListReservation)
-                    error += base.Html.CreateRowTable1col(oldReservation.NHReseCode);
-                error += base.Html.CreateRowTableEmpty();
+                    error += Html.CreateRowTable1col(oldReservation.NHReseCode);
+                error += Html.CreateRowTableEmpty();
             }
 
             if (ListRese[index.Key].NhGroupOldReseCode != null && ListRese[index.Key].NhGroupOldReseCode != string.Empty)
             {
-                error += base.Html.CreateRowTable1col("Old Group Reservation Name (Channel): " +
+                error += Html.CreateRowTable1col("Old Group Reservation Name (Channel): " +
                                                    ListRese[index.Key].NhGroupOldReseCode);
-                error += base.Html.CreateRowTableEmpty();
+                error += Html.CreateRowTableEmpty();
             }
-            error += base.Html.CreateRowTable1colNote("* date format (" + mask + ")");
+            error += Html.CreateRowTable1colNote("* date format (" + mask + ")");
             return error;
         }
 
@@ -1222,14 +1222,14 @@ namespace ExternalChannel.Business
             // between the OK and the error layout.
             foreach(KeyValuePair<int,int> index in ListReseIndex)
             {
-                HTML += base.Html.CreateRowTableInit();
-                HTML += base.Html.CreateRowTable1col("Result");
+                HTML += Html.CreateRowTableInit();
+                HTML += Html.CreateRowTable1col("Result");
                 if (ListRese[index.Key].ErrorCode == ChannelReservationInformation.EError.None)
                     HTML += ResponseReservationOK(index);
                 else
                     HTML += ResponseReservationError(index);
 
-                HTML += base.Html.CreateRowTableEnd();
+                HTML += Html.CreateRowTableEnd();
 
                 
                 HotelReservationIDsTypeHotelReservationID hotelReservationID = null;

@@ -325,14 +325,14 @@ namespace ExternalChannel.Business
                             // Room rates without Rates were filtered out above, so every room
                             // added here has at least one rate source. When the same RoomRateCode
                             // appears in several groups, it is added once per occurrence.
-                            ChannelRoomTypeList.Add(new DropDownElement() { Key = rt.RoomRateCode, Value = rt.RoomRateName });
+                            ((List<DropDownElement>)ChannelRoomTypeList).Add(new DropDownElement() { Key = rt.RoomRateCode, Value = rt.RoomRateName });
 
                             foreach (Rate rp in rt.Rates)
                             {
                                 // The child key joins the room code and the rate type, so the pair
                                 // must be unique. Room "DBL" with rate type "BAR" gives the key
                                 // "DBL(BAR)" and the value "<description> (BAR)".
-                                ChannelPriceRateList.Add(new DropDownChild() { ParentKey = rt.RoomRateCode, Key = rt.RoomRateCode + "(" + rp.RateTypeCode + ")", Value = rp.RateDescription + " (" + rp.RateTypeCode + ")" });
+                                ((List<DropDownChild>)ChannelPriceRateList).Add(new DropDownChild() { ParentKey = rt.RoomRateCode, Key = rt.RoomRateCode + "(" + rp.RateTypeCode + ")", Value = rp.RateDescription + " (" + rp.RateTypeCode + ")" });
                             }
                         }
                     }

@@ -1826,12 +1826,12 @@ namespace ExternalChannel.Business
                             {
                                 decimal totalFixPrice = 0;
 
-                                foreach (ChannelReservationInformation reservationByRoomType in reservationsByRoomType)
+                                foreach (ChannelReservationInformation roomTypeReservation in reservationsByRoomType)
                                 {
                                     dicFixDic = new Dictionary<DateTime, decimal>();
-                                    decimal rateTotal = reservationByRoomType.ResePriceValue;
-                                    reservationByRoomType.ResePriceValue = 0;
-                                    foreach (KeyValuePair<DateTime, decimal> keyValue in reservationByRoomType.ChannelRoomPriceDate)
+                                    decimal rateTotal = roomTypeReservation.ResePriceValue;
+                                    roomTypeReservation.ResePriceValue = 0;
+                                    foreach (KeyValuePair<DateTime, decimal> keyValue in roomTypeReservation.ChannelRoomPriceDate)
                                     {
                                         decimal fixCalculatePrice = 0;
                                         // Each night gets its share of the room-stay price in
@@ -1840,13 +1840,13 @@ namespace ExternalChannel.Business
                                         // When all rates are 0, the price is divided equally by
                                         // the number of nights.
                                         if (rateTotal == 0)
-                                            fixCalculatePrice = decimal.Round(calculateRoomPrice / reservationByRoomType.ChannelRoomPriceDate.Count, decimalPlaces);
+                                            fixCalculatePrice = decimal.Round(calculateRoomPrice / roomTypeReservation.ChannelRoomPriceDate.Count, decimalPlaces);
                                         else
                                             fixCalculatePrice = decimal.Round(calculateRoomPrice * keyValue.Value / rateTotal, decimalPlaces);
                                         totalFixPrice += fixCalculatePrice;
 
                                         dicFixDic.Add(keyValue.Key, fixCalculatePrice);
-                                        reservationByRoomType.ResePriceValue += fixCalculatePrice;
+                                        roomTypeReservation.ResePriceValue += fixCalculatePrice;
                                         // Only the change from the informed nightly price is
                                         // added, because the informed price was already counted in
                                         // calculateRoomStayPrice.
@@ -1855,9 +1855,9 @@ namespace ExternalChannel.Business
 
 
                                     }
-                                    reservationByRoomType.ChannelRoomPriceDate = dicFixDic;
-                                    reservationByRoomType.AddDailyAdjustComments("Prices adjusted by integration service");
-                                    reservationByRoomType.AddWarning(new IntegrationWarning() { Code = ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
+                                    roomTypeReservation.ChannelRoomPriceDate = dicFixDic;
+                                    roomTypeReservation.AddDailyAdjustComments("Prices adjusted by integration service");
+                                    roomTypeReservation.AddWarning(new IntegrationWarning() { Code = ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 }
 
                                 // Proportional rounding can leave a few cents. Those go to the

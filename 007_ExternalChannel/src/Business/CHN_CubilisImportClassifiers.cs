@@ -339,11 +339,11 @@ namespace ExternalChannel.Business
                                     // Every rate plan of the stay is added under each room type in
                                     // that stay. For example, 2 rooms and 3 plans produce 2 room
                                     // entries and 6 rate entries. Duplicates are not filtered.
-                                    this.ChannelRoomTypeList.Add(new DropDownElement() { Key = roomType.RoomID, Value = roomType.RoomDescription.Name });
+                                    ((List<DropDownElement>)this.ChannelRoomTypeList).Add(new DropDownElement() { Key = roomType.RoomID, Value = roomType.RoomDescription.Name });
 
                                     foreach (CubilisMessages.RatePlanType ratePlan in roomStay.RatePlans)
                                     {
-                                        base.ChannelPriceRateList.Add(new DropDownChild() { ParentKey = roomType.RoomID, Key = ratePlan.RatePlanID, Value = ratePlan.RatePlanName });
+                                        ((List<DropDownChild>)base.ChannelPriceRateList).Add(new DropDownChild() { ParentKey = roomType.RoomID, Key = ratePlan.RatePlanID, Value = ratePlan.RatePlanName });
                                     }
                                 }
                             }
@@ -387,7 +387,7 @@ namespace ExternalChannel.Business
 
                                 CubilisMessages.FormattedTextTextType txtMessage = (CubilisMessages.FormattedTextTextType)serviceDetails.Comments.FirstOrDefault().Items.FirstOrDefault(x => x is CubilisMessages.FormattedTextTextType);
 
-                                this.ChannelServicesList.Add(new DropDownElement() { Key = service.ServiceInventoryCode, Value = txtMessage.Value });
+                                ((List<DropDownElement>)this.ChannelServicesList).Add(new DropDownElement() { Key = service.ServiceInventoryCode, Value = txtMessage.Value });
                             }
                         }
                     }

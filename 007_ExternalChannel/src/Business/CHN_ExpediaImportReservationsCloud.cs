@@ -218,7 +218,7 @@ namespace ExternalChannel.Business
                     // least one child rate.
                     foreach (var room in product.RoomType.Where(x => x.RatePlan != null && x.RatePlan.Any()))
                     {
-                        ChannelRoomTypeList.Add(new DropDownElement()
+                        ((List<DropDownElement>)ChannelRoomTypeList).Add(new DropDownElement()
                         {
                             Key = room.id,
                             Value = room.name+" ("+room.id+")"
@@ -228,7 +228,7 @@ namespace ExternalChannel.Business
                             // Rate labels are prefixed "(D) " for Direct and "(L) " for LAR
                             // acquisition, with no prefix otherwise; for example a Direct rate
                             // "Standard" with id 5 shows as "(D) Standard (5)".
-                            ChannelPriceRateList.Add(new DropDownChild
+                            ((List<DropDownChild>)ChannelPriceRateList).Add(new DropDownChild
                             {
                                 ParentKey = room.id,
                                 Key = rate.id,

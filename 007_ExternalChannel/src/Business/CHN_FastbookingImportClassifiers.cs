@@ -285,7 +285,7 @@ namespace ExternalChannel.Business
                                     {
                                         // RoomDescription is dereferenced without a check, so a
                                         // room type without a description throws.
-                                        base.ChannelRoomTypeList.Add(new DropDownElement { Key = roomTypeAvail.RoomTypeCode, Value = roomTypeAvail.RoomDescription.Name });
+                                        ((List<DropDownElement>)base.ChannelRoomTypeList).Add(new DropDownElement { Key = roomTypeAvail.RoomTypeCode, Value = roomTypeAvail.RoomDescription.Name });
                                         processedRoomTypes.Add(roomTypeAvail.RoomTypeCode, roomTypeAvail.RoomDescription.Name);
                                     }
                                     // Every rate plan in the room stay is attached to each room
@@ -333,7 +333,7 @@ namespace ExternalChannel.Business
                                         if (detail.Any())
                                             detailString = " (" + string.Join("/", detail) + ")";
 
-                                        base.ChannelPriceRateList.Add(new DropDownChild
+                                        ((List<DropDownChild>)base.ChannelPriceRateList).Add(new DropDownChild
                                         {
                                             ParentKey = roomTypeAvail.RoomTypeCode,
                                             Key = ratePlanItem.RatePlanCode,

@@ -255,14 +255,14 @@ namespace ExternalChannel.Business
                             foreach (var x in items.RoomType)
                             {
                                 //roomss
-                                ChannelRoomTypeList.Add(new ExternalChannelsCommon.DropDownElement()
+                                ((List<DropDownElement>)ChannelRoomTypeList).Add(new ExternalChannelsCommon.DropDownElement()
                                 {
                                     Key = x.RoomCode,
                                     Value = (x.isRoom == 0 ? "(Ofer) " : string.Empty) + x.RoomName
                                 });
 
                                 //dummy rates
-                                ChannelPriceRateList.Add(new ExternalChannelsCommon.DropDownChild()
+                                ((List<DropDownChild>)ChannelPriceRateList).Add(new ExternalChannelsCommon.DropDownChild()
                                 {
                                     ParentKey = x.RoomCode,
                                     Key = "BAR",
@@ -290,7 +290,7 @@ namespace ExternalChannel.Business
                             {
                                 // Code and category are joined into the key so that the same code
                                 // in two categories stays distinct; a null category adds nothing.
-                                ChannelServicesList.Add(new ExternalChannelsCommon.DropDownElement()
+                                ((List<DropDownElement>)ChannelServicesList).Add(new ExternalChannelsCommon.DropDownElement()
                                 {
                                     Key = x.Code + (x.Category ?? string.Empty),
                                     Value = x.Name + " (" + x.Category + ")"

@@ -1010,7 +1010,7 @@ namespace ExternalChannel.Business
         {
             // Guest count follows the price-persons requirements, because price responses here are
             // analysed per number of persons.
-            int? guestCount = ParticularGetGuestCountNHByPricePersonsRequirements(pmsData);
+            object guestCount = ParticularGetGuestCountNHByPricePersonsRequirements(pmsData);
 
             return guestCount;
         }

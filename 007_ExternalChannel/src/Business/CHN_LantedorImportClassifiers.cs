@@ -273,12 +273,12 @@ namespace ExternalChannel.Business
                         // 3 rooms and 2 boards give 6 price-rate entries.
                         foreach (RoomData room in dataResponse.rooms)
                         {
-                            this.ChannelRoomTypeList.Add(new DropDownElement { Key = room.id, Value = room.name });
+                            ((List<DropDownElement>)this.ChannelRoomTypeList).Add(new DropDownElement { Key = room.id, Value = room.name });
 
                             // Board are equals for all rooms
                             foreach (HotelDataBoard board in dataResponse.hotel.boards)
                             {
-                                this.ChannelPriceRateList.Add(new DropDownChild { ParentKey = room.id, Key = board.id, Value = board.Value });
+                                ((List<DropDownChild>)this.ChannelPriceRateList).Add(new DropDownChild { ParentKey = room.id, Key = board.id, Value = board.Value });
                             }
                         }
                     }
@@ -298,7 +298,7 @@ namespace ExternalChannel.Business
                     if (dataResponse.hotel.extras.Any())
                     {
                         foreach (HotelDataExtra extra in dataResponse.hotel.extras)
-                            this.ChannelServicesList.Add(new DropDownElement { Key = extra.id, Value = extra.name });
+                            ((List<DropDownElement>)this.ChannelServicesList).Add(new DropDownElement { Key = extra.id, Value = extra.name });
                     }
                 }
             }

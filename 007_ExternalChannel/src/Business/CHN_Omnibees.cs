@@ -1065,12 +1065,12 @@ namespace ExternalChannel.Business
                             {
                                 decimal adjustDailyPrice;
                                 decimal dailyPriceValue = 0;
-                                foreach (ChannelReservationInformation rese in channelRooms)
+                                foreach (ChannelReservationInformation channelRoom in channelRooms)
                                 {
                                     channelRoomPriceDate = new Dictionary<DateTime, decimal>();
-                                    roomStayPriceValue = rese.ResePriceValue;
-                                    rese.ResePriceValue = 0;
-                                    foreach (KeyValuePair<DateTime, decimal> datePrice in rese.ChannelRoomPriceDate)
+                                    roomStayPriceValue = channelRoom.ResePriceValue;
+                                    channelRoom.ResePriceValue = 0;
+                                    foreach (KeyValuePair<DateTime, decimal> datePrice in channelRoom.ChannelRoomPriceDate)
                                     {
                                         // If the room has no price at all, the stay total is
                                         // spread evenly over its days: 300.00 over 3 nights gives
@@ -1078,21 +1078,21 @@ namespace ExternalChannel.Business
                                         // original sum. Days of 90, 100 and 100 (sum 290) against
                                         // 300 become 93.10, 103.45 and 103.45.
                                         if (roomStayPriceValue == 0)
-                                            adjustDailyPrice = decimal.Round(roomStayTotalPriceAfterTax.GetValueOrDefault() / rese.ChannelRoomPriceDate.Count, 2);
+                                            adjustDailyPrice = decimal.Round(roomStayTotalPriceAfterTax.GetValueOrDefault() / channelRoom.ChannelRoomPriceDate.Count, 2);
                                         else
                                             adjustDailyPrice = decimal.Round(roomStayTotalPriceAfterTax.GetValueOrDefault() * datePrice.Value / roomStayPriceValue, 2);
                                         dailyPriceValue += adjustDailyPrice;
                                         channelRoomPriceDate.Add(datePrice.Key, adjustDailyPrice);
-                                        rese.ResePriceValue += adjustDailyPrice;
+                                        channelRoom.ResePriceValue += adjustDailyPrice;
                                         // The group running total only receives the change made to
                                         // each day (new value minus old value), because the old
                                         // value was already added to it.
                                         adjustDailyPrice -= datePrice.Value;
                                         channelResePriceValue += adjustDailyPrice;
                                     }
-                                    rese.ChannelRoomPriceDate = channelRoomPriceDate;
-                                    rese.AddDailyAdjustComments("Prices adjusted by integration service");
-                                    rese.AddWarning(new Data.IntegrationWarning() { Code = Data.ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
+                                    channelRoom.ChannelRoomPriceDate = channelRoomPriceDate;
+                                    channelRoom.AddDailyAdjustComments("Prices adjusted by integration service");
+                                    channelRoom.AddWarning(new Data.IntegrationWarning() { Code = Data.ChannelReservationInformation.EError.DailyPricesAdjustedByIntegrationService });
                                 }
                                 // Rounding each day to two places can leave a remainder. In the
                                 // example above the days sum to 300.00, but 100.00 over 3 nights

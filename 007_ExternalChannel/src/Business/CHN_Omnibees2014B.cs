@@ -1194,7 +1194,7 @@ namespace ExternalChannel.Business
                                     }
                                     else channelReservation.GuestCount.Add(ocupant.AgeQualifyingCode, ocupant.Count);
 
-                                    if (ocupant.AgeQualifyingCode == CHN_Omnibees2014B.ChildCode && ocupant.Age > 0)
+                                    if (ocupant.AgeQualifyingCode == ChildCode && ocupant.Age > 0)
                                         channelReservation.AddChildAge(ocupant.Age);
                                 }
                             }

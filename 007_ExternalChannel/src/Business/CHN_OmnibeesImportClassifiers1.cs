@@ -187,7 +187,7 @@ namespace ExternalChannel.Business
 				process = true;
 				foreach (Channel channelSourcesType in channelsRS.Channels.Where(x => !string.IsNullOrEmpty(x.Name)))
 				{
-					ChannelOriginList.Add(new DropDownElement { Key = channelSourcesType.UID.ToString(), Value = channelSourcesType.Name });
+					((System.Collections.Generic.List<DropDownElement>)ChannelOriginList).Add(new DropDownElement { Key = channelSourcesType.UID.ToString(), Value = channelSourcesType.Name });
 				}
 			}
 			return process;

@@ -327,9 +327,9 @@ namespace ExternalChannel.Business
 
                         totalNumberOfPersons += quantity;
                         comGuest += guestCount.Count;
-                        if (guestCount.AgeQualifyingCode == ChannelImportBase.AdultCode)
+                        if (guestCount.AgeQualifyingCode == AdultCode)
                             comGuest += "Adults ";
-                        else if (guestCount.AgeQualifyingCode == ChannelImportBase.ChildCode)
+                        else if (guestCount.AgeQualifyingCode == ChildCode)
                             comGuest += "Childs ";
                     }
                     comGuest += ")";

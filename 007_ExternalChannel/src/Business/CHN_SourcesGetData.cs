@@ -96,7 +96,7 @@ namespace ExternalChannel.Business
             // Only market origins are requested, yet the loop below still filters by ID, so any
             // other nomenclature in the reply is ignored.
             NomenclatureResponse nomenclatureResponse = Cloud.GetCloudData(UrlCloud, GeneralConfiguration.CloudTimeout, GeneralConfiguration.CloudPublicKey, PMSUserCommunication, PMSPasswordCommunication, HotelCode, 
-                                                                           filteredEntities: null, agencyFilters: null, getData: NomenclatureID.MarketOrigins); ;
+                                                                           entityFilters: null, agencyFilters: null, data: NomenclatureID.MarketOrigins); ;
             foreach (KeyValueIDCollectionResponseOfNomenclatureID kvidc in nomenclatureResponse.Nomenclatures.Where(x => x.ID == NomenclatureID.MarketOrigins))
             {
                 foreach (KeyValueResponseOfNomenclatureID item in kvidc.Items)

@@ -1418,7 +1418,7 @@ namespace ExternalChannel.Business
 				{
                     // This replaces the empty dictionary made above. If no room/rate was recorded,
                     // the dictionary stays empty and nothing is closed or stored.
-                    dictSendDataByRoomType = manageSynXisAvailabilityClose.GetExportedAvailabilityClose((int)this._hotel.HotelChannelRelationCode,
+                    dictSendDataByRoomType = manageSynXisAvailabilityClose.GetExportedAvailabilityClose(this._hotel.HotelChannelRelationCode.Value,
                         this._roomRatesProcessedBySellLimit, this.ExportRequest.From.Date, this.ExportRequest.To.Date);
                     if (this._exportPMSDataByRoom != null && this._exportPMSDataByRoom.Any())
                     {
@@ -1462,7 +1462,7 @@ namespace ExternalChannel.Business
                                 exportPMSInfo.Close = sendInfo.PMSQuantity == 0 || sendInfo.PMSClose.GetValueOrDefault() ? true : false;
 						}
 					}
-                    manageSynXisAvailabilityClose.UpdateExportedAvailabilityClose(dataToSend, (int)this._hotel.HotelChannelRelationCode);
+                    manageSynXisAvailabilityClose.UpdateExportedAvailabilityClose(dataToSend, this._hotel.HotelChannelRelationCode.Value);
 				}
 			}
 		}

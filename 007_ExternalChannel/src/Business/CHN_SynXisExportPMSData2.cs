@@ -1424,7 +1424,7 @@ namespace ExternalChannel.Business
                                 invCountMessageInformation = new AvailabilityMessageInformation();
                                 invCountMessageInformation.AvailabilityMessage = CreateInventoryMessage(out messageId);
                                 invCountMessageInformation.AvailabilityChannelMessage = new ChannelMessage() {ChannelMessageId = messageId,
-                                    ExportDateUtc = DateTime.UtcNow, MessageIdentifier = invCountMessageInformation.AvailabilityMessage.EchoToken,
+                                    ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ((OTA_HotelInvCountNotifRQ)invCountMessageInformation.AvailabilityMessage).EchoToken,
                                     ExportState = EChannelExportState.Fail };
                                 ExportMessageInformation.MessagesIncluded.Add(invCountMessageInformation.AvailabilityChannelMessage);
                                 
@@ -1445,7 +1445,7 @@ namespace ExternalChannel.Business
                             // If you have more elements than can be sent, create a new message
                             if (count == MaxMessageAvailabilityElementCount)
                             {
-                                invCountMessageInformation.AvailabilityMessage.Inventories.Inventory = baseInventoryList.ToArray();
+                                ((OTA_HotelInvCountNotifRQ)invCountMessageInformation.AvailabilityMessage).Inventories.Inventory = baseInventoryList.ToArray();
                                 invCountMessageInformation = null;
                                 count = 0;
                                 // ToArray has already copied the list, so clearing it for the next
@@ -1464,7 +1464,7 @@ namespace ExternalChannel.Business
                             invCountMessageInformation = new AvailabilityMessageInformation();
                             invCountMessageInformation.AvailabilityMessage = CreateInventoryMessage(out messageId);
                             invCountMessageInformation.AvailabilityChannelMessage = new ChannelMessage() { ChannelMessageId = messageId,
-                                ExportDateUtc = DateTime.UtcNow, MessageIdentifier = invCountMessageInformation.AvailabilityMessage.EchoToken,
+                                ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ((OTA_HotelInvCountNotifRQ)invCountMessageInformation.AvailabilityMessage).EchoToken,
                                 ExportState = EChannelExportState.Fail };
                             ExportMessageInformation.MessagesIncluded.Add(invCountMessageInformation.AvailabilityChannelMessage);
                             
@@ -1477,7 +1477,7 @@ namespace ExternalChannel.Business
                                                                     RequestMessage = invCountMessageInformation
                                                                 });
                         }
-                        invCountMessageInformation.AvailabilityMessage.Inventories.Inventory = baseInventoryList.ToArray();
+                        ((OTA_HotelInvCountNotifRQ)invCountMessageInformation.AvailabilityMessage).Inventories.Inventory = baseInventoryList.ToArray();
                     }
                 }
                 #endregion
@@ -1514,7 +1514,7 @@ namespace ExternalChannel.Business
                                 OTA_HotelBookingRuleNotifRQRuleMessagesRuleMessage auxiliarMessage = chRoomTypeInfo.Values.FirstOrDefault().FirstOrDefault();
                                 ruleMessageInformation.RestrictionMessage = CreateRestrictionsMessage(auxiliarMessage, out messageId);
                                 ruleMessageInformation.RestrictionChannelMessage = new ChannelMessage() {ChannelMessageId = messageId,
-                                    ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ruleMessageInformation.RestrictionMessage.EchoToken,
+                                    ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ((OTA_HotelBookingRuleNotifRQ)ruleMessageInformation.RestrictionMessage).EchoToken,
                                     ExportState = EChannelExportState.Fail };
                                 ExportMessageInformation.MessagesIncluded.Add(ruleMessageInformation.RestrictionChannelMessage);
                                 ExternalRequestListByIdentifier.Add(ruleMessageInformation.RestrictionChannelMessage.MessageIdentifier,
@@ -1534,7 +1534,7 @@ namespace ExternalChannel.Business
                             // If you have more elements than can be sent, create a new message
                             if (count1 == MaxMessageRestrictionsElementCount)
                             {
-                                ruleMessageInformation.RestrictionMessage.RuleMessages.RuleMessage[0].BookingRules = bookingRuleList.ToArray();
+                                ((OTA_HotelBookingRuleNotifRQ)ruleMessageInformation.RestrictionMessage).RuleMessages.RuleMessage[0].BookingRules = bookingRuleList.ToArray();
                                 ruleMessageInformation = null;
                                 count1 = 0;
                                 bookingRuleList.Clear();
@@ -1550,7 +1550,7 @@ namespace ExternalChannel.Business
                             OTA_HotelBookingRuleNotifRQRuleMessagesRuleMessage auxiliarMessage = chRoomTypeInfo.Values.FirstOrDefault().FirstOrDefault();
                             ruleMessageInformation.RestrictionMessage = CreateRestrictionsMessage(auxiliarMessage, out messageId);
                             ruleMessageInformation.RestrictionChannelMessage = new ChannelMessage() {ChannelMessageId = messageId,
-                                ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ruleMessageInformation.RestrictionMessage.EchoToken,
+                                ExportDateUtc = DateTime.UtcNow, MessageIdentifier = ((OTA_HotelBookingRuleNotifRQ)ruleMessageInformation.RestrictionMessage).EchoToken,
                                 ExportState = EChannelExportState.Fail };
                             this.ExportMessageInformation.MessagesIncluded.Add(ruleMessageInformation.RestrictionChannelMessage);
                             ExternalRequestListByIdentifier.Add(ruleMessageInformation.RestrictionChannelMessage.MessageIdentifier,
@@ -1561,7 +1561,7 @@ namespace ExternalChannel.Business
                                                                     RequestMessage = ruleMessageInformation
                                                                 });
                         }
-                        ruleMessageInformation.RestrictionMessage.RuleMessages.RuleMessage[0].BookingRules = bookingRuleList.ToArray();
+                        ((OTA_HotelBookingRuleNotifRQ)ruleMessageInformation.RestrictionMessage).RuleMessages.RuleMessage[0].BookingRules = bookingRuleList.ToArray();
                     }
                 }
                 #endregion

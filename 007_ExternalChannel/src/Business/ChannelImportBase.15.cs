@@ -150,7 +150,7 @@ namespace ExternalChannel.Business {
 								listReservationIDs = ((RoomStayType)hotelReservation.RoomStays[i]).TPA_Extensions.Items.ToList<object>();
 						}
 						else
-							((RoomStayType)hotelReservation.RoomStays[i]).TPA_Extensions = new TPA_ExtensionsType();
+							((RoomStayType)hotelReservation.RoomStays[i]).TPA_Extensions = new WSHTML5Support.Models.TPA_ExtensionsType();
 						
 						listReservationIDs.Add(hotelReservationsIDsType);
 						((RoomStayType)hotelReservation.RoomStays[i]).TPA_Extensions.Items = listReservationIDs.ToArray();
@@ -174,7 +174,7 @@ namespace ExternalChannel.Business {
 								listReservationIDs = hotelReservation.TPA_Extensions.Items.ToList<object>();
 						}
 						else
-							hotelReservation.TPA_Extensions = new TPA_ExtensionsType();
+							hotelReservation.TPA_Extensions = new WSHTML5Support.Models.TPA_ExtensionsType();
 						listReservationIDs.Add(hotelReservationsIDsType);
 						// Runs from the first stored index with no matching room stay up to the
 						// last stored index.
@@ -293,11 +293,11 @@ namespace ExternalChannel.Business {
 			// The response is analyzed only when the send step left no error on the first entry.
 			if (ListRese[index.Key].ErrorCode == ChannelReservationInformation.EError.None) {
 				try {
-					ErrorsType error = null;
+					WSHTML5Support.Models.ErrorsType error = null;
 					// A response that contains a Success item can still carry an Errors item. In
 					// that case the cancel is treated as failed.
 					if (otaHotelResNotifRS != null && otaHotelResNotifRS.Items != null && otaHotelResNotifRS.Items.FirstOrDefault(x => x is SuccessType) != null) {
-						error = (ErrorsType)otaHotelResNotifRS.Items.FirstOrDefault(x => x is ErrorsType);
+						error = (WSHTML5Support.Models.ErrorsType)otaHotelResNotifRS.Items.FirstOrDefault(x => x is WSHTML5Support.Models.ErrorsType);
 						if (error != null) {
 							for (int i = index.Key; i < index.Key + index.Value; i++) {
 								ListRese[i].ErrorMsg = "WSError: " + error.Error[0].Code + (!string.IsNullOrEmpty(error.Error[0].ShortText) ? error.Error[0].ShortText : string.Empty);
@@ -309,7 +309,7 @@ namespace ExternalChannel.Business {
 						// Runs when no Success item is present. If the response or its Items is
 						// null, this line throws and the catch below marks the whole range as
 						// WSCancelFailed.
-						error = (ErrorsType)otaHotelResNotifRS.Items.FirstOrDefault(x => x is ErrorsType);
+						error = (WSHTML5Support.Models.ErrorsType)otaHotelResNotifRS.Items.FirstOrDefault(x => x is WSHTML5Support.Models.ErrorsType);
 						if (error != null) {
 							for (int i = index.Key; i < index.Key + index.Value; i++) {
 								ListRese[i].ErrorMsg = "WSError: " + error.Error[0].Code + (!string.IsNullOrEmpty(error.Error[0].ShortText) ? error.Error[0].ShortText : string.Empty);

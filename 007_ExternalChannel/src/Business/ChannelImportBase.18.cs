@@ -160,7 +160,7 @@ namespace ExternalChannel.Business
                 // The highest meal plan found among the room's services is used to raise the
                 // room's rate plans. The comparison reads each enum value as a char and parses
                 // that char as a digit, so these enum values must be single-digit character codes.
-                PMSRatePlans? highestMealPlan = null;
+                ExternalChannel.Data.PMSRatePlans? highestMealPlan = null;
                 if (ci.Services != null)
                 {
                     List<ServiceRPHsTypeServiceRPH> ides = new List<ServiceRPHsTypeServiceRPH>();

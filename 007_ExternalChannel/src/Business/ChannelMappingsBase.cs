@@ -973,19 +973,19 @@ namespace ExternalChannel.Business
             }
         }
 
-        private PMSRatePlans GetNHRatePlanCode(string rateplanCode)
+        private DralaTec.PMSRatePlans GetNHRatePlanCode(string rateplanCode)
         {
             // RoomOnly is the default for every code not listed below, including null and empty,
             // so unknown codes never fail the request.
-            PMSRatePlans ratePlan = PMSRatePlans.RoomOnly;
+            DralaTec.PMSRatePlans ratePlan = DralaTec.PMSRatePlans.RoomOnly;
             if (rateplanCode == "2")
-                ratePlan = PMSRatePlans.BedBreakfast;
+                ratePlan = DralaTec.PMSRatePlans.BedBreakfast;
             else if (rateplanCode == "3")
-                ratePlan = PMSRatePlans.HalfBoard;
+                ratePlan = DralaTec.PMSRatePlans.HalfBoard;
             else if (rateplanCode == "4")
-                ratePlan = PMSRatePlans.FullBoard;
+                ratePlan = DralaTec.PMSRatePlans.FullBoard;
             else if (rateplanCode == "5")
-                ratePlan = PMSRatePlans.AllInclusive;
+                ratePlan = DralaTec.PMSRatePlans.AllInclusive;
 
             return ratePlan;
         }

@@ -569,7 +569,7 @@ namespace ExternalChannel.Business
                     // RatePlan must hold a decimal integer, since int.Parse throws on anything
                     // else; the meal plan enum is zero-based while RatePlan is one-based, so "3"
                     // becomes the member whose underlying value is 2.
-                    tpaMappingRatePlanCandidate.MealPlanCode = (PMSRatePlans)System.Enum.ToObject(typeof(PMSRatePlans), int.Parse(pmsData.RatePlan) - 1);
+                    tpaMappingRatePlanCandidate.MealPlanCode = (WSCloudSupport.WSAlmeVoCloud.PMSRatePlans)System.Enum.ToObject(typeof(WSCloudSupport.WSAlmeVoCloud.PMSRatePlans), int.Parse(pmsData.RatePlan) - 1);
                 }
             }
 

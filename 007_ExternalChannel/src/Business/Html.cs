@@ -93,7 +93,7 @@ namespace ExternalChannel.Business
         /// "-1", null and empty all count as no value. Both missing gives no row, both present
         /// gives two cells, and one present gives one cell spanning both columns.
         /// </summary>
-        public static string CreateRowTable2col(string item1, string value1, string item2, string value2)
+        public static string CreateRowTable2col(string item1, string value1, string item2 = null, string value2 = null)
         {
             if ((value1 == null || value1 == "-1" || value1 == string.Empty)
                 && (value2 == null || value2 == "-1" || value2 == string.Empty))
@@ -126,7 +126,7 @@ namespace ExternalChannel.Business
         /// Same missing-value rules as CreateRowTable2col, but red, and the colon and space are
         /// always written, even when a label is empty.
         /// </summary>
-        public static string CreateRowTable2colError(string item1, string value1, string item2, string value2)
+        public static string CreateRowTable2colError(string item1, string value1, string item2 = null, string value2 = null)
         {
             
             if ((value1 == null || value1 == "-1" || value1 == string.Empty)

@@ -356,13 +356,13 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// The meal plans of the cloud and HTML5 PMS: the rate plan code is the one-based value of
-        /// PMSRatePlans ("1" room only ... "5" all inclusive), as the exports read it back.
+        /// The meal plans of the cloud and HTML5 PMS: the rate plan code is the PMSRatePlans code
+        /// ("1" room only ... "5" all inclusive), the one the exports read back.
         /// </summary>
         private void AddPMSRatePlans()
         {
             foreach (ExternalChannel.Data.PMSRatePlans ratePlan in Enum.GetValues(typeof(ExternalChannel.Data.PMSRatePlans)))
-                ((List<DropDownElement>)RatePlanList).Add(new DropDownElement() { Key = ((int)ratePlan + 1).ToString(), Value = ratePlan.ToString() });
+                ((List<DropDownElement>)RatePlanList).Add(new DropDownElement() { Key = ((char)ratePlan).ToString(), Value = ratePlan.ToString() });
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace ExternalChannel.Business
 
                     // Same display text as the saved origin, so the list entry and stored origin
                     // match.
-                    this.ChannelOriginList.Add(new DropDownElement()
+                    ((List<DropDownElement>)this.ChannelOriginList).Add(new DropDownElement()
                     {
                         Key = Element.Key.ToString(),
                         Value = Element.Value + " (" + Element.Key.ToString() + ")",
@@ -55,7 +55,7 @@ namespace ExternalChannel.Business
                 foreach (var auxChannelSource in list)
                 {
                        // Manual sources show their description without the code suffix.
-                       this.ChannelOriginList.Add(new DropDownElement()
+                       ((List<DropDownElement>)this.ChannelOriginList).Add(new DropDownElement()
                        {
                            Key = auxChannelSource.SourceCode,
                            Value = auxChannelSource.SourceDescription,

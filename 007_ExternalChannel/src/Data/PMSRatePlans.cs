@@ -1,14 +1,15 @@
 namespace ExternalChannel.Data
 {
     /// <summary>
-    /// PMS meal plan. A PMS meal plan code is its number plus one.
+    /// PMS meal plan. Each value is the character of its PMS meal plan code ("1" room only to "5"
+    /// all inclusive): the code is read as (char)value and stored values are cast back from it.
     /// </summary>
     public enum PMSRatePlans
     {
-        RoomOnly = 0,
-        BedBreakfast = 1,
-        HalfBoard = 2,
-        FullBoard = 3,
-        AllInclusive = 4
+        RoomOnly = '1',
+        BedBreakfast = '2',
+        HalfBoard = '3',
+        FullBoard = '4',
+        AllInclusive = '5'
     }
 }

@@ -14,6 +14,6 @@ namespace WSCloudSupport.WSAlmeVoCloud
         public bool MealPlanIndicatorSpecified { get; set; }
 
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string MealPlanCodes { get; set; }
+        public string[] MealPlanCodes { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace WSCloudSupport.WSAlmeVoCloud
         public bool AccountTypeSpecified { get; set; }
 
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public EServiceType Type { get; set; }
+        public AdditionalEntryType Type { get; set; }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool TypeSpecified { get; set; }

@@ -6,6 +6,6 @@ namespace WSHTML5Support.Models
 
         public bool MealPlanIndicatorSpecified { get; set; }
 
-        public string MealPlanCodes { get; set; }
+        public string[] MealPlanCodes { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace WSHTML5Support.Models
 
         public bool AccountTypeSpecified { get; set; }
 
-        public EServiceType Type { get; set; }
+        public AdditionalEntryType Type { get; set; }
 
         public bool TypeSpecified { get; set; }
 

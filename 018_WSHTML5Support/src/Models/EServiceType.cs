@@ -1,9 +1,0 @@
-namespace WSHTML5Support.Models
-{
-    public enum EServiceType
-    {
-        Service,
-        Supplement,
-        Tax
-    }
-}
