@@ -37,6 +37,32 @@ namespace WSCloudSupport.Tests
         }
 
         [Fact]
+        public void ExportAvailabilityIsAskedWithItsTypedExtensionsAndItsStatusMessagesRead()
+        {
+            using (var listener = new LocalListener(body =>
+                "{\"Items\":[{\"$type\":\"WSHTML5Support.Models.SuccessType\"},{\"$type\":\"WSHTML5Support.Models.OTA_HotelAvailGetRSAvailStatusMessages\",\"AvailStatusMessage\":[{\"BookingLimit\":\"5\"}]}]}", json: true))
+            {
+                var html5 = new HTML5(listener.Url.Replace("/AlmeVobookingservice.asmx", ""), "user", "secret", "H1");
+                Guid channel = Guid.NewGuid();
+                var request = new OTA_HotelAvailGetRQ
+                {
+                    HotelAvailRequests = new[] { new OTA_HotelAvailGetRQHotelAvailRequest
+                    {
+                        RoomTypeCandidates = new[] { new OTA_HotelAvailGetRQHotelAvailRequestRoomTypeCandidate { RoomTypeCode = "DBL" } },
+                        TPA_Extensions = new TPA_ExtensionsType { Items = new object[] { new TPAChannelType { ChannelIdentifier = "C1" } } }
+                    } }
+                };
+
+                OTA_HotelAvailGetRS response = html5.GetExternalChannelAvailability(channel, request);
+
+                Assert.Equal("/GetExternalChannelAvailability", listener.Paths.Single());
+                Assert.Equal(channel.ToString(), listener.Headers.Single()["BookingChannelId"]);
+                Assert.Contains("\"$type\":\"WSHTML5Support.Models.TPAChannelType\"", listener.Bodies.Single());
+                Assert.Equal("5", Assert.IsType<OTA_HotelAvailGetRSAvailStatusMessages>(response.Items[1]).AvailStatusMessage.Single().BookingLimit);
+            }
+        }
+
+        [Fact]
         public void BookingAnswerItemsComeBackAsTheirModelTypes()
         {
             using (var listener = new LocalListener(body =>

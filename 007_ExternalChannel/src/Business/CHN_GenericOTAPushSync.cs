@@ -310,11 +310,11 @@ namespace ExternalChannel.Business
             }
 
             // check warnings
-            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != EWarning.None))
+            if (ListRese[index.Key].Warnings != null && ListRese[index.Key].Warnings.Values.Any(x => x.Code != ChannelReservationInformation.EError.None))
             {
                 // Warnings whose code is None are skipped; each remaining warning becomes its own
                 // element tied to the channel code.
-                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != EWarning.None))
+                foreach (IntegrationWarning warning in ListRese[index.Key].Warnings.Values.Where(x => x.Code != ChannelReservationInformation.EError.None))
                 {
                     items.Add(new WarningType
                     {

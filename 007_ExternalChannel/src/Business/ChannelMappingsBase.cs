@@ -372,6 +372,66 @@ namespace ExternalChannel.Business
             return WSAlmeVoUtils.GetPMSData(_hotel.WSAlmeVoGroupAdministratorUser, _hotel.WSAlmeVoGroupAdministratorPassword, _hotel.HotelCode, true, _hotel.EntityFilters, GetAlmevoClassifier().ToArray());
         }
 
+        /// <summary>
+        /// The cloud PMS code lists the mapping checks read, as its key/value items: allotments,
+        /// entities, price rates and room types (the cloud has no packages, rate plan or virtual
+        /// projection lists, so those checks are skipped).
+        /// </summary>
+        private Dictionary<EWSDataType, IEnumerable> GetCloudPMSData()
+        {
+            Dictionary<EWSDataType, IEnumerable> pmsData = new Dictionary<EWSDataType, IEnumerable>();
+            NomenclatureResponse response = WSCloudSupport.Cloud.GetCloudData(_hotel.CloudEndPoint, GeneralConfiguration.CloudTimeout, GeneralConfiguration.CloudPublicKey,
+                _hotel.CloudUser, _hotel.CloudPassword, _hotel.HotelCode, _hotel.EntityFilters, _hotel.AgencyFilters,
+                NomenclatureID.Allotments, NomenclatureID.Entities, NomenclatureID.PriceRate, NomenclatureID.RoomTypes);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                {
+                    EWSDataType? dataType = GetPMSDataType(nomenclature.ID.ToString());
+                    if (dataType.HasValue && !pmsData.ContainsKey(dataType.Value))
+                        pmsData.Add(dataType.Value, nomenclature.Items);
+                }
+
+            return pmsData;
+        }
+
+        /// <summary>
+        /// HTML5 twin of GetCloudPMSData, through the HTML5 PMS client.
+        /// </summary>
+        private Dictionary<EWSDataType, IEnumerable> GetHTML5PMSData()
+        {
+            Dictionary<EWSDataType, IEnumerable> pmsData = new Dictionary<EWSDataType, IEnumerable>();
+            WSHTML5Support.HTML5 html5 = new WSHTML5Support.HTML5(_hotel.CloudEndPoint, _hotel.CloudUser, _hotel.CloudPassword, _hotel.HotelCode);
+            WSHTML5Support.Models.NomenclatureResponse response = html5.GetPMSData(_hotel.EntityFilters, _hotel.AgencyFilters,
+                WSHTML5Support.Models.NomenclatureID.Allotments, WSHTML5Support.Models.NomenclatureID.Entities,
+                WSHTML5Support.Models.NomenclatureID.PriceRate, WSHTML5Support.Models.NomenclatureID.RoomTypes);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSHTML5Support.Models.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                {
+                    EWSDataType? dataType = GetPMSDataType(nomenclature.ID.ToString());
+                    if (dataType.HasValue && !pmsData.ContainsKey(dataType.Value))
+                        pmsData.Add(dataType.Value, nomenclature.Items);
+                }
+
+            return pmsData;
+        }
+
+        /// <summary>
+        /// The code list a cloud or HTML5 nomenclature (named alike in both) stands for.
+        /// </summary>
+        private EWSDataType? GetPMSDataType(string nomenclature)
+        {
+            switch (nomenclature)
+            {
+                case "Allotments": return EWSDataType.Allotments;
+                case "Entities": return EWSDataType.Entities;
+                case "PriceRate": return EWSDataType.PriceRates;
+                case "RoomTypes": return EWSDataType.RoomTypes;
+            }
+            return null;
+        }
+
         #region VERIFY MAPPINGS
         /// <summary>
         /// Loads the PMS code lists for the hotel's PMS type. A hotel of any other type gets an

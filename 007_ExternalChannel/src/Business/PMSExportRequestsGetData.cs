@@ -154,6 +154,52 @@ namespace ExternalChannel.Business
             }
         }
 
+        /// <summary>
+        /// Cloud twin of LoadNHData: room types, entities and price rates from the cloud PMS
+        /// nomenclatures (it has none for packages).
+        /// </summary>
+        protected void LoadCloudData()
+        {
+            WSCloudSupport.WSAlmeVoCloud.NomenclatureResponse response = WSCloudSupport.Cloud.GetCloudData(UrlCloud, GeneralConfiguration.CloudTimeout, GeneralConfiguration.CloudPublicKey,
+                this.PMSUserCommunication, this.PMSPasswordCommunication, HotelCode, this.EntityFilters, this.AgencyFilters,
+                WSCloudSupport.WSAlmeVoCloud.NomenclatureID.RoomTypes, WSCloudSupport.WSAlmeVoCloud.NomenclatureID.Entities, WSCloudSupport.WSAlmeVoCloud.NomenclatureID.PriceRate);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSCloudSupport.WSAlmeVoCloud.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement { Key = x.Key, Value = x.Value }));
+        }
+
+        /// <summary>
+        /// HTML5 twin of LoadCloudData, through the HTML5 PMS client.
+        /// </summary>
+        protected void LoadHTML5Data()
+        {
+            WSHTML5Support.HTML5 html5 = new WSHTML5Support.HTML5(UrlCloud, this.PMSUserCommunication, this.PMSPasswordCommunication, HotelCode);
+            WSHTML5Support.Models.NomenclatureResponse response = html5.GetPMSData(this.EntityFilters, this.AgencyFilters,
+                WSHTML5Support.Models.NomenclatureID.RoomTypes, WSHTML5Support.Models.NomenclatureID.Entities, WSHTML5Support.Models.NomenclatureID.PriceRate);
+
+            if (response != null && response.Nomenclatures != null)
+                foreach (WSHTML5Support.Models.KeyValueIDCollectionResponseOfNomenclatureID nomenclature in response.Nomenclatures.Where(x => x.Items != null))
+                    AddPMSNomenclature(nomenclature.ID.ToString(), nomenclature.Items.Select(x => new DropDownElement { Key = x.Key, Value = x.Value }));
+        }
+
+        /// <summary>
+        /// Appends the items of one nomenclature (named as in both PMS enumerations) to its list;
+        /// other nomenclatures are ignored.
+        /// </summary>
+        private void AddPMSNomenclature(string nomenclature, IEnumerable<DropDownElement> items)
+        {
+            IEnumerable list = null;
+            switch (nomenclature)
+            {
+                case "RoomTypes": list = RoomTypeList; break;
+                case "Entities": list = EntityList; break;
+                case "PriceRate": list = PriceRateList; break;
+            }
+            if (list != null)
+                ((List<DropDownElement>)list).AddRange(items);
+        }
+
         //virtual para que lo puedan sobreobjetar los hijos
         public virtual void LoadPMSData()
         {
