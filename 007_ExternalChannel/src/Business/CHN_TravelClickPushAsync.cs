@@ -65,6 +65,15 @@ namespace ExternalChannel.Business
         
         protected string UrlTravelClickResponseReservation { get; set; }
 
+        /// <summary>
+        /// TravelClick pushes its reservations asynchronously (AnalizeAsyncReservationRequest);
+        /// there is no retrieval.
+        /// </summary>
+        protected override bool BookingRetrieveCommunication(out object retrievalResponse, out string error, out ECode errorCode)
+        {
+            throw new NotImplementedException();
+        }
+
         public override object AnalizeAsyncReservationRequest(AsyncReservationRequest reservationRequest)
         {
             // This is provisional. CreateReservationList overwrites it with the message's
