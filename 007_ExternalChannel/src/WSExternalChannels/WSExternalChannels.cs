@@ -1,4 +1,6 @@
 namespace ExternalChannel.WSExternalChannels {
+    using ExternalChannelsCommon;
+    using ExternalChannel.Data;
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
     [System.SerializableAttribute()]
