@@ -496,28 +496,6 @@ namespace GenericOTAMessages
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum DocumentTypeGender
-    {
-        /// <remarks/>
-        Male,
-
-        /// <remarks/>
-        Female,
-
-        /// <remarks/>
-        Unknown,
-
-        /// <remarks/>
-        Male_NoShare,
-
-        /// <remarks/>
-        Female_NoShare,
-    }
-
-    /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -2086,16 +2064,6 @@ namespace GenericOTAMessages
                 this.requestCodeField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGuestRPHsTypeResGuestRPH
-    {
     }
 
     /// <remarks/>
@@ -6229,5 +6197,36 @@ namespace GenericOTAMessages
                 this.resID_SourceContextField = value;
             }
         }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum DocumentTypeGender
+    {
+        /// <remarks/>
+        Male,
+
+        /// <remarks/>
+        Female,
+
+        /// <remarks/>
+        Unknown,
+
+        /// <remarks/>
+        Male_NoShare,
+
+        /// <remarks/>
+        Female_NoShare,
+
+        /// <remarks/>
+        M,
+
+        /// <remarks/>
+        F,
+
+        /// <remarks/>
+        Custom,
     }
 }

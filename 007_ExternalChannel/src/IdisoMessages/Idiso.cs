@@ -276,31 +276,6 @@ namespace IdisoMessages.Idiso
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum AvailabilityStatusType
-    {
-        /// <remarks/>
-        Open,
-
-        /// <remarks/>
-        Close,
-
-        /// <remarks/>
-        ClosedOnArrival,
-
-        /// <remarks/>
-        ClosedOnArrivalOnRequest,
-
-        /// <remarks/>
-        OnRequest,
-
-        /// <remarks/>
-        RemoveCloseOnly,
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
@@ -326,7 +301,6 @@ namespace IdisoMessages.Idiso
         private string invTypeCodeField;
         private string ratePlanCodeTypeField;
         private string invCodeApplicationField;
-        private string ratePlanIDField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -607,55 +581,6 @@ namespace IdisoMessages.Idiso
                 this.invCodeApplicationField = value;
             }
         }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RatePlanID
-        {
-            get
-            {
-                return this.ratePlanIDField;
-            }
-            set
-            {
-                this.ratePlanIDField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class LengthsOfStayType
-    {
-        private LengthsOfStayTypeLengthOfStay[] lengthOfStayField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public LengthsOfStayTypeLengthOfStay[] LengthOfStay
-        {
-            get
-            {
-                return this.lengthOfStayField;
-            }
-            set
-            {
-                this.lengthOfStayField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class LengthsOfStayTypeLengthOfStay
-    {
     }
 
     /// <remarks/>
@@ -1451,25 +1376,6 @@ namespace IdisoMessages.Idiso
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum HotelRatePlanTypeRatePlanNotifType
-    {
-        /// <remarks/>
-        Overlay,
-
-        /// <remarks/>
-        Remove,
-
-        /// <remarks/>
-        New,
-
-        /// <remarks/>
-        Delta,
-    }
-
-    /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1831,86 +1737,6 @@ namespace IdisoMessages.Idiso
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class BookingRulesTypeBookingRule
-    {
-        private LengthsOfStayType lengthsOfStayField;
-        private BookingRulesTypeBookingRuleRestrictionStatus restrictionStatusField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public LengthsOfStayType LengthsOfStay
-        {
-            get
-            {
-                return this.lengthsOfStayField;
-            }
-            set
-            {
-                this.lengthsOfStayField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public BookingRulesTypeBookingRuleRestrictionStatus RestrictionStatus
-        {
-            get
-            {
-                return this.restrictionStatusField;
-            }
-            set
-            {
-                this.restrictionStatusField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class BookingRulesTypeBookingRuleRestrictionStatus
-    {
-        private string restrictionField;
-        private AvailabilityStatusType statusField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Restriction
-        {
-            get
-            {
-                return this.restrictionField;
-            }
-            set
-            {
-                this.restrictionField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailabilityStatusType Status
-        {
-            get
-            {
-                return this.statusField;
-            }
-            set
-            {
-                this.statusField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelBookingRuleNotifRS
     {
@@ -2115,25 +1941,7 @@ namespace IdisoMessages.Idiso
     public partial class StatusApplicationControlType1
     {
         private string startField;
-        private string endField;
-        private bool monField;
-        private bool monFieldSpecified;
-        private bool tueField;
-        private bool tueFieldSpecified;
-        private bool wedsField;
-        private bool wedsFieldSpecified;
-        private bool thurField;
-        private bool thurFieldSpecified;
-        private bool friField;
-        private bool friFieldSpecified;
-        private bool satField;
-        private bool satFieldSpecified;
-        private bool sunField;
-        private bool sunFieldSpecified;
-        private string ratePlanCodeField;
         private string invTypeCodeField;
-        private string ratePlanCodeTypeField;
-        private string invCodeApplicationField;
         private string ratePlanIDField;
 
         /// <remarks/>
@@ -2152,230 +1960,6 @@ namespace IdisoMessages.Idiso
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
-        {
-            get
-            {
-                return this.endField;
-            }
-            set
-            {
-                this.endField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Mon
-        {
-            get
-            {
-                return this.monField;
-            }
-            set
-            {
-                this.monField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool MonSpecified
-        {
-            get
-            {
-                return this.monFieldSpecified;
-            }
-            set
-            {
-                this.monFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Tue
-        {
-            get
-            {
-                return this.tueField;
-            }
-            set
-            {
-                this.tueField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool TueSpecified
-        {
-            get
-            {
-                return this.tueFieldSpecified;
-            }
-            set
-            {
-                this.tueFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Weds
-        {
-            get
-            {
-                return this.wedsField;
-            }
-            set
-            {
-                this.wedsField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool WedsSpecified
-        {
-            get
-            {
-                return this.wedsFieldSpecified;
-            }
-            set
-            {
-                this.wedsFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Thur
-        {
-            get
-            {
-                return this.thurField;
-            }
-            set
-            {
-                this.thurField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool ThurSpecified
-        {
-            get
-            {
-                return this.thurFieldSpecified;
-            }
-            set
-            {
-                this.thurFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Fri
-        {
-            get
-            {
-                return this.friField;
-            }
-            set
-            {
-                this.friField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool FriSpecified
-        {
-            get
-            {
-                return this.friFieldSpecified;
-            }
-            set
-            {
-                this.friFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Sat
-        {
-            get
-            {
-                return this.satField;
-            }
-            set
-            {
-                this.satField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool SatSpecified
-        {
-            get
-            {
-                return this.satFieldSpecified;
-            }
-            set
-            {
-                this.satFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Sun
-        {
-            get
-            {
-                return this.sunField;
-            }
-            set
-            {
-                this.sunField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool SunSpecified
-        {
-            get
-            {
-                return this.sunFieldSpecified;
-            }
-            set
-            {
-                this.sunFieldSpecified = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RatePlanCode
-        {
-            get
-            {
-                return this.ratePlanCodeField;
-            }
-            set
-            {
-                this.ratePlanCodeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
         public string InvTypeCode
         {
             get
@@ -2385,34 +1969,6 @@ namespace IdisoMessages.Idiso
             set
             {
                 this.invTypeCodeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RatePlanCodeType
-        {
-            get
-            {
-                return this.ratePlanCodeTypeField;
-            }
-            set
-            {
-                this.ratePlanCodeTypeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string InvCodeApplication
-        {
-            get
-            {
-                return this.invCodeApplicationField;
-            }
-            set
-            {
-                this.invCodeApplicationField = value;
             }
         }
 

@@ -229,16 +229,6 @@ namespace IdisoMessages
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ParagraphType
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public enum TransactionActionType
     {
@@ -279,28 +269,6 @@ namespace IdisoMessages
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum DocumentTypeGender
-    {
-        /// <remarks/>
-        Male,
-
-        /// <remarks/>
-        Female,
-
-        /// <remarks/>
-        Unknown,
-
-        /// <remarks/>
-        Male_NoShare,
-
-        /// <remarks/>
-        Female_NoShare,
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
@@ -319,87 +287,6 @@ namespace IdisoMessages
             set
             {
                 this.hotelReservationField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class HotelReservationsTypeHotelReservation : HotelReservationType
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class HotelReservationType
-    {
-        private SourceType[] pOSField;
-        private ResGlobalInfoType resGlobalInfoField;
-        private System.DateTime createDateTimeField;
-        private string resStatusField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("Source", IsNullable = false)]
-        public SourceType[] POS
-        {
-            get
-            {
-                return this.pOSField;
-            }
-            set
-            {
-                this.pOSField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public ResGlobalInfoType ResGlobalInfo
-        {
-            get
-            {
-                return this.resGlobalInfoField;
-            }
-            set
-            {
-                this.resGlobalInfoField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime CreateDateTime
-        {
-            get
-            {
-                return this.createDateTimeField;
-            }
-            set
-            {
-                this.createDateTimeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string ResStatus
-        {
-            get
-            {
-                return this.resStatusField;
-            }
-            set
-            {
-                this.resStatusField = value;
             }
         }
     }
@@ -612,16 +499,6 @@ namespace IdisoMessages
                 this.amountFieldSpecified = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResCommonDetailType
-    {
     }
 
     /// <remarks/>
@@ -1027,72 +904,6 @@ namespace IdisoMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class CompanyInfoTypeEmail : EmailType
     {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGlobalInfoType : ResCommonDetailType
-    {
-        private HotelReservationIDsTypeHotelReservationID[] hotelReservationIDsField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReservationID", IsNullable = false)]
-        public HotelReservationIDsTypeHotelReservationID[] HotelReservationIDs
-        {
-            get
-            {
-                return this.hotelReservationIDsField;
-            }
-            set
-            {
-                this.hotelReservationIDsField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class HotelReservationIDsTypeHotelReservationID
-    {
-        private string resID_ValueField;
-        private string resID_SourceField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string ResID_Value
-        {
-            get
-            {
-                return this.resID_ValueField;
-            }
-            set
-            {
-                this.resID_ValueField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string ResID_Source
-        {
-            get
-            {
-                return this.resID_SourceField;
-            }
-            set
-            {
-                this.resID_SourceField = value;
-            }
-        }
     }
 
     /// <remarks/>

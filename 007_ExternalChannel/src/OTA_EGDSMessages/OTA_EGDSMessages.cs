@@ -219,37 +219,7 @@ namespace OTA_EGDSMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class WarningType : FreeTextType
     {
-        private string shortTextField;
-        private string codeField;
         private string recordIDField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string ShortText
-        {
-            get
-            {
-                return this.shortTextField;
-            }
-            set
-            {
-                this.shortTextField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Code
-        {
-            get
-            {
-                return this.codeField;
-            }
-            set
-            {
-                this.codeField = value;
-            }
-        }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -2091,16 +2061,6 @@ namespace OTA_EGDSMessages
                 this.requestCodeField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGuestRPHsTypeResGuestRPH
-    {
     }
 
     /// <remarks/>

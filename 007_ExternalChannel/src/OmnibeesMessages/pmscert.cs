@@ -695,21 +695,6 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum BaseInvCountTypeInvCountActionType
-    {
-        /// <remarks/>
-        [System.Xml.Serialization.XmlEnumAttribute("Set")]
-        Set,
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlEnumAttribute("Adjust")]
-        Adjust,
-    }
-
-    /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1120,16 +1105,6 @@ namespace OmnibeesMessages.com.omnibees.pmscert
                 this.roomRateField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RoomStayTypeRoomRatesRoomRate : RoomRateType
-    {
     }
 
     /// <remarks/>
@@ -1828,16 +1803,6 @@ namespace OmnibeesMessages.com.omnibees.pmscert
                 this.paymentCardField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGuestRPHsTypeResGuestRPH
-    {
     }
 
     /// <remarks/>
@@ -2844,16 +2809,6 @@ namespace OmnibeesMessages.com.omnibees.pmscert
                 this.versionField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class OTA_ReadRQReadRequests
-    {
     }
 
     /// <remarks/>

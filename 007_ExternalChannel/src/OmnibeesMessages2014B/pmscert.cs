@@ -1398,57 +1398,6 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RateAmountMessageTypeRate : RateUploadType
-    {
-        private string currencyCodeField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string CurrencyCode
-        {
-            get
-            {
-                return this.currencyCodeField;
-            }
-            set
-            {
-                this.currencyCodeField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RateUploadType
-    {
-        private RateUploadTypeBaseByGuestAmt[] baseByGuestAmtsField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("BaseByGuestAmt", IsNullable = false)]
-        public RateUploadTypeBaseByGuestAmt[] BaseByGuestAmts
-        {
-            get
-            {
-                return this.baseByGuestAmtsField;
-            }
-            set
-            {
-                this.baseByGuestAmtsField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RateUploadTypeBaseByGuestAmt
     {
         private decimal amountAfterTaxField;
@@ -1781,16 +1730,6 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
                 this.uniqueIDField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class BaseInvCountTypeInvCount
-    {
     }
 
     /// <remarks/>
@@ -3053,8 +2992,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class PaymentCardType
     {
         private string cardHolderNameField;
-        private string cardNumberField;
-        private string seriesCodeField;
+        private EncryptionTokenType cardNumberField;
+        private EncryptionTokenType seriesCodeField;
         private PaymentCardTypeThreeDomainSecurity threeDomainSecurityField;
         private string cardCodeField;
         private string expireDateField;
@@ -3075,7 +3014,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public string CardNumber
+        public EncryptionTokenType CardNumber
         {
             get
             {
@@ -3089,7 +3028,7 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
-        public string SeriesCode
+        public EncryptionTokenType SeriesCode
         {
             get
             {
@@ -3613,52 +3552,6 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ResCommonDetailType
     {
-        private GuaranteeType guaranteeField;
-        private TotalType totalField;
-        private CommentTypeComment[] commentsField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public GuaranteeType Guarantee
-        {
-            get
-            {
-                return this.guaranteeField;
-            }
-            set
-            {
-                this.guaranteeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public TotalType Total
-        {
-            get
-            {
-                return this.totalField;
-            }
-            set
-            {
-                this.totalField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("Comment", IsNullable = false)]
-        public CommentTypeComment[] Comments
-        {
-            get
-            {
-                return this.commentsField;
-            }
-            set
-            {
-                this.commentsField = value;
-            }
-        }
     }
 
     /// <remarks/>
@@ -4453,64 +4346,6 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     }
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGlobalInfoType : ResCommonDetailType
-    {
-        private RequiredPaymentsTypeGuaranteePayment[] depositPaymentsField;
-        private HotelReservationIDsTypeHotelReservationID[] hotelReservationIDsField;
-        private ProfilesTypeProfileInfo[] profilesField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("GuaranteePayment", IsNullable = false)]
-        public RequiredPaymentsTypeGuaranteePayment[] DepositPayments
-        {
-            get
-            {
-                return this.depositPaymentsField;
-            }
-            set
-            {
-                this.depositPaymentsField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("HotelReservationID", IsNullable = false)]
-        public HotelReservationIDsTypeHotelReservationID[] HotelReservationIDs
-        {
-            get
-            {
-                return this.hotelReservationIDsField;
-            }
-            set
-            {
-                this.hotelReservationIDsField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlArrayAttribute()]
-        [System.Xml.Serialization.XmlArrayItemAttribute("ProfileInfo", IsNullable = false)]
-        public ProfilesTypeProfileInfo[] Profiles
-        {
-            get
-            {
-                return this.profilesField;
-            }
-            set
-            {
-                this.profilesField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -5044,6 +4879,31 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
             set
             {
                 this.hotelReservationField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.w3.org/2005/08/addressing")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class EncryptionTokenType
+    {
+        private string plainTextField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute()]
+        public string PlainText
+        {
+            get
+            {
+                return this.plainTextField;
+            }
+            set
+            {
+                this.plainTextField = value;
             }
         }
     }

@@ -17,61 +17,6 @@ namespace SynXisMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class UniqueID_Type
-    {
-        private string typeField;
-        private string instanceField;
-        private string iDField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Type
-        {
-            get
-            {
-                return this.typeField;
-            }
-            set
-            {
-                this.typeField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Instance
-        {
-            get
-            {
-                return this.instanceField;
-            }
-            set
-            {
-                this.instanceField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string ID
-        {
-            get
-            {
-                return this.iDField;
-            }
-            set
-            {
-                this.iDField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ErrorsType
     {
         private ErrorType[] errorField;
@@ -287,7 +232,6 @@ namespace SynXisMessages
     {
         private string startField;
         private string endField;
-        private string ratePlanCodeField;
         private string invTypeCodeField;
 
         /// <remarks/>
@@ -315,20 +259,6 @@ namespace SynXisMessages
             set
             {
                 this.endField = value;
-            }
-        }
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RatePlanCode
-        {
-            get
-            {
-                return this.ratePlanCodeField;
-            }
-            set
-            {
-                this.ratePlanCodeField = value;
             }
         }
 
@@ -566,16 +496,6 @@ namespace SynXisMessages
                 this.hotelNameField = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class RateAmountMessageType
-    {
     }
 
     /// <remarks/>
@@ -1541,16 +1461,6 @@ namespace SynXisMessages
                 this.decimalPlacesFieldSpecified = value;
             }
         }
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class MessageType
-    {
     }
 
     /// <remarks/>

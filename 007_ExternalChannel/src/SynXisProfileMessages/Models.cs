@@ -11,13 +11,33 @@
 namespace SynXisProfileMessages.Models
 {
 
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute()]
+    /// <summary>
+    /// Commercial information of an entity (company profile), as read from the PMS and stored as JSON.
+    /// </summary>
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ResponseEntityComercialInformation
     {
+        public string Address { get; set; }
+
+        public string Address1 { get; set; }
+
+        public string Address2 { get; set; }
+
+        public string AddressCity { get; set; }
+
+        public string PostalCode { get; set; }
+
+        public string CountryISOCode { get; set; }
+
+        public string PhoneNumber { get; set; }
+
+        public string FaxNumber { get; set; }
+
+        public string CellPhoneNumber { get; set; }
+
+        public string Email { get; set; }
+
+        public string Url { get; set; }
     }
+
 }

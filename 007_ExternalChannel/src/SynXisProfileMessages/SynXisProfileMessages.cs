@@ -11,13 +11,20 @@
 namespace SynXisProfileMessages
 {
 
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute()]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class Converter
+    /// <summary>
+    /// Reads the JSON stored with a classifier into its model.
+    /// </summary>
+    public static class Converter
     {
+        /// <summary>
+        /// Deserializes <paramref name="json"/> into a <typeparamref name="T"/>; an empty text gives the default.
+        /// </summary>
+        public static T DeserializeFromJson<T>(string json)
+        {
+            if (string.IsNullOrEmpty(json))
+                return default(T);
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+        }
     }
+
 }
