@@ -359,6 +359,19 @@ namespace BookingMessages
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum MessageAcknowledgementTypeTarget
+    {
+        /// <remarks/>
+        Test,
+
+        /// <remarks/>
+        Production,
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public enum AvailabilityStatusType
     {
         /// <remarks/>
@@ -415,7 +428,7 @@ namespace BookingMessages
         private string echoTokenField;
         private System.DateTime timeStampField;
         private bool timeStampFieldSpecified;
-        private OTA_HotelAvailNotifRQTarget targetField;
+        private MessageAcknowledgementTypeTarget targetField;
         private bool targetFieldSpecified;
         private decimal versionField;
 
@@ -477,7 +490,7 @@ namespace BookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public OTA_HotelAvailNotifRQTarget Target
+        public MessageAcknowledgementTypeTarget Target
         {
             get
             {
@@ -1323,7 +1336,7 @@ namespace BookingMessages
         private string echoTokenField;
         private System.DateTime timeStampField;
         private bool timeStampFieldSpecified;
-        private OTA_HotelResNotifRSTarget targetField;
+        private MessageTypeOriginalPayloadStdAttributesTarget targetField;
         private bool targetFieldSpecified;
         private decimal versionField;
 
@@ -1388,7 +1401,7 @@ namespace BookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public OTA_HotelResNotifRSTarget Target
+        public MessageTypeOriginalPayloadStdAttributesTarget Target
         {
             get
             {
@@ -3448,7 +3461,7 @@ namespace BookingMessages
         private string echoTokenField;
         private System.DateTime timeStampField;
         private bool timeStampFieldSpecified;
-        private HotelResModifyResponseTypeTarget targetField;
+        private MessageTypeOriginalPayloadStdAttributesTarget targetField;
         private bool targetFieldSpecified;
         private decimal versionField;
 
@@ -3513,7 +3526,7 @@ namespace BookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public HotelResModifyResponseTypeTarget Target
+        public MessageTypeOriginalPayloadStdAttributesTarget Target
         {
             get
             {
@@ -4061,5 +4074,18 @@ namespace BookingMessages
                 this.nameField = value;
             }
         }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum MessageTypeOriginalPayloadStdAttributesTarget
+    {
+        /// <remarks/>
+        Test,
+
+        /// <remarks/>
+        Production,
     }
 }

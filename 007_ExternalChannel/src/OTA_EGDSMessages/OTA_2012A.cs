@@ -691,14 +691,14 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class AvailStatusMessageTypeRestrictionStatus
     {
-        private AvailStatusMessageTypeRestrictionStatusRestriction restrictionField;
+        private RatePlanTypeRestrictionStatusRestriction restrictionField;
         private bool restrictionFieldSpecified;
         private AvailabilityStatusType statusField;
         private bool statusFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailStatusMessageTypeRestrictionStatusRestriction Restriction
+        public RatePlanTypeRestrictionStatusRestriction Restriction
         {
             get
             {
@@ -3979,5 +3979,27 @@ namespace OTA_EGDSMessages.OTA_2012A
                 this.hotelCodeField = value;
             }
         }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum RatePlanTypeRestrictionStatusRestriction
+    {
+        /// <remarks/>
+        Master,
+
+        /// <remarks/>
+        Arrival,
+
+        /// <remarks/>
+        Departure,
+
+        /// <remarks/>
+        NonGuarantee,
+
+        /// <remarks/>
+        TravelAgent,
     }
 }

@@ -976,14 +976,14 @@ namespace PegasusMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class AvailStatusMessageTypeRestrictionStatus
     {
-        private AvailStatusMessageTypeRestrictionStatusRestriction restrictionField;
+        private RatePlanTypeRestrictionStatusRestriction restrictionField;
         private bool restrictionFieldSpecified;
         private AvailabilityStatusType statusField;
         private bool statusFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailStatusMessageTypeRestrictionStatusRestriction Restriction
+        public RatePlanTypeRestrictionStatusRestriction Restriction
         {
             get
             {
@@ -5095,5 +5095,27 @@ namespace PegasusMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ParagraphTypePersonName : PersonNameType
     {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum RatePlanTypeRestrictionStatusRestriction
+    {
+        /// <remarks/>
+        Master,
+
+        /// <remarks/>
+        Arrival,
+
+        /// <remarks/>
+        Departure,
+
+        /// <remarks/>
+        NonGuarantee,
+
+        /// <remarks/>
+        TravelAgent,
     }
 }

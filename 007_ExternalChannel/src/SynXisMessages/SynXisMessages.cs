@@ -1288,12 +1288,12 @@ namespace SynXisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class BookingRulesTypeBookingRuleRestrictionStatus
     {
-        private string restrictionField;
+        private BookingRulesTypeBookingRuleRestrictionStatusRestriction restrictionField;
         private AvailabilityStatusType statusField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Restriction
+        public BookingRulesTypeBookingRuleRestrictionStatusRestriction Restriction
         {
             get
             {
@@ -4394,5 +4394,27 @@ namespace SynXisMessages
                 this.sunField = value;
             }
         }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum BookingRulesTypeBookingRuleRestrictionStatusRestriction
+    {
+        /// <remarks/>
+        Master,
+
+        /// <remarks/>
+        Arrival,
+
+        /// <remarks/>
+        Departure,
+
+        /// <remarks/>
+        NonGuarantee,
+
+        /// <remarks/>
+        TravelAgent,
     }
 }

@@ -3299,7 +3299,7 @@ namespace SynxisHTNGMessages
     public partial class RequiredPaymentsTypeGuaranteePaymentDeadline
     {
         private string offsetUnitMultiplierField;
-        private RequiredPaymentsTypeGuaranteePaymentDeadlineOffsetDropTime offsetDropTimeField;
+        private GuaranteeTypeDeadlineOffsetDropTime offsetDropTimeField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -3317,7 +3317,7 @@ namespace SynxisHTNGMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public RequiredPaymentsTypeGuaranteePaymentDeadlineOffsetDropTime OffsetDropTime
+        public GuaranteeTypeDeadlineOffsetDropTime OffsetDropTime
         {
             get
             {
@@ -5274,5 +5274,21 @@ namespace SynxisHTNGMessages
         /// <remarks/>
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", Order = 1)]
         public OTA_HotelInvCountNotifRS OTA_HotelInvCountNotifRS;
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum GuaranteeTypeDeadlineOffsetDropTime
+    {
+        /// <remarks/>
+        BeforeArrival,
+
+        /// <remarks/>
+        AfterBooking,
+
+        /// <remarks/>
+        AfterConfirmation,
     }
 }

@@ -15,6 +15,19 @@ namespace TravelClickGMSMessages
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum MessageAcknowledgementTypeTarget
+    {
+        /// <remarks/>
+        Test,
+
+        /// <remarks/>
+        Production,
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public enum TimeUnitType
     {
         /// <remarks/>
@@ -841,7 +854,7 @@ namespace TravelClickGMSMessages
     {
         private OTA_HotelRateAmountNotifRQRateAmountMessages rateAmountMessagesField;
         private string echoTokenField;
-        private OTA_HotelRateAmountNotifRQTarget targetField;
+        private MessageAcknowledgementTypeTarget targetField;
         private bool targetFieldSpecified;
         private decimal versionField;
 
@@ -875,7 +888,7 @@ namespace TravelClickGMSMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public OTA_HotelRateAmountNotifRQTarget Target
+        public MessageAcknowledgementTypeTarget Target
         {
             get
             {

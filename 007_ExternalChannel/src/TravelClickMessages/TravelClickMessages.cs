@@ -5402,4 +5402,5 @@ namespace TravelClickMessages
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", Order = 0)]
         public OTA_HotelResNotifRQ OTA_HotelResNotifRQ;
     }
+
 }
