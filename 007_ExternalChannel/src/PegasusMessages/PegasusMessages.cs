@@ -976,14 +976,14 @@ namespace PegasusMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class AvailStatusMessageTypeRestrictionStatus
     {
-        private AvailStatusMessageTypeRestrictionStatusRestriction restrictionField;
+        private RatePlanTypeRestrictionStatusRestriction restrictionField;
         private bool restrictionFieldSpecified;
         private AvailabilityStatusType statusField;
         private bool statusFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailStatusMessageTypeRestrictionStatusRestriction Restriction
+        public RatePlanTypeRestrictionStatusRestriction Restriction
         {
             get
             {
@@ -3215,16 +3215,6 @@ namespace PegasusMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public partial class ResGuestRPHsTypeResGuestRPH
-    {
-    }
-
-    /// <remarks/>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ServiceRPHsTypeServiceRPH
     {
         private string rPHField;
@@ -5105,5 +5095,27 @@ namespace PegasusMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class ParagraphTypePersonName : PersonNameType
     {
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum RatePlanTypeRestrictionStatusRestriction
+    {
+        /// <remarks/>
+        Master,
+
+        /// <remarks/>
+        Arrival,
+
+        /// <remarks/>
+        Departure,
+
+        /// <remarks/>
+        NonGuarantee,
+
+        /// <remarks/>
+        TravelAgent,
     }
 }
