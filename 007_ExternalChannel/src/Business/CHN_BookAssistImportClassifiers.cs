@@ -11,6 +11,7 @@ using BookAssistMessages.BookAssistReservation;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Text;
+using Hotel = BookAssistMessages.BookassistHotelInventoryInterface.Hotel;
 
 
 

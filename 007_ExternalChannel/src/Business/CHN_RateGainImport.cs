@@ -15,6 +15,7 @@ using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using GalreNex;
 using RateGainMessages;
+using MarketSegment = RateGainMessages.MarketSegment;
 using PMSRatePlans = ExternalChannel.Data.PMSRatePlans;
 using EAccountType = ExternalChannelsCommon.EAccountType;
 

@@ -17,6 +17,7 @@ using System.Text;
 using GalreNex;
 using SynXisProfileMessages;
 using System.IO;
+using CompanyProfile = SynXisProfileMessages.CompanyProfile;
 
 namespace ExternalChannel.Business.SynxisHTNG
 {
