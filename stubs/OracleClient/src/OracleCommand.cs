@@ -6,6 +6,7 @@
 // as Oracle allows.
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Npgsql;
 
 namespace System.Data.OracleClient
@@ -113,13 +114,37 @@ namespace System.Data.OracleClient
             }
             List<string> binds;
             cmd.CommandText = OracleSql.Translate(CommandText, out binds);
+            Dictionary<string, string> mergeTypes = MergeColumnTypes(cmd.CommandText);
             for (int i = 0; i < binds.Count; i++)
             {
                 int k = _parameters.IndexOf(binds[i]);
                 if (k < 0) throw new OracleException(1008, "not all variables bound (:" + binds[i] + ")", null);
-                cmd.Parameters.Add(_parameters[k].ToNpgsql("p" + i));
+                NpgsqlParameter p = _parameters[k].ToNpgsql("p" + i);
+                string type;
+                if (p.Value is DBNull && mergeTypes != null && mergeTypes.TryGetValue(binds[i].ToLowerInvariant(), out type)) p = new NpgsqlParameter(p.ParameterName, DBNull.Value) { DataTypeName = type };
+                cmd.Parameters.Add(p);
             }
             return cmd;
+        }
+
+        /// <summary>
+        /// MERGE INTO t USING (SELECT :COL AS COL ... FROM DUAL): PostgreSQL types a NULL there as
+        /// text, which a uuid, number or date column of t does not take (Oracle's NULL fits any
+        /// column). So a NULL bind of a MERGE goes with the type of t's column of its name (the
+        /// project's merges name each bind after its column). Null for any other statement.
+        /// </summary>
+        Dictionary<string, string> MergeColumnTypes(string text)
+        {
+            Match m = Regex.Match(text, @"^\s*MERGE\s+INTO\s+(\w+)", RegexOptions.IgnoreCase);
+            if (!m.Success) return null;
+            Dictionary<string, string> res = new Dictionary<string, string>();
+            using (NpgsqlCommand c = new NpgsqlCommand("SELECT column_name, data_type FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = @t", _connection.Inner))
+            {
+                c.Parameters.AddWithValue("t", m.Groups[1].Value.ToLowerInvariant());
+                using (NpgsqlDataReader r = c.ExecuteReader())
+                    while (r.Read()) res[r.GetString(0)] = r.GetString(1);
+            }
+            return res;
         }
 
         T Run<T>(Func<NpgsqlCommand, T> action)
