@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 namespace VellaRel
 {
 	[System.SerializableAttribute()]
+	[System.Xml.Serialization.XmlTypeAttribute("message")]
 	public partial class BookingAcknowledgmentRQ
 	{
 		
