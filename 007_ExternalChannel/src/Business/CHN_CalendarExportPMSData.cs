@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExternalChannel.Data;
+using ExternalChannelsCommon;
 
 using CommonTraceLog;
 using AirbnbMessages;

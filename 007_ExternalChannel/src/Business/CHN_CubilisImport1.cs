@@ -16,6 +16,9 @@ using CommonTraceLog;
 using DataObjects;
 using CubilisMessages;
 using ExternalChannel.DralaTec;
+using SourceType = CubilisMessages.SourceType;
+using SourceTypeRequestorID = CubilisMessages.SourceTypeRequestorID;
+using GuestCountTypeGuestCount = CubilisMessages.GuestCountTypeGuestCount;
 using CreditCardInformation = ExternalChannel.Data.CreditCardInformation;
 
 using GalreNex;

@@ -12,6 +12,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using WSCloud = WSCloudSupport.WSAlmeVoCloud;
+using PMSRatePlans = GenericOTAMessages2012A.PMSRatePlans;
 
 
 namespace ExternalChannel.Business

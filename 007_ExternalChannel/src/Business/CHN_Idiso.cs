@@ -782,7 +782,7 @@ namespace ExternalChannel.Business
 
                     // For non-standard voucher types, the CRS code is the voucher unless a CHANNEL
                     // identifier replaces it below.
-                    if (_hotel.BookingVoucherType != ExternalChannelsCommon.EPMSBookingNumberType.Standard)
+                    if (_hotel.BookingVoucherType != ExternalChannelsCommon.EBookingVoucherType.None)
                     {
                         chnRese.PMSVoucher = chnRese.ChannelReseCode;
                     }
@@ -797,7 +797,7 @@ namespace ExternalChannel.Business
                             chnRese.ExtranetName = channelReserv.ResID_Source;
                             chnRese.ExtranetID = channelReserv.ResID_Value;
 
-                            if (_hotel.BookingVoucherType != ExternalChannelsCommon.EPMSBookingNumberType.Standard)
+                            if (_hotel.BookingVoucherType != ExternalChannelsCommon.EBookingVoucherType.None)
                             {
                                 chnRese.PMSVoucher = channelReserv.ResID_Value;
                                 chnRese.PMSVoucherDescription = channelReserv.ResID_Source;

@@ -14,6 +14,10 @@ using System.Xml;
 using System.Xml.Serialization;
 using ExternalChannelsCommon;
 using WSCloud = WSCloudSupport.WSAlmeVoCloud;
+using HotelRatePlanType = IdisoMessages.Idiso.HotelRatePlanType;
+using StatusApplicationControlType = IdisoMessages.Idiso.StatusApplicationControlType;
+using SourceType = IdisoMessages.Idiso.SourceType;
+using SourceTypeRequestorID = IdisoMessages.Idiso.SourceTypeRequestorID;
 
 namespace ExternalChannel.Business
 {

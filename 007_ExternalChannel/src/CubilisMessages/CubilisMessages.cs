@@ -762,14 +762,14 @@ namespace CubilisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private string invCodeField;
         private string ratePlanIDField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -782,8 +782,8 @@ namespace CubilisMessages
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {
@@ -1503,11 +1503,11 @@ namespace CubilisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class AdditionalDetailType
     {
-        private decimal amountField;
+        private float amountField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal Amount
+        public float Amount
         {
             get
             {

@@ -2990,12 +2990,12 @@ namespace FastbookingMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class DateTimeSpanType
     {
-        private System.DateTime startField;
-        private System.DateTime endField;
+        private string startField;
+        private string endField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime Start
+        public string Start
         {
             get
             {
@@ -3009,7 +3009,7 @@ namespace FastbookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime End
+        public string End
         {
             get
             {

@@ -2035,14 +2035,14 @@ namespace IdisoMessages.Idiso
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class BookingRulesTypeBookingRuleRestrictionStatus1
     {
-        private string restrictionField;
+        private string[] restrictionField;
         private string[] statusField;
         private bool sellThroughOpenIndicatorField;
         private bool sellThroughOpenIndicatorFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Restriction
+        public string[] Restriction
         {
             get
             {

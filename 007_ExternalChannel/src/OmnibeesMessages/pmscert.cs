@@ -1471,12 +1471,12 @@ namespace OmnibeesMessages.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class DateTimeSpanType
     {
-        private System.DateTime startField;
-        private System.DateTime endField;
+        private string startField;
+        private string endField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime Start
+        public string Start
         {
             get
             {
@@ -1490,7 +1490,7 @@ namespace OmnibeesMessages.com.omnibees.pmscert
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime End
+        public string End
         {
             get
             {

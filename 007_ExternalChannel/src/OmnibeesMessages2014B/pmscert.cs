@@ -905,8 +905,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private string ratePlanCodeField;
         private string invCodeField;
         private string invTypeCodeField;
@@ -914,8 +914,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         private bool isRoomFieldSpecified;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -928,8 +928,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {
@@ -2806,8 +2806,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
     public partial class GuestCountTypeGuestCount
     {
         private string ageQualifyingCodeField;
-        private string ageField;
-        private string countField;
+        private int ageField;
+        private int countField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -2824,8 +2824,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
-        public string Age
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int Age
         {
             get
             {
@@ -2838,8 +2838,8 @@ namespace OmnibeesMessages2014B.com.omnibees.pmscert
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "integer")]
-        public string Count
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int Count
         {
             get
             {
