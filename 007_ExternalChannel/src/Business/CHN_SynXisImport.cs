@@ -807,7 +807,7 @@ namespace ExternalChannel.Business
                     {
                         if (hotelReservation.ResGlobalInfo.Guarantee != null &&
                             hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null &&
-                            _hotel.CreditCardIntegrationType != CreditCardHandling.NoProcess)
+                            _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             foreach (GuaranteeAccepted guaranteeAccepted in hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted)
                             {

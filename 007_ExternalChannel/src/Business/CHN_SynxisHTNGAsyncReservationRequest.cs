@@ -3,8 +3,6 @@ using System.Text;
 
 using ExternalChannelsCommon;
 using ChannelCommunicationException = ExternalChannel.CHNExceptions.ChannelCommunicationException;
-using ChannelResponseErrorException = ExternalChannel.CHNExceptions.ChannelResponseErrorException;
-using ChannelCommonException = ExternalChannel.CHNExceptions.ChannelCommonException;
 using SynxisHTNGMessages;
 using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;

@@ -10,6 +10,7 @@ using ExternalChannel.Data;
 using NewCentralApiClient;
 using ExternalChannelsCommon;
 using TravelClickMessages;
+using PMSRatePlans = ExternalChannel.Data.PMSRatePlans;
 
 namespace ExternalChannel.Business
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using ExternalChannel.Business.Emails;
 using ExternalChannel.Data;
 using GalreNex;
-using GalreNex.Database;
 using CommonTraceLog;
 
 namespace ExternalChannel.Business

@@ -618,14 +618,14 @@ namespace SynXisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class RateUploadTypeBaseByGuestAmt
     {
-        private decimal amountBeforeTaxField;
-        private decimal amountAfterTaxField;
+        private string amountBeforeTaxField;
+        private string amountAfterTaxField;
         private string ageQualifyingCodeField;
         private string numberOfGuestsField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal AmountBeforeTax
+        public string AmountBeforeTax
         {
             get
             {
@@ -639,7 +639,7 @@ namespace SynXisMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal AmountAfterTax
+        public string AmountAfterTax
         {
             get
             {
@@ -689,7 +689,7 @@ namespace SynXisMessages
     public partial class RateUploadTypeAdditionalGuestAmount
     {
         private string ageQualifyingCodeField;
-        private decimal amountField;
+        private string amountField;
         private bool taxInclusiveField;
 
         /// <remarks/>
@@ -708,7 +708,7 @@ namespace SynXisMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal Amount
+        public string Amount
         {
             get
             {
@@ -1386,15 +1386,15 @@ namespace SynXisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class TotalType
     {
-        private decimal amountBeforeTaxField;
-        private decimal amountAfterTaxField;
+        private string amountBeforeTaxField;
+        private string amountAfterTaxField;
         private string currencyCodeField;
         private int decimalPlacesField;
         private bool decimalPlacesFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal AmountBeforeTax
+        public string AmountBeforeTax
         {
             get
             {
@@ -1408,7 +1408,7 @@ namespace SynXisMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public decimal AmountAfterTax
+        public string AmountAfterTax
         {
             get
             {
@@ -3455,12 +3455,12 @@ namespace SynXisMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class PersonName
     {
-        private string givenNameField;
+        private string[] givenNameField;
         private string surnameField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public string GivenName
+        [System.Xml.Serialization.XmlElementAttribute("GivenName")]
+        public string[] GivenName
         {
             get
             {
@@ -3768,16 +3768,86 @@ namespace SynXisMessages
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class CompanyNameType
+    {
+        private string companyShortNameField;
+        private string codeField;
+        private string codeContextField;
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string CompanyShortName
+        {
+            get
+            {
+                return this.companyShortNameField;
+            }
+            set
+            {
+                this.companyShortNameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Code
+        {
+            get
+            {
+                return this.codeField;
+            }
+            set
+            {
+                this.codeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string CodeContext
+        {
+            get
+            {
+                return this.codeContextField;
+            }
+            set
+            {
+                this.codeContextField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class CompanyInfo
     {
-        private string companyNameField;
+        private CompanyNameType[] companyNameField;
         private TelephoneInfo[] telephoneInfoField;
         private string[] emailField;
         private AddressInfo[] businessLocaleField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public string CompanyName
+        [System.Xml.Serialization.XmlElementAttribute("CompanyName")]
+        public CompanyNameType[] CompanyName
         {
             get
             {

@@ -220,6 +220,9 @@ namespace SynxisHTNGMessages
     public partial class ErrorType : FreeTextType
     {
         private string codeField;
+        private string typeField;
+        private string shortTextField;
+        private string recordIDField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -232,6 +235,48 @@ namespace SynxisHTNGMessages
             set
             {
                 this.codeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Type
+        {
+            get
+            {
+                return this.typeField;
+            }
+            set
+            {
+                this.typeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ShortText
+        {
+            get
+            {
+                return this.shortTextField;
+            }
+            set
+            {
+                this.shortTextField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RecordID
+        {
+            get
+            {
+                return this.recordIDField;
+            }
+            set
+            {
+                this.recordIDField = value;
             }
         }
     }
@@ -271,6 +316,7 @@ namespace SynxisHTNGMessages
     {
         private string shortTextField;
         private string codeField;
+        private string typeField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -297,6 +343,20 @@ namespace SynxisHTNGMessages
             set
             {
                 this.codeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Type
+        {
+            get
+            {
+                return this.typeField;
+            }
+            set
+            {
+                this.typeField = value;
             }
         }
     }
@@ -904,14 +964,14 @@ namespace SynxisHTNGMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private string ratePlanCodeField;
         private string invTypeCodeField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -924,8 +984,8 @@ namespace SynxisHTNGMessages
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {
@@ -1961,6 +2021,95 @@ namespace SynxisHTNGMessages
             set
             {
                 this.resStatusFieldSpecified = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class OTA_HotelResNotifRS
+    {
+        private object[] itemsField;
+        private string echoTokenField;
+        private System.DateTime timeStampField;
+        private bool timeStampFieldSpecified;
+        private decimal versionField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        [System.Xml.Serialization.XmlElementAttribute("Warnings", typeof(WarningsType))]
+        [System.Xml.Serialization.XmlElementAttribute("HotelReservations", typeof(HotelReservationsType))]
+        public object[] Items
+        {
+            get
+            {
+                return this.itemsField;
+            }
+            set
+            {
+                this.itemsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string EchoToken
+        {
+            get
+            {
+                return this.echoTokenField;
+            }
+            set
+            {
+                this.echoTokenField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime TimeStamp
+        {
+            get
+            {
+                return this.timeStampField;
+            }
+            set
+            {
+                this.timeStampField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TimeStampSpecified
+        {
+            get
+            {
+                return this.timeStampFieldSpecified;
+            }
+            set
+            {
+                this.timeStampFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public decimal Version
+        {
+            get
+            {
+                return this.versionField;
+            }
+            set
+            {
+                this.versionField = value;
             }
         }
     }

@@ -190,6 +190,7 @@ namespace TravelClickGMSMessages
     public partial class OTA_HotelAvailNotifRQAvailStatusMessages
     {
         private string hotelCodeField;
+        private AvailStatusMessageType[] availStatusMessageField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -202,6 +203,20 @@ namespace TravelClickGMSMessages
             set
             {
                 this.hotelCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("AvailStatusMessage")]
+        public AvailStatusMessageType[] AvailStatusMessage
+        {
+            get
+            {
+                return this.availStatusMessageField;
+            }
+            set
+            {
+                this.availStatusMessageField = value;
             }
         }
     }
@@ -389,8 +404,8 @@ namespace TravelClickGMSMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private bool monField;
         private bool monFieldSpecified;
         private bool tueField;
@@ -409,8 +424,8 @@ namespace TravelClickGMSMessages
         private string invTypeCodeField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -423,8 +438,8 @@ namespace TravelClickGMSMessages
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {
@@ -991,6 +1006,7 @@ namespace TravelClickGMSMessages
     public partial class RateAmountMessageType
     {
         private StatusApplicationControlType statusApplicationControlField;
+        private RateAmountMessageTypeRate[] ratesField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -1003,6 +1019,21 @@ namespace TravelClickGMSMessages
             set
             {
                 this.statusApplicationControlField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute()]
+        [System.Xml.Serialization.XmlArrayItemAttribute("Rate", IsNullable = false)]
+        public RateAmountMessageTypeRate[] Rates
+        {
+            get
+            {
+                return this.ratesField;
+            }
+            set
+            {
+                this.ratesField = value;
             }
         }
     }

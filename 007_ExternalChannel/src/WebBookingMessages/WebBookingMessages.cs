@@ -1036,7 +1036,7 @@ namespace WebBookingMessages
         private string amountBeforeTaxField;
         private string amountAfterTaxField;
         private string currencyCodeField;
-        private string decimalPlacesField;
+        private int decimalPlacesField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
@@ -1082,7 +1082,7 @@ namespace WebBookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string DecimalPlaces
+        public int DecimalPlaces
         {
             get
             {
@@ -1831,12 +1831,12 @@ namespace WebBookingMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class PersonName
     {
-        private string givenNameField;
+        private string[] givenNameField;
         private string surnameField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute()]
-        public string GivenName
+        [System.Xml.Serialization.XmlElementAttribute("GivenName")]
+        public string[] GivenName
         {
             get
             {

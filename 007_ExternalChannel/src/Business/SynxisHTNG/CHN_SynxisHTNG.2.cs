@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Data;
 
-using DataObjects.Resources;
 using SynxisHTNGMessages;
 using ExternalChannel.Data;
 

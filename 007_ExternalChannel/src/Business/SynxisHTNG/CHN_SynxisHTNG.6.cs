@@ -2,7 +2,6 @@ namespace ExternalChannel.Business.SynxisHTNG
 {
     using System.ComponentModel;
 
-    using DataObjects.Global;
 
     using ExternalChannelsCommon;
 

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using ExternalChannel.Data;
 using ExternalChannelsCommon;
 using SynxisHTNGMessages;
+using CommonTraceLog;
 
 namespace ExternalChannel.Business.SynxisHTNG
 {
