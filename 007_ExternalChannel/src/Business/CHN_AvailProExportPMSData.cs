@@ -420,7 +420,7 @@ namespace ExternalChannel.Business
                 if (pmsdataM.ElemenType == EExportElementType.Availability)
                 {
                         newValue = 0;
-                        availabilityData = new VellaRel.Availability() { dateInformation = new VellaRel.DateInformation() { fromValue = pmsdataM.FromDate.Date, toValue = pmsdataM.ToDate.Date } };
+                        availabilityData = new VellaRel.Availability() { fromValue = pmsdataM.FromDate.Date, toValue = pmsdataM.ToDate.Date };
                         // This period-level quantity is overwritten by the per-day loop below and
                         // is not what gets queued. int.Parse throws if the transformed value is
                         // not an integer.
@@ -438,7 +438,7 @@ namespace ExternalChannel.Business
                             // and a later 7 does not raise it.
                             if (!roomTypeInfo.AvailByDay.TryGetValue(dt, out availabilityData))
                             {
-                                availabilityData = new VellaRel.Availability() { dateInformation = new VellaRel.DateInformation() { dateValue = dt.Date } };
+                                availabilityData = new VellaRel.Availability() { dateValue = dt.Date };
                                 availabilityData.quantity = int.Parse(TransformAvailabilityValue(pmsdataM.ValuePMS, out newValue)); 
                                 roomTypeInfo.AvailByDay.Add(dt, availabilityData);
                                 roomTypeInfo.AvailabilityList.Add(availabilityData);
@@ -597,17 +597,17 @@ namespace ExternalChannel.Business
         private List<VellaRel.Availability> GetAvailabiliyByPeriod(List<VellaRel.Availability> elementList)
         {
             List<VellaRel.Availability> newList = new List<VellaRel.Availability>();
-            List<VellaRel.Availability> listDatesOrdered = elementList.OrderBy(x => x.dateInformation.dateValue).ToList();
-            VellaRel.Availability lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[0].quantity, dateInformation = new VellaRel.DateInformation() { fromValue = listDatesOrdered[0].dateInformation.dateValue, toValue=listDatesOrdered[0].dateInformation.dateValue } };
+            List<VellaRel.Availability> listDatesOrdered = elementList.OrderBy(x => x.dateValue).ToList();
+            VellaRel.Availability lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[0].quantity, fromValue = listDatesOrdered[0].dateValue, toValue=listDatesOrdered[0].dateValue };
             for (int k = 1; k < listDatesOrdered.Count(); k++)
             {
                 if (listDatesOrdered[k].quantity != lastInfo.quantity)
                 {
                     newList.Add(lastInfo);
-                    lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[k].quantity, dateInformation = new VellaRel.DateInformation() { fromValue = listDatesOrdered[k].dateInformation.dateValue, toValue = listDatesOrdered[k].dateInformation.dateValue } };
+                    lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[k].quantity, fromValue = listDatesOrdered[k].dateValue, toValue = listDatesOrdered[k].dateValue };
                 }
                 else
-                    lastInfo.dateInformation.toValue = listDatesOrdered[k].dateInformation.dateValue;
+                    lastInfo.toValue = listDatesOrdered[k].dateValue;
             }
             newList.Add(lastInfo);
             return newList;
@@ -674,7 +674,7 @@ namespace ExternalChannel.Business
                             {
                                 // A day that never received a price is sent with unitPrice 0
                                 // through GetValueOrDefault.
-                                listPlanningOY.Add(new VellaRel.Planning() { dateInformation = new VellaRel.DateInformation() { fromValue = priceInfoXXoo.FromDate, toValue = priceInfoXXoo.ToDate }, isClosed = priceInfoXXoo.Close, noArrival = priceInfoXXoo.ArrivalClose, minimumStay = priceInfoXXoo.MinLOS, unitPrice = priceInfoXXoo.Price.GetValueOrDefault() });
+                                listPlanningOY.Add(new VellaRel.Planning() { fromValue = priceInfoXXoo.FromDate, toValue = priceInfoXXoo.ToDate, isClosed = priceInfoXXoo.Close, noArrival = priceInfoXXoo.ArrivalClose, minimumStay = priceInfoXXoo.MinLOS, unitPrice = priceInfoXXoo.Price.GetValueOrDefault() });
                             }
                             availRate.Items = listPlanningOY.ToArray();
                         }

@@ -182,9 +182,9 @@ namespace ExternalChannel.Business
                 service.ChannelServiceCode = channelService.extraCode;
                 service.PriceByPersons = false;
                 service.Date = channelService.from.Date;
-                // Per-unit extras count as one day. Other extras count both end days, so a from
+                // Per-stay extras count as one day. Other extras count both end days, so a from
                 // and to on the same day is 1.
-                if (channelService.pricingType == ExtraPricingType.perUnit)
+                if (channelService.pricingType == ExtraPricingType.PerStay)
                     service.DaysCount = 1;
                 else
                     service.DaysCount = (channelService.to.Date - channelService.from.Date).Days + 1;
@@ -259,7 +259,7 @@ namespace ExternalChannel.Business
                     // RESERVATION DATA (Credit Card)
                     try
                     {
-                        if (hotelReservation.customer.creditCard != null && _hotel.CreditCardIntegrationType != ExternalChannelsCommon.ECreditCardIntegrationType.None)
+                        if (hotelReservation.customer.creditCard != null && _hotel.CreditCardIntegrationType != ExternalChannelsCommon.EBookingCreditCardIntegrationType.None)
                         {
                             currentRese.CreditCardInformation = new CreditCardInformation();
                             if (hotelReservation.customer.creditCard.cardTypeSpecified)
@@ -340,9 +340,9 @@ namespace ExternalChannel.Business
                 // Reservation Type                
                 if (hotelReservation.rooms != null && hotelReservation.rooms.Any())
                 {
-                    // The booking is NEW only when every room is Confirmed. Any other room status,
+                    // The booking is NEW only when every room has status Create. Any other room status,
                     // cancelled rooms included, makes it a modification.
-                    if (hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Confirmed))
+                    if (hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Create))
                         currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.New;
                     else
                         currentRese.ChannelReseType = ExternalChannelsCommon.EReseType.Modified;
@@ -392,7 +392,7 @@ namespace ExternalChannel.Business
                         if (roomstayEntry.extras != null)
                         {
                             servicesIncluded = new List<ServiceInformation>();
-                            foreach (BookingRoomExtra extraEntry in roomstayEntry.extras.Where(x => x.inclusive == ExtraInclusion.include))
+                            foreach (BookingRoomExtra extraEntry in roomstayEntry.extras.Where(x => x.inclusive == 1))
                             {
                                 service = BuildService(extraEntry, out error);
                                 if (error != ChannelReservationInformation.EError.None)
@@ -440,9 +440,9 @@ namespace ExternalChannel.Business
                             currentRese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationNoGuestInformation;
                             throw new Exception("No guest information");
                         }
-                        guestsAdults = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == GuestAgeRange.adult).Count() : 0);
-                        guestsChilds = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == GuestAgeRange.child).Count() : 0);
-                        guestsBabies = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == GuestAgeRange.baby).Count() : 0);
+                        guestsAdults = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == ADULT).Count() : 0);
+                        guestsChilds = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == CHILD).Count() : 0);
+                        guestsBabies = (roomstayEntry.guests != null ? roomstayEntry.guests.Where(x => x.ageRange == BABY).Count() : 0);
                         // A room with no guest counted by age range is booked as one adult.
                         if ((guestsAdults) + (guestsChilds) + (guestsBabies) > 0)
                         {
@@ -606,9 +606,9 @@ namespace ExternalChannel.Business
                         }
                     }
                 }
-                if (hotelReservation.rooms != null && hotelReservation.rooms.Where(x => x.status == BookingRoomStatusCode.Cancelled).Any())
+                if (hotelReservation.rooms != null && hotelReservation.rooms.Where(x => x.status == BookingRoomStatusCode.Cancel).Any())
                 {
-                    foreach (BookingRoom roomstayEntry in hotelReservation.rooms.Where(x=>x.status == BookingRoomStatusCode.Cancelled))
+                    foreach (BookingRoom roomstayEntry in hotelReservation.rooms.Where(x=>x.status == BookingRoomStatusCode.Cancel))
                     {
                         AvialProRoomsInfo _reservationsByChannelRoom;
                         _reservationsByChannelRoomId.TryGetValue(roomstayEntry.uniqueId, out _reservationsByChannelRoom);
@@ -629,7 +629,7 @@ namespace ExternalChannel.Business
                 if (hotelReservation.payment != null && hotelReservation.payment.psp != null)
                 {
                     if (hotelReservation.payment.psp.amount > 0
-                        && hotelReservation.payment.psp.paymentType == VellaRel.EPaymentType.authorization)
+                        && hotelReservation.payment.psp.paymentType == VellaRel.EPaymentType.OnlinePayment)
                     {
                         payment = new ReservationPayment();
                         payments.Add(payment);
@@ -641,7 +641,7 @@ namespace ExternalChannel.Business
                     }
                     // Payments hang only on the first room record. The list is assigned whenever a
                     // psp block exists, even if it is empty because the amount is not positive or
-                    // the type is not an authorization.
+                    // the type is not an online payment.
                     reservations[0].GeneralReservationPayments = payments;
                 }
                 ChannelReservationInformation lastRese = null;
@@ -793,7 +793,7 @@ namespace ExternalChannel.Business
                                 // A booking whose rooms are all cancelled becomes one cancellation
                                 // record with room code "-1". Every room points to that record. No
                                 // prices or guests are read from it.
-                                if (!string.IsNullOrEmpty(hotelReservation.id) && hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Cancelled))
+                                if (!string.IsNullOrEmpty(hotelReservation.id) && hotelReservation.rooms.All(x => x.status == BookingRoomStatusCode.Cancel))
                                 {
                                     ChannelReservationInformation cancelRese = new ChannelReservationInformation(_hotel);
                                     cancelRese.ChannelReseType = ExternalChannelsCommon.EReseType.Cancelled;

@@ -171,8 +171,8 @@ namespace ExternalChannel.Business
                             foreach (MappingRoom strRoom in hotelResp.rooms.mappedRooms.Where(x => x.isActiveSpecified && x.isActive))
                             {
                                 // On a duplicate AvailPro room id the first entry wins.
-                                if (!dicRooms.ContainsKey(strRoom.availproRoomId))
-                                    dicRooms.Add(strRoom.availproRoomId, new AvailProRoomMappingData { AvailProCode = strRoom.availproRoomCode, Name = strRoom.name });
+                                if (!dicRooms.ContainsKey(strRoom.brisavelRoomId))
+                                    dicRooms.Add(strRoom.brisavelRoomId, new AvailProRoomMappingData { AvailProCode = strRoom.brisavelRoomCode, Name = strRoom.name });
                             }
                         }
 
@@ -183,13 +183,13 @@ namespace ExternalChannel.Business
                             {
                                 // On a duplicate AvailPro rate id the first entry wins; a rate is
                                 // derived only when the flag is present and true.
-                                if (!dicRates.ContainsKey(strRates.availproRateId))
-                                    dicRates.Add(strRates.availproRateId, new AvailProRateMappingData
+                                if (!dicRates.ContainsKey(strRates.brisavelRateId))
+                                    dicRates.Add(strRates.brisavelRateId, new AvailProRateMappingData
                                     {
                                         Name = strRates.name, 
                                         IsDerivated = strRates.isDerivatedSpecified && strRates.isDerivated, 
                                         DerivationType = strRates.derivationTypeSpecified ? (DerivationType?) strRates.derivationType : null, 
-                                        AvailProCode = strRates.availproRateCode
+                                        AvailProCode = strRates.brisavelRateCode
                                     });
                             }
                         }
@@ -204,7 +204,7 @@ namespace ExternalChannel.Business
                             foreach (RoomRateExtrasRoom roomMap in hotelResp.roomRateExtras.rooms)
                             {
                                 //validamos que esté registrada como mapeada
-                                if (dicRooms.ContainsKey(roomMap.availproRoomId))
+                                if (dicRooms.ContainsKey(roomMap.brisavelRoomId))
                                 {
                                     //se asigna el elemento de room
                                     roomElement = new DropDownElement();
@@ -213,27 +213,27 @@ namespace ExternalChannel.Business
                                     roomElement.Key = roomMap.roomPartnerCode;
                                     // The AvailPro code is appended in brackets when present, e.g.
                                     // "Double (DBL)"; otherwise just the name.
-                                    roomElement.Value = (!string.IsNullOrEmpty(dicRooms[roomMap.availproRoomId].AvailProCode)) ? dicRooms[roomMap.availproRoomId].Name + " (" + dicRooms[roomMap.availproRoomId].AvailProCode + ")" : dicRooms[roomMap.availproRoomId].Name; 
+                                    roomElement.Value = (!string.IsNullOrEmpty(dicRooms[roomMap.brisavelRoomId].AvailProCode)) ? dicRooms[roomMap.brisavelRoomId].Name + " (" + dicRooms[roomMap.brisavelRoomId].AvailProCode + ")" : dicRooms[roomMap.brisavelRoomId].Name; 
                                     ((List<DropDownElement>)ChannelRoomTypeList).Add( roomElement);
 
                                     //por cada tarifa
                                     foreach (RoomRateExtrasRoomRate rateMap in roomMap.rates)
                                     {
                                         //validamos que esté registrada como mapeada
-                                        if (dicRates.ContainsKey(rateMap.availproRateId))
+                                        if (dicRates.ContainsKey(rateMap.brisavelRateId))
                                         {
                                             //se asigna el complejo de rate/room
                                             rateElement = new DropDownChild { ParentKey = roomMap.roomPartnerCode, Key = rateMap.ratePartnerCode };
-                                            string strRateValue =   (!string.IsNullOrEmpty(dicRates[rateMap.availproRateId].AvailProCode)) ? dicRates[rateMap.availproRateId].Name + " (" + dicRates[rateMap.availproRateId].AvailProCode + ")" : dicRates[rateMap.availproRateId].Name; 
+                                            string strRateValue =   (!string.IsNullOrEmpty(dicRates[rateMap.brisavelRateId].AvailProCode)) ? dicRates[rateMap.brisavelRateId].Name + " (" + dicRates[rateMap.brisavelRateId].AvailProCode + ")" : dicRates[rateMap.brisavelRateId].Name; 
                                             // Derived rates get a prefix by derivation type:
-                                            // "(D-Rate)" for MultiplierRate, "(D-Room)" for
-                                            // MultiplierStay, "(Der)" when the type is other or
+                                            // "(D-Rate)" for ReferenceRateType, "(D-Room)" for
+                                            // ReferenceRoomType, "(Der)" when the type is other or
                                             // absent.
-                                            if (dicRates[rateMap.availproRateId].IsDerivated)
+                                            if (dicRates[rateMap.brisavelRateId].IsDerivated)
                                             {
-                                                if (dicRates[rateMap.availproRateId].DerivationType == DerivationType.MultiplierRate)
+                                                if (dicRates[rateMap.brisavelRateId].DerivationType == DerivationType.ReferenceRateType)
                                                     rateElement.Value = "(D-Rate) " + strRateValue;
-                                                else if (dicRates[rateMap.availproRateId].DerivationType == DerivationType.MultiplierStay)
+                                                else if (dicRates[rateMap.brisavelRateId].DerivationType == DerivationType.ReferenceRoomType)
                                                     rateElement.Value = "(D-Room) " + strRateValue;
                                                 else
                                                     rateElement.Value = "(Der) " + strRateValue;

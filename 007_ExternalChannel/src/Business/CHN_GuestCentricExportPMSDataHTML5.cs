@@ -1,6 +1,5 @@
 using System;
 using WebBusiness;
-using DataObjects.Resources;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using WSHTML5Support.Models;

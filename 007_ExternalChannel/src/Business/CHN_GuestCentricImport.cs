@@ -16,6 +16,7 @@ namespace ExternalChannel.Business
     using System.Net;
     using System.Text;
     using PMSRatePlans = ExternalChannel.Data.PMSRatePlans;
+    using MarketSegment = GuestCentricMessages.MarketSegment;
 
     #endregion Usings
 

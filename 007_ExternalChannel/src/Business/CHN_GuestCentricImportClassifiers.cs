@@ -66,7 +66,7 @@ namespace ExternalChannel.Business
         {
             retrievalResponse = null;
             string incomingMessage;
-            ECode errorCode = ExternalChannel.Data.ECode.None;
+            ECode errorCode = ECode.None;
             bool success = false;
 
             #region Channel Elementos Request

@@ -3,7 +3,6 @@ using System.Web;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ExternalChannelsCommon;
-using DataObjects.Resources;
 using ExternalChannel.Data;
 using WebBusiness;
 

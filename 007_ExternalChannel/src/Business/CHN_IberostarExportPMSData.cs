@@ -14,6 +14,7 @@ using ExternalChannelsCommon;
 using CommonCulture;
 using CommonTraceLog;
 using IberostarMessages;
+using PMSRatePlans = IberostarMessages.PMSRatePlans;
 using GalreNex;
 using WSCloud = WSCloudSupport.WSAlmeVoCloud;
 

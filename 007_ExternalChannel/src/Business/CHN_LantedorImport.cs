@@ -593,7 +593,7 @@ namespace ExternalChannel.Business {
                         if (channelGuarantee.GuaranteesAccepted != null && channelGuarantee.GuaranteesAccepted.Any(x => x.Item != null && x.Item is ElriRio.PaymentCardType)) {
                             rese.ChannelGuaranteeCode = "PaymentCard";
                             var paymentCardInfo = (ElriRio.PaymentCardType)channelGuarantee.GuaranteesAccepted.FirstOrDefault(x => x.Item != null && x.Item is ElriRio.PaymentCardType).Item;
-                            if (!string.IsNullOrEmpty(paymentCardInfo.CardNumber) && _hotel.CreditCardIntegrationType != ExternalChannelsCommon.ECreditCardIntegrationType.DONOTHING) {
+                            if (!string.IsNullOrEmpty(paymentCardInfo.CardNumber) && _hotel.CreditCardIntegrationType != ExternalChannelsCommon.EBookingCreditCardIntegrationType.None) {
                                 rese.CreditCardInformation = new Data.CreditCardInformation();
                                 rese.CreditCardInformation.ChannelCreditCardCode = paymentCardInfo.CardCode;
                                 rese.CreditCardInformation.CreditCardNumber = paymentCardInfo.CardNumber;

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using CommonTraceLog;
 using PegasusMessages;
 using ExternalChannelsCommon;
+using PMSRatePlans = ExternalChannel.Data.PMSRatePlans;
 
 namespace ExternalChannel.Business
 {
@@ -1261,7 +1262,7 @@ namespace ExternalChannel.Business
                             rese.ExtranetID = hotelReservationID.ResID_Value;
                             // The extranet ID is copied as a voucher only when the hotel uses
                             // vouchers.
-                            if (_hotel.BookingVoucherType != ExternalChannelsCommon.HotelChannel.EBookingVoucherType.NotVoucher)
+                            if (_hotel.BookingVoucherType != ExternalChannelsCommon.EBookingVoucherType.None)
                             {
                                 rese.PMSVoucher = hotelReservationID.ResID_Value;
                                 rese.PMSVoucherDescription = hotelReservationID.ResID_Source;

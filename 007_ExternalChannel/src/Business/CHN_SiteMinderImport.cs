@@ -1541,7 +1541,7 @@ namespace ExternalChannel.Business
                             rese.ExtranetName = extrenalID.ResID_Source;
                             rese.ExtranetID = extrenalID.ResID_Value;
                             
-                            if (_hotel.BookingVoucherType != BookingVoucherType.None)
+                            if (_hotel.BookingVoucherType != EBookingVoucherType.None)
                             {
                                 rese.PMSVoucher = extrenalID.ResID_Value;
                             }

@@ -224,6 +224,7 @@ namespace GuestCentricMessages
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("TPAMapping", typeof(TPAMapping))]
         [System.Xml.Serialization.XmlElementAttribute("SourceOfBusiness", typeof(SourceOfBusiness))]
+        [System.Xml.Serialization.XmlElementAttribute("MarketSegment", typeof(MarketSegment))]
         [System.Xml.Serialization.XmlElementAttribute("Warnings", typeof(WarningsType))]
         [System.Xml.Serialization.XmlElementAttribute("GuestCounts", typeof(GuestCountType))]
         public object[] Items
@@ -3855,6 +3856,47 @@ namespace GuestCentricMessages
             set
             {
                 this.primaryCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class MarketSegment
+    {
+        private string marketSegmentCodeField;
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MarketSegmentCode
+        {
+            get
+            {
+                return this.marketSegmentCodeField;
+            }
+            set
+            {
+                this.marketSegmentCodeField = value;
             }
         }
 

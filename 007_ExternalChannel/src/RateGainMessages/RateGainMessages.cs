@@ -821,21 +821,21 @@ namespace RateGainMessages
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
-        private bool monField;
-        private bool tueField;
-        private bool wedsField;
-        private bool thurField;
-        private bool friField;
-        private bool satField;
-        private bool sunField;
+        private System.DateTime startField;
+        private System.DateTime endField;
+        private string monField;
+        private string tueField;
+        private string wedsField;
+        private string thurField;
+        private string friField;
+        private string satField;
+        private string sunField;
         private string ratePlanCodeField;
         private string invCodeField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        public System.DateTime Start
         {
             get
             {
@@ -849,7 +849,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        public System.DateTime End
         {
             get
             {
@@ -863,7 +863,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Mon
+        public string Mon
         {
             get
             {
@@ -877,7 +877,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Tue
+        public string Tue
         {
             get
             {
@@ -891,7 +891,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Weds
+        public string Weds
         {
             get
             {
@@ -905,7 +905,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Thur
+        public string Thur
         {
             get
             {
@@ -919,7 +919,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Fri
+        public string Fri
         {
             get
             {
@@ -933,7 +933,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Sat
+        public string Sat
         {
             get
             {
@@ -947,7 +947,7 @@ namespace RateGainMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool Sun
+        public string Sun
         {
             get
             {

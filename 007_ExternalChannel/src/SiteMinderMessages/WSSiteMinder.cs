@@ -761,14 +761,14 @@ namespace SiteMinderMessages.WSSiteMinder
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class AvailStatusMessageTypeRestrictionStatus
     {
-        private AvailStatusMessageTypeRestrictionStatusRestriction restrictionField;
+        private RatePlanTypeRestrictionStatusRestriction restrictionField;
         private bool restrictionFieldSpecified;
         private AvailabilityStatusType statusField;
         private bool statusFieldSpecified;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailStatusMessageTypeRestrictionStatusRestriction Restriction
+        public RatePlanTypeRestrictionStatusRestriction Restriction
         {
             get
             {
@@ -827,7 +827,7 @@ namespace SiteMinderMessages.WSSiteMinder
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
     [System.SerializableAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    public enum AvailStatusMessageTypeRestrictionStatusRestriction
+    public enum RatePlanTypeRestrictionStatusRestriction
     {
         /// <remarks/>
         Master,
@@ -2308,12 +2308,12 @@ namespace SiteMinderMessages.WSSiteMinder
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class DateTimeSpanType
     {
-        private System.DateTime startField;
-        private System.DateTime endField;
+        private string startField;
+        private string endField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime Start
+        public string Start
         {
             get
             {
@@ -2327,7 +2327,7 @@ namespace SiteMinderMessages.WSSiteMinder
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime End
+        public string End
         {
             get
             {
