@@ -722,12 +722,12 @@ namespace BookAssistMessages.BookAssistReservation
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class DateTimeSpanType
     {
-        private System.DateTime startField;
-        private System.DateTime endField;
+        private string startField;
+        private string endField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime Start
+        public string Start
         {
             get
             {
@@ -741,7 +741,7 @@ namespace BookAssistMessages.BookAssistReservation
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public System.DateTime End
+        public string End
         {
             get
             {

@@ -840,7 +840,7 @@ namespace BookingMessages
     public partial class LengthsOfStayType
     {
         private LengthsOfStayTypeLengthOfStay[] lengthOfStayField;
-        private bool arrivalDateBasedField;
+        private string arrivalDateBasedField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute()]
@@ -858,7 +858,7 @@ namespace BookingMessages
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public bool ArrivalDateBased
+        public string ArrivalDateBased
         {
             get
             {

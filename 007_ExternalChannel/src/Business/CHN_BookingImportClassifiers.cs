@@ -5,6 +5,8 @@ using System.Text;
 using BookingMessages;
 using ExternalChannelsCommon;
 using ExternalChannel.Data;
+using Currency = BookingMessages.Currency;
+using CreditCard = BookingMessages.CreditCard;
 using System.Xml.Serialization;
 using System.IO;
 using ExternalChannel.CHNExceptions;

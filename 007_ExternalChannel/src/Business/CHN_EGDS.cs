@@ -12,6 +12,7 @@ using ExternalChannelsCommon;
 using ExternalChannel.Data;
 using ExternalChannel.CHNExceptions;
 using OTA_EGDSMessages;
+using MarketSegment = OTA_EGDSMessages.MarketSegment;
 
 namespace ExternalChannel.Business
 {
@@ -1473,8 +1474,8 @@ namespace ExternalChannel.Business
                     try
                     {
                         // Cards are skipped entirely when the hotel's credit card integration is
-                        // NoCharges.
-                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != CreditCardIntegrationType.NoCharges)
+                        // None.
+                        if (hotelReservation.ResGlobalInfo.Guarantee != null && hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                         {
                             PaymentCardType card = null;
                             foreach (GuaranteeTypeGuaranteeAccepted guaranteesAccepted in hotelReservation.ResGlobalInfo.Guarantee.GuaranteesAccepted)
@@ -1931,7 +1932,7 @@ namespace ExternalChannel.Business
                         //Credit card
                         try
                         {
-                            if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != CreditCardIntegrationType.NoCharges)
+                            if (roomStay.Guarantee != null && roomStay.Guarantee[0].GuaranteesAccepted != null && _hotel.CreditCardIntegrationType != EBookingCreditCardIntegrationType.None)
                             {
                                 PaymentCardType card = null;
                                 foreach (GuaranteeTypeGuaranteeAccepted guaranteesAccepted in roomStay.Guarantee[0].GuaranteesAccepted)

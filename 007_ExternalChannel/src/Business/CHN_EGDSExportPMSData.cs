@@ -11,6 +11,7 @@ using CommonTraceLog;
 using ExternalChannelsCommon;
 using System.Data;
 using ExternalChannel.Data;
+using PMSRatePlans = OTA_EGDSMessages.OTA_2012A.PMSRatePlans;
 
 namespace ExternalChannel.Business
 {

@@ -1,5 +1,4 @@
 using DataObjects;
-using DataObjects.Resources;
 using ExpediaMessages2015;
 using ExpediaMessages2015.PAR;
 using ExternalChannel.CHNExceptions;

@@ -588,7 +588,7 @@ namespace ExternalChannel.Business
                     wsCloud.AuthHeaderValue.Username = base._hotel.CloudUser;
                     wsCloud.AuthHeaderValue.Password = base._hotel.CloudPassword;
                     wsCloud.AuthHeaderValue.HotelId = base._hotel.HotelCode;
-                    wsCloud.AuthHeaderValue.PublicKey = ExternalChannel.Properties.GeneralConfiguration.CloudPublicKey;
+                    wsCloud.AuthHeaderValue.PublicKey = ExternalChannel.GeneralConfiguration.CloudPublicKey;
 
                     // Forzosmente tenemos que llamar para obtener las nomenclaturas que nos hemos guardado
                     // previamente. No podemos hacer un único llamado por el criterio de determinar 
@@ -1244,9 +1244,9 @@ namespace ExternalChannel.Business
             {
 
                 string nameFile;
-                if (!string.IsNullOrEmpty(ExternalChannel.Properties.GeneralConfiguration.LoadFile))
+                if (!string.IsNullOrEmpty(ExternalChannel.GeneralConfiguration.LoadFile))
                 {
-                    nameFile = File.ReadAllText(ExternalChannel.Properties.GeneralConfiguration.LoadFile);
+                    nameFile = File.ReadAllText(ExternalChannel.GeneralConfiguration.LoadFile);
                     XmlSerializer serializer = new XmlSerializer(typeof(WSHTML5Support.Models.NomenclatureResponse));
                     UTF8Encoding encoding = new UTF8Encoding();
                     MemoryStream mem = new MemoryStream(encoding.GetBytes(nameFile));
@@ -1702,7 +1702,7 @@ namespace ExternalChannel.Business
             retVal.Url = endPoint;
             // The timeout comes from configuration and applies to each GetNomenclatures call made
             // through this instance.
-            retVal.Timeout = ExternalChannel.Properties.GeneralConfiguration.CloudTimeout;
+            retVal.Timeout = ExternalChannel.GeneralConfiguration.CloudTimeout;
             return retVal;
         }
 

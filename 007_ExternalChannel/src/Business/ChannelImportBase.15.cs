@@ -8,6 +8,7 @@ using System.Text;
 using WSCloudSupport;
 using WSHTML5Support;
 using WSHTML5Support.Models;
+using SuccessType = WSHTML5Support.Models.SuccessType;
 using GalreNex;
 using Newtonsoft.Json;
 using CommonTraceLog;

@@ -527,7 +527,7 @@ namespace ExternalChannel.Business
                 #region DEPOSIT PAYMENTS
                 // Room Reservation
                 if (ci.ReservationPayments != null
-                    && ci.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != PMSPaymentsIntegrationTypes.NONE))
+                    && ci.ReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
                 {
                     var deproomstays = GetHTML5DepositPaymentsList(ci.ReservationPayments);
                     tmpRoomStay.DepositPayments = deproomstays.ToArray();
@@ -597,7 +597,7 @@ namespace ExternalChannel.Business
 
             // The global guarantee is always set, with no check of credit card or guarantee code.
             hr.ResGlobalInfo.Guarantee = GetHTML5Guarantee(ci);
-            if (ci.GeneralReservationPayments != null && ci.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != PMSPaymentsIntegrationTypes.NONE))
+            if (ci.GeneralReservationPayments != null && ci.GeneralReservationPayments.Any(x => x.PMSPaymentIntegrationType != EBookingChannelPaymentsIntegrationType.None))
             {
                 var depgen = GetHTML5DepositPaymentsList(ci.GeneralReservationPayments);
                 hr.ResGlobalInfo.DepositPayments = depgen.ToArray();

@@ -15,6 +15,7 @@ namespace ExternalChannel.DralaTec {
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
         [System.Xml.Serialization.XmlElementAttribute("RatePlans", typeof(OTA_HotelRatePlanRSRatePlans))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
         public object[] Items {
             get {
                 return this.itemsField;

@@ -783,8 +783,8 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class StatusApplicationControlType
     {
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private bool monField;
         private bool monFieldSpecified;
         private bool tueField;
@@ -804,8 +804,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         private TPA_ExtensionsType tPA_ExtensionsField;
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -818,8 +818,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {
@@ -1685,8 +1685,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         private HotelRatePlanTypeRate[] ratesField;
         private HotelRatePlanTypeHotelRef hotelRefField;
         private TPA_ExtensionsType tPA_ExtensionsField;
-        private string startField;
-        private string endField;
+        private System.DateTime startField;
+        private System.DateTime endField;
         private string currencyCodeField;
         private string ratePlanCodeField;
         private HotelRatePlanTypeRatePlanNotifType ratePlanNotifTypeField;
@@ -1736,8 +1736,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string Start
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
         {
             get
             {
@@ -1750,8 +1750,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         }
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string End
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
         {
             get
             {

@@ -284,6 +284,7 @@ namespace OTA_EGDSMessages
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("TPAMapping", typeof(TPAMapping))]
         [System.Xml.Serialization.XmlElementAttribute("SourceOfBusiness", typeof(SourceOfBusiness))]
+        [System.Xml.Serialization.XmlElementAttribute("MarketSegment", typeof(MarketSegment))]
         [System.Xml.Serialization.XmlElementAttribute("Warnings", typeof(WarningsType))]
         [System.Xml.Serialization.XmlElementAttribute("TPAClassifiers", typeof(TPAClassifiers))]
         [System.Xml.Serialization.XmlElementAttribute("FixedTaxes", typeof(FixedTaxesType))]
@@ -4835,6 +4836,47 @@ namespace OTA_EGDSMessages
     public partial class SourceOfBusiness
     {
         private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value
+        {
+            get
+            {
+                return this.valueField;
+            }
+            set
+            {
+                this.valueField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
+    public partial class MarketSegment
+    {
+        private string marketSegmentCodeField;
+        private string valueField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string MarketSegmentCode
+        {
+            get
+            {
+                return this.marketSegmentCodeField;
+            }
+            set
+            {
+                this.marketSegmentCodeField = value;
+            }
+        }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlTextAttribute()]

@@ -14,7 +14,7 @@ namespace WSCloudSupport.WSAlmeVoCloud
         public bool RestrictionSpecified { get; set; }
 
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public AvailabilityStatusType Status { get; set; }
+        public AvailStatusMessageTypeRestrictionStatusStatus Status { get; set; }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool StatusSpecified { get; set; }

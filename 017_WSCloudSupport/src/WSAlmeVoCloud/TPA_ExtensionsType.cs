@@ -18,6 +18,8 @@ namespace WSCloudSupport.WSAlmeVoCloud
         [System.Xml.Serialization.XmlElementAttribute("ReservationServiceSupplements", typeof(ReservationServiceSupplements), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("ReservationIntegrationWarnings", typeof(ReservationIntegrationWarnings), Namespace = "https://AlmeVo/Web/Services/")]
         [System.Xml.Serialization.XmlElementAttribute("HotelReservationsIDs", typeof(HotelReservationsIDsType))]
+        [System.Xml.Serialization.XmlElementAttribute("GuestCounts", typeof(GuestCountType))]
+        [System.Xml.Serialization.XmlElementAttribute("RoomTypeCandidates", typeof(OTA_HotelRatePlanRQRoomTypeCandidatesType))]
         public object[] Items { get; set; }
     }
 }

@@ -2,8 +2,8 @@ namespace WSCloudSupport.WSAlmeVoCloud
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
     [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
-    public enum AvailabilityStatusType
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    public enum AvailStatusMessageTypeRestrictionStatusStatus
     {
         Open,
         Close,
