@@ -9,7 +9,8 @@ namespace CommonTraceLog
 {
     /// <summary>
     /// Writes trace lines to the file named by the appSettings key "TraceLogFile" (a relative name
-    /// is taken from the program's folder); without that key nothing is written. Each line carries
+    /// is taken from the working folder, like the service's log file); without that key nothing is
+    /// written. Each line carries
     /// the time, the level, the name of the current Tracing scope and its activity id.
     /// </summary>
     public static class GeneralLog
@@ -103,7 +104,7 @@ namespace CommonTraceLog
             string file = ConfigurationManager.AppSettings[TraceFileSetting];
             if (string.IsNullOrEmpty(file))
                 return null;
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file);
+            return Path.GetFullPath(file);
         }
 
         private static void Write(string level, string text)
