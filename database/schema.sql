@@ -1208,7 +1208,7 @@ CREATE TABLE twnh_tare (
     tare_pmsid  varchar,
     tare_rcall  timestamp,
     tare_reid   varchar,
-    tare_rqid   uuid,
+    tare_rqid   varchar,
     tare_state  integer,
     tare_type   integer,
     PRIMARY KEY (tare_id)
@@ -1227,7 +1227,7 @@ CREATE TABLE twnh_taref (
     tare_pmsid  varchar,
     tare_rcall  timestamp,
     tare_reid   varchar,
-    tare_rqid   uuid,
+    tare_rqid   varchar,
     tare_state  integer,
     tare_type   integer
 );

@@ -3454,7 +3454,7 @@ namespace ExternalChannel
                             chPull.BookingRetrieve();
                             _hotelsLastBookRetrieve[keyBookRetrieve] = dateTimeNow;
                             hotelClientLastBookRetrieve.LastOK = dateTimeNow;
-                            hotelClientLastBookRetrieve.NotificationSended = true;
+                            hotelClientLastBookRetrieve.NotificationSended = false;
                         }
                         catch (ChannelCommunicationException ccEx)
                         {

@@ -280,7 +280,7 @@ namespace ExternalChannel.Business
             if (notificationType == ENotificationType.ToClient)
             {
                 body += Html.CreateRowTableEmpty();
-                body += Html.CreateRowTable2colError("Right now we have comunication problems with External channel, the problem will be fixed asap, and reservations will be integrated", null, null, null);
+                body += Html.CreateRowTable1colError("Right now we have comunication problems with External channel, the problem will be fixed asap, and reservations will be integrated");
             }
 
             // The error row is left out when GetErrorMsg yields null or empty.
