@@ -1,0 +1,181 @@
+using System;
+using System.Linq;
+using DataObjects;
+using ExternalChannel.Tests.Support;
+using ExternalChannelsCommon;
+using WebBusiness;
+using WebBusiness.Data;
+using WebBusiness.Objects;
+using Xunit;
+
+namespace ExternalChannel.Tests
+{
+    /// <summary>
+    /// S7: GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
+    /// messages), loads them into the SOAP PMS (ManageReservations) and confirms them back (BC).
+    /// </summary>
+    public class ReservationJobTests
+    {
+        static ReservationJobTests()
+        {
+            Context.DatabaseConnectionString = Echn.ConnectionString;
+            GlobalMapping.BuildMapping();
+        }
+
+        const string PmsCode = "PMS-4711";
+        static readonly DateTime Now = new DateTime(2026, 3, 1, 12, 0, 0);
+
+        /// <summary>The channel's pending booking (Expedia BR 2014/01) of the given type.</summary>
+        static string BookingRetrieval(string bookingId, string type)
+        {
+            return @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<BookingRetrievalRS xmlns=""http://www.expediaconnect.com/EQC/BR/2014/01"">
+  <Bookings>
+    <Booking id=""" + bookingId + @""" type=""" + type + @""" createDateTime=""2026-03-01T10:00:00Z"" source=""Expedia"">
+      <RoomStay roomTypeID=""RT1"" ratePlanID=""RP1"">
+        <StayDate arrival=""2026-04-10"" departure=""2026-04-12""/>
+        <GuestCount adult=""2""/>
+        <PerDayRates>
+          <PerDayRate stayDate=""2026-04-10"" baseRate=""100.00""/>
+          <PerDayRate stayDate=""2026-04-11"" baseRate=""100.00""/>
+        </PerDayRates>
+        <Total amountAfterTaxes=""200.00"" currency=""EUR""/>
+      </RoomStay>
+      <PrimaryGuest>
+        <Name givenName=""Ana"" surname=""Lopez""/>
+      </PrimaryGuest>
+    </Booking>
+  </Bookings>
+</BookingRetrievalRS>";
+        }
+
+        /// <summary>The SOAP PMS's ManageReservations reply carrying the given result lists.</summary>
+        static string ManageReservationsReply(string results)
+        {
+            return @"<?xml version=""1.0"" encoding=""utf-8""?>
+<soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/"">
+  <soap:Body>
+    <ManageReservationsResponse xmlns=""http://www.AlmeVo.com/"">
+      <ManageReservationsResult>
+        <StatusCode>0</StatusCode>" + results + @"
+      </ManageReservationsResult>
+    </ManageReservationsResponse>
+  </soap:Body>
+</soap:Envelope>";
+        }
+
+        const string Booked = @"
+        <IndividualReservations>
+          <ResponseIndividualReservation>
+            <Order>1</Order>
+            <RoomReservation>
+              <ReservationCode>" + PmsCode + @"</ReservationCode>
+              <CheckIn>2026-04-10T00:00:00</CheckIn>
+              <CheckOut>2026-04-12T00:00:00</CheckOut>
+            </RoomReservation>
+          </ResponseIndividualReservation>
+        </IndividualReservations>";
+
+        const string BookingConfirmed = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<BookingConfirmRS xmlns=""http://www.expediaconnect.com/EQC/BC/2007/08""><Success/></BookingConfirmRS>";
+
+        static object[] Rows(string sql, SeededHotel hotel)
+        {
+            return Echn.Column(sql, ParameterCollection.Set("id", hotel.ChannelId.ToByteArray())).ToArray();
+        }
+
+        [Fact]
+        public void ExpediaBookingIsLoadedIntoThePmsConfirmedToTheChannelAndLogged()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                Assert.Contains(requests, r => r.Path.EndsWith("GetPullReservations") && r.Body.Contains("<Hotel id=\"" + hotel.ChannelHotelCode + "\""));
+                string pms = Assert.Single(requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Contains("<IndividualReservationList>", pms);
+                Assert.Contains("<ExternalReservationCode>" + bookingId + "</ExternalReservationCode>", pms);
+                Assert.Contains("<RoomType>DBL</RoomType>", pms);
+                Assert.Contains("<PriceRateCode>BAR</PriceRateCode>", pms);
+                Assert.Contains("<CheckIn>2026-04-10", pms);
+                string confirm = Assert.Single(requests, r => r.Path.EndsWith("ConfirmNewReservationsPull")).Body;
+                Assert.Contains("bookingID=\"" + bookingId + "\"", confirm);
+                Assert.Contains("bookingType=\"HotelReservation\"", confirm);
+                Assert.Contains("confirmNumber=\"" + PmsCode + "\"", confirm);
+
+                Assert.Equal(new object[] { bookingId }, Rows("select rese_cids from twnh_erch where echh_id = :id", hotel));
+                Assert.Equal(new object[] { PmsCode + "|DBL|0|0" }, Rows("select rese_cdnh || '|' || roty_nhcd || '|' || eres_errc || '|' || echn_notc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A hotel of the SOAP PMS with one channel link, written the way the back office writes them
+    /// (016 Context): its group, the link with the channel's URLs at the listener, the room/rate
+    /// mapping, and the link assigned to a reservation service of its own, so the job sees only
+    /// this hotel. Dispose removes every row the job and the seed wrote.
+    /// </summary>
+    sealed class SeededHotel : IDisposable
+    {
+        public string Code;
+        public string ChannelHotelCode;
+        public string ServiceIdentifier;
+        public Guid ChannelId;
+        Guid _hotelId, _groupId;
+        Guid? _channelConfigId;
+
+        public static SeededHotel Expedia(string baseUrl)
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+            var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
+            var ctx = new Context();
+            var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp" };
+            ctx.Groups.SaveObject(group);
+            seeded._groupId = group.Id;
+            var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = EHotelType.AlmeVoPMS, GroupId = group.Id };
+            ctx.Hotels.SaveObject(hotel);
+            seeded._hotelId = hotel.Id;
+            var channel = new WebBusiness.Objects.HotelChannel
+            {
+                HotelId = hotel.Id, ChannelType = EChannelType.Expedia, ChannelHotelCode = seeded.ChannelHotelCode, ChannelHotelName = "Expedia " + unique,
+                Active = true, ReservationPull = true, HotelChannelRelationShortID = unique, EmailConfirmation = "hotel" + unique + "@example.com", CommunicationLanguage = "EN"
+            };
+            ctx.HotelsChannels.SaveObject(channel);
+            seeded.ChannelId = channel.Id;
+            foreach (var url in new[] { EUrlType.GetPullReservations, EUrlType.ConfirmNewReservationsPull })
+                ctx.HotelsChannels.ChannelspecificUrls.SaveObject(new ChannelSpecificUrl { HotelChannelId = channel.Id, UrlType = url, Url = baseUrl + url });
+            ctx.RoomTypes.SaveObject(new RoomType
+            {
+                HotelChannelId = channel.Id, ChannelRoomType = "RT1", ChannelRate = "RP1", PMSRoomTypeCode = "DBL", PMSRoomTypeName = "Double",
+                PMSPriceRateCode = "BAR", PMSPriceRateName = "Best rate", PMSRatePlanCode = "1", ImportReservations = true
+            });
+            ctx.ServicesHotelsActivity.SaveObject(new ServiceHotelActivity { Operation = EServiceOperation.EXPORT_RESERVATION, ServiceIdentifier = seeded.ServiceIdentifier, ChannelId = channel.Id });
+            if (Echn.Column("select chcf_id from twnh_chcf where echn_code = :c", ParameterCollection.Set("c", (int)EChannelType.Expedia)).Count == 0)
+            {
+                var config = new WebBusiness.Objects.ChannelConfigurationDefault { ChannelType = EChannelType.Expedia, TimeOutPullReservations = 30000, TimeOutConfirmationReservations = 30000, FixUserComunication = "user", FixPasswordComunication = "pass" };
+                ctx.ChannelConfigurationDefaults.SaveObject(config);
+                seeded._channelConfigId = config.Id;
+            }
+            return seeded;
+        }
+
+        public void Dispose()
+        {
+            var id = ParameterCollection.Set("id", ChannelId.ToByteArray());
+            Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
+            foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_coer", "twnh_ecrtp", "twnh_ecur", "twnh_svhh", "twnh_echh" })
+                Echn.Execute("delete from " + table + " where echh_id = :id", id);
+            Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", _hotelId.ToByteArray()));
+            Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", _groupId.ToByteArray()));
+            if (_channelConfigId.HasValue)
+                Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", _channelConfigId.Value.ToByteArray()));
+        }
+    }
+}
