@@ -114,68 +114,145 @@ namespace ExternalChannel.Tests
                 Assert.Equal(new object[] { PmsCode + "|DBL|0|0" }, Rows("select rese_cdnh || '|' || roty_nhcd || '|' || eres_errc || '|' || echn_notc from twnh_eres where echh_id = :id", hotel));
             }
         }
-    }
 
-    /// <summary>
-    /// A hotel of the SOAP PMS with one channel link, written the way the back office writes them
-    /// (016 Context): its group, the link with the channel's URLs at the listener, the room/rate
-    /// mapping, and the link assigned to a reservation service of its own, so the job sees only
-    /// this hotel. Dispose removes every row the job and the seed wrote.
-    /// </summary>
-    sealed class SeededHotel : IDisposable
-    {
-        public string Code;
-        public string ChannelHotelCode;
-        public string ServiceIdentifier;
-        public Guid ChannelId;
-        Guid _hotelId, _groupId;
-        Guid? _channelConfigId;
-
-        public static SeededHotel Expedia(string baseUrl)
+        [Fact]
+        public void ACancellationOfALoadedBookingCancelsItsPmsReservation()
         {
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
-            var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
-            var ctx = new Context();
-            var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp" };
-            ctx.Groups.SaveObject(group);
-            seeded._groupId = group.Id;
-            var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = EHotelType.AlmeVoPMS, GroupId = group.Id };
-            ctx.Hotels.SaveObject(hotel);
-            seeded._hotelId = hotel.Id;
-            var channel = new WebBusiness.Objects.HotelChannel
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
             {
-                HotelId = hotel.Id, ChannelType = EChannelType.Expedia, ChannelHotelCode = seeded.ChannelHotelCode, ChannelHotelName = "Expedia " + unique,
-                Active = true, ReservationPull = true, HotelChannelRelationShortID = unique, EmailConfirmation = "hotel" + unique + "@example.com", CommunicationLanguage = "EN"
-            };
-            ctx.HotelsChannels.SaveObject(channel);
-            seeded.ChannelId = channel.Id;
-            foreach (var url in new[] { EUrlType.GetPullReservations, EUrlType.ConfirmNewReservationsPull })
-                ctx.HotelsChannels.ChannelspecificUrls.SaveObject(new ChannelSpecificUrl { HotelChannelId = channel.Id, UrlType = url, Url = baseUrl + url });
-            ctx.RoomTypes.SaveObject(new RoomType
-            {
-                HotelChannelId = channel.Id, ChannelRoomType = "RT1", ChannelRate = "RP1", PMSRoomTypeCode = "DBL", PMSRoomTypeName = "Double",
-                PMSPriceRateCode = "BAR", PMSPriceRateName = "Best rate", PMSRatePlanCode = "1", ImportReservations = true
-            });
-            ctx.ServicesHotelsActivity.SaveObject(new ServiceHotelActivity { Operation = EServiceOperation.EXPORT_RESERVATION, ServiceIdentifier = seeded.ServiceIdentifier, ChannelId = channel.Id });
-            if (Echn.Column("select chcf_id from twnh_chcf where echn_code = :c", ParameterCollection.Set("c", (int)EChannelType.Expedia)).Count == 0)
-            {
-                var config = new WebBusiness.Objects.ChannelConfigurationDefault { ChannelType = EChannelType.Expedia, TimeOutPullReservations = 30000, TimeOutConfirmationReservations = 30000, FixUserComunication = "user", FixPasswordComunication = "pass" };
-                ctx.ChannelConfigurationDefaults.SaveObject(config);
-                seeded._channelConfigId = config.Id;
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+                var echn = Echn.Create(listener.BaseUrl);
+                echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelCancellation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(@"
+        <IndividualCancelations><ResponseBaseCancelation/></IndividualCancelations>");
+                echn.GetAndExportIdsReservations(Now.AddHours(1), hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                string cancel = requests.Where(r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Select(r => r.Body).ElementAt(1);
+                Assert.Contains("<IndividualCancelationList>", cancel);
+                Assert.Contains("<ReservationCode>" + PmsCode + "</ReservationCode>", cancel);
+                Assert.DoesNotContain("<IndividualReservationList>", cancel);
+                string confirm = requests.Where(r => r.Path.EndsWith("ConfirmNewReservationsPull")).Select(r => r.Body).ElementAt(1);
+                Assert.Contains("bookingID=\"" + bookingId + "\" bookingType=\"HotelCancellation\"", confirm);
+                Assert.Equal(new object[] { (int)EReseType.New + "|0", (int)EReseType.Cancelled + "|0" },
+                    Rows("select rese_type || '|' || eres_errc from twnh_eres where echh_id = :id order by date_upda, rese_type", hotel));
             }
-            return seeded;
         }
 
-        public void Dispose()
+        [Fact]
+        public void ABookingThePmsRejectsIsLoggedWithItsErrorAndNotConfirmed()
         {
-            var id = ParameterCollection.Set("id", ChannelId.ToByteArray());
-            Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
-            foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_coer", "twnh_ecrtp", "twnh_ecur", "twnh_svhh", "twnh_echh" })
-                Echn.Execute("delete from " + table + " where echh_id = :id", id);
-            Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", _hotelId.ToByteArray()));
-            Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", _groupId.ToByteArray()));
-            if (_channelConfigId.HasValue)
-                Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", _channelConfigId.Value.ToByteArray()));
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                listener.Replies["GetPullReservations"] = BookingRetrieval("EXP-" + hotel.Code, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(@"
+        <IndividualReservationsError>
+          <ResponseReservationError><Order>1</Order><Error>Room type closed</Error><ErrorCode>301</ErrorCode></ResponseReservationError>
+        </IndividualReservationsError>");
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.DoesNotContain(listener.Requests, r => r.Path.EndsWith("ConfirmNewReservationsPull"));
+                Assert.Equal(new object[] { (int)ExternalChannel.Data.ChannelReservationInformation.EError.WSMakeFailed + "|301 - Room type closed|" + (int)ExternalChannel.Data.ChannelReservationInformation.EReseState.Disable },
+                    Rows("select eres_errc || '|' || eres_errd || '|' || rese_stat from twnh_eres where echh_id = :id and rese_cdnh is null", hotel));
+            }
+        }
+
+        [Fact]
+        public void AnErrorTheChannelAnswersIsRecordedAsACommunicationErrorOfTheHotel()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                listener.Replies["GetPullReservations"] = @"<BookingRetrievalRS xmlns=""http://www.expediaconnect.com/EQC/BR/2014/01""><Error code=""1001"">Authentication error</Error></BookingRetrievalRS>";
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.DoesNotContain(listener.Requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                string error = Assert.Single(Rows("select coer_info from twnh_coer where echh_id = :id", hotel)).ToString();
+                Assert.StartsWith("2102 ", error);
+                Assert.Contains("Authentication error", error);
+            }
+        }
+
+        /// <summary>
+        /// A hotel of the SOAP PMS with one channel link, written the way the back office writes
+        /// them (016 Context): its group, the link (with the channel's URLs where given), the
+        /// room/rate mapping RT1/RP1 -> DBL/BAR, the channel's default configuration row where the
+        /// channel has none, and the link assigned to a reservation service of its own, so a job
+        /// run under that service sees only this hotel. Dispose removes every row the jobs and the
+        /// seed wrote.
+        /// </summary>
+        public sealed class SeededHotel : IDisposable
+        {
+            public string Code;
+            public string ChannelHotelCode;
+            public string ServiceIdentifier;
+            public Guid ChannelId;
+            Guid _hotelId, _groupId;
+            Guid? _channelConfigId;
+
+            public static SeededHotel Expedia(string baseUrl)
+            {
+                return Create(EChannelType.Expedia, channel => channel.ReservationPull = true,
+                    EUrlType.GetPullReservations, baseUrl + "GetPullReservations", EUrlType.ConfirmNewReservationsPull, baseUrl + "ConfirmNewReservationsPull");
+            }
+
+            public static SeededHotel Create(EChannelType channelType, Action<WebBusiness.Objects.HotelChannel> set, params object[] urls)
+            {
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+                var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
+                var ctx = new Context();
+                var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp" };
+                ctx.Groups.SaveObject(group);
+                seeded._groupId = group.Id;
+                var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = EHotelType.AlmeVoPMS, GroupId = group.Id };
+                ctx.Hotels.SaveObject(hotel);
+                seeded._hotelId = hotel.Id;
+                var channel = new WebBusiness.Objects.HotelChannel
+                {
+                    HotelId = hotel.Id, ChannelType = channelType, ChannelHotelCode = seeded.ChannelHotelCode, ChannelHotelName = channelType + " " + unique,
+                    ChannelHotelPassword = "pw" + unique, Active = true, HotelChannelRelationShortID = unique, EmailConfirmation = "hotel" + unique + "@example.com", CommunicationLanguage = "EN"
+                };
+                set(channel);
+                ctx.HotelsChannels.SaveObject(channel);
+                seeded.ChannelId = channel.Id;
+                for (int i = 0; i < urls.Length; i += 2)
+                    ctx.HotelsChannels.ChannelspecificUrls.SaveObject(new ChannelSpecificUrl { HotelChannelId = channel.Id, UrlType = (EUrlType)urls[i], Url = (string)urls[i + 1] });
+                ctx.RoomTypes.SaveObject(new RoomType
+                {
+                    HotelChannelId = channel.Id, ChannelRoomType = "RT1", ChannelRate = "RP1", PMSRoomTypeCode = "DBL", PMSRoomTypeName = "Double",
+                    PMSPriceRateCode = "BAR", PMSPriceRateName = "Best rate", PMSRatePlanCode = "1", ImportReservations = true
+                });
+                ctx.ServicesHotelsActivity.SaveObject(new ServiceHotelActivity { Operation = EServiceOperation.EXPORT_RESERVATION, ServiceIdentifier = seeded.ServiceIdentifier, ChannelId = channel.Id });
+                if (Echn.Column("select chcf_id from twnh_chcf where echn_code = :c", ParameterCollection.Set("c", (int)channelType)).Count == 0)
+                {
+                    var config = new WebBusiness.Objects.ChannelConfigurationDefault { ChannelType = channelType, TimeOutPullReservations = 30000, TimeOutConfirmationReservations = 30000, FixUserComunication = "user", FixPasswordComunication = "pass" };
+                    ctx.ChannelConfigurationDefaults.SaveObject(config);
+                    seeded._channelConfigId = config.Id;
+                }
+                return seeded;
+            }
+
+            public void Dispose()
+            {
+                var id = ParameterCollection.Set("id", ChannelId.ToByteArray());
+                Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
+                foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_coer", "twnh_arrq", "twnh_ecrtp", "twnh_ecur", "twnh_svhh", "twnh_echh" })
+                    Echn.Execute("delete from " + table + " where echh_id = :id", id);
+                Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", _hotelId.ToByteArray()));
+                Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", _groupId.ToByteArray()));
+                if (_channelConfigId.HasValue)
+                    Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", _channelConfigId.Value.ToByteArray()));
+            }
         }
     }
 }
