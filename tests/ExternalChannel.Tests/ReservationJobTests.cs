@@ -16,12 +16,6 @@ namespace ExternalChannel.Tests
     /// </summary>
     public class ReservationJobTests
     {
-        static ReservationJobTests()
-        {
-            Context.DatabaseConnectionString = Echn.ConnectionString;
-            GlobalMapping.BuildMapping();
-        }
-
         const string PmsCode = "PMS-4711";
         static readonly DateTime Now = new DateTime(2026, 3, 1, 12, 0, 0);
 
@@ -196,9 +190,15 @@ namespace ExternalChannel.Tests
             public string Code;
             public string ChannelHotelCode;
             public string ServiceIdentifier;
-            public Guid ChannelId;
-            Guid _hotelId, _groupId;
+            public Guid ChannelId, HotelId;
+            Guid _groupId;
             Guid? _channelConfigId;
+
+            static SeededHotel()
+            {
+                Context.DatabaseConnectionString = Echn.ConnectionString;
+                GlobalMapping.BuildMapping();
+            }
 
             public static SeededHotel Expedia(string baseUrl)
             {
@@ -216,7 +216,7 @@ namespace ExternalChannel.Tests
                 seeded._groupId = group.Id;
                 var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = EHotelType.AlmeVoPMS, GroupId = group.Id };
                 ctx.Hotels.SaveObject(hotel);
-                seeded._hotelId = hotel.Id;
+                seeded.HotelId = hotel.Id;
                 var channel = new WebBusiness.Objects.HotelChannel
                 {
                     HotelId = hotel.Id, ChannelType = channelType, ChannelHotelCode = seeded.ChannelHotelCode, ChannelHotelName = channelType + " " + unique,
@@ -248,7 +248,7 @@ namespace ExternalChannel.Tests
                 Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
                 foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_coer", "twnh_arrq", "twnh_ecrtp", "twnh_ecur", "twnh_svhh", "twnh_echh" })
                     Echn.Execute("delete from " + table + " where echh_id = :id", id);
-                Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", _hotelId.ToByteArray()));
+                Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", HotelId.ToByteArray()));
                 Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", _groupId.ToByteArray()));
                 if (_channelConfigId.HasValue)
                     Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", _channelConfigId.Value.ToByteArray()));
