@@ -73,7 +73,7 @@ namespace ExternalChannel.Tests
 
         static SeededHotel TravelClickHotel()
         {
-            return SeededHotel.Create(EChannelType.TravelClick, channel => channel.ReservationAsyncPush = true);
+            return SeededHotel.Create(EChannelType.TravelClick, EHotelType.AlmeVoPMS, null, channel => channel.ReservationAsyncPush = true);
         }
 
         static object[] Rows(string sql, SeededHotel hotel)

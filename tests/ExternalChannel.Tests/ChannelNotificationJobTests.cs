@@ -26,7 +26,7 @@ namespace ExternalChannel.Tests
         /// </summary>
         sealed class SentExport : IDisposable
         {
-            public readonly SeededHotel Hotel = SeededHotel.Create(EChannelType.TravelClick, channel => channel.ExportPrices = true);
+            public readonly SeededHotel Hotel = SeededHotel.Create(EChannelType.TravelClick, EHotelType.AlmeVoPMS, null, channel => channel.ExportPrices = true);
             public readonly Guid ProcessId = Guid.NewGuid(), LineId = Guid.NewGuid(), RequestId = Guid.NewGuid();
             public readonly string[] Messages;
 

@@ -110,6 +110,39 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ForACloudPmsHotelTheBookingGoesToTheCloudBookingService()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl, EHotelType.AlmeVoCloudPMS))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["https://AlmeVo/Web/Services/Booking"] = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/""><soap:Body>
+  <OTA_HotelResNotifRS xmlns=""https://AlmeVo/Web/Services/"">
+    <Success xmlns=""http://www.opentravel.org/OTA/2003/05""/>
+    <HotelReservations xmlns=""http://www.opentravel.org/OTA/2003/05""><HotelReservation><ResGlobalInfo><HotelReservationIDs>
+      <HotelReservationID ResID_Type=""10"" ResID_Value=""CLD-77"" ResID=""77""/>
+    </HotelReservationIDs></ResGlobalInfo></HotelReservation></HotelReservations>
+  </OTA_HotelResNotifRS>
+</soap:Body></soap:Envelope>";
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                var cloud = Assert.Single(requests, r => r.SoapAction == "https://AlmeVo/Web/Services/Booking");
+                Assert.EndsWith("/cloud", cloud.Path);
+                Assert.Contains("<Username>cu" + hotel.Code.Substring(1) + "</Username>", cloud.Body);
+                Assert.Contains(bookingId, cloud.Body);
+                Assert.Contains("RoomTypeCode=\"DBL\"", cloud.Body);
+                Assert.DoesNotContain(requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                Assert.Contains("confirmNumber=\"CLD-77\"", Assert.Single(requests, r => r.Path.EndsWith("ConfirmNewReservationsPull")).Body);
+                Assert.Equal(new object[] { "CLD-77|0" }, Rows("select rese_cdnh || '|' || eres_errc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
+        [Fact]
         public void ACancellationOfALoadedBookingCancelsItsPmsReservation()
         {
             using (var listener = new ChannelListener())
@@ -178,8 +211,8 @@ namespace ExternalChannel.Tests
         }
 
         /// <summary>
-        /// A hotel of the SOAP PMS with one channel link, written the way the back office writes
-        /// them (016 Context): its group, the link (with the channel's URLs where given), the
+        /// A hotel of the given PMS kind with one channel link, written the way the back office writes
+        /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the
         /// room/rate mapping RT1/RP1 -> DBL/BAR, the channel's default configuration row where the
         /// channel has none, and the link assigned to a reservation service of its own, so a job
         /// run under that service sees only this hotel. Dispose removes every row the jobs and the
@@ -200,21 +233,21 @@ namespace ExternalChannel.Tests
                 GlobalMapping.BuildMapping();
             }
 
-            public static SeededHotel Expedia(string baseUrl)
+            public static SeededHotel Expedia(string baseUrl, EHotelType hotelType = EHotelType.AlmeVoPMS)
             {
-                return Create(EChannelType.Expedia, channel => channel.ReservationPull = true,
+                return Create(EChannelType.Expedia, hotelType, baseUrl + "cloud", channel => channel.ReservationPull = true,
                     EUrlType.GetPullReservations, baseUrl + "GetPullReservations", EUrlType.ConfirmNewReservationsPull, baseUrl + "ConfirmNewReservationsPull");
             }
 
-            public static SeededHotel Create(EChannelType channelType, Action<WebBusiness.Objects.HotelChannel> set, params object[] urls)
+            public static SeededHotel Create(EChannelType channelType, EHotelType hotelType, string cloudEndPoint, Action<WebBusiness.Objects.HotelChannel> set, params object[] urls)
             {
                 string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
                 var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
                 var ctx = new Context();
-                var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp" };
+                var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp", CloudEndPoint = cloudEndPoint, CloudUser = "cu" + unique, CloudPassword = "cp" };
                 ctx.Groups.SaveObject(group);
                 seeded._groupId = group.Id;
-                var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = EHotelType.AlmeVoPMS, GroupId = group.Id };
+                var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = hotelType, GroupId = group.Id };
                 ctx.Hotels.SaveObject(hotel);
                 seeded.HotelId = hotel.Id;
                 var channel = new WebBusiness.Objects.HotelChannel
