@@ -12,7 +12,8 @@ namespace ExternalChannel.Tests
 {
     /// <summary>
     /// S7: GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
-    /// messages), loads them into the SOAP PMS (ManageReservations) and confirms them back (BC).
+    /// messages), loads them into the hotel's PMS (the SOAP PMS's ManageReservations, or the cloud
+    /// PMS's Booking) and confirms them back (BC).
     /// </summary>
     public class ReservationJobTests
     {
@@ -169,6 +170,29 @@ namespace ExternalChannel.Tests
                 Assert.Contains("bookingID=\"" + bookingId + "\" bookingType=\"HotelCancellation\"", confirm);
                 Assert.Equal(new object[] { (int)EReseType.New + "|0", (int)EReseType.Cancelled + "|0" },
                     Rows("select rese_type || '|' || eres_errc from twnh_eres where echh_id = :id order by date_upda, rese_type", hotel));
+            }
+        }
+
+        [Fact]
+        public void ABookingResentAfterAFailedConfirmationIsConfirmedWithoutBookingItAgain()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                var echn = Echn.Create(listener.BaseUrl);
+                echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+                Assert.Equal(new object[] { ((int)ExternalChannel.Data.ChannelReservationInformation.EError.ExportNHReseCodeToIdsFailed).ToString() },
+                    Rows("select echn_notc || '' from twnh_eres where echh_id = :id", hotel));
+
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+                echn.GetAndExportIdsReservations(Now.AddHours(1), hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                Assert.Single(requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                Assert.Contains("confirmNumber=\"" + PmsCode + "\"", requests.Where(r => r.Path.EndsWith("ConfirmNewReservationsPull")).Last().Body);
             }
         }
 
