@@ -1,0 +1,315 @@
+using System;
+using System.Linq;
+using DataObjects;
+using ExternalChannel.Tests.Support;
+using ExternalChannelsCommon;
+using WebBusiness;
+using WebBusiness.Data;
+using WebBusiness.Objects;
+using Xunit;
+
+namespace ExternalChannel.Tests
+{
+    /// <summary>
+    /// S7: GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
+    /// messages), loads them into the hotel's PMS (the SOAP PMS's ManageReservations, or the cloud
+    /// PMS's Booking) and confirms them back (BC).
+    /// </summary>
+    public class ReservationJobTests
+    {
+        const string PmsCode = "PMS-4711";
+        static readonly DateTime Now = new DateTime(2026, 3, 1, 12, 0, 0);
+
+        /// <summary>The channel's pending booking (Expedia BR 2014/01) of the given type.</summary>
+        static string BookingRetrieval(string bookingId, string type)
+        {
+            return @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<BookingRetrievalRS xmlns=""http://www.expediaconnect.com/EQC/BR/2014/01"">
+  <Bookings>
+    <Booking id=""" + bookingId + @""" type=""" + type + @""" createDateTime=""2026-03-01T10:00:00Z"" source=""Expedia"">
+      <RoomStay roomTypeID=""RT1"" ratePlanID=""RP1"">
+        <StayDate arrival=""2026-04-10"" departure=""2026-04-12""/>
+        <GuestCount adult=""2""/>
+        <PerDayRates>
+          <PerDayRate stayDate=""2026-04-10"" baseRate=""100.00""/>
+          <PerDayRate stayDate=""2026-04-11"" baseRate=""100.00""/>
+        </PerDayRates>
+        <Total amountAfterTaxes=""200.00"" currency=""EUR""/>
+      </RoomStay>
+      <PrimaryGuest>
+        <Name givenName=""Ana"" surname=""Lopez""/>
+      </PrimaryGuest>
+    </Booking>
+  </Bookings>
+</BookingRetrievalRS>";
+        }
+
+        /// <summary>The SOAP PMS's ManageReservations reply carrying the given result lists.</summary>
+        static string ManageReservationsReply(string results)
+        {
+            return @"<?xml version=""1.0"" encoding=""utf-8""?>
+<soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/"">
+  <soap:Body>
+    <ManageReservationsResponse xmlns=""http://www.AlmeVo.com/"">
+      <ManageReservationsResult>
+        <StatusCode>0</StatusCode>" + results + @"
+      </ManageReservationsResult>
+    </ManageReservationsResponse>
+  </soap:Body>
+</soap:Envelope>";
+        }
+
+        const string Booked = @"
+        <IndividualReservations>
+          <ResponseIndividualReservation>
+            <Order>1</Order>
+            <RoomReservation>
+              <ReservationCode>" + PmsCode + @"</ReservationCode>
+              <CheckIn>2026-04-10T00:00:00</CheckIn>
+              <CheckOut>2026-04-12T00:00:00</CheckOut>
+            </RoomReservation>
+          </ResponseIndividualReservation>
+        </IndividualReservations>";
+
+        const string BookingConfirmed = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<BookingConfirmRS xmlns=""http://www.expediaconnect.com/EQC/BC/2007/08""><Success/></BookingConfirmRS>";
+
+        static object[] Rows(string sql, SeededHotel hotel)
+        {
+            return Echn.Column(sql, ParameterCollection.Set("id", hotel.ChannelId.ToByteArray())).ToArray();
+        }
+
+        [Fact]
+        public void ExpediaBookingIsLoadedIntoThePmsConfirmedToTheChannelAndLogged()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                Assert.Contains(requests, r => r.Path.EndsWith("GetPullReservations") && r.Body.Contains("<Hotel id=\"" + hotel.ChannelHotelCode + "\""));
+                string pms = Assert.Single(requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Contains("<IndividualReservationList>", pms);
+                Assert.Contains("<ExternalReservationCode>" + bookingId + "</ExternalReservationCode>", pms);
+                Assert.Contains("<RoomType>DBL</RoomType>", pms);
+                Assert.Contains("<PriceRateCode>BAR</PriceRateCode>", pms);
+                Assert.Contains("<CheckIn>2026-04-10", pms);
+                string confirm = Assert.Single(requests, r => r.Path.EndsWith("ConfirmNewReservationsPull")).Body;
+                Assert.Contains("bookingID=\"" + bookingId + "\"", confirm);
+                Assert.Contains("bookingType=\"HotelReservation\"", confirm);
+                Assert.Contains("confirmNumber=\"" + PmsCode + "\"", confirm);
+
+                Assert.Equal(new object[] { bookingId }, Rows("select rese_cids from twnh_erch where echh_id = :id", hotel));
+                Assert.Equal(new object[] { PmsCode + "|DBL|0|0" }, Rows("select rese_cdnh || '|' || roty_nhcd || '|' || eres_errc || '|' || echn_notc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
+        [Fact]
+        public void ForACloudPmsHotelTheBookingGoesToTheCloudBookingService()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl, EHotelType.AlmeVoCloudPMS))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["https://AlmeVo/Web/Services/Booking"] = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/""><soap:Body>
+  <OTA_HotelResNotifRS xmlns=""https://AlmeVo/Web/Services/"">
+    <Success xmlns=""http://www.opentravel.org/OTA/2003/05""/>
+    <HotelReservations xmlns=""http://www.opentravel.org/OTA/2003/05""><HotelReservation><ResGlobalInfo><HotelReservationIDs>
+      <HotelReservationID ResID_Type=""10"" ResID_Value=""CLD-77"" ResID=""77""/>
+    </HotelReservationIDs></ResGlobalInfo></HotelReservation></HotelReservations>
+  </OTA_HotelResNotifRS>
+</soap:Body></soap:Envelope>";
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                var cloud = Assert.Single(requests, r => r.SoapAction == "https://AlmeVo/Web/Services/Booking");
+                Assert.EndsWith("/cloud", cloud.Path);
+                Assert.Contains("<Username>cu" + hotel.Code.Substring(1) + "</Username>", cloud.Body);
+                Assert.Contains(bookingId, cloud.Body);
+                Assert.Contains("RoomTypeCode=\"DBL\"", cloud.Body);
+                Assert.DoesNotContain(requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                Assert.Contains("confirmNumber=\"CLD-77\"", Assert.Single(requests, r => r.Path.EndsWith("ConfirmNewReservationsPull")).Body);
+                Assert.Equal(new object[] { "CLD-77|0" }, Rows("select rese_cdnh || '|' || eres_errc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
+        [Fact]
+        public void ACancellationOfALoadedBookingCancelsItsPmsReservation()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+                var echn = Echn.Create(listener.BaseUrl);
+                echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelCancellation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(@"
+        <IndividualCancelations><ResponseBaseCancelation/></IndividualCancelations>");
+                echn.GetAndExportIdsReservations(Now.AddHours(1), hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                string cancel = requests.Where(r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Select(r => r.Body).ElementAt(1);
+                Assert.Contains("<IndividualCancelationList>", cancel);
+                Assert.Contains("<ReservationCode>" + PmsCode + "</ReservationCode>", cancel);
+                Assert.DoesNotContain("<IndividualReservationList>", cancel);
+                string confirm = requests.Where(r => r.Path.EndsWith("ConfirmNewReservationsPull")).Select(r => r.Body).ElementAt(1);
+                Assert.Contains("bookingID=\"" + bookingId + "\" bookingType=\"HotelCancellation\"", confirm);
+                Assert.Equal(new object[] { (int)EReseType.New + "|0", (int)EReseType.Cancelled + "|0" },
+                    Rows("select rese_type || '|' || eres_errc from twnh_eres where echh_id = :id order by date_upda, rese_type", hotel));
+            }
+        }
+
+        [Fact]
+        public void ABookingResentAfterAFailedConfirmationIsConfirmedWithoutBookingItAgain()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                string bookingId = "EXP-" + hotel.Code;
+                listener.Replies["GetPullReservations"] = BookingRetrieval(bookingId, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                var echn = Echn.Create(listener.BaseUrl);
+                echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+                Assert.Equal(new object[] { ((int)ExternalChannel.Data.ChannelReservationInformation.EError.ExportNHReseCodeToIdsFailed).ToString() },
+                    Rows("select echn_notc || '' from twnh_eres where echh_id = :id", hotel));
+
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+                echn.GetAndExportIdsReservations(Now.AddHours(1), hotel.ServiceIdentifier);
+
+                var requests = listener.Requests.ToArray();
+                Assert.Single(requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                Assert.Contains("confirmNumber=\"" + PmsCode + "\"", requests.Where(r => r.Path.EndsWith("ConfirmNewReservationsPull")).Last().Body);
+            }
+        }
+
+        [Fact]
+        public void ABookingThePmsRejectsIsLoggedWithItsErrorAndNotConfirmed()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                listener.Replies["GetPullReservations"] = BookingRetrieval("EXP-" + hotel.Code, "HotelReservation");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(@"
+        <IndividualReservationsError>
+          <ResponseReservationError><Order>1</Order><Error>Room type closed</Error><ErrorCode>301</ErrorCode></ResponseReservationError>
+        </IndividualReservationsError>");
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.DoesNotContain(listener.Requests, r => r.Path.EndsWith("ConfirmNewReservationsPull"));
+                Assert.Equal(new object[] { (int)ExternalChannel.Data.ChannelReservationInformation.EError.WSMakeFailed + "|301 - Room type closed|" + (int)ExternalChannel.Data.ChannelReservationInformation.EReseState.Disable },
+                    Rows("select eres_errc || '|' || eres_errd || '|' || rese_stat from twnh_eres where echh_id = :id and rese_cdnh is null", hotel));
+            }
+        }
+
+        [Fact]
+        public void AnErrorTheChannelAnswersIsRecordedAsACommunicationErrorOfTheHotel()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Expedia(listener.BaseUrl))
+            {
+                listener.Replies["GetPullReservations"] = @"<BookingRetrievalRS xmlns=""http://www.expediaconnect.com/EQC/BR/2014/01""><Error code=""1001"">Authentication error</Error></BookingRetrievalRS>";
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.DoesNotContain(listener.Requests, r => r.SoapAction.EndsWith("ManageReservations"));
+                string error = Assert.Single(Rows("select coer_info from twnh_coer where echh_id = :id", hotel)).ToString();
+                Assert.StartsWith("2102 ", error);
+                Assert.Contains("Authentication error", error);
+            }
+        }
+
+        /// <summary>
+        /// A hotel of the given PMS kind with one channel link, written the way the back office writes
+        /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the
+        /// room/rate mapping RT1/RP1 -> DBL/BAR, the channel's default configuration row where the
+        /// channel has none, and the link assigned to a reservation service of its own, so a job
+        /// run under that service sees only this hotel. Dispose removes every row the jobs and the
+        /// seed wrote.
+        /// </summary>
+        public sealed class SeededHotel : IDisposable
+        {
+            public string Code;
+            public string ChannelHotelCode;
+            public string ServiceIdentifier;
+            public Guid ChannelId, HotelId;
+            Guid _groupId;
+            Guid? _channelConfigId;
+
+            static SeededHotel()
+            {
+                Context.DatabaseConnectionString = Echn.ConnectionString;
+                GlobalMapping.BuildMapping();
+            }
+
+            public static SeededHotel Expedia(string baseUrl, EHotelType hotelType = EHotelType.AlmeVoPMS)
+            {
+                return Create(EChannelType.Expedia, hotelType, baseUrl + "cloud", channel => channel.ReservationPull = true,
+                    EUrlType.GetPullReservations, baseUrl + "GetPullReservations", EUrlType.ConfirmNewReservationsPull, baseUrl + "ConfirmNewReservationsPull");
+            }
+
+            public static SeededHotel Create(EChannelType channelType, EHotelType hotelType, string cloudEndPoint, Action<WebBusiness.Objects.HotelChannel> set, params object[] urls)
+            {
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+                var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
+                var ctx = new Context();
+                var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp", CloudEndPoint = cloudEndPoint, CloudUser = "cu" + unique, CloudPassword = "cp" };
+                ctx.Groups.SaveObject(group);
+                seeded._groupId = group.Id;
+                var hotel = new Hotel { HotelCode = seeded.Code, HotelName = "Hotel " + unique, Active = true, HotelType = hotelType, GroupId = group.Id };
+                ctx.Hotels.SaveObject(hotel);
+                seeded.HotelId = hotel.Id;
+                var channel = new WebBusiness.Objects.HotelChannel
+                {
+                    HotelId = hotel.Id, ChannelType = channelType, ChannelHotelCode = seeded.ChannelHotelCode, ChannelHotelName = channelType + " " + unique,
+                    ChannelHotelPassword = "pw" + unique, Active = true, HotelChannelRelationShortID = unique, EmailConfirmation = "hotel" + unique + "@example.com", CommunicationLanguage = "EN"
+                };
+                set(channel);
+                ctx.HotelsChannels.SaveObject(channel);
+                seeded.ChannelId = channel.Id;
+                for (int i = 0; i < urls.Length; i += 2)
+                    ctx.HotelsChannels.ChannelspecificUrls.SaveObject(new ChannelSpecificUrl { HotelChannelId = channel.Id, UrlType = (EUrlType)urls[i], Url = (string)urls[i + 1] });
+                ctx.RoomTypes.SaveObject(new RoomType
+                {
+                    HotelChannelId = channel.Id, ChannelRoomType = "RT1", ChannelRate = "RP1", PMSRoomTypeCode = "DBL", PMSRoomTypeName = "Double",
+                    PMSPriceRateCode = "BAR", PMSPriceRateName = "Best rate", PMSRatePlanCode = "1", ImportReservations = true
+                });
+                ctx.ServicesHotelsActivity.SaveObject(new ServiceHotelActivity { Operation = EServiceOperation.EXPORT_RESERVATION, ServiceIdentifier = seeded.ServiceIdentifier, ChannelId = channel.Id });
+                if (Echn.Column("select chcf_id from twnh_chcf where echn_code = :c", ParameterCollection.Set("c", (int)channelType)).Count == 0)
+                {
+                    var config = new WebBusiness.Objects.ChannelConfigurationDefault { ChannelType = channelType, TimeOutPullReservations = 30000, TimeOutConfirmationReservations = 30000, FixUserComunication = "user", FixPasswordComunication = "pass" };
+                    ctx.ChannelConfigurationDefaults.SaveObject(config);
+                    seeded._channelConfigId = config.Id;
+                }
+                return seeded;
+            }
+
+            public void Dispose()
+            {
+                var id = ParameterCollection.Set("id", ChannelId.ToByteArray());
+                Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
+                foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_coer", "twnh_arrq", "twnh_ecrtp", "twnh_ecur", "twnh_svhh", "twnh_echh" })
+                    Echn.Execute("delete from " + table + " where echh_id = :id", id);
+                Echn.Execute("delete from twnh_hote where hote_id = :id", ParameterCollection.Set("id", HotelId.ToByteArray()));
+                Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", _groupId.ToByteArray()));
+                if (_channelConfigId.HasValue)
+                    Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", _channelConfigId.Value.ToByteArray()));
+            }
+        }
+    }
+}
