@@ -251,12 +251,6 @@ namespace ExternalChannel.Tests
             Guid _groupId;
             Guid? _channelConfigId;
 
-            static SeededHotel()
-            {
-                Context.DatabaseConnectionString = Echn.ConnectionString;
-                GlobalMapping.BuildMapping();
-            }
-
             public static SeededHotel Expedia(string baseUrl, EHotelType hotelType = EHotelType.AlmeVoPMS)
             {
                 return Create(EChannelType.Expedia, hotelType, baseUrl + "cloud", channel => channel.ReservationPull = true,
@@ -267,7 +261,7 @@ namespace ExternalChannel.Tests
             {
                 string unique = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
                 var seeded = new SeededHotel { Code = "H" + unique, ChannelHotelCode = "X" + unique, ServiceIdentifier = "S7-" + unique };
-                var ctx = new Context();
+                var ctx = Echn.BackOffice();
                 var group = new Group { Code = "G" + unique, Name = "Group " + unique, Password = "gp", CloudEndPoint = cloudEndPoint, CloudUser = "cu" + unique, CloudPassword = "cp" };
                 ctx.Groups.SaveObject(group);
                 seeded._groupId = group.Id;
