@@ -980,8 +980,17 @@ CREATE TABLE twnh_hote (
     hote_stat  varchar(1),
     hote_type  varchar(1),
     hote_url   varchar,
+    hote_vali  integer,
     hote_wdty  integer,
     PRIMARY KEY (hote_id)
+);
+-- A hotel's PMS installation summary, outer-joined to the hotel channels by hotel and cmdi_code
+-- (CWNHExportedClassifiers.GetDataToExport).
+CREATE TABLE hotelhotelsummary (
+    hote_id   uuid,
+    cmdi_code varchar,
+    hote_vali integer,
+    hote_extn varchar
 );
 CREATE TABLE twnh_hown (
     hote_id       uuid,

@@ -2,7 +2,10 @@ namespace ExternalChannel.Data
 {
     /// <summary>
     /// State of an export request or line (exhh_stat, cexp_stat, cexd_stat). The numbers are
-    /// stored and named in the history queries of ManagePMSExportedData.
+    /// stored and named in the history queries of ManagePMSExportedData. NoValue, the state a new
+    /// classifier request and its lines are written with (CWNHExportedClassifiers), is the None
+    /// that ExportClassifiers picks up; the back office's EExportClassifiersState has no other
+    /// state for a waiting request.
     /// </summary>
     public enum EExportRequestStatus
     {
@@ -14,7 +17,7 @@ namespace ExternalChannel.Data
         NotConfigured = 19,
         PendingAll = 20,
         SendToChannel = 21,
-        NoValue = 22,
+        NoValue = None,
         CancelOnInsert = 23,
         CancelledByUser = 25
     }

@@ -288,6 +288,7 @@ namespace IberostarMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelDescriptiveContentNotifRS", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using DataObjects;
+using ExternalChannel.Data;
+using ExternalChannel.Tests.Support;
+using ExternalChannelsCommon;
+using Xunit;
+
+namespace ExternalChannel.Tests
+{
+    /// <summary>
+    /// The classifier jobs of the service (S2 ExportClassifiers, S3 MappingsRetrieve, S4
+    /// PlanningSynchronizationRetrieve, S5 ExportClassifiersDataToChannels), each run through
+    /// ExternalChannelCommunication as ECHNService runs it, for one hotel of a service identifier
+    /// of the test's own.
+    /// </summary>
+    public class ClassifierJobTests
+    {
+        [Fact]
+        public void ExportClassifiersSendsThePmsRoomTypesToEgdsAndMarksTheRequestExported()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.EGDS, EHotelType.AlmeVoPMS))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                seed.SpecificUrl(EUrlType.SendClassifiers, listener.BaseUrl + "egdsClassifiers");
+                DateTime now = DateTime.Now.AddSeconds(-DateTime.Now.Second);
+                new CWNHExportedClassifiers().InsertClassifiersExportRequest(seed.HotelCode, new[] { EClassifiersType.RoomTypes }, null, "PMS-RQ-1", now.AddMinutes(-1));
+                listener.Replies["GetHotelsCompleteData"] = Soap("<GetHotelsCompleteDataResponse xmlns='http://www.AlmeVo.com/'><GetHotelsCompleteDataResult>" +
+                    "<StatusCode>0</StatusCode><HotelsSuccessfully><ResponseCompleteData><RoomTypesList>" +
+                    "<RoomType><RoomTypeCode>DBL</RoomTypeCode><RoomTypeDescription>Double room</RoomTypeDescription></RoomType>" +
+                    "<RoomType><RoomTypeCode>SUI</RoomTypeCode><RoomTypeDescription>Suite</RoomTypeDescription></RoomType>" +
+                    "</RoomTypesList></ResponseCompleteData></HotelsSuccessfully></GetHotelsCompleteDataResult></GetHotelsCompleteDataResponse>");
+                listener.Replies["egdsClassifiers"] = Soap("<OTA_HotelDescriptiveContentNotifRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/></OTA_HotelDescriptiveContentNotifRS>");
+
+                echn.ExportClassifiers(now, seed.ServiceIdentifier);
+
+                var pms = XDocument.Parse(listener.Requests.Single(r => r.SoapAction == "http://www.AlmeVo.com/GetHotelsCompleteData").Body);
+                Assert.Equal(seed.HotelCode, pms.Descendants(AlmeVo + "hotelCode").Single().Value);
+                var sent = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/egdsClassifiers")).Body);
+                Assert.Equal(seed.ChannelHotelCode, (string)sent.Descendants(Ota + "HotelDescriptiveContents").Single().Attribute("HotelCode"));
+                Assert.Equal(new[] { "DBL=Double room", "SUI=Suite" },
+                    sent.Descendants(Ota + "RoomTypesClassifier").Descendants(Ota + "RoomType").Select(x => (string)x.Attribute("value") + "=" + (string)x.Attribute("name")).ToArray());
+                Assert.Equal((int)EExportRequestStatus.Exported, Convert.ToInt32(Echn.Column("select cexd_stat from twnh_cexd where echh_id = :id", ParameterCollection.Set("id", seed.HotelChannelId.ToByteArray())).Single()));
+                Assert.Equal((int)EExportRequestStatus.Exported, Convert.ToInt32(Echn.Column("select cexp_stat from twnh_cexp where hote_id = :id and cexp_done is not null and cexp_ding is null", ParameterCollection.Set("id", seed.HotelId.ToByteArray())).Single()));
+            }
+        }
+
+        static readonly XNamespace AlmeVo = "http://www.AlmeVo.com/", Ota = "http://www.opentravel.org/OTA/2003/05";
+
+        static string Soap(string body)
+        {
+            return "<?xml version='1.0' encoding='utf-8'?><soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body>" + body + "</soap:Body></soap:Envelope>";
+        }
+    }
+
+    /// <summary>
+    /// One group, hotel and hotel channel, the hotel assigned to a service identifier of its own
+    /// (TWNH_SVHO) and a default configuration row for the channel type, written as the back office
+    /// stores them; all removed on Dispose.
+    /// </summary>
+    sealed class ClassifierSeed : IDisposable
+    {
+        public readonly Guid GroupId = Guid.NewGuid(), HotelId = Guid.NewGuid(), HotelChannelId = Guid.NewGuid(), ConfigurationId = Guid.NewGuid();
+        public readonly string HotelCode, ChannelHotelCode, ServiceIdentifier;
+
+        // The enum and count columns that HotelChannel.GetHotelChannelFromRec reads without a null
+        // check; the back office stores each of them.
+        static readonly string[] EchhNumbers =
+        {
+            "expo_avail", "ecsy_ecms", "ecsy_ecor", "errp_actn", "ertp_actn", "echh_vouch", "echh_reex", "echh_tax", "echh_ftax",
+            "echh_twvr", "echh_twmv", "echh_trag", "echh_comp", "echh_paym", "rese_conf", "ecex_prty", "ecex_lsty", "echh_rofe",
+            "echh_mdnw", "echh_grup", "echh_attm", "echh_syty", "echh_semm", "echh_adds", "echh_aitx", "echh_anpr", "echh_fety",
+            "echh_ormm", "echh_utax", "echh_uftx", "echh_gdoc", "echh_ccit", "echh_reco", "echh_geml", "echh_aidv", "echh_prty",
+            "echh_uttx", "echh_ttax", "echh_uosv", "echh_rosv", "echh_refe", "echh_udcm", "echh_rocc", "claf_levl", "eren_actn",
+            "apen_umap", "echh_uccm", "echh_spay", "echh_gpri", "echh_payr"
+        };
+
+        static readonly string[] ChcfTimeouts =
+        {
+            "pres_tout", "cres_tout", "pres_cout", "avai_tout", "avai_mday", "avai_mblq", "rest_tout", "rest_mday", "rest_mblq",
+            "pric_tout", "pric_mday", "pric_mblq", "comm_retr", "expo_asyn", "cpro_tout", "upro_tout", "fpro_tout", "gcla_tout",
+            "sync_tout", "clas_tout", "mapg_tout", "mapc_tout", "gsum_tout", "gser_tout"
+        };
+
+        public ClassifierSeed(EChannelType channelType, EHotelType hotelType, bool exportClassifiers = true, bool exportData = false)
+        {
+            string unique = HotelId.ToString("N").Substring(0, 8);
+            HotelCode = "H" + unique;
+            ChannelHotelCode = "C" + unique;
+            ServiceIdentifier = "CLS-" + unique;
+            Echn.Execute("insert into twnh_grup (grup_id, grup_code, grup_name, grup_pass) values (:id, :code, :name, :pass)",
+                ParameterCollection.Set("id", GroupId.ToByteArray()).Add("code", "G" + unique).Add("name", "Group " + unique).Add("pass", "gpass"));
+            Echn.Execute("insert into twnh_hote (hote_id, grup_id, hote_code, hote_name, hote_stat, hote_vali, hote_type) values (:id, :grup, :code, :name, '1', 1, :type)",
+                ParameterCollection.Set("id", HotelId.ToByteArray()).Add("grup", GroupId.ToByteArray()).Add("code", HotelCode).Add("name", "Hotel " + unique).Add("type", ((char)hotelType).ToString()));
+            Echn.Execute("insert into twnh_svho (svho_id, hote_id, serv_id) values (:id, :hote, :serv)",
+                ParameterCollection.Set("id", Guid.NewGuid().ToByteArray()).Add("hote", HotelId.ToByteArray()).Add("serv", ServiceIdentifier));
+            Echn.Execute("insert into twnh_echh (echh_id, hote_id, echn_code, echn_htls, chho_name, echn_user, echn_pass, htls_acti, htls_cexp, htls_expo, enti_pric, htls_mail, echh_unic, "
+                    + string.Join(", ", EchhNumbers) + ") values (:id, :hote, :chn, :htls, :chho, 'chnuser', 'chnpass', '1', :cexp, :expo, :expo, 'hotel@example.test', :unic, "
+                    + string.Join(", ", EchhNumbers.Select(c => "0")) + ")",
+                ParameterCollection.Set("id", HotelChannelId.ToByteArray()).Add("hote", HotelId.ToByteArray()).Add("chn", (int)channelType).Add("htls", ChannelHotelCode)
+                    .Add("chho", "Channel hotel " + unique).Add("cexp", exportClassifiers ? "1" : "0").Add("expo", exportData ? "1" : "0").Add("unic", unique));
+            Echn.Execute("insert into twnh_chcf (chcf_id, echn_code, " + string.Join(", ", ChcfTimeouts) + ") values (:id, :chn, "
+                    + string.Join(", ", ChcfTimeouts.Select(c => "30000")) + ")",
+                ParameterCollection.Set("id", ConfigurationId.ToByteArray()).Add("chn", (int)channelType));
+        }
+
+        /// <summary>A URL of the hotel channel's own (TWNH_ECUR), which wins over the channel type's default.</summary>
+        public void SpecificUrl(EUrlType type, string url)
+        {
+            Echn.Execute("insert into twnh_ecur (ecur_id, echh_id, ecur_type, ecur_url) values (:id, :echh, :type, :url)",
+                ParameterCollection.Set("id", Guid.NewGuid().ToByteArray()).Add("echh", HotelChannelId.ToByteArray()).Add("type", (int)type).Add("url", url));
+        }
+
+        public void Dispose()
+        {
+            ParameterCollection echh = ParameterCollection.Set("id", HotelChannelId.ToByteArray());
+            ParameterCollection hote = ParameterCollection.Set("id", HotelId.ToByteArray());
+            Echn.Execute("delete from twnh_cexd where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_cexp where hote_id = :id", hote);
+            Echn.Execute("delete from twnh_exen where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_ecld where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_ecur where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_echh where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_svho where hote_id = :id", hote);
+            Echn.Execute("delete from twnh_hote where hote_id = :id", hote);
+            Echn.Execute("delete from twnh_grup where grup_id = :id", ParameterCollection.Set("id", GroupId.ToByteArray()));
+            Echn.Execute("delete from twnh_chcf where chcf_id = :id", ParameterCollection.Set("id", ConfigurationId.ToByteArray()));
+        }
+    }
+}
