@@ -877,14 +877,15 @@ CREATE TABLE twnh_exdd (
     pms_svna varchar,
     PRIMARY KEY (exdd_id)
 );
+-- Columns in the order CWNHExportedClassifiers reads "SELECT *" by position.
 CREATE TABLE twnh_exen (
     exen_id   uuid,
     echh_id   uuid,
+    newh_code varchar,
+    newh_lmod timestamp,
+    newh_data varchar,
     echn_eccd varchar,
     exen_stat integer,
-    newh_code varchar,
-    newh_data varchar,
-    newh_lmod timestamp,
     PRIMARY KEY (exen_id)
 );
 CREATE TABLE twnh_exhh (

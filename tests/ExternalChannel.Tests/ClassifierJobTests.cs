@@ -25,7 +25,7 @@ namespace ExternalChannel.Tests
             {
                 var echn = Echn.Create(listener.BaseUrl);
                 seed.SpecificUrl(EUrlType.SendClassifiers, listener.BaseUrl + "egdsClassifiers");
-                DateTime now = DateTime.Now.AddSeconds(-DateTime.Now.Second);
+                DateTime now = DateTime.Now;
                 new CWNHExportedClassifiers().InsertClassifiersExportRequest(seed.HotelCode, new[] { EClassifiersType.RoomTypes }, null, "PMS-RQ-1", now.AddMinutes(-1));
                 listener.Replies["GetHotelsCompleteData"] = Soap("<GetHotelsCompleteDataResponse xmlns='http://www.AlmeVo.com/'><GetHotelsCompleteDataResult>" +
                     "<StatusCode>0</StatusCode><HotelsSuccessfully><ResponseCompleteData><RoomTypesList>" +
@@ -47,7 +47,107 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void MappingsRetrieveStoresTheEgdsRoomRatesSendsThemToThePmsAndConfirmsToTheChannel()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.EGDS, EHotelType.AlmeVoPMS))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                seed.SpecificUrl(EUrlType.AskMappings, listener.BaseUrl + "egdsMappings");
+                seed.SpecificUrl(EUrlType.ConfirmMappings, listener.BaseUrl + "egdsMappingsConfirm");
+                listener.Replies["egdsMappings"] = Soap("<OTA_HotelRoomListRS xmlns='http://www.opentravel.org/OTA/2003/05' TransactionIdentifier='TX-77'><Success/><HotelRoomLists>" +
+                    "<HotelRoomList HotelCode='" + seed.ChannelHotelCode + "'><RoomStays><RoomStay>" +
+                    "<RoomTypes><RoomType RoomID='CH-DBL'><RoomDescription Name='Channel double'/></RoomType></RoomTypes>" +
+                    "<RatePlans><RatePlan RatePlanCode='CH-BAR' RatePlanName='Best rate'/></RatePlans>" +
+                    "<TPA_Extensions><TPAMapping ID='AlmeVo'><RoomRateMapping RoomTypeCode='DBL' RoomTypeName='Double room' PriceRateCode='BAR' PriceRateName='Bar rate' RatePlanCode='BedBreakfast' ExportRestrictions='false'/></TPAMapping></TPA_Extensions>" +
+                    "</RoomStay></RoomStays></HotelRoomList></HotelRoomLists></OTA_HotelRoomListRS>");
+                listener.Replies["egdsMappingsConfirm"] = Soap("<OTA_HotelRoomListRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/></OTA_HotelRoomListRS>");
+                listener.Replies["UpdateChannelMappings"] = Soap("<UpdateChannelMappingsResponse xmlns='http://www.AlmeVo.com/'><UpdateChannelMappingsResult><StatusCode>0</StatusCode></UpdateChannelMappingsResult></UpdateChannelMappingsResponse>");
+                listener.Replies["UpdateChannelServiceMappings"] = Soap("<UpdateChannelServiceMappingsResponse xmlns='http://www.AlmeVo.com/'><UpdateChannelServiceMappingsResult><StatusCode>0</StatusCode></UpdateChannelServiceMappingsResult></UpdateChannelServiceMappingsResponse>");
+
+                echn.MappingsRetrieve(DateTime.Now, seed.ServiceIdentifier);
+
+                var asked = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/egdsMappings")).Body);
+                Assert.Equal(seed.ChannelHotelCode, (string)asked.Descendants(Ota + "HotelRoomList").Single().Attribute("HotelCode"));
+                Assert.Equal(new[] { "CH-DBL|CH-BAR|DBL|BAR|2|0" }, Echn.Column("select echn_ecrt || '|' || echn_ecrp || '|' || newh_roty || '|' || newh_rate || '|' || newh_mope || '|' || ecrtp_exre from twnh_ecrtp where echh_id = :id",
+                    ParameterCollection.Set("id", seed.HotelChannelId.ToByteArray())).Select(v => v.ToString()).ToArray());
+                var pms = XDocument.Parse(listener.Requests.Single(r => r.SoapAction == "http://www.AlmeVo.com/UpdateChannelMappings").Body);
+                Assert.Equal(seed.HotelCode, pms.Descendants(AlmeVo + "HotelCode").Single().Value);
+                Assert.Equal(seed.HotelChannelId.ToString("N"), pms.Descendants(AlmeVo + "HotelChannelId").Single().Value);
+                var mapping = pms.Descendants(AlmeVo + "RqChannelMapping").Single();
+                Assert.Equal(new[] { "DBL", "BAR", "BedBreakfast", "true", "true", "false" },
+                    new[] { "RoomTypeCode", "PriceRateCode", "RatePlanCode", "ExportAvailability", "ExportPrices", "ExportRestrictions" }.Select(n => mapping.Element(AlmeVo + n).Value).ToArray());
+                var confirmation = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/egdsMappingsConfirm")).Body);
+                Assert.Equal("TX-77", (string)confirmation.Descendants(Ota + "OTA_HotelRoomListRQ").Single().Attribute("TransactionIdentifier"));
+                Assert.Single(confirmation.Descendants(Ota + "UniqueID").Descendants(Ota + "Success"));
+            }
+        }
+
+        [Fact]
+        public void PlanningSynchronizationStoresTheResynchronizationAvailProAsksForAsAnExportRequest()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.AvailPro, EHotelType.AlmeVoPMS, exportClassifiers: false, exportPrices: true))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                seed.SpecificUrl(EUrlType.PlanningSynchronization, listener.BaseUrl + "availProPlanning");
+                listener.Replies["availProPlanning"] = "<?xml version='1.0' encoding='utf-8'?><message><inventoryUpdate hotelId='" + seed.ChannelHotelCode + "' resynch='true' wholePlanning='false'>" +
+                    "<period from='2027-03-10T00:00:00' to='2027-03-20T00:00:00'/></inventoryUpdate></message>";
+
+                echn.PlanningSynchronizationRetrieve(DateTime.Now, seed.ServiceIdentifier);
+
+                var asked = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/availProPlanning")).Body);
+                Assert.Equal("chnuser", (string)asked.Root.Element("authentication").Attribute("login"));
+                Assert.Equal(seed.ChannelHotelCode, (string)asked.Root.Element("inventoryUpdate").Attribute("hotelId"));
+                ParameterCollection echh = ParameterCollection.Set("id", seed.HotelChannelId.ToByteArray());
+                string synchronization = Echn.Column("select exsy_pmsi from twnh_exsy where echh_id = :id and exsy_from = '2027-03-10' and exsy_to = '2027-03-20'", echh).Single().ToString();
+                Assert.Equal(new[] { synchronization + "|" + (int)EExportElementType.Prices },
+                    Echn.Column("select exrq_pmsi || '|' || exhh_type from twnh_exhh exhh join twnh_exrq exrq on exrq.exrq_id = exhh.exrq_id where exhh.echh_id = :id and exrq.exrq_from = '2027-03-10' and exrq.exrq_to = '2027-03-20' and exrq.exrq_mhis = '0'", echh)
+                        .Select(v => v.ToString()).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ExportClassifiersDataToChannelsCreatesTheMissingSynXisProfileAndStoresItsCrsCode()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.SynxisHTNG, EHotelType.AlmeVoPMS))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                Echn.Execute("update twnh_echh set claf_levl = :level where echh_id = :id", ParameterCollection.Set("level", (int)EClassifierLevel.Hotel).Add("id", seed.HotelChannelId.ToByteArray()));
+                seed.SpecificUrl(EUrlType.FindProfile, listener.BaseUrl + "synxisFind");
+                seed.SpecificUrl(EUrlType.CreateProfile, listener.BaseUrl + "synxisCreate");
+                seed.SpecificUrl(EUrlType.UpdateProfile, listener.BaseUrl + "synxisUpdate");
+                string entity = "E" + seed.HotelCode;
+                new CWNHExportedClassifiers().InsertClassifiersWithPMSInformation(seed.HotelChannelId, new System.Collections.Generic.Dictionary<string, string>
+                {
+                    { entity, "{\"Code\":\"" + entity + "\",\"Description\":\"Travel agency\",\"ComercialInformation\":{\"Email\":\"desk@agency.test\",\"AddressCity\":\"Lisbon\"}}" }
+                });
+                listener.Replies["synxisFind"] = Soap12("<OTA_ProfileReadRS xmlns='http://www.opentravel.org/OTA/2003/05'><Errors><Error Type='Error No Company Found' Code='3' ShortText='No company'/></Errors></OTA_ProfileReadRS>");
+                listener.Replies["synxisCreate"] = Soap12("<OTA_ProfileCreateRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/><UniqueID Type='4' ID='CRS-881' ID_Context='CRS'/></OTA_ProfileCreateRS>");
+
+                echn.ExportClassifiersDataToChannels(DateTime.Now, seed.ServiceIdentifier);
+
+                var read = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/synxisFind")).Body);
+                var readId = read.Descendants(Ota + "UniqueID").Single();
+                Assert.Equal(entity, (string)readId.Attribute("ID"));
+                Assert.Equal(seed.ChannelHotelCode, (string)readId.Element(Ota + "CompanyName").Attribute("Code"));
+                var create = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/synxisCreate")).Body);
+                Assert.Equal("Travel agency", create.Descendants(Ota + "CompanyName").Single(x => x.Parent.Name == Ota + "CompanyInfo").Value);
+                Assert.Equal("desk@agency.test", create.Descendants(Ota + "Email").Single().Value);
+                Assert.Empty(listener.Requests.Where(r => r.Path.EndsWith("/synxisUpdate")));
+                Assert.Equal(new[] { "CRS-881|" + (int)WebBusiness.Objects.EExportClassifiersState.Exported },
+                    Echn.Column("select echn_eccd || '|' || exen_stat from twnh_exen where echh_id = :id", ParameterCollection.Set("id", seed.HotelChannelId.ToByteArray())).Select(v => v.ToString()).ToArray());
+            }
+        }
+
         static readonly XNamespace AlmeVo = "http://www.AlmeVo.com/", Ota = "http://www.opentravel.org/OTA/2003/05";
+
+        static string Soap12(string body)
+        {
+            return "<?xml version='1.0' encoding='utf-8'?><soap:Envelope xmlns:soap='http://www.w3.org/2003/05/soap-envelope'><soap:Body>" + body + "</soap:Body></soap:Envelope>";
+        }
 
         static string Soap(string body)
         {
@@ -56,9 +156,10 @@ namespace ExternalChannel.Tests
     }
 
     /// <summary>
-    /// One group, hotel and hotel channel, the hotel assigned to a service identifier of its own
-    /// (TWNH_SVHO) and a default configuration row for the channel type, written as the back office
-    /// stores them; all removed on Dispose.
+    /// One group, hotel (valid: hote_vali = 1) and hotel channel, the hotel assigned to a service
+    /// identifier of its own (TWNH_SVHO), and a default configuration row for the channel type, with
+    /// the columns the service reads; these rows and the ones the jobs write for them are removed
+    /// on Dispose.
     /// </summary>
     sealed class ClassifierSeed : IDisposable
     {
@@ -84,7 +185,7 @@ namespace ExternalChannel.Tests
             "sync_tout", "clas_tout", "mapg_tout", "mapc_tout", "gsum_tout", "gser_tout"
         };
 
-        public ClassifierSeed(EChannelType channelType, EHotelType hotelType, bool exportClassifiers = true, bool exportData = false)
+        public ClassifierSeed(EChannelType channelType, EHotelType hotelType, bool exportClassifiers = true, bool exportPrices = false)
         {
             string unique = HotelId.ToString("N").Substring(0, 8);
             HotelCode = "H" + unique;
@@ -100,7 +201,7 @@ namespace ExternalChannel.Tests
                     + string.Join(", ", EchhNumbers) + ") values (:id, :hote, :chn, :htls, :chho, 'chnuser', 'chnpass', '1', :cexp, :expo, :expo, 'hotel@example.test', :unic, "
                     + string.Join(", ", EchhNumbers.Select(c => "0")) + ")",
                 ParameterCollection.Set("id", HotelChannelId.ToByteArray()).Add("hote", HotelId.ToByteArray()).Add("chn", (int)channelType).Add("htls", ChannelHotelCode)
-                    .Add("chho", "Channel hotel " + unique).Add("cexp", exportClassifiers ? "1" : "0").Add("expo", exportData ? "1" : "0").Add("unic", unique));
+                    .Add("chho", "Channel hotel " + unique).Add("cexp", exportClassifiers ? "1" : "0").Add("expo", exportPrices ? "1" : "0").Add("unic", unique));
             Echn.Execute("insert into twnh_chcf (chcf_id, echn_code, " + string.Join(", ", ChcfTimeouts) + ") values (:id, :chn, "
                     + string.Join(", ", ChcfTimeouts.Select(c => "30000")) + ")",
                 ParameterCollection.Set("id", ConfigurationId.ToByteArray()).Add("chn", (int)channelType));
@@ -122,6 +223,12 @@ namespace ExternalChannel.Tests
             Echn.Execute("delete from twnh_exen where echh_id = :id", echh);
             Echn.Execute("delete from twnh_ecld where echh_id = :id", echh);
             Echn.Execute("delete from twnh_ecur where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_exdd where exhh_id in (select exhh_id from twnh_exhh where echh_id = :id)", echh);
+            Echn.Execute("delete from twnh_exhh where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_exrq where hote_id = :id", hote);
+            Echn.Execute("delete from twnh_exsy where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_ecrtp where echh_id = :id", echh);
+            Echn.Execute("delete from twnh_ecsv where echh_id = :id", echh);
             Echn.Execute("delete from twnh_echh where echh_id = :id", echh);
             Echn.Execute("delete from twnh_svho where hote_id = :id", hote);
             Echn.Execute("delete from twnh_hote where hote_id = :id", hote);

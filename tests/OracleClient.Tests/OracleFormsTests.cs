@@ -156,6 +156,19 @@ public class OracleFormsTests : IDisposable
     }
 
     [Fact]
+    public void RownumBoundByAParameterLimitsTheRows()
+    {
+        // CWNHExportedClassifiers.GetClassifiersByChannelId
+        Guid echh = Guid.NewGuid();
+        foreach (string code in new[] { "C", "A", "B" })
+            Execute("insert into twnh_exen (exen_id, echh_id, newh_code, newh_lmod, newh_data, exen_stat) values (:id, :echh_id, :code, :d, '{}', 8)",
+                ParameterCollection.Set("id", Raw(Guid.NewGuid())).Add("echh_id", Raw(echh)).Add("code", code).Add("d", DateTime.Today));
+        List<object[]> rows = Rows("SELECT * FROM TWNH_EXEN WHERE ECHH_ID = :ECHH_ID AND EXEN_STAT = :EXEN_STAT AND ROWNUM <= :NUMBER_OF_RECORDS_TO_PROCESS ORDER BY NEWH_CODE ASC",
+            ParameterCollection.Set("ECHH_ID", (object)Raw(echh)).Add("EXEN_STAT", 8m).Add("NUMBER_OF_RECORDS_TO_PROCESS", 2));
+        Assert.Equal(2, rows.Count);
+    }
+
+    [Fact]
     public void OuterJoinMarkKeepsRowsWithoutPartner()
     {
         // HotelChannel.GetActiveHotelsByReservationServiceIdentifier: active links no service claimed

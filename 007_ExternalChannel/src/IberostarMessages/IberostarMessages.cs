@@ -248,6 +248,8 @@ namespace IberostarMessages
         [System.Xml.Serialization.XmlElementAttribute("Taxes", typeof(TaxesType))]
         [System.Xml.Serialization.XmlElementAttribute("PMSStatusApplication", typeof(PMSStatusApplication))]
         [System.Xml.Serialization.XmlElementAttribute("FixedTaxes", typeof(FixedTaxes))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
         public object[] Items
         {
             get

@@ -250,6 +250,8 @@ namespace OTA_EGDSMessages.OTA_2012A
         [System.Xml.Serialization.XmlElementAttribute("TPAChannelType", typeof(TPAChannelType))]
         [System.Xml.Serialization.XmlElementAttribute("GuestCounts", typeof(GuestCountType))]
         [System.Xml.Serialization.XmlElementAttribute("RoomTypeCandidates", typeof(OTA_HotelRatePlanRQRoomTypeCandidatesType))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
         public object[] Items
         {
             get

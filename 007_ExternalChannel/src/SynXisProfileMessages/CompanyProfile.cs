@@ -669,8 +669,8 @@ namespace SynXisProfileMessages.CompanyProfile
         /// <remarks/>
         HOTEL,
 
-        /// <remarks/>
-        Hotel,
+        /// <summary>The same hotel level under the name the profile builders compare with.</summary>
+        Hotel = HOTEL,
     }
 
     /// <remarks/>

@@ -31,6 +31,7 @@ namespace System.Data.OracleClient
         /// <summary>
         /// Gives the PostgreSQL text of an Oracle statement, and the Oracle bind names in the
         /// order of their placeholders @p0, @p1, ... (a name used twice keeps one placeholder).
+        /// The later steps tokenize the placeholders as binds too, so "ROWNUM &lt;= :n" keeps @pN whole.
         /// </summary>
         public static string Translate(string sql, out List<string> binds)
         {
@@ -38,7 +39,7 @@ namespace System.Data.OracleClient
             List<Token> t = Tokenize(sql);
             for (int i = 0; i < t.Count; i++)
             {
-                if (t[i].Kind != Kind.Bind) continue;
+                if (t[i].Kind != Kind.Bind || t[i].Text[0] != ':') continue;
                 string name = t[i].Text.Substring(1);
                 int n = binds.FindIndex(b => string.Equals(b, name, StringComparison.OrdinalIgnoreCase));
                 if (n < 0) { binds.Add(name); n = binds.Count - 1; }
@@ -111,7 +112,7 @@ namespace System.Data.OracleClient
                     }
                     res.Add(new Token(c == '\'' ? Kind.Str : Kind.Quoted, s.Substring(st, i - st)));
                 }
-                else if (c == ':' && i + 1 < s.Length && (char.IsLetterOrDigit(s[i + 1]) || s[i + 1] == '_'))
+                else if ((c == ':' || c == '@') && i + 1 < s.Length && (char.IsLetterOrDigit(s[i + 1]) || s[i + 1] == '_'))
                 {
                     i++;
                     while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#')) i++;
