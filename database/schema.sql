@@ -877,14 +877,15 @@ CREATE TABLE twnh_exdd (
     pms_svna varchar,
     PRIMARY KEY (exdd_id)
 );
+-- Columns in the order CWNHExportedClassifiers reads "SELECT *" by position.
 CREATE TABLE twnh_exen (
     exen_id   uuid,
     echh_id   uuid,
+    newh_code varchar,
+    newh_lmod timestamp,
+    newh_data varchar,
     echn_eccd varchar,
     exen_stat integer,
-    newh_code varchar,
-    newh_data varchar,
-    newh_lmod timestamp,
     PRIMARY KEY (exen_id)
 );
 CREATE TABLE twnh_exhh (
@@ -980,8 +981,17 @@ CREATE TABLE twnh_hote (
     hote_stat  varchar(1),
     hote_type  varchar(1),
     hote_url   varchar,
+    hote_vali  integer,
     hote_wdty  integer,
     PRIMARY KEY (hote_id)
+);
+-- A hotel's PMS installation summary, outer-joined to the hotel channels by hotel and cmdi_code
+-- (CWNHExportedClassifiers.GetDataToExport).
+CREATE TABLE hotelhotelsummary (
+    hote_id   uuid,
+    cmdi_code varchar,
+    hote_vali integer,
+    hote_extn varchar
 );
 CREATE TABLE twnh_hown (
     hote_id       uuid,

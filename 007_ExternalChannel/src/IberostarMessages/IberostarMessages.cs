@@ -248,6 +248,8 @@ namespace IberostarMessages
         [System.Xml.Serialization.XmlElementAttribute("Taxes", typeof(TaxesType))]
         [System.Xml.Serialization.XmlElementAttribute("PMSStatusApplication", typeof(PMSStatusApplication))]
         [System.Xml.Serialization.XmlElementAttribute("FixedTaxes", typeof(FixedTaxes))]
+        [System.Xml.Serialization.XmlElementAttribute("Success", typeof(SuccessType))]
+        [System.Xml.Serialization.XmlElementAttribute("Errors", typeof(ErrorsType))]
         public object[] Items
         {
             get
@@ -288,6 +290,7 @@ namespace IberostarMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelDescriptiveContentNotifRS", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
