@@ -31,6 +31,10 @@ CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = ora_eq_num);
 CREATE FUNCTION ora_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = ora_eq_int);
 
+-- number || number: Oracle concatenates the numbers' texts (sums of flags joined into one string)
+CREATE FUNCTION ora_concat_num(bigint, bigint) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT $1::text || $2::text';
+CREATE OPERATOR || (LEFTARG = bigint, RIGHTARG = bigint, FUNCTION = ora_concat_num);
+
 -- Tables ------------------------------------------------------------------------------------
 -- Columns as the statements, the back office's mappings (016 GlobalMapping) and the values bound
 -- to them name them; the key is the table's own id column.
@@ -913,7 +917,6 @@ CREATE TABLE twnh_exmg (
 );
 CREATE TABLE twnh_exrq (
     exrq_id   uuid,
-    echh_id   uuid,
     exrq_call timestamp,
     exrq_from timestamp,
     exrq_mhis varchar(1),

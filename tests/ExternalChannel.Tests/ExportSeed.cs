@@ -21,7 +21,7 @@ namespace ExternalChannel.Tests
         internal sealed class Link
         {
             public Guid GroupId, HotelId, HotelChannelId;
-            public string HotelCode;
+            public string HotelCode, ChannelHotelCode;
         }
 
         internal static Link HotelChannel(EChannelType channel, EHotelType hotelType, string pmsUrl, Action<WebBusiness.Objects.HotelChannel> configure = null)
@@ -43,12 +43,43 @@ namespace ExternalChannel.Tests
             ctx.Hotels.SaveObject(hotel);
             var link = new WebBusiness.Objects.HotelChannel
             {
-                HotelId = hotel.Id, ChannelType = channel, Active = true, ChannelHotelCode = "C" + unique, ChannelHotelUser = "chuser", ChannelHotelPassword = "chpass",
+                HotelId = hotel.Id, ChannelType = channel, Active = true, ChannelHotelCode = new Random().Next(1000000, 9999999).ToString(), ChannelHotelUser = "chuser", ChannelHotelPassword = "chpass",
                 HotelChannelRelationShortID = unique, ExportAvailability = EExportAvailabilityType.Availability, ExportPrices = true, ExportDaysCount = 30, CommunicationLanguage = "EN"
             };
             configure?.Invoke(link);
             ctx.HotelsChannels.SaveObject(link);
-            return new Link { GroupId = group.Id, HotelId = hotel.Id, HotelChannelId = link.Id, HotelCode = hotel.HotelCode };
+            return new Link { GroupId = group.Id, HotelId = hotel.Id, HotelChannelId = link.Id, HotelCode = hotel.HotelCode, ChannelHotelCode = link.ChannelHotelCode };
+        }
+
+        /// <summary>
+        /// The channel type's default configuration (TWNH_CHCF), as an installation carries one per
+        /// channel; added when missing and left in place. Its URLs are not used: each test gives its
+        /// hotel channel its own (ChannelUrl).
+        /// </summary>
+        internal static void ChannelDefaults(EChannelType channel)
+        {
+            var code = DataObjects.ParameterCollection.Set("code", (int)channel);
+            lock (Lock)
+                if (Support.Echn.Column("select 1 from twnh_chcf where echn_code = :code", code).Count == 0)
+                    Support.Echn.Execute("insert into twnh_chcf (chcf_id, echn_code, pres_tout, cres_tout, pres_cout, avai_tout, avai_mday, avai_mblq, rest_tout, rest_mday, rest_mblq, "
+                        + "pric_tout, pric_mday, pric_mblq, comm_retr, expo_asyn, cpro_tout, upro_tout, fpro_tout, gcla_tout, sync_tout, clas_tout, mapg_tout, mapc_tout, gsum_tout, gser_tout) "
+                        + "values (:id, :code, 30000, 30000, 100, 30000, 365, 100, 30000, 365, 100, 30000, 365, 100, 1, 1, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000)",
+                        DataObjects.ParameterCollection.Set("id", Guid.NewGuid().ToByteArray()).Add("code", (int)channel));
+        }
+
+        /// <summary>A URL of the hotel channel's own (TWNH_ECUR), as the back office saves it.</summary>
+        internal static void ChannelUrl(Link link, EUrlType type, string url)
+        {
+            new Context().HotelsChannels.ChannelspecificUrls.SaveObject(new ChannelSpecificUrl { HotelChannelId = link.HotelChannelId, UrlType = type, Url = url });
+        }
+
+        /// <summary>A room/rate mapping (TWNH_ECRTP): PMS room type and rate to the channel's, exporting availability, prices and restrictions.</summary>
+        internal static void Mapping(Link link, string pmsRoom, string pmsRate, string channelRoom, string channelRate, Action<RoomType> configure = null)
+        {
+            var mapping = new RoomType { HotelChannelId = link.HotelChannelId, PMSRoomTypeCode = pmsRoom, PMSPriceRateCode = pmsRate, ChannelRoomType = channelRoom, ChannelRate = channelRate,
+                ExportAvailability = true, ExportPrices = true, ExportRestrictions = true };
+            configure?.Invoke(mapping);
+            new Context().RoomTypes.SaveObject(mapping);
         }
 
         /// <summary>One export request with one line per element type, as the PMS notifies it.</summary>
@@ -57,7 +88,7 @@ namespace ExternalChannel.Tests
             var channelRequest = new PMSChannelRequest { HotelChannelId = link.HotelChannelId, PMSDataRequests = new List<PMSDataRequest>() };
             foreach (var line in lines)
                 channelRequest.PMSDataRequests.Add(new PMSDataRequest { PMSDataType = line.Type, PMSExportRequestStatus = status, PMSDataList = new List<PMSData> { line.Data } });
-            var request = new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
+            var request = new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, EraseHistory = true, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
             new ManagePMSExportedData().InsertExportRequest1(new List<ExportRequestGeneric> { new ExportRequestGeneric { AtomicExportRequestList = new List<PMSExportRequest> { request } } }, now);
         }
 
@@ -78,6 +109,8 @@ namespace ExternalChannel.Tests
                 "delete from twnh_lexrq where echh_id = :id",
                 "delete from twnh_lexch where echh_id = :id",
                 "delete from twnh_eclg where echh_id = :id",
+                "delete from twnh_ecur where echh_id = :id",
+                "delete from twnh_ecrtp where echh_id = :id",
                 "delete from twnh_echh where echh_id = :id",
             })
                 Support.Echn.Execute(sql, id);

@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using ExternalChannel.Data;
+using ExternalChannel.Tests.Support;
+using ExternalChannelsCommon;
+using WebBusiness;
+using WebBusiness.Objects;
+using Xunit;
+
+namespace ExternalChannel.Tests
+{
+    /// <summary>
+    /// S10: availability and prices go from the hotel's PMS to its channel (ExportAllCloudData,
+    /// ExportAllPendingCloudData, CleanExportRequestInProcess, SynchronizationChannelNotification).
+    /// </summary>
+    public class ExportDataJobTests
+    {
+        static DateTime Minute()
+        {
+            DateTime n = DateTime.Now;
+            return new DateTime(n.Year, n.Month, n.Day, n.Hour, n.Minute, 0);
+        }
+
+        static ExternalChannelCommunication Service(ChannelListener listener)
+        {
+            var echn = Echn.Create(listener.BaseUrl);
+            // ECHNService sets it from ConnectionKeepAliveTime (App.config: 60000)
+            ExternalChannel.GeneralConfiguration.ConnectionKeepAliveTime = 60000;
+            return echn;
+        }
+
+        static string Stat(ExportSeed.Link link)
+        {
+            return string.Join(",", Echn.Column("select exhh_stat || ':' || coalesce(to_char(exhh_done, 'YYYY'), '-') from twnh_exhh where echh_id = :id order by exhh_type", ExportSeed.Param("id", link.HotelChannelId)));
+        }
+
+        /// <summary>The PMS's GetExternalChannelAvailability answer: the rooms left per day of a room type.</summary>
+        static string CloudAvailability(string hotelCode, string room, DateTime from, DateTime to, int rooms)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<OTA_HotelAvailGetRS xmlns=\"https://AlmeVo/Web/Services/\"><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
+                + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\">"
+                + "<AvailStatusMessage BookingLimit=\"" + rooms + "\" BookingLimitMessageType=\"SetLimit\">"
+                + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
+                + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/>"
+                + "</AvailStatusMessage></AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
+        }
+
+        /// <summary>The PMS's GetExternalChannelPrices answer: a rate's price for two adults per day.</summary>
+        static string CloudPrices(string room, string rate, DateTime from, DateTime to, decimal beforeTax, decimal afterTax)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<OTA_HotelRatePlanRQ xmlns=\"https://AlmeVo/Web/Services/\"><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
+                + "<RatePlans xmlns=\"http://www.opentravel.org/OTA/2003/05\"><RatePlan RatePlanCode=\"" + rate + "\" Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\">"
+                + "<Rates><Rate InvCode=\"" + room + "\" CurrencyCode=\"EUR\"><BaseByGuestAmts>"
+                + "<BaseByGuestAmt AgeQualifyingCode=\"10\" NumberOfGuests=\"2\" AmountBeforeTax=\"" + beforeTax.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\" AmountAfterTax=\"" + afterTax.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\"/>"
+                + "</BaseByGuestAmts></Rate></Rates></RatePlan></RatePlans></OTA_HotelRatePlanRQ></soap:Body></soap:Envelope>";
+        }
+
+        const string ExpediaSuccess = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><AvailRateUpdateRS xmlns=\"http://www.expediaconnect.com/EQC/AR/2007/02\"><Success/></AvailRateUpdateRS>";
+
+        static System.Xml.Linq.XElement Body(ChannelListener listener, string key)
+        {
+            var request = listener.Requests.Last(r => r.Path.EndsWith("/" + key) || r.SoapAction.EndsWith("/" + key));
+            return System.Xml.Linq.XElement.Parse(request.Body);
+        }
+
+        static System.Xml.Linq.XName Ex(string name) { return System.Xml.Linq.XName.Get(name, "http://www.expediaconnect.com/EQC/AR/2011/06"); }
+        static System.Xml.Linq.XName Ota(string name) { return System.Xml.Linq.XName.Get(name, "http://www.opentravel.org/OTA/2003/05"); }
+
+        [Fact]
+        public void ExportAllCloudDataSendsTheCloudPMSAvailabilityAndPricesToExpediaAndMarksTheRequestExported()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExpediaExportPriceType = EExpediaExportPriceType.PerGuest);
+                try
+                {
+                    ExportSeed.ChannelDefaults(EChannelType.Expedia);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
+                    DateTime now = Minute(), to = now.Date.AddDays(2);
+                    var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
+                    listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, "DBL", now.Date, to, 5);
+                    listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var pms = Body(listener, "GetExternalChannelAvailability").Descendants(Ota("HotelAvailRequest")).Single();
+                    Assert.Equal("DBL", pms.Descendants(Ota("RoomTypeCandidate")).Single().Attribute("RoomTypeCode").Value);
+                    Assert.Equal(link.HotelCode, pms.Element(Ota("HotelRef")).Attribute("HotelCode").Value);
+                    var updates = listener.Requests.Where(r => r.Path.EndsWith("/expedia-ar")).SelectMany(r => System.Xml.Linq.XElement.Parse(r.Body).Elements(Ex("AvailRateUpdate"))).ToList();
+                    Assert.All(listener.Requests.Where(r => r.Path.EndsWith("/expedia-ar")), r => Assert.Equal(link.ChannelHotelCode, System.Xml.Linq.XElement.Parse(r.Body).Element(Ex("Hotel")).Attribute("id").Value));
+                    var inventory = updates.Single(u => u.Descendants(Ex("Inventory")).Any());
+                    Assert.Equal(now.Date.ToString("yyyy-MM-dd") + ".." + to.ToString("yyyy-MM-dd") + " 2001 5",
+                        inventory.Element(Ex("DateRange")).Attribute("from").Value + ".." + inventory.Element(Ex("DateRange")).Attribute("to").Value + " "
+                        + inventory.Element(Ex("RoomType")).Attribute("id").Value + " " + inventory.Descendants(Ex("Inventory")).Single().Attribute("flexibleAllocation").Value);
+                    var rate = updates.SelectMany(u => u.Descendants(Ex("RatePlan"))).Single();
+                    Assert.Equal("3001", rate.Attribute("id").Value);
+                    var perOccupancy = rate.Descendants(Ex("PerOccupancy")).Single();
+                    // the price before tax, as the PMS gave no tax extension
+                    Assert.Equal("2 adults 100", perOccupancy.Attribute("occupancy").Value + " adults " + perOccupancy.Attribute("rate").Value);
+                    Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+    }
+}
