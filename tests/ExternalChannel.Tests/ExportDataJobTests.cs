@@ -34,16 +34,16 @@ namespace ExternalChannel.Tests
             return string.Join(",", Echn.Column("select exhh_stat || ':' || coalesce(to_char(exhh_done, 'YYYY'), '-') from twnh_exhh where echh_id = :id order by exhh_type", ExportSeed.Param("id", link.HotelChannelId)));
         }
 
-        /// <summary>The PMS's GetExternalChannelAvailability answer: the rooms left per day of a room type.</summary>
-        static string CloudAvailability(string hotelCode, string room, DateTime from, DateTime to, int rooms)
+        /// <summary>The PMS's GetExternalChannelAvailability answer: the rooms left per day of each room type.</summary>
+        static string CloudAvailability(string hotelCode, DateTime from, DateTime to, params (string Room, int Left)[] rooms)
         {
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
                 + "<OTA_HotelAvailGetRS xmlns=\"https://AlmeVo/Web/Services/\"><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
                 + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\">"
-                + "<AvailStatusMessage BookingLimit=\"" + rooms + "\" BookingLimitMessageType=\"SetLimit\">"
-                + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
-                + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/>"
-                + "</AvailStatusMessage></AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
+                + string.Concat(rooms.Select(r => "<AvailStatusMessage BookingLimit=\"" + r.Left + "\" BookingLimitMessageType=\"SetLimit\">"
+                    + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + r.Room + "\"/>"
+                    + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/></AvailStatusMessage>"))
+                + "</AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
         }
 
         /// <summary>The PMS's GetExternalChannelPrices answer: a rate's price for two adults per day.</summary>
@@ -83,7 +83,7 @@ namespace ExternalChannel.Tests
                     DateTime now = Minute(), to = now.Date.AddDays(2);
                     var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
                     ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
-                    listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, "DBL", now.Date, to, 5);
+                    listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, now.Date, to, ("DBL", 5), ("SGL", 3));
                     listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
                     listener.Replies["expedia-ar"] = ExpediaSuccess;
 
@@ -104,6 +104,104 @@ namespace ExternalChannel.Tests
                     // the price before tax, as the PMS gave no tax extension
                     Assert.Equal("2 adults 100", perOccupancy.Attribute("occupancy").Value + " adults " + perOccupancy.Attribute("rate").Value);
                     Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        /// <summary>An Expedia hotel channel of a cloud PMS with one room/rate mapping, its PMS answering 5 rooms left.</summary>
+        static ExportSeed.Link ExpediaOfCloudPMS(ChannelListener listener, DateTime now, DateTime to)
+        {
+            var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExpediaExportPriceType = EExpediaExportPriceType.PerGuest);
+            ExportSeed.ChannelDefaults(EChannelType.Expedia);
+            ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
+            ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
+            listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, now.Date, to, ("DBL", 5), ("SGL", 3));
+            return link;
+        }
+
+        static int ChannelCalls(ChannelListener listener)
+        {
+            return listener.Requests.Count(r => r.Path.EndsWith("/expedia-ar"));
+        }
+
+        [Fact]
+        public void ALineLeftClaimedIsFreedByCleanAndOneTheChannelDidNotTakeIsSentByThePendingPass()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    ExportSeed.ExportRequest(link, now.AddMinutes(-10), now.Date, to, EExportRequestStatus.None,
+                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    // the pass that took it stopped before it ended
+                    Echn.Execute("update twnh_exhh set exhh_ding = :ding where echh_id = :id", ExportSeed.Param("id", link.HotelChannelId).Add("ding", now.AddMinutes(-9)));
+
+                    echn.ExportAllCloudData(now, "", false);
+                    Assert.Equal(0, ChannelCalls(listener));
+
+                    // the service starts again: the claim is released; the channel does not answer
+                    echn.CleanExportRequestInProcess("");
+                    echn.ExportAllCloudData(now, "", false);
+                    int tried = ChannelCalls(listener);
+                    Assert.True(tried > 0);
+                    Assert.Equal("8:-", Stat(link));
+                    Assert.Empty(Echn.Column("select 1 from twnh_exhh where echh_id = :id and exhh_ding is not null", ExportSeed.Param("id", link.HotelChannelId)));
+
+                    echn.ExportAllCloudData(now, "", false);
+                    Assert.Equal(tried, ChannelCalls(listener));
+
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+                    echn.ExportAllPendingCloudData(now, "", false);
+
+                    Assert.Equal(tried + 1, ChannelCalls(listener));
+                    Assert.Equal("5", Body(listener, "expedia-ar").Descendants(Ex("Inventory")).Single().Attribute("flexibleAllocation").Value);
+                    Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void AFinishedSynchronizationIsClosedAndTakesTheOlderPendingLinesOfItsWindowWithIt()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(3);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    ExportSeed.Mapping(link, "SGL", "BAR", "2002", "3001");
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+                    // a line a former pass could not send, for another room, inside the synchronization's window
+                    ExportSeed.ExportRequest(link, now.AddMinutes(-30), now.Date.AddDays(1), to, EExportRequestStatus.Pending,
+                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "SGL", PriceRateCode = "BAR" }));
+                    ExportSeed.Synchronization(link, now.AddMinutes(-1), now.Date, to, (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    var id = ExportSeed.Param("id", link.HotelChannelId);
+                    Guid sync = new Guid((byte[])Echn.Column("select exsy_id from twnh_exsy where echh_id = :id", id).Single());
+
+                    // one export pass of the service, in its order
+                    echn.ExportAllCloudData(now, "", false);
+                    echn.ExportAllCloudData(now, "", true);
+                    echn.SynchronizationChannelNotification(now, "");
+                    echn.ExportAllPendingCloudData(now, "", false);
+                    echn.ExportAllPendingCloudData(now, "", true);
+
+                    Assert.Equal("2001", Body(listener, "expedia-ar").Descendants(Ex("RoomType")).Single().Attribute("id").Value);
+                    Assert.Equal(1, ChannelCalls(listener));
+                    Assert.Equal(new object[] { "7 done" }, Echn.Column("select exsy_stat || case when exsy_done is null then ' open' else ' done' end from twnh_exsy where exsy_id = :sync", ExportSeed.Param("sync", sync)).ToArray());
+                    Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                    Assert.Equal(new[] { sync }, Echn.Column("select exsy_updt from twnh_exhh where echh_id = :id and exhh_stat = 7 and exsy_updt is not null", id).Select(v => new Guid((byte[])v)).ToArray());
                 }
                 finally
                 {

@@ -85,11 +85,27 @@ namespace ExternalChannel.Tests
         /// <summary>One export request with one line per element type, as the PMS notifies it.</summary>
         internal static void ExportRequest(Link link, DateTime now, DateTime from, DateTime to, EExportRequestStatus status, params (EExportElementType Type, PMSData Data)[] lines)
         {
+            Insert(link, now, null, Request(link, from, to, status, lines));
+        }
+
+        /// <summary>A synchronization the PMS asks for (TWNH_EXSY, pending) with its export request.</summary>
+        internal static void Synchronization(Link link, DateTime now, DateTime from, DateTime to, params (EExportElementType Type, PMSData Data)[] lines)
+        {
+            var sync = new PMSSynchronizeRequest { HotelChannelId = link.HotelChannelId, SynchronizeRequestIdentifier = "SY" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, SynchronizationState = EChannelsynchronizationState.Pending };
+            Insert(link, now, sync, Request(link, from, to, EExportRequestStatus.None, lines));
+        }
+
+        static PMSExportRequest Request(Link link, DateTime from, DateTime to, EExportRequestStatus status, (EExportElementType Type, PMSData Data)[] lines)
+        {
             var channelRequest = new PMSChannelRequest { HotelChannelId = link.HotelChannelId, PMSDataRequests = new List<PMSDataRequest>() };
             foreach (var line in lines)
                 channelRequest.PMSDataRequests.Add(new PMSDataRequest { PMSDataType = line.Type, PMSExportRequestStatus = status, PMSDataList = new List<PMSData> { line.Data } });
-            var request = new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, EraseHistory = true, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
-            new ManagePMSExportedData().InsertExportRequest1(new List<ExportRequestGeneric> { new ExportRequestGeneric { AtomicExportRequestList = new List<PMSExportRequest> { request } } }, now);
+            return new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, EraseHistory = true, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
+        }
+
+        static void Insert(Link link, DateTime now, PMSSynchronizeRequest sync, PMSExportRequest request)
+        {
+            new ManagePMSExportedData().InsertExportRequest1(new List<ExportRequestGeneric> { new ExportRequestGeneric { SynchronizeRequest = sync, AtomicExportRequestList = new List<PMSExportRequest> { request } } }, now);
         }
 
         /// <summary>Removes every row the seed and the jobs wrote for the link.</summary>
