@@ -209,5 +209,110 @@ namespace ExternalChannel.Tests
                 }
             }
         }
+
+        /// <summary>The SOAP PMS's GetExternalChannelAvailability answer (document/wrapped).</summary>
+        static string SoapPmsAvailability(string hotelCode, string room, DateTime from, DateTime to, int left)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<GetExternalChannelAvailabilityResponse xmlns=\"http://www.AlmeVo.com/\"><OTA_HotelAvailGetRS><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
+                + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\"><AvailStatusMessage BookingLimit=\"" + left + "\" BookingLimitMessageType=\"SetLimit\">"
+                + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
+                + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/></AvailStatusMessage></AvailStatusMessages></OTA_HotelAvailGetRS></GetExternalChannelAvailabilityResponse></soap:Body></soap:Envelope>";
+        }
+
+        /// <summary>The SOAP PMS's GetExternalChannelPrices answer (document/wrapped).</summary>
+        static string SoapPmsPrices(string room, string rate, DateTime from, DateTime to, decimal beforeTax, decimal afterTax)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<GetExternalChannelPricesResponse xmlns=\"http://www.AlmeVo.com/\"><OTA_HotelRatePlanRS><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
+                + "<RatePlans xmlns=\"http://www.opentravel.org/OTA/2003/05\"><RatePlan RatePlanCode=\"" + rate + "\" Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\">"
+                + "<Rates><Rate InvCode=\"" + room + "\" CurrencyCode=\"EUR\"><BaseByGuestAmts>"
+                + "<BaseByGuestAmt AgeQualifyingCode=\"10\" NumberOfGuests=\"2\" AmountBeforeTax=\"" + beforeTax.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\" AmountAfterTax=\"" + afterTax.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\"/>"
+                + "</BaseByGuestAmts></Rate></Rates></RatePlan></RatePlans></OTA_HotelRatePlanRS></GetExternalChannelPricesResponse></soap:Body></soap:Envelope>";
+        }
+
+        /// <summary>A GenericOTA channel's SOAP answer: Success, or an Errors element.</summary>
+        static string OtaAnswer(string rs, string error = null)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<" + rs + " xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                + (error == null ? "<Success/>" : "<Errors><Error Type=\"3\" Code=\"392\" ShortText=\"" + error + "\"/></Errors>")
+                + "</" + rs + "></soap:Body></soap:Envelope>";
+        }
+
+        /// <summary>A GenericOTA hotel channel of a SOAP PMS with one room/rate mapping; the PMS answers 4 rooms left and 90/99 for two adults.</summary>
+        static ExportSeed.Link GenericOtaOfSoapPMS(ChannelListener listener, DateTime now, DateTime to)
+        {
+            var link = ExportSeed.HotelChannel(EChannelType.GenericOTA, EHotelType.AlmeVoPMS, null);
+            ExportSeed.ChannelDefaults(EChannelType.GenericOTA);
+            ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "ota-avail");
+            ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
+            ExportSeed.Mapping(link, "DBL", "BAR", "DBLOTA", "BAROTA");
+            listener.Replies["GetExternalChannelAvailability"] = SoapPmsAvailability(link.HotelCode, "DBL", now.Date, to, 4);
+            listener.Replies["GetExternalChannelPrices"] = SoapPmsPrices("DBL", "BAR", now.Date, to, 90m, 99m);
+            return link;
+        }
+
+        [Fact]
+        public void ExportAllCloudDataSendsTheSoapPMSAvailabilityAndPricesToAGenericOTAChannel()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = GenericOtaOfSoapPMS(listener, now, to);
+                try
+                {
+                    var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
+                    listener.Replies["ota-avail"] = OtaAnswer("OTA_HotelAvailNotifRS");
+                    listener.Replies["ota-rates"] = OtaAnswer("OTA_HotelRatePlanNotifRS");
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    Assert.Equal(link.HotelCode, Body(listener, "GetExternalChannelPrices").Descendants(Ota("HotelRef")).Single().Attribute("HotelCode").Value);
+                    var avail = Body(listener, "ota-avail");
+                    Assert.Equal("chuser", avail.Descendants(Ota("Username")).Single().Value);
+                    var message = avail.Descendants(Ota("AvailStatusMessage")).Single();
+                    Assert.Equal(link.ChannelHotelCode + " DBLOTA 4", message.Parent.Attribute("HotelCode").Value + " " + message.Element(Ota("StatusApplicationControl")).Attribute("InvCode").Value + " " + message.Attribute("BookingLimit").Value);
+                    var ratePlan = Body(listener, "ota-rates").Descendants(Ota("RatePlan")).Single();
+                    var amount = ratePlan.Descendants(Ota("BaseByGuestAmt")).Single();
+                    Assert.Equal("BAROTA DBLOTA 2 90", ratePlan.Attribute("RatePlanCode").Value + " " + ratePlan.Descendants(Ota("Rate")).Single().Attribute("InvCode").Value + " "
+                        + amount.Attribute("NumberOfGuests").Value + " " + amount.Attribute("AmountBeforeTax").Value);
+                    Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnErrorTheChannelAnswersFailsTheLinesAndThePendingPassDoesNotSendThemAgain()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = GenericOtaOfSoapPMS(listener, now, to);
+                try
+                {
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None,
+                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["ota-avail"] = OtaAnswer("OTA_HotelAvailNotifRS", "Invalid room type");
+
+                    echn.ExportAllCloudData(now, "", false);
+                    echn.ExportAllPendingCloudData(now, "", false);
+
+                    Assert.Single(listener.Requests, r => r.Path.EndsWith("/ota-avail"));
+                    Assert.Equal("17:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
     }
 }

@@ -1184,7 +1184,7 @@ namespace IberostarMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelAvailNotifRS
+    public partial class OTA_HotelAvailNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -2159,7 +2159,7 @@ namespace IberostarMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelRatePlanNotifRS
+    public partial class OTA_HotelRatePlanNotifRS : MessageAcknowledgementType
     {
     }
 
