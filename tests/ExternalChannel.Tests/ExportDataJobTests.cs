@@ -314,5 +314,46 @@ namespace ExternalChannel.Tests
                 }
             }
         }
+
+        /// <summary>The HTML5 PMS's GetExternalChannelAvailability answer (JSON, Items typed by "$type").</summary>
+        static string Html5Availability(string hotelCode, string room, DateTime from, DateTime to, int left)
+        {
+            return "{\"Items\":[{\"$type\":\"WSHTML5Support.Models.SuccessType\"},{\"$type\":\"WSHTML5Support.Models.OTA_HotelAvailGetRSAvailStatusMessages\",\"AvailStatusMessage\":[{"
+                + "\"BookingLimit\":\"" + left + "\",\"BookingLimitMessageType\":0,\"BookingLimitMessageTypeSpecified\":true,\"UniqueID\":{\"ID\":\"" + hotelCode + "\"},"
+                + "\"StatusApplicationControl\":{\"Start\":\"" + from.ToString("yyyy-MM-dd") + "T00:00:00\",\"End\":\"" + to.ToString("yyyy-MM-dd") + "T00:00:00\",\"InvCode\":\"" + room + "\"}}]}]}";
+        }
+
+        [Fact]
+        public void ExportAllCloudDataSendsTheHtml5PMSAvailabilityToExpedia()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoHTML5, listener.BaseUrl + "html5");
+                try
+                {
+                    ExportSeed.ChannelDefaults(EChannelType.Expedia);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None,
+                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelAvailability"] = Html5Availability(link.HotelCode, "DBL", now.Date, to, 6);
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var pms = listener.Requests.Single(r => r.Path.EndsWith("/html5/GetExternalChannelAvailability"));
+                    Assert.Contains("\"RoomTypeCode\":\"DBL\"", pms.Body);
+                    Assert.Equal("2001 6", Body(listener, "expedia-ar").Descendants(Ex("RoomType")).Single().Attribute("id").Value + " "
+                        + Body(listener, "expedia-ar").Descendants(Ex("Inventory")).Single().Attribute("flexibleAllocation").Value);
+                    Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
     }
 }
