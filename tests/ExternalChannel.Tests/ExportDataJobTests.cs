@@ -77,7 +77,7 @@ namespace ExternalChannel.Tests
                 var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExpediaExportPriceType = EExpediaExportPriceType.PerGuest);
                 try
                 {
-                    ExportSeed.ChannelDefaults(EChannelType.Expedia);
+                    ExportSeed.ChannelDefaults(link, EChannelType.Expedia);
                     ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
                     ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
                     DateTime now = Minute(), to = now.Date.AddDays(2);
@@ -116,7 +116,7 @@ namespace ExternalChannel.Tests
         static ExportSeed.Link ExpediaOfCloudPMS(ChannelListener listener, DateTime now, DateTime to)
         {
             var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExpediaExportPriceType = EExpediaExportPriceType.PerGuest);
-            ExportSeed.ChannelDefaults(EChannelType.Expedia);
+            ExportSeed.ChannelDefaults(link, EChannelType.Expedia);
             ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
             ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
             listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, now.Date, to, ("DBL", 5), ("SGL", 3));
@@ -244,7 +244,7 @@ namespace ExternalChannel.Tests
         static ExportSeed.Link GenericOtaOfSoapPMS(ChannelListener listener, DateTime now, DateTime to)
         {
             var link = ExportSeed.HotelChannel(EChannelType.GenericOTA, EHotelType.AlmeVoPMS, null);
-            ExportSeed.ChannelDefaults(EChannelType.GenericOTA);
+            ExportSeed.ChannelDefaults(link, EChannelType.GenericOTA);
             ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "ota-avail");
             ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
             ExportSeed.Mapping(link, "DBL", "BAR", "DBLOTA", "BAROTA");
@@ -333,7 +333,7 @@ namespace ExternalChannel.Tests
                 var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoHTML5, listener.BaseUrl + "html5");
                 try
                 {
-                    ExportSeed.ChannelDefaults(EChannelType.Expedia);
+                    ExportSeed.ChannelDefaults(link, EChannelType.Expedia);
                     ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
                     ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
                     ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None,

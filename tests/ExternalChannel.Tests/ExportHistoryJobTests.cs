@@ -40,6 +40,7 @@ namespace ExternalChannel.Tests
             string messageId = "MSG" + Guid.NewGuid().ToString("N");
             var process = new ChannelExportMessage { HotelChannelRelationCode = link.HotelChannelId, ExportState = EChannelExportState.Confirmed, ExportDateUtc = call, ExportAvailability = true, AvailabilityFrom = call.Date, AvailabilityTo = call.Date.AddDays(3) };
             process.DataRequestIncluded.Add(line);
+            link.ExportProcesses.Add(process.ExportProcessID);
             process.MessagesIncluded.Add(new ChannelMessage { ChannelMessageId = Guid.NewGuid(), ExportProcessID = process.ExportProcessID, MessageIdentifier = messageId, ExportDateUtc = call, ExportState = EChannelExportState.Confirmed });
             var data = new ManagePMSExportedData();
             data.UpdateChannelMessageExportedData(process);

@@ -21,6 +21,8 @@ namespace ExternalChannel.Tests
         internal sealed class Link
         {
             public Guid GroupId, HotelId, HotelChannelId;
+            public Guid? ChannelDefaultsId;
+            public readonly List<Guid> ExportProcesses = new List<Guid>();
             public string HotelCode, ChannelHotelCode;
         }
 
@@ -53,18 +55,18 @@ namespace ExternalChannel.Tests
 
         /// <summary>
         /// The channel type's default configuration (TWNH_CHCF), as an installation carries one per
-        /// channel; added when missing and left in place. Its URLs are not used: each test gives its
-        /// hotel channel its own (ChannelUrl).
+        /// channel; added when missing, and removed with the link. Its URLs are not used: each test
+        /// gives its hotel channel its own (ChannelUrl).
         /// </summary>
-        internal static void ChannelDefaults(EChannelType channel)
+        internal static void ChannelDefaults(Link link, EChannelType channel)
         {
-            var code = DataObjects.ParameterCollection.Set("code", (int)channel);
-            lock (Lock)
-                if (Support.Echn.Column("select 1 from twnh_chcf where echn_code = :code", code).Count == 0)
-                    Support.Echn.Execute("insert into twnh_chcf (chcf_id, echn_code, pres_tout, cres_tout, pres_cout, avai_tout, avai_mday, avai_mblq, rest_tout, rest_mday, rest_mblq, "
-                        + "pric_tout, pric_mday, pric_mblq, comm_retr, expo_asyn, cpro_tout, upro_tout, fpro_tout, gcla_tout, sync_tout, clas_tout, mapg_tout, mapc_tout, gsum_tout, gser_tout) "
-                        + "values (:id, :code, 30000, 30000, 100, 30000, 365, 100, 30000, 365, 100, 30000, 365, 100, 1, 1, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000)",
-                        DataObjects.ParameterCollection.Set("id", Guid.NewGuid().ToByteArray()).Add("code", (int)channel));
+            if (Support.Echn.Column("select 1 from twnh_chcf where echn_code = :code", DataObjects.ParameterCollection.Set("code", (int)channel)).Count > 0)
+                return;
+            link.ChannelDefaultsId = Guid.NewGuid();
+            Support.Echn.Execute("insert into twnh_chcf (chcf_id, echn_code, pres_tout, cres_tout, pres_cout, avai_tout, avai_mday, avai_mblq, rest_tout, rest_mday, rest_mblq, "
+                + "pric_tout, pric_mday, pric_mblq, comm_retr, expo_asyn, cpro_tout, upro_tout, fpro_tout, gcla_tout, sync_tout, clas_tout, mapg_tout, mapc_tout, gsum_tout, gser_tout) "
+                + "values (:id, :code, 30000, 30000, 100, 30000, 365, 100, 30000, 365, 100, 30000, 365, 100, 1, 1, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000, 30000)",
+                Param("id", link.ChannelDefaultsId.Value).Add("code", (int)channel));
         }
 
         /// <summary>A URL of the hotel channel's own (TWNH_ECUR), as the back office saves it.</summary>
@@ -130,8 +132,12 @@ namespace ExternalChannel.Tests
                 "delete from twnh_echh where echh_id = :id",
             })
                 Support.Echn.Execute(sql, id);
+            foreach (Guid process in link.ExportProcesses)
+                Support.Echn.Execute("delete from twnh_exmg where exch_id = :id", Param("id", process));
             Support.Echn.Execute("delete from twnh_hote where hote_id = :id", Param("id", link.HotelId));
             Support.Echn.Execute("delete from twnh_grup where grup_id = :id", Param("id", link.GroupId));
+            if (link.ChannelDefaultsId.HasValue)
+                Support.Echn.Execute("delete from twnh_chcf where chcf_id = :id", Param("id", link.ChannelDefaultsId.Value));
         }
 
         internal static DataObjects.ParameterCollection Param(string name, Guid id)
