@@ -74,16 +74,12 @@ namespace ExternalChannel.Tests
             using (var listener = new ChannelListener())
             {
                 var echn = Service(listener);
-                var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExpediaExportPriceType = EExpediaExportPriceType.PerGuest);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExpediaOfCloudPMS(listener, now, to);
                 try
                 {
-                    ExportSeed.ChannelDefaults(link, EChannelType.Expedia);
-                    ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
-                    ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
-                    DateTime now = Minute(), to = now.Date.AddDays(2);
                     var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
                     ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
-                    listener.Replies["GetExternalChannelAvailability"] = CloudAvailability(link.HotelCode, now.Date, to, ("DBL", 5), ("SGL", 3));
                     listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
                     listener.Replies["expedia-ar"] = ExpediaSuccess;
 
