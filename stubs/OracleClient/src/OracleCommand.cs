@@ -138,7 +138,7 @@ namespace System.Data.OracleClient
             Match m = Regex.Match(text, @"^\s*MERGE\s+INTO\s+(\w+)", RegexOptions.IgnoreCase);
             if (!m.Success) return null;
             Dictionary<string, string> res = new Dictionary<string, string>();
-            using (NpgsqlCommand c = new NpgsqlCommand("SELECT column_name, data_type FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = @t", _connection.Inner))
+            using (NpgsqlCommand c = new NpgsqlCommand("SELECT column_name, regexp_replace(data_type, ' without time zone$', '') FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = @t", _connection.Inner))
             {
                 c.Parameters.AddWithValue("t", m.Groups[1].Value.ToLowerInvariant());
                 using (NpgsqlDataReader r = c.ExecuteReader())
