@@ -31,6 +31,7 @@ namespace ExternalChannel.Tests
         public readonly WB.Group Group;
         public readonly WB.Hotel Hotel;
         public readonly WB.HotelChannel Channel;
+        Guid? _channelConfigId;
         public Guid Id { get { return Channel.Id; } }
 
         /// <param name="cloudUrl">the group's cloud PMS end point (hotels of AlmeVoCloudPMS)</param>
@@ -43,9 +44,11 @@ namespace ExternalChannel.Tests
             {
                 ChannelType = channelType,
                 ChannelHotelCode = "C" + code,
+                ChannelHotelName = channelType + " " + code,
                 HotelChannelRelationShortID = code,
                 ChannelHotelUser = "user" + code,
                 ChannelHotelPassword = "pass",
+                EmailConfirmation = "hotel" + code + "@example.com",
                 Active = true,
                 CommunicationLanguage = "EN",
                 ExportRestrictions = "0000",
@@ -57,6 +60,28 @@ namespace ExternalChannel.Tests
             Channel.HotelId = Hotel.Id;
             set?.Invoke(Channel);
             ctx.HotelsChannels.SaveObject(Channel);
+            // The channel type's default configuration, as the back office keeps one per type.
+            if (Echn.Column("select chcf_id from twnh_chcf where echn_code = :c", ParameterCollection.Set("c", (int)channelType)).Count == 0)
+            {
+                var config = new WB.ChannelConfigurationDefault { ChannelType = channelType, TimeOutPullReservations = 30000, TimeOutConfirmationReservations = 30000, FixUserComunication = "user", FixPasswordComunication = "pass" };
+                ctx.ChannelConfigurationDefaults.SaveObject(config);
+                _channelConfigId = config.Id;
+            }
+        }
+
+        /// <summary>The channel's room type and rate mapped to the PMS's, as the back office maps them.</summary>
+        public void MapRoom(string channelRoom, string channelRate, string pmsRoom, string pmsRate, string pmsRatePlan = "1")
+        {
+            new Context().RoomTypes.SaveObject(new WB.RoomType
+            {
+                HotelChannelId = Id, ChannelRoomType = channelRoom, ChannelRate = channelRate, PMSRoomTypeCode = pmsRoom, PMSRoomTypeName = pmsRoom,
+                PMSPriceRateCode = pmsRate, PMSPriceRateName = pmsRate, PMSRatePlanCode = pmsRatePlan, ImportReservations = true, ExportAvailability = true, ExportPrices = true
+            });
+        }
+
+        public ParameterCollection IdParameter(string name = "id")
+        {
+            return ParameterCollection.Set(name, Id.ToByteArray());
         }
 
         public static ParameterCollection P(string name, object value)
@@ -66,10 +91,16 @@ namespace ExternalChannel.Tests
 
         public void Dispose()
         {
+            var id = IdParameter();
+            Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
+            foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_leres", "twnh_coer", "twnh_arrq", "twnh_ecrtp" })
+                Echn.Execute("delete from " + table + " where echh_id = :id", id);
             var ctx = new Context();
             ctx.HotelsChannels.Delete(Channel.Id);
             ctx.Hotels.Delete(Hotel.Id);
             ctx.Groups.Delete(Group.Id);
+            if (_channelConfigId.HasValue)
+                Echn.Execute("delete from twnh_chcf where chcf_id = :id", P("id", _channelConfigId.Value));
         }
     }
 }
