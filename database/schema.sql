@@ -81,7 +81,7 @@ CREATE TABLE twnh_arrq (
     arrq_done  timestamp,
     arrq_rreq  varchar,
     arrq_rres  varchar,
-    arrq_stat  integer,
+    arrq_stat  integer DEFAULT 0,
     chmg_iden  varchar,
     chmg_reply varchar,
     echh_id    uuid,
