@@ -2604,6 +2604,26 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuestCountType
     {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("GuestCount")]
+        public GuestCountTypeGuestCount[] GuestCount { get; set; }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class GuestCountTypeGuestCount
+    {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgeQualifyingCode { get; set; }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int Count { get; set; }
     }
 
     /// <remarks/>
@@ -3804,6 +3824,13 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanDateRange
     {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start { get; set; }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End { get; set; }
     }
 
     /// <remarks/>
@@ -3814,6 +3841,13 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanRatePlanCandidate
     {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCode { get; set; }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RPH { get; set; }
     }
 
     /// <remarks/>
@@ -3850,6 +3884,22 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.Xml.Serialization.XmlRootAttribute("RoomTypeCandidates", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelRatePlanRQRoomTypeCandidatesType
     {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("RoomTypeCandidate")]
+        public OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] RoomTypeCandidate { get; set; }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate
+    {
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RoomTypeCode { get; set; }
     }
 
     /// <remarks/>
