@@ -2,8 +2,6 @@ using System;
 using DataObjects;
 using ExternalChannel.Tests.Support;
 using ExternalChannelsCommon;
-using WebBusiness;
-using WebBusiness.Data;
 using WB = WebBusiness.Objects;
 
 namespace ExternalChannel.Tests
@@ -14,20 +12,6 @@ namespace ExternalChannel.Tests
     /// </summary>
     sealed class PublicCallHotel : IDisposable
     {
-        static PublicCallHotel()
-        {
-            // GlobalMapping registers each definition once per process: built only when no other
-            // seeder of this test run has built it.
-            lock (typeof(Context))
-            {
-                Context.DatabaseConnectionString = Echn.ConnectionString;
-                if (BririRo.Mapping.ObjectDefinition.GetDef(typeof(WB.HotelChannel), false) == null)
-                    GlobalMapping.BuildMapping();
-            }
-            // The service sets this process-wide before any channel class is built.
-            ExternalChannel.GeneralConfiguration.ConnectionKeepAliveTime = 60000;
-        }
-
         public readonly WB.Group Group;
         public readonly WB.Hotel Hotel;
         public readonly WB.HotelChannel Channel;
@@ -53,7 +37,7 @@ namespace ExternalChannel.Tests
                 CommunicationLanguage = "EN",
                 ExportRestrictions = "0000",
             };
-            var ctx = new Context();
+            var ctx = Echn.BackOffice();
             ctx.Groups.SaveObject(Group);
             Hotel.GroupId = Group.Id;
             ctx.Hotels.SaveObject(Hotel);
@@ -72,7 +56,7 @@ namespace ExternalChannel.Tests
         /// <summary>The channel's room type and rate mapped to the PMS's, as the back office maps them.</summary>
         public void MapRoom(string channelRoom, string channelRate, string pmsRoom, string pmsRate, string pmsRatePlan = "1")
         {
-            new Context().RoomTypes.SaveObject(new WB.RoomType
+            Echn.BackOffice().RoomTypes.SaveObject(new WB.RoomType
             {
                 HotelChannelId = Id, ChannelRoomType = channelRoom, ChannelRate = channelRate, PMSRoomTypeCode = pmsRoom, PMSRoomTypeName = pmsRoom,
                 PMSPriceRateCode = pmsRate, PMSPriceRateName = pmsRate, PMSRatePlanCode = pmsRatePlan, ImportReservations = true, ExportAvailability = true, ExportPrices = true
@@ -95,7 +79,7 @@ namespace ExternalChannel.Tests
             Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
             foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_leres", "twnh_coer", "twnh_arrq", "twnh_ecrtp" })
                 Echn.Execute("delete from " + table + " where echh_id = :id", id);
-            var ctx = new Context();
+            var ctx = Echn.BackOffice();
             ctx.HotelsChannels.Delete(Channel.Id);
             ctx.Hotels.Delete(Hotel.Id);
             ctx.Groups.Delete(Group.Id);

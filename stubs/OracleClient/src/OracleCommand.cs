@@ -131,14 +131,15 @@ namespace System.Data.OracleClient
         /// MERGE INTO t USING (SELECT :COL AS COL ... FROM DUAL): PostgreSQL types a NULL there as
         /// text, which a uuid, number or date column of t does not take (Oracle's NULL fits any
         /// column). So a NULL bind of a MERGE goes with the type of t's column of its name (the
-        /// project's merges name each bind after its column). Null for any other statement.
+        /// project's merges name each bind after its column; a timestamp column by its short name,
+        /// the one Npgsql knows). Null for any other statement.
         /// </summary>
         Dictionary<string, string> MergeColumnTypes(string text)
         {
             Match m = Regex.Match(text, @"^\s*MERGE\s+INTO\s+(\w+)", RegexOptions.IgnoreCase);
             if (!m.Success) return null;
             Dictionary<string, string> res = new Dictionary<string, string>();
-            using (NpgsqlCommand c = new NpgsqlCommand("SELECT column_name, regexp_replace(data_type, ' without time zone$', '') FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = @t", _connection.Inner))
+            using (NpgsqlCommand c = new NpgsqlCommand("SELECT column_name, CASE WHEN data_type LIKE 'timestamp%' THEN udt_name ELSE data_type END FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = @t", _connection.Inner))
             {
                 c.Parameters.AddWithValue("t", m.Groups[1].Value.ToLowerInvariant());
                 using (NpgsqlDataReader r = c.ExecuteReader())

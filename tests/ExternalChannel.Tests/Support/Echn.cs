@@ -28,6 +28,7 @@ namespace ExternalChannel.Tests.Support
             foreach (MethodInfo set in typeof(ExternalChannelCommunication).GetMethods().Where(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Configuration") && m.Name != "SetDatabaseConfigurations"))
                 set.Invoke(echn, set.GetParameters().Select(p => Value(p, baseUrl)).ToArray());
             echn.SetOmnibeesExportTimeout(30000);
+            GeneralConfiguration.ConnectionKeepAliveTime = 60000;
             return echn;
         }
 
@@ -50,6 +51,27 @@ namespace ExternalChannel.Tests.Support
                 return p.ParameterType == typeof(int) ? (object)v : (double)v;
             }
             return p.HasDefaultValue ? p.DefaultValue : null;
+        }
+
+        static bool _backOfficeMapped;
+
+        /// <summary>
+        /// A back-office unit of work (016 Context) on the test database, to seed hotels and
+        /// channels as the back office saves them. The back office's mapping is built on the first
+        /// call only: GlobalMapping.BuildMapping registers each definition once per process.
+        /// </summary>
+        public static WebBusiness.Context BackOffice()
+        {
+            lock (typeof(Echn))
+            {
+                if (!_backOfficeMapped)
+                {
+                    WebBusiness.Context.DatabaseConnectionString = ConnectionString;
+                    WebBusiness.Data.GlobalMapping.BuildMapping();
+                    _backOfficeMapped = true;
+                }
+            }
+            return new WebBusiness.Context();
         }
 
         /// <summary>Runs one statement on the test database.</summary>
