@@ -31,6 +31,10 @@ CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = ora_eq_num);
 CREATE FUNCTION ora_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = ora_eq_int);
 
+-- number || number: Oracle concatenates the numbers' texts (sums of flags joined into one string)
+CREATE FUNCTION ora_concat_num(bigint, bigint) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT $1::text || $2::text';
+CREATE OPERATOR || (LEFTARG = bigint, RIGHTARG = bigint, FUNCTION = ora_concat_num);
+
 -- Tables ------------------------------------------------------------------------------------
 -- Columns as the statements, the back office's mappings (016 GlobalMapping) and the values bound
 -- to them name them; the key is the table's own id column.
@@ -913,7 +917,6 @@ CREATE TABLE twnh_exmg (
 );
 CREATE TABLE twnh_exrq (
     exrq_id   uuid,
-    echh_id   uuid,
     exrq_call timestamp,
     exrq_from timestamp,
     exrq_mhis varchar(1),
@@ -1074,6 +1077,28 @@ CREATE TABLE twnh_lexch (
     lexch_id uuid,
     echh_id  uuid,
     exhh_id  uuid,
+    exch_id    uuid,
+    exch_dutc  timestamp,
+    exch_stat  integer,
+    exch_avail varchar(1),
+    avail_from timestamp,
+    avail_to   timestamp,
+    exch_rest  varchar(1),
+    rest_from  timestamp,
+    rest_to    timestamp,
+    exch_pric  varchar(1),
+    pric_from  timestamp,
+    pric_to    timestamp,
+    exmg_id    uuid,
+    chmg_iden  varchar,
+    exmg_dutc  timestamp,
+    exmg_stat  integer,
+    exsh_id    uuid,
+    exco_id    uuid,
+    exco_dutc  timestamp,
+    exco_chst  integer,
+    exco_stat  integer,
+    exco_cher  varchar,
     PRIMARY KEY (lexch_id)
 );
 CREATE TABLE twnh_lexrq (
@@ -1081,6 +1106,48 @@ CREATE TABLE twnh_lexrq (
     echh_id   uuid,
     exhh_id   uuid,
     exrq_call timestamp,
+    exsy_id   uuid,
+    exsy_call timestamp,
+    exsy_pmsi varchar,
+    exsy_done timestamp,
+    exsy_ding timestamp,
+    exsy_stat integer,
+    exsy_from timestamp,
+    exsy_to   timestamp,
+    exrq_id   uuid,
+    hote_id   uuid,
+    exrq_pmsi varchar,
+    exrq_from timestamp,
+    exrq_to   timestamp,
+    exhh_type integer,
+    exhh_ding timestamp,
+    exhh_done timestamp,
+    exhh_stat integer,
+    exhh_from timestamp,
+    exhh_to   timestamp,
+    pms_info  varchar,
+    pms_conf  varchar,
+    exsy_updt uuid,
+    exdd_id   uuid,
+    pms_enti  varchar,
+    pms_enna  varchar,
+    pms_oper  varchar,
+    pms_opna  varchar,
+    pms_rate  varchar,
+    pms_rana  varchar,
+    pms_pack  varchar,
+    pms_pkna  varchar,
+    pms_allo  varchar,
+    pms_alna  varchar,
+    pms_room  varchar,
+    pms_rona  varchar,
+    pms_mope  varchar,
+    pms_secc  varchar,
+    pms_sena  varchar,
+    pms_serv  varchar,
+    pms_svna  varchar,
+    pms_agen  varchar,
+    pms_agna  varchar,
     PRIMARY KEY (lexrq_id)
 );
 CREATE TABLE twnh_mpsp (

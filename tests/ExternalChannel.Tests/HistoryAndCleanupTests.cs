@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using ExternalChannel.Data;
 using ExternalChannel.Tests.Support;
 using ExternalChannelsCommon;
 using Xunit;
@@ -38,6 +40,53 @@ namespace ExternalChannel.Tests
                     Echn.Execute("update twnh_para set rese_delt = null, delt_rowc = null");
                     foreach (string t in new[] { "twnh_eres", "twnh_erch", "twnh_leres" })
                         Echn.Execute("delete from " + t + " where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id));
+                }
+            }
+        }
+            /// <summary>An exported availability request of the PMS for the hotel channel, written by the program's own writer.</summary>
+        static void ExportedRequest(PublicCallHotel hotel, DateTime call)
+        {
+            var line = new PMSDataRequest { PMSDataType = EExportElementType.Availability, PMSExportRequestStatus = EExportRequestStatus.Exported, PMSDataList = new List<PMSData> { new PMSData { RoomTypeCode = "DBL" } } };
+            var request = new PMSExportRequest { PMSRequestId = "RQ-" + hotel.Hotel.HotelCode, DateFrom = call.Date, DateTo = call.Date.AddDays(3),
+                PMSChannelRequests = new List<PMSChannelRequest> { new PMSChannelRequest { HotelChannelId = hotel.Id, PMSDataRequests = new List<PMSDataRequest> { line } } } };
+            new ManagePMSExportedData().InsertExportRequest1(new List<ExportRequestGeneric> { new ExportRequestGeneric { AtomicExportRequestList = new List<PMSExportRequest> { request } } }, call);
+        }
+
+        [Fact]
+        public void MoveExportToHistoryMovesOnlyThatChannelsRequestAndKeepsNoHistoryWhenItsLogDaysAreZero()
+        {
+            using (var listener = new ChannelListener())
+            using (var logged = new PublicCallHotel(EChannelType.Expedia, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ExportAvailability = EExportAvailabilityType.Availability))
+            using (var unlogged = new PublicCallHotel(EChannelType.Expedia, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ExportAvailability = EExportAvailabilityType.Availability))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                DateTime now = DateTime.Now.AddSeconds(-DateTime.Now.Second);
+                Echn.BackOffice().HotelsChannels.ChannelSpecificLogsConfigurations.SaveObject(new WebBusiness.Objects.ChannelLogsConfiguration { Id = unlogged.Id, LogExportDays = 0 });
+                ExportedRequest(logged, now.AddHours(-1));
+                ExportedRequest(unlogged, now.AddHours(-1));
+                try
+                {
+                    echn.MoveExportToHistory(now, logged.Id);
+
+                    Assert.Empty(Echn.Column("select 1 from twnh_exhh where echh_id = :id", logged.IdParameter()));
+                    Assert.Equal(new object[] { "7|DBL" }, Echn.Column("select exhh_stat || '|' || pms_room from twnh_lexrq where echh_id = :id", logged.IdParameter()).ToArray());
+                    Assert.Single(Echn.Column("select 1 from twnh_exhh where echh_id = :id", unlogged.IdParameter()));
+
+                    echn.MoveExportToHistory(now, unlogged.Id);
+
+                    Assert.Empty(Echn.Column("select 1 from twnh_exhh where echh_id = :id", unlogged.IdParameter()));
+                    Assert.Empty(Echn.Column("select 1 from twnh_exrq where hote_id = :id", PublicCallHotel.P("id", unlogged.Hotel.Id)));
+                    Assert.Empty(Echn.Column("select 1 from twnh_lexrq where echh_id = :id", unlogged.IdParameter()));
+                }
+                finally
+                {
+                    foreach (var hotel in new[] { logged, unlogged })
+                    {
+                        Echn.Execute("delete from twnh_exdd where exhh_id in (select exhh_id from twnh_exhh where echh_id = :id)", hotel.IdParameter());
+                        Echn.Execute("delete from twnh_exrq where hote_id = :id", PublicCallHotel.P("id", hotel.Hotel.Id));
+                        foreach (string table in new[] { "twnh_exhh", "twnh_lexrq", "twnh_eclg" })
+                            Echn.Execute("delete from " + table + " where echh_id = :id", hotel.IdParameter());
+                    }
                 }
             }
         }

@@ -856,7 +856,7 @@ namespace ExternalChannel.Data {
                     "     and eclg1.expo_days > 0 " +
                     "      )";
 
-                    string deleteCommand2 = " delete from twnh_lexch where lexch_id in (select lexrq1.lexrq_id " +
+                    string deleteCommand2 = " delete from twnh_lexch where lexch_id in (select lexch1.lexch_id " +
                     "     from twnh_lexrq lexrq1, twnh_eclg eclg1, twnh_lexch lexch1 " +
                     "     where lexrq1.echh_id = eclg1.echh_id " +
                     "     and lexch1.echh_id = eclg1.echh_id " +
@@ -1227,7 +1227,7 @@ namespace ExternalChannel.Data {
 		        "  pms_enna, pms_oper, pms_opna, pms_rate," +
                 " pms_rana , pms_pack, pms_pkna, pms_allo,"+
 		        " pms_alna, pms_room, pms_rona, pms_mope, "+
-		        " pms_secc, pms_sena, pms_serv, pms_svna)"+
+		        " pms_secc, pms_sena, pms_serv, pms_svna, pms_agen, pms_agna)"+
 		        " select sys_guid(), exsy.exsy_id, exhh.echh_id, exsy.exsy_call, "+
 		        " exsy.exsy_pmsi, "+
 		        " exsy.exsy_done, exsy.exsy_ding, exsy.exsy_stat, " +
