@@ -8,7 +8,10 @@ using Xunit;
 
 namespace ExternalChannel.Tests
 {
-    /// <summary>P7: delete old reservations, move one hotel channel's export to history.</summary>
+    /// <summary>
+    /// P7: delete old reservations, move one hotel channel's export to history, process one export or
+    /// async request (DeleteOldReservations, MoveExportToHistory, ExportCloudData, ProccessAsyncReservation).
+    /// </summary>
     public class HistoryAndCleanupTests
     {
         [Fact]
@@ -43,13 +46,27 @@ namespace ExternalChannel.Tests
                 }
             }
         }
-            /// <summary>An exported availability request of the PMS for the hotel channel, written by the program's own writer.</summary>
-        static void ExportedRequest(PublicCallHotel hotel, DateTime call)
+            /// <summary>An availability request of the PMS for the hotel channel in the given state, written by the program's own writer.</summary>
+        static void ExportRequest(PublicCallHotel hotel, DateTime call, EExportRequestStatus status)
         {
-            var line = new PMSDataRequest { PMSDataType = EExportElementType.Availability, PMSExportRequestStatus = EExportRequestStatus.Exported, PMSDataList = new List<PMSData> { new PMSData { RoomTypeCode = "DBL" } } };
+            var line = new PMSDataRequest { PMSDataType = EExportElementType.Availability, PMSExportRequestStatus = status, PMSDataList = new List<PMSData> { new PMSData { RoomTypeCode = "DBL" } } };
             var request = new PMSExportRequest { PMSRequestId = "RQ-" + hotel.Hotel.HotelCode, DateFrom = call.Date, DateTo = call.Date.AddDays(3),
                 PMSChannelRequests = new List<PMSChannelRequest> { new PMSChannelRequest { HotelChannelId = hotel.Id, PMSDataRequests = new List<PMSDataRequest> { line } } } };
             new ManagePMSExportedData().InsertExportRequest1(new List<ExportRequestGeneric> { new ExportRequestGeneric { AtomicExportRequestList = new List<PMSExportRequest> { request } } }, call);
+        }
+
+        static void RemoveExportRequests(PublicCallHotel hotel)
+        {
+            Echn.Execute("delete from twnh_exdd where exhh_id in (select exhh_id from twnh_exhh where echh_id = :id)", hotel.IdParameter());
+            Echn.Execute("delete from twnh_exrq where hote_id = :id", PublicCallHotel.P("id", hotel.Hotel.Id));
+            foreach (string table in new[] { "twnh_exhh", "twnh_lexrq", "twnh_eclg" })
+                Echn.Execute("delete from " + table + " where echh_id = :id", hotel.IdParameter());
+        }
+
+        /// <summary>An exported availability request of the PMS for the hotel channel, written by the program's own writer.</summary>
+        static void ExportedRequest(PublicCallHotel hotel, DateTime call)
+        {
+            ExportRequest(hotel, call, EExportRequestStatus.Exported);
         }
 
         [Fact]
@@ -80,14 +97,51 @@ namespace ExternalChannel.Tests
                 }
                 finally
                 {
-                    foreach (var hotel in new[] { logged, unlogged })
-                    {
-                        Echn.Execute("delete from twnh_exdd where exhh_id in (select exhh_id from twnh_exhh where echh_id = :id)", hotel.IdParameter());
-                        Echn.Execute("delete from twnh_exrq where hote_id = :id", PublicCallHotel.P("id", hotel.Hotel.Id));
-                        foreach (string table in new[] { "twnh_exhh", "twnh_lexrq", "twnh_eclg" })
-                            Echn.Execute("delete from " + table + " where echh_id = :id", hotel.IdParameter());
-                    }
+                    RemoveExportRequests(logged);
+                    RemoveExportRequests(unlogged);
                 }
+            }
+        }
+            [Fact]
+        public void ExportCloudDataClosesAsNotConfiguredARequestOfAChannelTheBackOfficeSwitchedOff()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = new PublicCallHotel(EChannelType.Expedia, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ExportAvailability = EExportAvailabilityType.Availability))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                DateTime now = DateTime.Now.AddSeconds(-DateTime.Now.Second);
+                ExportRequest(hotel, now.AddMinutes(-5), EExportRequestStatus.None);
+                hotel.Channel.Active = false;
+                Echn.BackOffice().HotelsChannels.SaveObject(hotel.Channel);
+                try
+                {
+                    echn.ExportCloudData(now, hotel.Id, EExportRequestStatus.None, false);
+
+                    Assert.Equal(new object[] { (int)EExportRequestStatus.NotConfigured + "|done" },
+                        Echn.Column("select exhh_stat || '|' || case when exhh_done is null then '' else 'done' end from twnh_exhh where echh_id = :id", hotel.IdParameter()).ToArray());
+                    Assert.Empty(listener.Requests);
+                }
+                finally
+                {
+                    RemoveExportRequests(hotel);
+                }
+            }
+        }
+
+        [Fact]
+        public void ProccessAsyncReservationClosesAsNotConfiguredARequestOfAHotelThatNoLongerTakesAsyncPushes()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = new PublicCallHotel(EChannelType.TravelClick, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ReservationAsyncPush = false))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                new ManageAsyncReservationRequest().InsertReservationRequest(hotel.Id, "E-" + hotel.Hotel.HotelCode, listener.BaseUrl + "reply", "<OTA_HotelResNotifRQ xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>");
+
+                echn.ProccessAsyncReservation(DateTime.Now, hotel.Id, EAsyncReservationRequestState.Pending);
+
+                Assert.Equal(new object[] { (int)EAsyncReservationRequestState.NotConfigured + "|done|free" },
+                    Echn.Column("select arrq_stat || '|' || case when arrq_done is null then '' else 'done' end || '|' || case when arrq_ding is null then 'free' else 'taken' end from twnh_arrq where echh_id = :id", hotel.IdParameter()).ToArray());
+                Assert.Empty(listener.Requests);
             }
         }
     }
