@@ -54,13 +54,21 @@ namespace ExternalChannel.Tests
         }
 
         /// <summary>The channel's room type and rate mapped to the PMS's, as the back office maps them.</summary>
-        public void MapRoom(string channelRoom, string channelRate, string pmsRoom, string pmsRate, string pmsRatePlan = "1")
+        public Guid MapRoom(string channelRoom, string channelRate, string pmsRoom, string pmsRate, string pmsRatePlan = "1")
         {
-            Echn.BackOffice().RoomTypes.SaveObject(new WB.RoomType
+            var mapping = new WB.RoomType
             {
                 HotelChannelId = Id, ChannelRoomType = channelRoom, ChannelRate = channelRate, PMSRoomTypeCode = pmsRoom, PMSRoomTypeName = pmsRoom,
                 PMSPriceRateCode = pmsRate, PMSPriceRateName = pmsRate, PMSRatePlanCode = pmsRatePlan, ImportReservations = true, ExportAvailability = true, ExportPrices = true
-            });
+            };
+            Echn.BackOffice().RoomTypes.SaveObject(mapping);
+            return mapping.Id;
+        }
+
+        /// <summary>A channel URL of the hotel channel's own, as the back office sets one.</summary>
+        public void Url(EUrlType type, string url)
+        {
+            Echn.BackOffice().HotelsChannels.ChannelspecificUrls.SaveObject(new WB.ChannelSpecificUrl { HotelChannelId = Id, UrlType = type, Url = url });
         }
 
         public ParameterCollection IdParameter(string name = "id")
@@ -77,7 +85,7 @@ namespace ExternalChannel.Tests
         {
             var id = IdParameter();
             Echn.Execute("delete from twnh_erep1 where erch_id in (select erch_id from twnh_erch where echh_id = :id)", id);
-            foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_leres", "twnh_coer", "twnh_arrq", "twnh_ecrtp" })
+            foreach (string table in new[] { "twnh_eres", "twnh_erch", "twnh_leres", "twnh_coer", "twnh_arrq", "twnh_ecrtp", "twnh_ecur" })
                 Echn.Execute("delete from " + table + " where echh_id = :id", id);
             var ctx = Echn.BackOffice();
             ctx.HotelsChannels.Delete(Channel.Id);

@@ -18,6 +18,7 @@ namespace ExternalChannel.Data
         ArrivalMaxLOS = 9,
         DepartureMinLOS = 10,
         DepartureMaxLOS = 11,
-        General = 12
+        // The export classes (ExportPMSDataGeneral) name the availability line General.
+        General = Availability
     }
 }

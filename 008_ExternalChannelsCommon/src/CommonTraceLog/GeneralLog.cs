@@ -99,12 +99,23 @@ namespace CommonTraceLog
             return string.Format(CultureInfo.InvariantCulture, message, args);
         }
 
+        private static string _traceFile;
+        private static bool _traceFileRead;
+
+        /// <summary>
+        /// Read once: under Mono, the first SOAP client proxy built in a domain with a config file
+        /// of its own (as mono-service runs the service) turns ConfigurationManager back to the
+        /// host program's config, where the setting is missing.
+        /// </summary>
         private static string TraceFile()
         {
-            string file = ConfigurationManager.AppSettings[TraceFileSetting];
-            if (string.IsNullOrEmpty(file))
-                return null;
-            return Path.GetFullPath(file);
+            if (!_traceFileRead)
+            {
+                string file = ConfigurationManager.AppSettings[TraceFileSetting];
+                _traceFile = string.IsNullOrEmpty(file) ? null : Path.GetFullPath(file);
+                _traceFileRead = true;
+            }
+            return _traceFile;
         }
 
         private static void Write(string level, string text)

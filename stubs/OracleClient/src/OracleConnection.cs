@@ -33,11 +33,20 @@ namespace System.Data.OracleClient
             }
         }
 
+        static string _setting;
+        static bool _settingRead;
+
         internal static string ToNpgsql(string oracle)
         {
             OracleConnectionStringBuilder ora = new OracleConnectionStringBuilder(oracle);
-            string setting = null;
-            try { setting = ConfigurationManager.AppSettings["OracleStandIn"]; } catch (ConfigurationErrorsException) { }
+            // Read once: under Mono the first SOAP client proxy built in a domain with a config
+            // file of its own (mono-service) turns ConfigurationManager to the host's config.
+            if (!_settingRead)
+            {
+                try { _setting = ConfigurationManager.AppSettings["OracleStandIn"]; } catch (ConfigurationErrorsException) { }
+                _settingRead = true;
+            }
+            string setting = _setting;
             if (string.IsNullOrEmpty(setting)) setting = Environment.GetEnvironmentVariable("ORACLE_STANDIN");
             NpgsqlConnectionStringBuilder pg = new NpgsqlConnectionStringBuilder(string.IsNullOrEmpty(setting) ? "Host=127.0.0.1;Port=5432" : setting);
             if (string.IsNullOrEmpty(pg.Database)) pg.Database = ora.DataSource.ToLowerInvariant();
