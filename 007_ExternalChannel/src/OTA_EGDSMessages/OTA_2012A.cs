@@ -2604,9 +2604,21 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuestCountType
     {
+        private GuestCountTypeGuestCount[] guestCountField;
+
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("GuestCount")]
-        public GuestCountTypeGuestCount[] GuestCount { get; set; }
+        public GuestCountTypeGuestCount[] GuestCount
+        {
+            get
+            {
+                return this.guestCountField;
+            }
+            set
+            {
+                this.guestCountField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -2617,13 +2629,36 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuestCountTypeGuestCount
     {
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string AgeQualifyingCode { get; set; }
+        private string ageQualifyingCodeField;
+        private int countField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public int Count { get; set; }
+        public string AgeQualifyingCode
+        {
+            get
+            {
+                return this.ageQualifyingCodeField;
+            }
+            set
+            {
+                this.ageQualifyingCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int Count
+        {
+            get
+            {
+                return this.countField;
+            }
+            set
+            {
+                this.countField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3824,13 +3859,36 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanDateRange
     {
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
-        public System.DateTime Start { get; set; }
+        private System.DateTime startField;
+        private System.DateTime endField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
-        public System.DateTime End { get; set; }
+        public System.DateTime Start
+        {
+            get
+            {
+                return this.startField;
+            }
+            set
+            {
+                this.startField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
+        {
+            get
+            {
+                return this.endField;
+            }
+            set
+            {
+                this.endField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3841,13 +3899,36 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanRatePlanCandidate
     {
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RatePlanCode { get; set; }
+        private string ratePlanCodeField;
+        private string rPHField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RPH { get; set; }
+        public string RatePlanCode
+        {
+            get
+            {
+                return this.ratePlanCodeField;
+            }
+            set
+            {
+                this.ratePlanCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RPH
+        {
+            get
+            {
+                return this.rPHField;
+            }
+            set
+            {
+                this.rPHField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3884,9 +3965,21 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.Xml.Serialization.XmlRootAttribute("RoomTypeCandidates", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelRatePlanRQRoomTypeCandidatesType
     {
+        private OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] roomTypeCandidateField;
+
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("RoomTypeCandidate")]
-        public OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] RoomTypeCandidate { get; set; }
+        public OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] RoomTypeCandidate
+        {
+            get
+            {
+                return this.roomTypeCandidateField;
+            }
+            set
+            {
+                this.roomTypeCandidateField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3897,9 +3990,21 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate
     {
+        private string roomTypeCodeField;
+
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public string RoomTypeCode { get; set; }
+        public string RoomTypeCode
+        {
+            get
+            {
+                return this.roomTypeCodeField;
+            }
+            set
+            {
+                this.roomTypeCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
