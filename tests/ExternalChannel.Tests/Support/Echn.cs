@@ -28,6 +28,7 @@ namespace ExternalChannel.Tests.Support
             foreach (MethodInfo set in typeof(ExternalChannelCommunication).GetMethods().Where(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Configuration") && m.Name != "SetDatabaseConfigurations"))
                 set.Invoke(echn, set.GetParameters().Select(p => Value(p, baseUrl)).ToArray());
             echn.SetOmnibeesExportTimeout(30000);
+            echn.SetExportRequestLogConfigurations(30, 10);
             GeneralConfiguration.ConnectionKeepAliveTime = 60000;
             return echn;
         }
