@@ -2606,6 +2606,61 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class GuestCountType
     {
+        private GuestCountTypeGuestCount[] guestCountField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("GuestCount")]
+        public GuestCountTypeGuestCount[] GuestCount
+        {
+            get
+            {
+                return this.guestCountField;
+            }
+            set
+            {
+                this.guestCountField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class GuestCountTypeGuestCount
+    {
+        private string ageQualifyingCodeField;
+        private int countField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string AgeQualifyingCode
+        {
+            get
+            {
+                return this.ageQualifyingCodeField;
+            }
+            set
+            {
+                this.ageQualifyingCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int Count
+        {
+            get
+            {
+                return this.countField;
+            }
+            set
+            {
+                this.countField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3806,6 +3861,36 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanDateRange
     {
+        private System.DateTime startField;
+        private System.DateTime endField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime Start
+        {
+            get
+            {
+                return this.startField;
+            }
+            set
+            {
+                this.startField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(DataType = "date")]
+        public System.DateTime End
+        {
+            get
+            {
+                return this.endField;
+            }
+            set
+            {
+                this.endField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3816,6 +3901,36 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     public partial class OTA_HotelRatePlanRQRatePlanRatePlanCandidate
     {
+        private string ratePlanCodeField;
+        private string rPHField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RatePlanCode
+        {
+            get
+            {
+                return this.ratePlanCodeField;
+            }
+            set
+            {
+                this.ratePlanCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RPH
+        {
+            get
+            {
+                return this.rPHField;
+            }
+            set
+            {
+                this.rPHField = value;
+            }
+        }
     }
 
     /// <remarks/>
@@ -3852,6 +3967,46 @@ namespace OTA_EGDSMessages.OTA_2012A
     [System.Xml.Serialization.XmlRootAttribute("RoomTypeCandidates", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     public partial class OTA_HotelRatePlanRQRoomTypeCandidatesType
     {
+        private OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] roomTypeCandidateField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("RoomTypeCandidate")]
+        public OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate[] RoomTypeCandidate
+        {
+            get
+            {
+                return this.roomTypeCandidateField;
+            }
+            set
+            {
+                this.roomTypeCandidateField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public partial class OTA_HotelRatePlanRQRoomTypeCandidatesTypeRoomTypeCandidate
+    {
+        private string roomTypeCodeField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string RoomTypeCode
+        {
+            get
+            {
+                return this.roomTypeCodeField;
+            }
+            set
+            {
+                this.roomTypeCodeField = value;
+            }
+        }
     }
 
     /// <remarks/>
