@@ -10,7 +10,7 @@
 // path), holding the request line ("METHOD /path?query"), the SOAPAction and Content-Type
 // headers, an empty line and the body. The reply is the file in REPLIES_DIR (the tester's input)
 // named after, in this order: the SOAPAction, the SOAPAction's last part (after the last '/' or
-// '#'), the path with its query, the path. Names drop the leading '/' and the quotes and turn
+// '#'), the path with its query, the path, the path's last segment. Names drop the leading '/' and the quotes and turn
 // every character other than letters, digits, '.', '-' and '_' into '_' ("/URLExpediaAR" ->
 // "URLExpediaAR"); a file with that name and any extension (".xml", ".json") is taken too. It is
 // sent with status 200 and a content type guessed from its first character. With no such file,
@@ -70,7 +70,7 @@ namespace HttpStandIn
                 string path = request.Url.AbsolutePath;
 
                 string actionTail = action.Substring(Math.Max(action.LastIndexOf('/'), action.LastIndexOf('#')) + 1);
-                string[] keys = new[] { Key(action), Key(actionTail), Key(pathAndQuery), Key(path) }
+                string[] keys = new[] { Key(action), Key(actionTail), Key(pathAndQuery), Key(path), Key(path.Substring(path.TrimEnd('/').LastIndexOf('/') + 1)) }
                     .Where(k => k.Length > 0).Distinct().ToArray();
 
                 int number = Interlocked.Increment(ref _count);

@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -101,51 +101,66 @@ namespace ExternalChannel.Tests.Support
     }
 
     /// <summary>
-    /// A channel or PMS web service on 127.0.0.1 for one test: records each request and answers
-    /// with the reply the test gave for the request's SOAP action or path (its last segment); with
-    /// none, 404.
+    /// The channels' and PMS web services' stand-in (stubs/HttpStandIn) on 127.0.0.1 for one test,
+    /// as the service meets it: `Replies[key] = body` puts the reply file the stand-in answers with
+    /// for that SOAP action or path (its last segment); `Requests` reads back every request it
+    /// recorded, in order.
     /// </summary>
     public sealed class ChannelListener : IDisposable
     {
-        readonly HttpListener _listener = new HttpListener();
-        public readonly ConcurrentQueue<(string Path, string SoapAction, string Body)> Requests = new ConcurrentQueue<(string, string, string)>();
-        public readonly ConcurrentDictionary<string, string> Replies = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        static readonly string Exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            "../../../../../stubs/HttpStandIn/bin/Debug/net48/HttpStandIn.exe"));
+        readonly Process _standIn;
+        readonly string _requests;
+        public ReplyFolder Replies { get; }
         public string BaseUrl { get; }
 
         public ChannelListener()
         {
+            string dir = Path.Combine(Path.GetTempPath(), "echn-standin-" + Guid.NewGuid().ToString("N"));
+            _requests = Path.Combine(dir, "requests");
+            Replies = new ReplyFolder(Path.Combine(dir, "replies"));
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             BaseUrl = "http://127.0.0.1:" + port + "/";
-            _listener.Prefixes.Add(BaseUrl);
-            _listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
-        }
-
-        void Serve()
-        {
-            while (_listener.IsListening)
+            _standIn = Process.Start(new ProcessStartInfo("mono", "\"" + Exe + "\" " + port + " \"" + _requests + "\" \"" + Replies.Folder + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            _standIn.BeginOutputReadLine();
+            for (int i = 0; i < 100; i++)
             {
-                HttpListenerContext ctx;
-                try { ctx = _listener.GetContext(); } catch { return; }
-                string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                string action = (ctx.Request.Headers["SOAPAction"] ?? "").Trim('"');
-                string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
-                Requests.Enqueue((ctx.Request.Url.PathAndQuery, action, body));
-                string reply;
-                if (!(action.Length > 0 && (Replies.TryGetValue(action, out reply) || Replies.TryGetValue(action.Substring(action.LastIndexOf('/') + 1), out reply)))
-                    && !Replies.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out reply))
-                    reply = null;
-                byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "no reply for " + path + " " + action);
-                ctx.Response.StatusCode = reply == null ? 404 : 200;
-                ctx.Response.ContentType = reply != null && reply.TrimStart().StartsWith("{") ? "application/json" : "text/xml; charset=utf-8";
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
+                try { using (new TcpClient("127.0.0.1", port)) break; }
+                catch (SocketException) { Thread.Sleep(100); }
             }
         }
 
-        public void Dispose() { _listener.Close(); }
+        public IEnumerable<(string Path, string SoapAction, string Body)> Requests
+        {
+            get
+            {
+                if (!Directory.Exists(_requests)) return new (string, string, string)[0];
+                return Directory.GetFiles(_requests).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
+                {
+                    string text = File.ReadAllText(f);
+                    string[] head = text.Substring(0, text.IndexOf("\n\n", StringComparison.Ordinal)).Split('\n');
+                    return (head[0].Substring(head[0].IndexOf(' ') + 1), head[1].Substring("SOAPAction: ".Length).Trim('"'), text.Substring(text.IndexOf("\n\n", StringComparison.Ordinal) + 2));
+                }).ToList();
+            }
+        }
+
+        public void Dispose()
+        {
+            try { _standIn.Kill(); } catch (InvalidOperationException) { }
+            _standIn.Dispose();
+        }
+
+        /// <summary>The stand-in's reply folder: one file a reply, named after its key.</summary>
+        public sealed class ReplyFolder
+        {
+            public string Folder { get; }
+            public ReplyFolder(string folder) { Folder = folder; Directory.CreateDirectory(folder); }
+            public string this[string key] { set { File.WriteAllText(Path.Combine(Folder, System.Text.RegularExpressions.Regex.Replace(key.TrimStart('/'), "[^A-Za-z0-9._-]", "_")), value, new UTF8Encoding(false)); } }
+            public void Clear() { foreach (string f in Directory.GetFiles(Folder)) File.Delete(f); }
+        }
     }
 }
