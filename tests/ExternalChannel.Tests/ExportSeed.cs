@@ -11,7 +11,7 @@ namespace ExternalChannel.Tests
     /// <summary>
     /// Seeds what the export jobs (S6, S10) read: a group, hotel and hotel channel written as the
     /// back office writes them (016 Context), and export requests written through the program's
-    /// own ManagePMSExportedData.InsertExportRequest1.
+    /// own ManagePMSExportedData.InsertExportRequest1 (keeping their history, exrq_mhis = '1', as by default).
     /// </summary>
     internal static class ExportSeed
     {
@@ -91,7 +91,7 @@ namespace ExternalChannel.Tests
             var channelRequest = new PMSChannelRequest { HotelChannelId = link.HotelChannelId, PMSDataRequests = new List<PMSDataRequest>() };
             foreach (var line in lines)
                 channelRequest.PMSDataRequests.Add(new PMSDataRequest { PMSDataType = line.Type, PMSExportRequestStatus = status, PMSDataList = new List<PMSData> { line.Data } });
-            return new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, EraseHistory = true, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
+            return new PMSExportRequest { PMSRequestId = "RQ" + Guid.NewGuid().ToString("N"), DateFrom = from, DateTo = to, PMSChannelRequests = new List<PMSChannelRequest> { channelRequest } };
         }
 
         static void Insert(Link link, DateTime now, PMSSynchronizeRequest sync, PMSExportRequest request)

@@ -560,9 +560,13 @@ namespace ExternalChannel.Business
 			}
 		}
         
+		/// <summary>
+		/// Fills the export list of a request that keeps its history. The export data keeps no value
+		/// that was sent (UpdateExportedData stores none), so every collected record is new to it.
+		/// </summary>
 		protected void CheckItemsToExport()
 		{
-			
+			this.PMSDataToExport.AddRange(this.PMSDataInformation);
 		}
 
 		/// <summary>
