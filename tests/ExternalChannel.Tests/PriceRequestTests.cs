@@ -86,6 +86,26 @@ namespace ExternalChannel.Tests
                 Assert.Equal(EChannelType.EGDS, ratePlan.TPA_Extensions.Items.OfType<TPAChannelType>().Single().ChannelType);
             }
         }
+        [Fact]
+        public void AHotelWithItsOwnEgdsEndpointAndOneWithoutEachGetTheirOwnAnswerInEitherOrder()
+        {
+            using (var listener = new ChannelListener())
+            using (var plain = new PublicCallHotel(EChannelType.EGDS, EHotelType.AlmeVoPMS, listener.BaseUrl))
+            using (var own = new PublicCallHotel(EChannelType.EGDS, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ExternalTwoWayEndPoint = listener.BaseUrl + "egdsOwn"))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                listener.Replies["urlEGDSConsultPrices"] = ChannelPrices(plain.Channel.ChannelHotelCode);
+                listener.Replies["egdsOwn"] = ChannelPrices(own.Channel.ChannelHotelCode).Replace("RatePlanCode=\"BAR\"", "RatePlanCode=\"OWN\"");
+
+                foreach (var hotel in new[] { plain, own, plain })
+                {
+                    OTA_HotelRatePlanRS prices = echn.ChannelPriceRequest(hotel.Hotel.HotelCode, EChannelType.EGDS, PriceRequest(hotel.Hotel.HotelCode));
+                    Assert.Equal(hotel == own ? "OWN" : "BAR", prices.Items.OfType<OTA_HotelRatePlanRSRatePlans>().Single().RatePlan.Single().RatePlanCode);
+                }
+                Assert.Equal(new[] { "/urlEGDSConsultPrices", "/egdsOwn?op=OTA_HotelRatePlan", "/urlEGDSConsultPrices" }, listener.Requests.Select(r => r.Path).ToArray());
+            }
+        }
+
             [Fact]
         public void AChannelErrorIsPassedOnAndAnUnknownHotelGetsNoAnswer()
         {

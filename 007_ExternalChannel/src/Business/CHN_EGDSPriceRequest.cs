@@ -18,13 +18,13 @@ namespace ExternalChannel.Business
     public class CHN_EGDSPriceRequest : ChannelPriceRequestBase
     {
         private static string _urlEGDSPriceRequest = "https://democm.e-gds.com/WebService/EgdsAvailService.asmx?op=OTA_HotelRatePlan";
+        private readonly string _urlPriceRequest;
 
         public CHN_EGDSPriceRequest(HotelChannel hotel)
             : base(hotel)
         {
-            // A hotel with its own endpoint overrides the URL. This sets the static property, so
-            // it applies to every instance created afterwards.
-            UrlEGDSPriceRequest = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? (hotel.ExternalTwoWayEndPoint + "?op=OTA_HotelRatePlan") : UrlEGDSPriceRequest;
+            // A hotel with its own endpoint overrides the URL for this request only.
+            _urlPriceRequest = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? (hotel.ExternalTwoWayEndPoint + "?op=OTA_HotelRatePlan") : UrlEGDSPriceRequest;
         }
 
         public static string UrlEGDSPriceRequest { get => _urlEGDSPriceRequest; set => _urlEGDSPriceRequest = value; }
@@ -136,7 +136,7 @@ namespace ExternalChannel.Business
                 reservation.RatePlans = lRatePlans.ToArray();
             }
 
-            bool bSend = HTTPPost(UrlEGDSPriceRequest, reservation, EPostType.BookingRetrievalRQ, out retrievalResponse, out error, out errorCode);
+            bool bSend = HTTPPost(_urlPriceRequest, reservation, EPostType.BookingRetrievalRQ, out retrievalResponse, out error, out errorCode);
             // Success is judged by whether a response object came back, not by the value HTTPPost
             // returns.
             return retrievalResponse != null;
