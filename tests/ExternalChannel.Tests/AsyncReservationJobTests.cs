@@ -101,6 +101,7 @@ namespace ExternalChannel.Tests
                 Assert.Contains("<RoomType>DBL</RoomType>", pms);
                 string answer = Assert.Single(requests, r => r.Path.EndsWith("urlTravelClickResponseReservationDefault")).Body;
                 Assert.Contains("<wsa:RelatesTo>ECHO-" + hotel.Code + "</wsa:RelatesTo>", answer);
+                Assert.Contains("<wsa:Action>" + listener.BaseUrl + "urlTravelClickResponseReservationDefault/HTNG2011B_SubmitRequest</wsa:Action>", answer);
                 Assert.Contains("ResID_Value=\"PMS-5150\"", answer);
                 Assert.Contains("<Success", answer);
 

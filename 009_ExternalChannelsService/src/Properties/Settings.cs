@@ -1672,7 +1672,7 @@ namespace ExternalChannelsService.Properties
 
         [ApplicationScopedSetting]
         [System.Diagnostics.DebuggerNonUserCode]
-        [DefaultSettingValue("http://127.0.0.1:18080/UrlTravelClickResponseReservationActionDefault")]
+        [DefaultSettingValue("/HTNG2011B_SubmitRequest")]
         public string UrlTravelClickResponseReservationActionDefault
         {
             get

@@ -40,6 +40,7 @@ namespace ExternalChannel.Tests.Support
             if (p.ParameterType == typeof(string))
             {
                 if (n == "connectionstring" || n == "connstring") return ConnectionString;
+                if (n == "urltravelclickresponsereservationaction") return "/HTNG2011B_SubmitRequest"; // an action suffix, not a URL
                 if (n.Contains("url") || n.Contains("interface") || n.StartsWith("cubilis")) return baseUrl.TrimEnd('/') + "/" + p.Name;
                 if (n.Contains("server") && n.Contains("email")) return "127.0.0.1";
                 if (n.Contains("logfile") || n == "loadfile") return null;
