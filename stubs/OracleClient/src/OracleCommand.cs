@@ -151,24 +151,28 @@ namespace System.Data.OracleClient
         T Run<T>(Func<NpgsqlCommand, T> action)
         {
             bool savepoint = _connection != null && _connection.Transaction != null;
-            using (NpgsqlCommand cmd = Build())
+            try
             {
-                if (savepoint) Plain("SAVEPOINT ora_stmt");
-                try
+                using (NpgsqlCommand cmd = Build())
                 {
-                    T res = action(cmd);
-                    if (savepoint) Plain("RELEASE SAVEPOINT ora_stmt");
-                    return res;
+                    if (savepoint) Plain("SAVEPOINT ora_stmt");
+                    try
+                    {
+                        T res = action(cmd);
+                        if (savepoint) Plain("RELEASE SAVEPOINT ora_stmt");
+                        return res;
+                    }
+                    // a connection PostgreSQL dropped has no savepoint left to go back to
+                    catch (PostgresException) when (savepoint && _connection.Inner.FullState != ConnectionState.Broken)
+                    {
+                        Plain("ROLLBACK TO SAVEPOINT ora_stmt; RELEASE SAVEPOINT ora_stmt");
+                        throw;
+                    }
                 }
-                catch (PostgresException ex)
-                {
-                    if (savepoint) Plain("ROLLBACK TO SAVEPOINT ora_stmt; RELEASE SAVEPOINT ora_stmt");
-                    throw OracleException.From(ex);
-                }
-                catch (NpgsqlException ex)
-                {
-                    throw OracleException.From(ex);
-                }
+            }
+            catch (Exception ex) when (OracleException.Of(ex, _connection))
+            {
+                throw OracleException.From(ex);
             }
         }
 

@@ -73,7 +73,11 @@ namespace System.Data.OracleClient
             Inner.Close();
         }
 
-        public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
+        public override void ChangeDatabase(string databaseName)
+        {
+            try { Inner.ChangeDatabase(databaseName); }
+            catch (NpgsqlException ex) { throw OracleException.From(ex); }
+        }
 
         public new OracleTransaction BeginTransaction()
         {
@@ -88,7 +92,7 @@ namespace System.Data.OracleClient
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
             try { Transaction = new OracleTransaction(this, Inner.BeginTransaction(isolationLevel)); }
-            catch (NpgsqlException ex) { throw OracleException.From(ex); }
+            catch (Exception ex) when (OracleException.Of(ex, this)) { throw OracleException.From(ex); }
             return Transaction;
         }
 

@@ -32,6 +32,16 @@ namespace System.Data.OracleClient
                 + " [SQLSTATE " + pg.SqlState + "]", ex);
         }
 
+        /// <summary>
+        /// Whether the Oracle client gives this error as an OracleException: any error of
+        /// PostgreSQL or of the link to it, and Npgsql's refusal to go on with a connection that
+        /// PostgreSQL dropped (Npgsql then calls it not open, Oracle ORA-03113).
+        /// </summary>
+        internal static bool Of(Exception ex, OracleConnection connection)
+        {
+            return ex is NpgsqlException || ex is InvalidOperationException && connection != null && connection.Inner.FullState == ConnectionState.Broken;
+        }
+
         static int CodeOf(PostgresException pg)
         {
             switch (pg.SqlState)

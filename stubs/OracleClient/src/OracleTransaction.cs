@@ -23,14 +23,14 @@ namespace System.Data.OracleClient
         public override void Commit()
         {
             try { Inner.Commit(); }
-            catch (NpgsqlException ex) { throw OracleException.From(ex); }
+            catch (Exception ex) when (OracleException.Of(ex, _connection)) { throw OracleException.From(ex); }
             finally { if (_connection.Transaction == this) _connection.Transaction = null; }
         }
 
         public override void Rollback()
         {
             try { Inner.Rollback(); }
-            catch (NpgsqlException ex) { throw OracleException.From(ex); }
+            catch (Exception ex) when (OracleException.Of(ex, _connection)) { throw OracleException.From(ex); }
             finally { if (_connection.Transaction == this) _connection.Transaction = null; }
         }
 
@@ -39,8 +39,9 @@ namespace System.Data.OracleClient
         {
             if (disposing)
             {
-                Inner.Dispose();
-                if (_connection.Transaction == this) _connection.Transaction = null;
+                try { Inner.Dispose(); }
+                catch (Exception ex) when (OracleException.Of(ex, _connection)) { throw OracleException.From(ex); }
+                finally { if (_connection.Transaction == this) _connection.Transaction = null; }
             }
             base.Dispose(disposing);
         }
