@@ -14,6 +14,24 @@ namespace ExternalChannel.Tests
     /// </summary>
     public class HistoryAndCleanupTests
     {
+        /// <summary>
+        /// A booking of the hotel channel whose guest has phone, e-mail and address, logged by the
+        /// program's own writer as a pushed booking is (InsertIndividualLog, then
+        /// UpdateExportNHRCToIdsResult once the channel is answered), at the given time.
+        /// </summary>
+        static void LoggedReservation(PublicCallHotel hotel, string code, DateTime logged, DateTime checkOut)
+        {
+            var reservation = new ChannelReservationInformation(HotelChannel.GetByHotelChannelCode(hotel.Id))
+            {
+                ChannelReseCode = code, ChannelRoomReseCode = code + "-1", DateUpdate = logged, CheckIn = checkOut.AddDays(-2), CheckOut = checkOut, NumAdults = 2,
+                Customers = new List<CustomerInformation> { new CustomerInformation { GuestName = "Ana", GuestLastName = "Lopez", Telephone = "+34 911 222 333", Email = "ana.lopez@example.com", Address = "Calle Mayor 1", Company = "Acme" } }
+            };
+            var list = new List<ChannelReservationInformation> { reservation };
+            var log = new CEReservations();
+            log.InsertIndividualLog(ref list, new KeyValuePair<int, int>(0, 1), logged, false);
+            log.UpdateExportNHRCToIdsResult(list, logged);
+        }
+
         [Fact]
         public void DeleteOldReservationsArchivesAndRemovesOnlyReservationsPastTheHotelsRetention()
         {
@@ -21,13 +39,8 @@ namespace ExternalChannel.Tests
             using (var hotel = new PublicCallHotel(EChannelType.Booking, EHotelType.AlmeVoPMS, listener.BaseUrl, c => { }))
             {
                 var echn = Echn.Create(listener.BaseUrl);
-                Guid oldLog = Guid.NewGuid(), newLog = Guid.NewGuid(), oldRes = Guid.NewGuid(), newRes = Guid.NewGuid();
-                const string insLog = "insert into twnh_erch (erch_id, echh_id, rese_cids, date_upda) values (:id, :echh, :cids, :upda)";
-                const string insRes = "insert into twnh_eres (eres_id, erch_id, echh_id, rese_cids, date_upda, eres_chko) values (:id, :erch, :echh, :cids, :upda, :chko)";
-                Echn.Execute(insLog, PublicCallHotel.P("id", oldLog).Add("echh", hotel.Id.ToByteArray()).Add("cids", "OLD").Add("upda", DateTime.Now.AddDays(-400)));
-                Echn.Execute(insLog, PublicCallHotel.P("id", newLog).Add("echh", hotel.Id.ToByteArray()).Add("cids", "NEW").Add("upda", DateTime.Now));
-                Echn.Execute(insRes, PublicCallHotel.P("id", oldRes).Add("erch", oldLog.ToByteArray()).Add("echh", hotel.Id.ToByteArray()).Add("cids", "OLD").Add("upda", DateTime.Now.AddDays(-400)).Add("chko", DateTime.Now.AddDays(-390)));
-                Echn.Execute(insRes, PublicCallHotel.P("id", newRes).Add("erch", newLog.ToByteArray()).Add("echh", hotel.Id.ToByteArray()).Add("cids", "NEW").Add("upda", DateTime.Now).Add("chko", DateTime.Now.AddDays(3)));
+                LoggedReservation(hotel, "OLD", DateTime.Now.AddDays(-400), DateTime.Now.AddDays(-390));
+                LoggedReservation(hotel, "NEW", DateTime.Now, DateTime.Now.AddDays(3));
                 Echn.Execute("update twnh_para set rese_delt = :d, delt_rowc = :c", DataObjects.ParameterCollection.Set("d", 365).Add("c", 1000));
                 try
                 {
@@ -36,7 +49,8 @@ namespace ExternalChannel.Tests
                     var left = Echn.Column("select rese_cids from twnh_eres where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id)).Select(x => x.ToString()).ToArray();
                     Assert.Equal(new[] { "NEW" }, left);
                     Assert.Equal(new[] { "NEW" }, Echn.Column("select rese_cids from twnh_erch where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id)).Select(x => x.ToString()).ToArray());
-                    Assert.Equal(new[] { "OLD" }, Echn.Column("select rese_cids from twnh_leres where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id)).Select(x => x.ToString()).ToArray());
+                    Assert.Equal(new object[] { "OLD|Ana Lopez|+34 911 222 333|ana.lopez@example.com|Calle Mayor 1|Acme|1" },
+                        Echn.Column("select rese_cids || '|' || eres_nome || ' ' || eres_apel || '|' || eres_tele || '|' || eres_mail || '|' || eres_addr || '|' || eres_comp || '|' || echn_nots from twnh_leres where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id)).ToArray());
                 }
                 finally
                 {

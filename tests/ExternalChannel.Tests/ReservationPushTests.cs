@@ -14,7 +14,7 @@ namespace ExternalChannel.Tests
     {
         const string PmsCode = "PMS-881";
 
-        /// <summary>A channel's OTA reservation notification: one room, two nights.</summary>
+        /// <summary>A channel's OTA reservation notification: one room, two nights, a guest with phone, e-mail and address.</summary>
         static OTA_HotelResNotifRQ Notification(string bookingId, string status)
         {
             string xml = @"<?xml version=""1.0"" encoding=""UTF-8""?>
@@ -43,7 +43,9 @@ namespace ExternalChannel.Tests
       </RoomStays>
       <ResGuests>
         <ResGuest ResGuestRPH=""1"">
-          <Profiles><ProfileInfo><Profile ProfileType=""1""><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName></Customer></Profile></ProfileInfo></Profiles>
+          <Profiles><ProfileInfo><Profile ProfileType=""1""><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName>
+            <Telephone PhoneTechType=""1"" PhoneNumber=""+34 911 222 333""/><Email>ana.lopez@example.com</Email>
+            <Address><AddressLine>Calle Mayor 1</AddressLine><CityName>Madrid</CityName><CompanyName>Acme</CompanyName></Address></Customer></Profile></ProfileInfo></Profiles>
         </ResGuest>
       </ResGuests>
       <ResGlobalInfo><Total AmountAfterTax=""200.00"" CurrencyCode=""EUR""/></ResGlobalInfo>
@@ -97,7 +99,8 @@ namespace ExternalChannel.Tests
                 Assert.Contains("<RoomType>DBL</RoomType>", pms);
                 Assert.Contains("<PriceRateCode>BAR</PriceRateCode>", pms);
                 Assert.Equal(new object[] { bookingId }, Echn.Column("select rese_cids from twnh_erch where echh_id = :id", hotel.IdParameter()).ToArray());
-                Assert.Equal(new object[] { PmsCode + "|DBL" }, Echn.Column("select rese_cdnh || '|' || roty_nhcd from twnh_eres where echh_id = :id", hotel.IdParameter()).ToArray());
+                Assert.Equal(new object[] { PmsCode + "|DBL|+34 911 222 333|ana.lopez@example.com|Calle Mayor 1|Acme" },
+                    Echn.Column("select rese_cdnh || '|' || roty_nhcd || '|' || eres_tele || '|' || eres_mail || '|' || eres_addr || '|' || eres_comp from twnh_eres where echh_id = :id", hotel.IdParameter()).ToArray());
             }
         }
             [Fact]
