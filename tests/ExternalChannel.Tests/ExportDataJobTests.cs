@@ -224,20 +224,20 @@ namespace ExternalChannel.Tests
                 + "</BaseByGuestAmts></Rate></Rates></RatePlan></RatePlans></OTA_HotelRatePlanRS></GetExternalChannelPricesResponse></soap:Body></soap:Envelope>";
         }
 
-        /// <summary>A GenericOTA channel's SOAP answer: Success, or an Errors element.</summary>
-        static string OtaAnswer(string rs, string error = null)
+        /// <summary>An OTA channel's answer: Success, or an Errors element; in a SOAP envelope (GenericOTA) or bare (Booking).</summary>
+        static string OtaAnswer(string rs, string error = null, bool soap = true)
         {
-            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                + "<" + rs + " xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
-                + (error == null ? "<Success/>" : "<Errors><Error Type=\"3\" Code=\"392\" ShortText=\"" + error + "\"/></Errors>")
-                + "</" + rs + "></soap:Body></soap:Envelope>";
+            string answer = "<" + rs + " xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                + (error == null ? "<Success/>" : "<Errors><Error Type=\"3\" Code=\"367\" ShortText=\"" + error + "\"/></Errors>")
+                + "</" + rs + ">";
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + (soap ? "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + answer + "</soap:Body></soap:Envelope>" : answer);
         }
 
-        /// <summary>A GenericOTA hotel channel of a SOAP PMS with one room/rate mapping; the PMS answers 4 rooms left and 90/99 for two adults.</summary>
-        static ExportSeed.Link GenericOtaOfSoapPMS(ChannelListener listener, DateTime now, DateTime to)
+        /// <summary>An OTA hotel channel (GenericOTA by default) of a SOAP PMS with one room/rate mapping; the PMS answers 4 rooms left and 90/99 for two adults.</summary>
+        static ExportSeed.Link OtaChannelOfSoapPMS(ChannelListener listener, DateTime now, DateTime to, EChannelType channel = EChannelType.GenericOTA)
         {
-            var link = ExportSeed.HotelChannel(EChannelType.GenericOTA, EHotelType.AlmeVoPMS, null);
-            ExportSeed.ChannelDefaults(link, EChannelType.GenericOTA);
+            var link = ExportSeed.HotelChannel(channel, EHotelType.AlmeVoPMS, null);
+            ExportSeed.ChannelDefaults(link, channel);
             ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "ota-avail");
             ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
             ExportSeed.Mapping(link, "DBL", "BAR", "DBLOTA", "BAROTA");
@@ -253,7 +253,7 @@ namespace ExternalChannel.Tests
             {
                 var echn = Service(listener);
                 DateTime now = Minute(), to = now.Date.AddDays(2);
-                var link = GenericOtaOfSoapPMS(listener, now, to);
+                var link = OtaChannelOfSoapPMS(listener, now, to);
                 try
                 {
                     var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
@@ -281,25 +281,31 @@ namespace ExternalChannel.Tests
             }
         }
 
-        [Fact]
-        public void AnErrorTheChannelAnswersFailsTheLinesAndThePendingPassDoesNotSendThemAgain()
+        /// <summary>The channel answers the availability or the prices ("ota-avail", "ota-rates") with an error; its other answer is Success.</summary>
+        [Theory]
+        [InlineData(EChannelType.GenericOTA, "OTA_HotelRatePlanNotifRS", "ota-avail")]
+        [InlineData(EChannelType.Booking, "OTA_HotelRateAmountNotifRS", "ota-avail")]
+        [InlineData(EChannelType.Booking, "OTA_HotelRateAmountNotifRS", "ota-rates")]
+        public void AnErrorTheChannelAnswersFailsTheLinesAndThePendingPassDoesNotSendThemAgain(EChannelType channel, string ratesAnswer, string failing)
         {
             using (var listener = new ChannelListener())
             {
                 var echn = Service(listener);
                 DateTime now = Minute(), to = now.Date.AddDays(2);
-                var link = GenericOtaOfSoapPMS(listener, now, to);
+                var link = OtaChannelOfSoapPMS(listener, now, to, channel);
                 try
                 {
-                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None,
-                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
-                    listener.Replies["ota-avail"] = OtaAnswer("OTA_HotelAvailNotifRS", "Invalid room type");
+                    var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
+                    bool soap = channel != EChannelType.Booking;
+                    listener.Replies["ota-avail"] = OtaAnswer("OTA_HotelAvailNotifRS", failing == "ota-avail" ? "Invalid room type" : null, soap);
+                    listener.Replies["ota-rates"] = OtaAnswer(ratesAnswer, failing == "ota-rates" ? "Invalid rate" : null, soap);
 
                     echn.ExportAllCloudData(now, "", false);
                     echn.ExportAllPendingCloudData(now, "", false);
 
-                    Assert.Single(listener.Requests, r => r.Path.EndsWith("/ota-avail"));
-                    Assert.Equal("17:" + now.Year, Stat(link));
+                    Assert.Single(listener.Requests, r => r.Path.EndsWith("/" + failing));
+                    Assert.Equal("17:" + now.Year + ",17:" + now.Year, Stat(link));
                 }
                 finally
                 {

@@ -234,6 +234,47 @@ namespace ExternalChannel.Tests
             }
         }
 
+        /// <summary>A Booking reservation (OTA 2003/05) of RT1/RP1 from 2026-04-10 at 100 a night; without nights, the cancellation of one.</summary>
+        static string BookingReservation(string element, string id, int nights)
+        {
+            string rates = string.Concat(Enumerable.Range(0, nights).Select(n => "<RoomRate EffectiveDate=\"2026-04-" + (10 + n) + "\" RatePlanCode=\"RP1\"><Rates><Rate><Total AmountAfterTax=\"10000\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/></Rate></Rates></RoomRate>"));
+            string total = "<Total AmountAfterTax=\"" + 10000 * nights + "\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/>";
+            return "<" + element + ">" + (nights == 0 ? "" : "<RoomStays><RoomStay><RoomTypes><RoomType RoomTypeCode=\"RT1\"/></RoomTypes><RoomRates>" + rates + "</RoomRates>"
+                + "<GuestCounts><GuestCount AgeQualifyingCode=\"10\" Count=\"2\"/></GuestCounts>" + total + "</RoomStay></RoomStays>"
+                + "<ResGuests><ResGuest><Profiles><ProfileInfo><Profile><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName></Customer></Profile></ProfileInfo></Profiles></ResGuest></ResGuests>")
+                + "<ResGlobalInfo>" + (nights == 0 ? "" : total) + "<HotelReservationIDs><HotelReservationID ResID_Value=\"" + id + "\"/></HotelReservationIDs></ResGlobalInfo></" + element + ">";
+        }
+
+        [Fact]
+        public void BookingsModificationQueueIsReadLoadedIntoThePmsAndAcknowledged()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Booking, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", channel => channel.ReservationPull = true,
+                EUrlType.GetPullReservations, listener.BaseUrl + "booking-new", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "booking-new-ack",
+                EUrlType.GetPullModifyReservation, listener.BaseUrl + "booking-modify", EUrlType.ConfirmModifyReservationsPull, listener.BaseUrl + "booking-modify-ack"))
+            {
+                string modified = "BKG-M-" + hotel.Code, cancelled = "BKG-C-" + hotel.Code;
+                const string Ota = " xmlns=\"http://www.opentravel.org/OTA/2003/05\"";
+                listener.Replies["booking-new"] = "<OTA_HotelResNotifRQ" + Ota + "><HotelReservations>" + BookingReservation("HotelReservation", modified, 2) + BookingReservation("HotelReservation", cancelled, 2) + "</HotelReservations></OTA_HotelResNotifRQ>";
+                listener.Replies["booking-new-ack"] = "<OTA_HotelResNotifRS" + Ota + "><Success/></OTA_HotelResNotifRS>";
+                listener.Replies["booking-modify"] = "<OTA_HotelResModifyNotifRQ" + Ota + "><HotelResModifies>" + BookingReservation("HotelResModify", modified, 3) + BookingReservation("HotelResModify", cancelled, 0) + "</HotelResModifies></OTA_HotelResModifyNotifRQ>";
+                listener.Replies["booking-modify-ack"] = "<OTA_HotelResModifyNotifRS" + Ota + "><Success/></OTA_HotelResModifyNotifRS>";
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked.Replace(PmsCode, "4711/2026"));
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                // the modification goes to the PMS on the reservation it loaded, and is acknowledged
+                string modify = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations" && r.Body.Contains("<ReseCode>4711</ReseCode>")).Body;
+                Assert.Contains("<ExternalReservationCode>" + modified + "</ExternalReservationCode>", modify);
+                Assert.Contains("<CheckOut>2026-04-13", modify);
+                var ack = System.Xml.Linq.XElement.Parse(Assert.Single(listener.Requests, r => r.Path.EndsWith("booking-modify-ack")).Body);
+                Assert.Equal("OTA_HotelResModifyNotifRS", ack.Name.LocalName);
+                Assert.Equal(new[] { modified, "47112026" }, ack.Descendants(ack.Name.Namespace + "HotelReservationID").Select(e => e.Attribute("ResID_Value").Value));
+                Assert.Equal(new object[] { cancelled + "|" + (int)EReseType.New, modified + "|" + (int)EReseType.New, modified + "|" + (int)EReseType.Modified, cancelled + "|" + (int)EReseType.Cancelled },
+                    Rows("select rese_cids || '|' || rese_type from twnh_eres where echh_id = :id order by rese_type, rese_cids", hotel));
+            }
+        }
+
         /// <summary>
         /// A hotel of the given PMS kind with one channel link, written the way the back office writes
         /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the

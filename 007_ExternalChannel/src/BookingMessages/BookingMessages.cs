@@ -964,7 +964,7 @@ namespace BookingMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelAvailNotifRS
+    public partial class OTA_HotelAvailNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -1293,7 +1293,7 @@ namespace BookingMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelRateAmountNotifRS
+    public partial class OTA_HotelRateAmountNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -3391,6 +3391,7 @@ namespace BookingMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelResModifyNotifRQ", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -3451,6 +3452,7 @@ namespace BookingMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelResModifyNotifRS", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

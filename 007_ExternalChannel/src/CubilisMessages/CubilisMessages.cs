@@ -344,6 +344,7 @@ namespace CubilisMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelAvailNotifRS", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

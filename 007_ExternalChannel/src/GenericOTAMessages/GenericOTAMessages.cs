@@ -3748,6 +3748,7 @@ namespace GenericOTAMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelResModifyNotifRQ", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -3838,6 +3839,7 @@ namespace GenericOTAMessages
 
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05")]
+    [System.Xml.Serialization.XmlRootAttribute("OTA_HotelResModifyNotifRS", Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

@@ -1738,7 +1738,7 @@ namespace IdisoMessages.Idiso
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelBookingRuleNotifRS
+    public partial class OTA_HotelBookingRuleNotifRS : MessageAcknowledgementType
     {
     }
 

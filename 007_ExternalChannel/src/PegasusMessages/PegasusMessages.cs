@@ -1518,7 +1518,7 @@ namespace PegasusMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelAvailNotifRS
+    public partial class OTA_HotelAvailNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -2084,7 +2084,7 @@ namespace PegasusMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelRateAmountNotifRS
+    public partial class OTA_HotelRateAmountNotifRS : MessageAcknowledgementType
     {
     }
 

@@ -1138,7 +1138,7 @@ namespace SiteMinderMessages.WSSiteMinder
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelAvailNotifRS
+    public partial class OTA_HotelAvailNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -1453,7 +1453,7 @@ namespace SiteMinderMessages.WSSiteMinder
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelRateAmountNotifRS
+    public partial class OTA_HotelRateAmountNotifRS : MessageAcknowledgementType
     {
     }
 

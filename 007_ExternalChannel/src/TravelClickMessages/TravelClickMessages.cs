@@ -1489,7 +1489,7 @@ namespace TravelClickMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelAvailNotifRS
+    public partial class OTA_HotelAvailNotifRS : MessageAcknowledgementType
     {
     }
 
@@ -1929,7 +1929,7 @@ namespace TravelClickMessages
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.opentravel.org/OTA/2003/05", IsNullable = false)]
-    public partial class OTA_HotelInvCountNotifRS
+    public partial class OTA_HotelInvCountNotifRS : MessageAcknowledgementType
     {
     }
 
