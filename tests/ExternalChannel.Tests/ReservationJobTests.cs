@@ -259,7 +259,7 @@ namespace ExternalChannel.Tests
                 listener.Replies["booking-new-ack"] = "<OTA_HotelResNotifRS" + Ota + "><Success/></OTA_HotelResNotifRS>";
                 listener.Replies["booking-modify"] = "<OTA_HotelResModifyNotifRQ" + Ota + "><HotelResModifies>" + BookingReservation("HotelResModify", modified, 3) + BookingReservation("HotelResModify", cancelled, 0) + "</HotelResModifies></OTA_HotelResModifyNotifRQ>";
                 listener.Replies["booking-modify-ack"] = "<OTA_HotelResModifyNotifRS" + Ota + "><Success/></OTA_HotelResModifyNotifRS>";
-                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked.Replace(PmsCode, "4711/2026"));
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked.Replace(PmsCode, "4711/2026") + "<IndividualCancelations><ResponseBaseCancelation/></IndividualCancelations>");
 
                 Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
 
@@ -267,11 +267,14 @@ namespace ExternalChannel.Tests
                 string modify = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations" && r.Body.Contains("<ReseCode>4711</ReseCode>")).Body;
                 Assert.Contains("<ExternalReservationCode>" + modified + "</ExternalReservationCode>", modify);
                 Assert.Contains("<CheckOut>2026-04-13", modify);
-                var ack = System.Xml.Linq.XElement.Parse(Assert.Single(listener.Requests, r => r.Path.EndsWith("booking-modify-ack")).Body);
-                Assert.Equal("OTA_HotelResModifyNotifRS", ack.Name.LocalName);
-                Assert.Equal(new[] { modified, "47112026" }, ack.Descendants(ack.Name.Namespace + "HotelReservationID").Select(e => e.Attribute("ResID_Value").Value));
-                Assert.Equal(new object[] { cancelled + "|" + (int)EReseType.New, modified + "|" + (int)EReseType.New, modified + "|" + (int)EReseType.Modified, cancelled + "|" + (int)EReseType.Cancelled },
-                    Rows("select rese_cids || '|' || rese_type from twnh_eres where echh_id = :id order by rese_type, rese_cids", hotel));
+                // the cancellation cancels the PMS reservation it loaded, and is acknowledged too
+                Assert.Contains("<ReservationCode>4711/2026</ReservationCode>", Assert.Single(listener.Requests, r => r.Body.Contains("<IndividualCancelationList>")).Body);
+                var acks = listener.Requests.Where(r => r.Path.EndsWith("booking-modify-ack")).Select(r => System.Xml.Linq.XElement.Parse(r.Body)).ToArray();
+                Assert.All(acks, ack => Assert.Equal("OTA_HotelResModifyNotifRS", ack.Name.LocalName));
+                Assert.Equal(new[] { modified + " 47112026", cancelled + " 47112026" },
+                    acks.Select(ack => string.Join(" ", ack.Descendants(ack.Name.Namespace + "HotelReservationID").Select(e => e.Attribute("ResID_Value").Value))));
+                Assert.Equal(new object[] { cancelled + "|" + (int)EReseType.New + "|0", modified + "|" + (int)EReseType.New + "|0", modified + "|" + (int)EReseType.Modified + "|0", cancelled + "|" + (int)EReseType.Cancelled + "|0" },
+                    Rows("select rese_cids || '|' || rese_type || '|' || eres_errc from twnh_eres where echh_id = :id order by rese_type, rese_cids", hotel));
             }
         }
 

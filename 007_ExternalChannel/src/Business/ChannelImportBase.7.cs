@@ -189,8 +189,8 @@ namespace ExternalChannel.Business
 			ChannelReservationInformation reseObj = ListRese[index.Key];
 			// Conversions run only for a new booking that has no hotel reservation code and no
 			// error yet; modifications are skipped for the first record and for every later record
-			// in the group.
-			if (string.IsNullOrEmpty(reseObj.NhReseCode) && reseObj.ErrorCode == ChannelReservationInformation.EError.None && reseObj.ChannelReseType != EReseType.Modified)
+			// in the group, and cancellations, which carry no booking data to convert.
+			if (string.IsNullOrEmpty(reseObj.NhReseCode) && reseObj.ErrorCode == ChannelReservationInformation.EError.None && reseObj.ChannelReseType != EReseType.Modified && reseObj.ChannelReseType != EReseType.Cancelled)
 			{
 				// The index pair is (first position in ListRese, number of records), so a pair of
 				// (4, 3) checks records 4, 5 and 6.
