@@ -13,4 +13,7 @@ fi
 bash scripts/db.sh
 export MONO_IOMAP=all
 dotnet build Enterprise.sln -nologo -v:q -clp:NoSummary
-dotnet test Enterprise.sln --no-build -nologo -v:q
+# No shadow copies: Mono copies an assembly into xunit's test domain once for each thread that
+# loads it at that moment, each deleting and rewriting the same file while another maps it (the
+# parallel test classes' first calls then crash the test host, or fail to find the file).
+dotnet test Enterprise.sln --no-build -nologo -v:q -- xUnit.ShadowCopy=false
