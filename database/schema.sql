@@ -1362,9 +1362,10 @@ SELECT c.erch_id, g.grup_name, g.grup_id, e.echn_code, e.echh_desc, e.echh_id, h
   LEFT JOIN LATERAL (SELECT * FROM twnh_eres x WHERE x.erch_id = c.erch_id ORDER BY x.eres_chki LIMIT 1) r ON TRUE;
 
 -- An export request line (TWNH_EXHH) with its request (TWNH_EXRQ), PMS details (TWNH_EXDD),
--- hotel channel, hotel and group.
+-- hotel channel, hotel and group. The back office reads EXRQ_ORIG as a numeric origin code; no
+-- table records where a request came from, so it is empty.
 CREATE VIEW v_exportrequests AS
-SELECT x.echh_id, q.exrq_id, q.exrq_call AS exrq_callfrom, q.exrq_call AS exrq_callto, q.exrq_pmsi AS exrq_orig,
+SELECT x.echh_id, q.exrq_id, q.exrq_call AS exrq_callfrom, q.exrq_call AS exrq_callto, CAST(NULL AS numeric) AS exrq_orig,
        x.exhh_type, q.exrq_from, q.exrq_to, x.exhh_id, x.exhh_stat, x.exhh_ding, x.exhh_done, q.exsy_id,
        q.exrq_pmsi, d.pms_enti, d.pms_enna, d.pms_oper, d.pms_opna, d.pms_rate, d.pms_rana, d.pms_pack,
        d.pms_pkna, d.pms_allo, d.pms_alna, d.pms_divi, d.pms_dina, d.pms_room, d.pms_rona, d.pms_mope,

@@ -4,6 +4,7 @@ using ExternalChannel.Data;
 using ExternalChannel.Tests.Support;
 using ExternalChannelsCommon;
 using WebBusiness;
+using WebBusiness.Bussines;
 using WebBusiness.Objects;
 using Xunit;
 
@@ -203,6 +204,44 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void TheBackOfficeListsTheLinesTheServiceExportedWithTheirElements()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var ctx = Echn.BackOffice();
+                    string hotelName = (string)Echn.Column("select hote_name from twnh_hote where hote_id = :id", ExportSeed.Param("id", link.HotelId)).Single();
+                    Func<FilterCriterias> filter = () =>
+                    {
+                        var f = new FilterCriterias();
+                        f.VInfo.RecordsByPage = 10;
+                        f.VInfo.RequestingPage = 1;
+                        f.lstFilters.Add(new BaseFilter { sDescriptor = "HOTE_NAME-S-E", sValue = hotelName });
+                        return f;
+                    };
+                    var request = ctx.PMSRequests.LoadBySerchCriteria(filter()).Single();
+                    var export = ctx.ExportToChannel.LoadBySerchCriteria(filter()).Single();
+                    foreach (var line in new[] { (request.HotelName, request.ChannelType, request.RequestType, request.RequestState, request.ExportSource, request.RequestLineId),
+                        (export.HotelName, export.ChannelType, export.RequestType, export.RequestState, export.ExportSource, export.RequestLineId) })
+                        Assert.Equal((hotelName, EChannelType.Expedia, (decimal)EExportElementType.Availability, 7m, 0m), (line.Item1, line.Item2, line.Item3, line.Item4, line.Item5));
+                    Assert.Equal("DBL", ctx.ExportToChannel.GetPMSRequestElementByRequestLineId(export.RequestLineId).Single().PMSRoomType);
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
         /// <summary>The SOAP PMS's GetExternalChannelAvailability answer (document/wrapped).</summary>
         static string SoapPmsAvailability(string hotelCode, string room, DateTime from, DateTime to, int left)
         {
@@ -234,9 +273,9 @@ namespace ExternalChannel.Tests
         }
 
         /// <summary>An OTA hotel channel (GenericOTA by default) of a SOAP PMS with one room/rate mapping; the PMS answers 4 rooms left and 90/99 for two adults.</summary>
-        static ExportSeed.Link OtaChannelOfSoapPMS(ChannelListener listener, DateTime now, DateTime to, EChannelType channel = EChannelType.GenericOTA)
+        static ExportSeed.Link OtaChannelOfSoapPMS(ChannelListener listener, DateTime now, DateTime to, EChannelType channel = EChannelType.GenericOTA, Action<WebBusiness.Objects.HotelChannel> configure = null)
         {
-            var link = ExportSeed.HotelChannel(channel, EHotelType.AlmeVoPMS, null);
+            var link = ExportSeed.HotelChannel(channel, EHotelType.AlmeVoPMS, null, configure);
             ExportSeed.ChannelDefaults(link, channel);
             ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "ota-avail");
             ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
@@ -310,6 +349,41 @@ namespace ExternalChannel.Tests
                 finally
                 {
                     ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void OnePassExportsEachPegasusHotelToItsOwnEndpointOrElseToTheServiceUrl()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                // the oldest request goes first: the hotel with its own endpoint
+                var own = OtaChannelOfSoapPMS(listener, now, to, EChannelType.Pegasus, h => h.ExternalTwoWayEndPoint = listener.BaseUrl + "pegasus-own");
+                var other = OtaChannelOfSoapPMS(listener, now, to, EChannelType.Pegasus);
+                try
+                {
+                    var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
+                    ExportSeed.ExportRequest(own, now.AddMinutes(-1), now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data));
+                    ExportSeed.ExportRequest(other, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Availability, data));
+                    string answer = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
+                        + "<OTA_HotelAvailNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelAvailNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+                    listener.Replies["pegasus-own"] = answer;
+                    listener.Replies["urlPegasusSendExportData"] = answer;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    foreach (var (link, path) in new[] { (own, "/pegasus-own"), (other, "/urlPegasusSendExportData") })
+                        Assert.Equal(new[] { link.ChannelHotelCode }, listener.Requests.Where(r => r.Path.EndsWith(path))
+                            .Select(r => System.Xml.Linq.XElement.Parse(r.Body).Descendants().First(e => e.Attribute("HotelCode") != null).Attribute("HotelCode").Value));
+                    Assert.Equal("7:" + now.Year, Stat(other));
+                }
+                finally
+                {
+                    ExportSeed.Remove(own);
+                    ExportSeed.Remove(other);
                 }
             }
         }

@@ -40,6 +40,7 @@ namespace ExternalChannel.Business
         private static string _systemIDComunication = "ALMEVO";
         private static int _externalTimeOut = 60000;
         private static int _maxExportCommunicationRetryDefault = 1;
+        private readonly string _urlSendExportData;
         #endregion
 
         #region Properties
@@ -90,9 +91,8 @@ namespace ExternalChannel.Business
 
         public CHN_PegasusExportPMSData(HotelChannel hotel, DateTime dateTimeNow, ExportRequestInProcess exportRequest, string lblVersion, string version) : base(hotel, dateTimeNow, exportRequest, lblVersion, version)
         {
-            // A hotel-specific endpoint overwrites the static URL, which is shared by every
-            // instance in the process.
-            UrlPegasusSendExportData = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : UrlPegasusSendExportData;
+            // A hotel-specific endpoint overrides the URL for this export only.
+            _urlSendExportData = !string.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : UrlPegasusSendExportData;
             AvailabilityTimeOut = ExternalTimeOut;
             PricesTimeOut = ExternalTimeOut;
             // A null retry count on the hotel falls back to the process-wide default.
@@ -103,7 +103,7 @@ namespace ExternalChannel.Business
             string err;
             object res = null;
             bool externalResponse;
-            externalResponse = HttpPostFromFile(exportFile, UrlPegasusSendExportData, ChannelComunicationBase.EPostType.RateUpdateRQ, out res, out err);
+            externalResponse = HttpPostFromFile(exportFile, _urlSendExportData, ChannelComunicationBase.EPostType.RateUpdateRQ, out res, out err);
             return externalResponse;
         }
 
@@ -190,7 +190,7 @@ namespace ExternalChannel.Business
                      + "<password>" + GetComunicationPassword() + "</password>"
                      + "</Credential>"
                      + "</From>"
-                     + "<To><systemId>Pegasus</systemId><address>" + UrlPegasusSendExportData + "</address></To>"
+                     + "<To><systemId>Pegasus</systemId><address>" + _urlSendExportData + "</address></To>"
                      + "<timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp>"
                      + "<echoToken>" + echoToken + "</echoToken>"
                      + "<transactionId>" + transactionId + "</transactionId>"
@@ -1478,7 +1478,7 @@ namespace ExternalChannel.Business
                     messageRS = null;
                     requestRes = availabilityMessages[i];
                     CommonTraceLog.GeneralLog.TraceVerbose("Availability message {0} of {1}", i.ToString(), availabilityMessages.Count.ToString());
-                    noErrorPost = HTTPPost(UrlPegasusSendExportData, AvailabilityTimeOut, requestRes, ChannelComunicationBase.EPostType.AvailRateUpdateRQ, out resObj, out error, out ecode);
+                    noErrorPost = HTTPPost(_urlSendExportData, AvailabilityTimeOut, requestRes, ChannelComunicationBase.EPostType.AvailRateUpdateRQ, out resObj, out error, out ecode);
                     if (resObj != null)
                         messageRS = resObj as MessageAcknowledgementType;
 
@@ -1557,7 +1557,7 @@ namespace ExternalChannel.Business
                     mesAckRSTmp = null;
                     requestRes = priceMessageRQs[i];
                     CommonTraceLog.GeneralLog.TraceVerbose("Price message {0} of {1}", i.ToString(), priceMessageRQs.Count.ToString());
-                    noErrorPostPrice = HTTPPost(UrlPegasusSendExportData, PricesTimeOut, requestRes, ChannelComunicationBase.EPostType.RateUpdateRQ, out resObj, out error, out ecode);
+                    noErrorPostPrice = HTTPPost(_urlSendExportData, PricesTimeOut, requestRes, ChannelComunicationBase.EPostType.RateUpdateRQ, out resObj, out error, out ecode);
                     if (resObj != null)
                         mesAckRSTmp = resObj as MessageAcknowledgementType;
 
@@ -1680,7 +1680,7 @@ namespace ExternalChannel.Business
             string error = string.Empty;
             object resObj = null;
             HTTPPost(
-                UrlPegasusSendExportData, AvailabilityTimeOut, deltaMessage, ChannelComunicationBase.EPostType.AvailRateUpdateRQ,
+                _urlSendExportData, AvailabilityTimeOut, deltaMessage, ChannelComunicationBase.EPostType.AvailRateUpdateRQ,
                 out resObj, out error, out ecode);
 
             #region Evaluate, analize, record about the response
@@ -1716,7 +1716,7 @@ namespace ExternalChannel.Business
             object resObj = null;
 
             HTTPPost(
-                UrlPegasusSendExportData, PricesTimeOut, deltaMessage, ChannelComunicationBase.EPostType.RateUpdateRQ,
+                _urlSendExportData, PricesTimeOut, deltaMessage, ChannelComunicationBase.EPostType.RateUpdateRQ,
                 out resObj, out error, out ecode);
 
             #region Evaluate, analize, record about the response

@@ -679,6 +679,26 @@ namespace WebBusiness.Data
                         .Add("ECHH_DESC", x => x.HotelChannelDescription)
                         .Add("HOTE_NAME", x => x.HotelName);
 
+            // ExportToChannel has PMSRequest's members and reads the same view.
+            ObjectDefinition.Def<ExportToChannel>("V_EXPORTREQUESTS")
+                        .AddKey("ECHH_ID", x => x.HotelChannelId)
+                        .Add("EXRQ_ID", x => x.RequestId)
+                        .Add("EXRQ_CALLFROM", x => x.RequestDate)
+                        .Add("EXRQ_ORIG", x => x.ExportSource)
+                        .Add("EXHH_TYPE", x => x.RequestType)
+                        .Add("EXRQ_FROM", x => x.IntervalFrom)
+                        .Add("EXRQ_TO", x => x.IntervalTo)
+                        .Add("EXHH_ID", x => x.RequestLineId)
+                        .Add("EXHH_STAT", x => x.RequestState)
+                        .Add("EXHH_DING", x => x.RequestOnGoing)
+                        .Add("EXHH_DONE", x => x.RequestDone)
+                        .Add("EXSY_ID", x => x.SyncId)
+                        .Add("PMS_PACK", x => x.PMSPackage)
+                        .Add("GRUP_NAME", x => x.GroupName)
+                        .Add("ECHN_CODE", x => x.ChannelType, NumEnumConvert.Instance)
+                        .Add("ECHH_DESC", x => x.HotelChannelDescription)
+                        .Add("HOTE_NAME", x => x.HotelName);
+
             // Read from a view. TIMELAST and CURR_DATE are columns of the view, mapped as they
             // are.
             ObjectDefinition.Def<ServiceActivity>("V_ACTIVITYSERVICES")
