@@ -278,6 +278,34 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void EachPegasusHotelRetrievesAndAnswersAtItsOwnEndPointOrElseAtTheServiceUrls()
+        {
+            using (var listener = new ChannelListener())
+            using (var own = SeededHotel.Create(EChannelType.Pegasus, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", c => { c.ReservationPull = true; c.ExternalEndPoint = listener.BaseUrl + "pegasus-own"; }))
+            using (var other = SeededHotel.Create(EChannelType.Pegasus, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", c => c.ReservationPull = true))
+            {
+                // a cancellation without a reservation id: the answer reports it as invalid
+                string retrieved = "<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body><OTA_ResRetrieveRS xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                    + "<ReservationsList><HotelReservation ResStatus=\"Cancel\"><ResGlobalInfo/></HotelReservation></ReservationsList></OTA_ResRetrieveRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+                foreach (string path in new[] { "pegasus-own", "urlPegasusGetReservations", "urlPegasusReservationResponse" })
+                    listener.Replies[path] = retrieved;
+                var echn = Echn.Create(listener.BaseUrl);
+
+                // two passes, as the service runs them: the hotel with its own end point first
+                foreach (var hotel in new[] { own, other, own, other })
+                    echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                // each post: the URL it went to, the header's <address> and its action
+                var posts = listener.Requests.Where(r => r.Body.Contains("HTNGHeader")).Select(r => new { r.Path, Body = System.Xml.Linq.XElement.Parse(r.Body) }).Select(r =>
+                    r.Path.Substring(r.Path.LastIndexOf('/') + 1) + " " + r.Body.Descendants().Single(e => e.Name.LocalName == "address").Value.Substring(listener.BaseUrl.Length)
+                    + " " + r.Body.Descendants().Single(e => e.Name.LocalName == "action").Value).ToArray();
+                string[] ownPass = { "pegasus-own pegasus-own OTA_ReadRQ", "pegasus-own pegasus-own OTA_NotifReportRQ" };
+                string[] otherPass = { "urlPegasusGetReservations urlPegasusGetReservations OTA_ReadRQ", "urlPegasusReservationResponse urlPegasusGetReservations OTA_NotifReportRQ" };
+                Assert.Equal(ownPass.Concat(otherPass).Concat(ownPass).Concat(otherPass), posts);
+            }
+        }
+
         /// <summary>
         /// A hotel of the given PMS kind with one channel link, written the way the back office writes
         /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the

@@ -33,6 +33,8 @@ namespace ExternalChannel.Business
         private static string _fixUserComunication = "YOUR_USER_NAME";
         private static string _fixPasswordComunication = "YOUR_PASSWORD";
         private static string _systemIDComunication = "ALMEVO";
+        private readonly string _urlGetReservations;
+        private readonly string _urlReservationResponse;
 
         #endregion
 
@@ -78,10 +80,9 @@ namespace ExternalChannel.Business
 
         public CHN_PegasusImport(HotelChannel hotel, DateTime dateTimeNow, string lblVersion, string version) : base(hotel, dateTimeNow, lblVersion, version)
         {
-            // A hotel end point, when set, replaces both static URLs. Because they are static,
-            // this affects every instance that is created afterwards.
-            UrlPegasusGetReservations = !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : UrlPegasusGetReservations;
-            UrlPegasusReservationResponse = !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : UrlPegasusReservationResponse;
+            // A hotel end point, when set, overrides both URLs for this hotel only.
+            _urlGetReservations = !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : UrlPegasusGetReservations;
+            _urlReservationResponse = !string.IsNullOrEmpty(hotel.ExternalEndPoint) ? hotel.ExternalEndPoint : UrlPegasusReservationResponse;
         }
 
         protected override string GetCrsCreatorId()
@@ -119,7 +120,7 @@ namespace ExternalChannel.Business
             hotelRead.SelectionCriteria.SelectionTypeSpecified = true;
             hotelRead.SelectionCriteria.SelectionType = OTA_ReadRQReadRequestsHotelReadRequestSelectionCriteriaSelectionType.Reservation;
             request.ReadRequests.Items = new object[] { hotelRead };
-            bool sendResult = HTTPPost(UrlPegasusGetReservations, request, ChannelComunicationBase.EPostType.BookingRetrievalRQ, out retrievalResponse, out error, out errorCode);
+            bool sendResult = HTTPPost(_urlGetReservations, request, ChannelComunicationBase.EPostType.BookingRetrievalRQ, out retrievalResponse, out error, out errorCode);
             // Success is judged only by whether a response object came back, not by the HTTP post
             // result.
             return retrievalResponse != null;
@@ -129,7 +130,7 @@ namespace ExternalChannel.Business
         {
             object retrievalResponse = null;
             string error;
-            return HttpPostFromFile(exportFile, UrlPegasusGetReservations, ChannelComunicationBase.EPostType.BookingRetrievalRQ, out retrievalResponse, out error);
+            return HttpPostFromFile(exportFile, _urlGetReservations, ChannelComunicationBase.EPostType.BookingRetrievalRQ, out retrievalResponse, out error);
         }
 
         /// <summary>
@@ -245,7 +246,7 @@ namespace ExternalChannel.Business
                                               "  <HTNGHeader xmlns='http://htng.org/1.1/Header/' soap:mustUnderstand=\"1\">" +
                                               "  <From>" +
                                               "  <systemId>" + SystemIDComunication + "</systemId> <Credential><userName>" + GetComunicationUser() + "</userName><password>" + GetComunicationPassword() + "</password></Credential></From>" +
-                                              "<To><systemId>Pegasus</systemId><address>" + UrlPegasusGetReservations + "</address></To>" +
+                                              "<To><systemId>Pegasus</systemId><address>" + _urlGetReservations + "</address></To>" +
                                               "<timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp>" +
                                               "<echoToken>" + echoToken + "</echoToken>" +
                                               "<transactionId>" + Guid.NewGuid().ToString() + "</transactionId>" +
@@ -2131,7 +2132,7 @@ namespace ExternalChannel.Business
             var ePostType = ChannelComunicationBase.EPostType.NewBookingRQ;
             try
             {
-                sendRes = HTTPPost(UrlPegasusReservationResponse, response, ePostType, out requestRes, out auxError, out errorCode);
+                sendRes = HTTPPost(_urlReservationResponse, response, ePostType, out requestRes, out auxError, out errorCode);
 
                 if (sendRes && string.IsNullOrEmpty(auxError) && requestRes != null)
                 {
