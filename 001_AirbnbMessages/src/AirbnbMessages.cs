@@ -173,6 +173,9 @@ namespace AirbnbMessages
                 if (ev.EventLastModifiedTimeStamp.HasValue)
                     sb.AppendLine("LAST-MODIFIED:" + ev.EventLastModifiedTimeStamp.Value.ToUniversalDateStr());
 
+                if (!string.IsNullOrEmpty(ev.EventDescription))
+                    sb.AppendLine("DESCRIPTION:" + ev.EventDescription);
+
                 if (!string.IsNullOrEmpty(ev.EventLocation))
                     sb.AppendLine("LOCATION:" + ev.EventLocation);
 
