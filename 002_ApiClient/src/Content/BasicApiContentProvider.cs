@@ -10,6 +10,10 @@ namespace ApiClient.Content
                 return Json;
             else if (FromUrlEncoded.Mime.Equals(mediaType, StringComparison.OrdinalIgnoreCase))
                 return FromUrlEncoded;
+            else if (Xml.Mime.Equals(mediaType, StringComparison.OrdinalIgnoreCase))
+                return Xml;
+            else if (Binary.Mime.Equals(mediaType, StringComparison.OrdinalIgnoreCase))
+                return Binary;
             return Generic;
         }
 
