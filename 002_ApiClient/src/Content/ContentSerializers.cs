@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -16,6 +18,49 @@ namespace ApiClient.Content
     {
         public string Mime => "application/octet-stream";
         public bool TreatEnumsAsStrings { get => false; set { } }
+
+        private sealed class RequestedTypeBinder : SerializationBinder
+        {
+            private readonly Type _requested;
+            private readonly HashSet<Assembly> _assemblies = new HashSet<Assembly>();
+
+            public RequestedTypeBinder(Type requested)
+            {
+                _requested = requested;
+                AddAssemblies(requested);
+            }
+
+            private void AddAssemblies(Type t)
+            {
+                if (t.IsArray) { AddAssemblies(t.GetElementType()); return; }
+                if (t.Assembly != typeof(object).Assembly) _assemblies.Add(t.Assembly);
+                if (t.IsGenericType)
+                    foreach (Type arg in t.GetGenericArguments()) AddAssemblies(arg);
+            }
+
+            private bool IsAllowed(Type t)
+            {
+                if (t.IsArray) return IsAllowed(t.GetElementType());
+                if (typeof(Delegate).IsAssignableFrom(t)) return false;
+                if (t.IsGenericType)
+                    foreach (Type arg in t.GetGenericArguments())
+                        if (!IsAllowed(arg)) return false;
+                if (t == _requested || _assemblies.Contains(t.Assembly)) return true;
+                if (t.Assembly != typeof(object).Assembly) return false;
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)
+                    || t == typeof(DateTime) || t == typeof(DateTimeOffset) || t == typeof(TimeSpan)
+                    || t == typeof(Guid) || Nullable.GetUnderlyingType(t) != null
+                    || t.Namespace == "System.Collections.Generic";
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type resolved = Type.GetType(typeName + ", " + assemblyName, false);
+                if (resolved == null || !IsAllowed(resolved))
+                    throw new SerializationException("Type not permitted: " + typeName);
+                return resolved;
+            }
+        }
         private byte[] ToByteArray(object payload)
         {
             if (payload is byte[])
@@ -28,9 +73,10 @@ namespace ApiClient.Content
             return memory.ToArray();
         }
 
-        private object FromByteArray(byte[] content)
+        private object FromByteArray(byte[] content, Type type)
         {
             BinaryFormatter serializer = new BinaryFormatter();
+            serializer.Binder = new RequestedTypeBinder(type);
             MemoryStream memory = new MemoryStream(content);
             return serializer.Deserialize(memory);
         }
@@ -70,7 +116,7 @@ namespace ApiClient.Content
                 {
                     if (type.Equals(typeof(byte[])))
                         return data;
-                    return FromByteArray(data);
+                    return FromByteArray(data, type);
                 }
             }
             return null;
@@ -88,6 +134,7 @@ namespace ApiClient.Content
             else
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RequestedTypeBinder(type);
                 return formatter.Deserialize(stream);
             }
         }
