@@ -960,10 +960,10 @@ namespace VellaRel
 		public int ageRange { get; set; }
 
 		/// <summary>
-		/// Unlike the Specified flags elsewhere, this one is not XmlIgnore, so XmlSerializer also
-		/// writes it as an attribute of its own.
+		/// Like the Specified flags elsewhere, this one is XmlIgnore; it only controls whether
+		/// "bithdate" is written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool bithdateSpecified { get; set; }
 
 		[System.Xml.Serialization.XmlAttributeAttribute()]

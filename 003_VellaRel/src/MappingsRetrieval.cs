@@ -634,10 +634,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag carries an XmlAttribute, so it is written as its own "isActiveSpecified"
-		/// attribute rather than acting only as a presence flag.
+		/// This flag is not written as its own attribute; it only controls whether "isActive" is
+		/// written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool isActiveSpecified
 		{
 			get
@@ -664,9 +664,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag is also written as an attribute, "isMasterSpecified", next to isMaster.
+		/// This flag is not written as its own attribute; it only controls whether "isMaster" is
+		/// written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool isMasterSpecified
 		{
 			get
@@ -788,9 +789,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// Like isActive, this flag is written as its own attribute, "isActiveSpecified".
+		/// This flag is not written as its own attribute; it only controls whether "isActive" is
+		/// written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool isActiveSpecified
 		{
 			get
@@ -817,9 +819,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag is written as its own attribute, "isDerivatedSpecified".
+		/// This flag is not written as its own attribute; it only controls whether "isDerivated"
+		/// is written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool isDerivatedSpecified
 		{
 			get
@@ -849,9 +852,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag is written as its own attribute, "derivationTypeSpecified".
+		/// This flag is not written as its own attribute; it only controls whether
+		/// "derivationType" is written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool derivationTypeSpecified
 		{
 			get
@@ -932,9 +936,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag is written as its own attribute, "isActiveSpecified".
+		/// This flag is not written as its own attribute; it only controls whether "isActive" is
+		/// written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool isActiveSpecified
 		{
 			get

@@ -148,10 +148,10 @@ namespace VellaRel
 		}
 		
 		/// <summary>
-		/// This flag carries an XmlAttribute, so it is written as its own attribute,
-		/// "wholePlanningSpecified".
+		/// This flag is not written as its own attribute; it only controls whether
+		/// "wholePlanning" is written.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute()]
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool wholePlanningSpecified
 		{
 			get
