@@ -74,7 +74,7 @@ namespace DataObjects {
         public bool UsarHora { get { return GetFlag(SetUsarHora); } set { if (value) SetFlag(SetUsarHora); else m_usarFlag &= ~SetUsarHora; } }
 
         [ThreadStatic]
-        String m_helpString;
+        static String m_helpString;
         public String HelpString { get { return m_helpString; } set { m_helpString = value; } }
 
         public ELogDetail Detail { get { return _detail; } set { _detail = value; } }
@@ -120,8 +120,12 @@ namespace DataObjects {
         }
 
         public void SaveStatistics(){
-            // Writes the system block ahead of the held last entry.
-            DirectSave(ELogShowInfo.Statistics);
+            // Writes the system block; the held last entry, already in the file, follows it only
+            // with a pending repeat count.
+            lock (this) {
+                if (m_cntStr > 0) DirectSave(ELogShowInfo.Statistics);
+                else try { using (FileStream fs = new FileStream(Path, FileMode.Append, FileAccess.Write, FileShare.Read)) SaveStatistics(fs); } catch { }
+            }
         }
         public void SaveToLog(String orig, Exception ex, bool sendAlert) { SaveToLog(ELogDetail.Simple, orig, ex, sendAlert); }
         public void SaveToLog(String orig, Exception ex) { SaveToLog(ELogDetail.Simple, orig, ex, false); }
@@ -220,7 +224,7 @@ namespace DataObjects {
             DateTime dt = DateTime.Now;
             // The backup name is the date plus the ticks since midnight, so rotations on the same
             // day get distinct names.
-            System.IO.File.Move(Path, Path.Replace(".LOG", ".BAKLOG" + dt.ToString("yyyyMMdd") + (dt.Ticks - dt.Date.Ticks).ToString() + ".LOG"));
+            System.IO.File.Move(Path, System.IO.Path.ChangeExtension(Path, null) + ".BAKLOG" + dt.ToString("yyyyMMdd") + (dt.Ticks - dt.Date.Ticks).ToString() + System.IO.Path.GetExtension(Path));
             fs = new System.IO.FileStream(Path, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Read);
             SaveStatistics(fs);
             return fs;
@@ -328,9 +332,9 @@ namespace DataObjects {
                         fl.Add(fil, finfo);
                     }
                 }
-                // Deletes from the end of the sorted name list until the total is below the limit.
+                // Deletes from the start of the sorted name list, oldest first, until the total is below the limit.
                 if (totSize >= m_logFilesMaxSize) {
-                    for (int i = fl.Count - 1; i >= 0; i--) {
+                    for (int i = 0; i < fl.Count; i++) {
                         FileInfo finfo = fl.Values[i];
                         totSize -= finfo.Length;
                         finfo.Delete();
