@@ -84,7 +84,10 @@ namespace DataObjects
     {
       if (valIni != null)
       {
-        m_browseParams[name] = new RangeParamData(name, fld, valIni, valEnd);
+        if (valEnd != null)
+          m_browseParams[name] = new RangeParamData(name, fld, valIni, valEnd);
+        else
+          m_browseParams[name] = new ComparedParamData(name, fld, valIni, ">=");
       }
       else
         m_browseParams.Remove(name);
