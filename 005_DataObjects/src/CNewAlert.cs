@@ -47,7 +47,7 @@ namespace DataObjects
         }
         public string Message 
         { 
-            get { return (string)m_cmdWait.Parameters["MESSAGE"].Value; } 
+            get { return m_cmdWait.Parameters["MESSAGE"].Value as string; } 
         }
         public int DoWait() 
         {
