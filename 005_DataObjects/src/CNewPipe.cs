@@ -44,9 +44,8 @@ namespace DataObjects
             {
                 lock (this)
                 {
-                    // Any value assigned here leaves the pipe public; the Name setter likewise
-                    // resets it to public.
-                    m_priv = false;
+                    // The Name setter resets this to public.
+                    m_priv = value;
                 }
             }
         }
