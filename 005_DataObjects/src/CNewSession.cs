@@ -883,8 +883,8 @@ namespace DataObjects
         }
 
         /// <summary>
-        /// The command is disposed when this method returns, while rows are read lazily later from
-        /// the returned sequence.
+        /// The command is created when enumeration starts and disposed when enumeration ends, so
+        /// it stays alive while rows are read from the returned sequence.
         /// </summary>
         public IEnumerable<IDataRecord> BrowseData(string qry, ParameterCollection parcol)
         {
@@ -892,7 +892,8 @@ namespace DataObjects
             {
                 if (parcol != null) 
                     parcol.FillParamData(cmd, true);
-                return BrowseData(cmd);
+                foreach (IDataRecord rec in BrowseData(cmd))
+                    yield return rec;
             }
         }
 
@@ -1850,7 +1851,7 @@ namespace DataObjects
                             if (i < sqlTxt.Length)
                             {
 
-                                char ch1 = sqlTxt[i - 6];
+                                char ch1 = i >= 6 ? sqlTxt[i - 6] : sqlTxt[i - 5];
                                 if (char.IsControl(ch1) || char.IsSeparator(ch1))
                                 {
                                     ch1 = sqlTxt[i];
@@ -2091,6 +2092,7 @@ namespace DataObjects
                             if (e.Code == 1 && generateKey!=false && attem!=1)
                             {
                                     id++;
+                                    addObj.Parameters[keyField].Value = id;
                                     attem--;
                             }
                             else throw;
@@ -2154,8 +2156,8 @@ namespace DataObjects
         }
 
         /// <summary>
-        /// Key columns form the WHERE clause and every other mapped column is SET. Columns marked
-        /// NoUpdate are skipped entirely, including keys. Bag entries are always SET. Returns the
+        /// Key columns form the WHERE clause and every other mapped column is SET. Non-key columns
+        /// marked NoUpdate are skipped. Bag entries are always SET. Returns the
         /// row count, so 0 means no matching row.
         /// </summary>
         private int UpdateData(object obj, TypeMapping map)
@@ -2167,7 +2169,7 @@ namespace DataObjects
             HashSet<string> addedCol = new HashSet<string>();
             foreach (ColumnMapping cm in map.Columns)
             {
-                if (cm.NoUpdate)
+                if (cm.NoUpdate && !cm.IsKey)
                 {
                     continue;
                 }
