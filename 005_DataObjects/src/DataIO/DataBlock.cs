@@ -45,7 +45,7 @@ namespace DataObjects.DataIO
                 int total = 0;
                 foreach (DataBlockTable table in _tables.Values)
                     total += table.Count;
-                return total > 0;
+                return total == 0;
             }
         }
 
