@@ -108,8 +108,8 @@ namespace DataObjects.DataIO
         public int Delete(LocalDefinition definition, MapFieldDef[] fields, object[] values)
         {
             UpdaterItem ui = GetUpdaterItem(definition);
-            ui.DoDelete(values);
-            return 0;
+            ui.BuildDelete(fields);
+            return ui.DoDelete(values);
         }
 
         public void Dispose()
@@ -235,6 +235,7 @@ namespace DataObjects.DataIO
                     _delParams[i].Value = values[i];
                 }
 
+                Delete.Parameters.Clear();
                 _delParams.FillParamData(Delete);
                 // The session is opened for each delete and always closed again, even if the
                 // delete fails.
