@@ -88,7 +88,7 @@ namespace DataObjects.DataIO
                     {
                         try
                         {
-                            lines = File.ReadAllLines(e.FullPath, Encoding.UTF7);
+                            lines = File.ReadAllLines(e.FullPath, Encoding.Default);
                             break;
                         }
                         catch (IOException exe)
@@ -150,7 +150,7 @@ namespace DataObjects.DataIO
                             // The rejected line is appended to a side file next to the source,
                             // prefixed with the error text.
                             File.AppendAllText(e.FullPath + ".REJECTED", rejectionMsg
-                                + " " + line + "\n\r", Encoding.UTF7);
+                                + " " + line + "\n\r", Encoding.Default);
                         }
                     }
                     m_session.Commit();
