@@ -125,6 +125,10 @@ namespace DataObjects.DataIO
             int length = reader.ReadInt32();
             return reader.ReadBytes(length);
         }
+        private static void BufferAddToHash(HashValue hash, object value)
+        {
+            hash.AddString(Convert.ToBase64String((byte[])value));
+        }
         /// <summary>
         /// Binds the save, load and hash routines to the runtime type of the first non-null value
         /// seen. After that every value for this field is cast to that type, so a field that later
@@ -163,6 +167,7 @@ namespace DataObjects.DataIO
                     {
                         DoSaveTo = BufferSaveTo;
                         DoLoadFrom = BufferLoadFrom;
+                        DoAddToHash = BufferAddToHash;
                     }
                     else
                         throw new NotSupportedException(string.Format("Type {0} not supported in data mapping", value.GetType()));
@@ -221,6 +226,7 @@ namespace DataObjects.DataIO
                             case EMapDataType.Buffer:
                                 DoSaveTo = BufferSaveTo;
                                 DoLoadFrom = BufferLoadFrom;
+                                DoAddToHash = BufferAddToHash;
                                 break;
                         }
                     }
