@@ -131,10 +131,9 @@ namespace DataObjects
 		{   
 			if (IsClosed)
 			{
-                if (_enum == null)
-                    _enum = _values.GetEnumerator();
-                else
-                    _enum.Reset();
+                if (_enum != null)
+                    _enum.Dispose();
+                _enum = _values.GetEnumerator();
 			}
 			if (_enum.MoveNext())
 			{
