@@ -108,7 +108,8 @@ namespace DataObjects {
       m_cmdUpd.CommandText = sql;
       m_cmdUpd.Parameters.AddWithValue("ROW_ID", string.Empty);
 
-      sql = string.Format("SELECT ROWID FROM {0} WHERE {1}", m_name, sbKey.ToString());
+      // Without key fields no row matches, so every save inserts.
+      sql = string.Format("SELECT ROWID FROM {0} WHERE {1}", m_name, sbKey.Length > 0 ? sbKey.ToString() : "1=0");
       m_cmdSel.CommandText = sql;
  
     }
