@@ -398,6 +398,8 @@ namespace DataObjects
                 {
                     string con = error.Substring(pos + 1, pos2 - pos - 1);
                     string[] arr = con.Split('.');
+                    if (arr.Length < 2)
+                        return null;
                     if (arr.Length < 3)
                         return OracleConstraint.GetConstraint(sess, con);
                     else
