@@ -205,9 +205,10 @@ namespace DataObjects
                 {
                     if (onlyKeys && !par.IsKey)
                         continue;
+                    if (par.IsNull & treatNull && par.Operator != EParaOper.Equal && par.Operator != EParaOper.NotEqual)
+                        continue;
                     if (sb.Length > 0) sb.Append(" AND ");
-                    // A null with another operator adds nothing after the " AND " just appended,
-                    // leaving a dangling AND.
+                    // A null with another operator adds no term.
                     if (par.IsNull & treatNull)
                     {
                         if (par.Operator == EParaOper.Equal || par.Operator == EParaOper.NotEqual)
