@@ -105,7 +105,7 @@ namespace DataObjects
                 {
                     File.Move(FullPathUpdate, FullPathCurrent);
                 }
-                catch { }
+                catch { throw; }
                 m_curFile++;
             }
         }
