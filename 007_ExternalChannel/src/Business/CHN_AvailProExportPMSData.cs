@@ -33,6 +33,7 @@ namespace ExternalChannel.Business
         #endregion 
 
         protected Dictionary<string, AvailProRoomTypeInfo> _dataByRoomType = new Dictionary<string, AvailProRoomTypeInfo>();
+        private readonly string _urlSendExportData;
         /// <summary>
         /// The timeout is passed to HTTPPost for every update post and is shared by all instances.
         /// </summary>
@@ -46,9 +47,8 @@ namespace ExternalChannel.Business
 
         public CHN_AvailProExportPMSData(HotelChannel hotel, DateTime dateTimeNow, ExportRequestInProcess exportRequest, string lblVersion, string version) : base(hotel, dateTimeNow, exportRequest, lblVersion, version)
         {
-            // The URL is static, so a hotel's own endpoint replaces the default for every instance
-            // created afterwards, not only for this hotel.
-            UrlAvailProSendExportData = !String.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : UrlAvailProSendExportData;
+            // A hotel's own endpoint replaces the default for this instance only.
+            _urlSendExportData = !String.IsNullOrEmpty(hotel.ExternalTwoWayEndPoint) ? hotel.ExternalTwoWayEndPoint : UrlAvailProSendExportData;
         }
 
         #endregion Constructor
@@ -61,7 +61,7 @@ namespace ExternalChannel.Business
         {           
             object responseObject;
             string resultDescription;
-            return this.HttpPostFromFile(exportFile, UrlAvailProSendExportData, ChannelComunicationBase.EPostType.RateUpdateRQ, out responseObject, out resultDescription);            
+            return this.HttpPostFromFile(exportFile, _urlSendExportData, ChannelComunicationBase.EPostType.RateUpdateRQ, out responseObject, out resultDescription);            
         }
         #region job logic
 
@@ -200,8 +200,8 @@ namespace ExternalChannel.Business
         {
             DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates roomStatusCandidates = new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
             List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> restrictionStatusCandidate = new List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // Restrictions and Master both take this first branch. Arrival candidates are
-            // therefore requested only for the Arrival element type.
+            // Restrictions requests both Master and Arrival candidates. Master and Arrival
+            // request only their own candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 restrictionStatusCandidate.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
@@ -210,7 +210,7 @@ namespace ExternalChannel.Business
                     Restriction = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master
                 });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 restrictionStatusCandidate.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
                 {
@@ -249,8 +249,8 @@ namespace ExternalChannel.Business
         {
             WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates roomStatusCandidates = new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates();
             List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> restrictionStatusCandidate = new List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // Restrictions and Master both take this first branch, so only the Arrival type
-            // requests Arrival candidates.
+            // Restrictions requests both Master and Arrival candidates. Master and Arrival
+            // request only their own candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 restrictionStatusCandidate.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
@@ -259,7 +259,7 @@ namespace ExternalChannel.Business
                     Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master
                 });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 restrictionStatusCandidate.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
                 {
@@ -276,8 +276,8 @@ namespace ExternalChannel.Business
         {
             WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates roomStatusCandidates = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
             List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> restrictionStatusCandidate = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // Restrictions and Master both take this first branch, so only the Arrival type
-            // requests Arrival candidates.
+            // Restrictions requests both Master and Arrival candidates. Master and Arrival
+            // request only their own candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 restrictionStatusCandidate.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
@@ -286,7 +286,7 @@ namespace ExternalChannel.Business
                     Restriction = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master
                 });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 restrictionStatusCandidate.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate
                 {
@@ -575,7 +575,7 @@ namespace ExternalChannel.Business
             AvailProRateInfo lastInfo = new AvailProRateInfo() { ArrivalClose = listDatesOrdered[0].ArrivalClose, Close = listDatesOrdered[0].Close, MinLOS = listDatesOrdered[0].MinLOS, Price = listDatesOrdered[0].Price, FromDate = listDatesOrdered[0].Date, ToDate = listDatesOrdered[0].Date };
             for (int k = 1; k < listDatesOrdered.Count(); k++)
             {
-                if (listDatesOrdered[k].CompareData != lastInfo.CompareData)
+                if (listDatesOrdered[k].CompareData != lastInfo.CompareData || listDatesOrdered[k].Date - lastInfo.ToDate != TimeSpan.FromDays(1))
                 {
                     newList.Add(lastInfo);
                     lastInfo = new AvailProRateInfo() { ArrivalClose = listDatesOrdered[k].ArrivalClose, Close = listDatesOrdered[k].Close, MinLOS = listDatesOrdered[k].MinLOS, Price = listDatesOrdered[k].Price, FromDate = listDatesOrdered[k].Date, ToDate = listDatesOrdered[k].Date };
@@ -601,7 +601,7 @@ namespace ExternalChannel.Business
             VellaRel.Availability lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[0].quantity, fromValue = listDatesOrdered[0].dateValue, toValue=listDatesOrdered[0].dateValue };
             for (int k = 1; k < listDatesOrdered.Count(); k++)
             {
-                if (listDatesOrdered[k].quantity != lastInfo.quantity)
+                if (listDatesOrdered[k].quantity != lastInfo.quantity || listDatesOrdered[k].dateValue - lastInfo.toValue != TimeSpan.FromDays(1))
                 {
                     newList.Add(lastInfo);
                     lastInfo = new VellaRel.Availability() { quantity = listDatesOrdered[k].quantity, fromValue = listDatesOrdered[k].dateValue, toValue = listDatesOrdered[k].dateValue };
@@ -697,7 +697,7 @@ namespace ExternalChannel.Business
                 {
                     response = null;
                     availRateRQ = requests[index];
-                    externalError = this.HTTPPost(UrlAvailProSendExportData, ExternalTimeOut, availRateRQ, ChannelComunicationBase.EPostType.AvailRateUpdateRQ, out responseObject, out error, out ecode);
+                    externalError = this.HTTPPost(_urlSendExportData, ExternalTimeOut, availRateRQ, ChannelComunicationBase.EPostType.AvailRateUpdateRQ, out responseObject, out error, out ecode);
                     if (responseObject != null)
                         response = responseObject as VellaRel.InventoryRateUpdateRS;
                     // Only a success item in the reply counts as accepted. A missing or
