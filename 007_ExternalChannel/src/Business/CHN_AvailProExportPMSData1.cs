@@ -195,17 +195,17 @@ namespace ExternalChannel.Business
         {
             DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates restrictionList=new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
             List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> aux=new List<DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // The branches form an else-if chain, so Restrictions or Master yields only the Master
-            // candidate. Arrival and Departure are added only for exactly those element types.
+            // These are independent checks, so Restrictions requests the Master, Arrival and
+            // Departure candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 aux.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 aux.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Arrival });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
             {
                 aux.Add(new DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = DralaTec.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Departure });
             }
@@ -241,16 +241,17 @@ namespace ExternalChannel.Business
 
             WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates restrictionList = new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidates();
             List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> aux = new List<WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // This uses the same else-if chain as the NH variant: Restrictions yields only Master.
+            // These are independent checks, as in the NH variant, so Restrictions requests the
+            // Master, Arrival and Departure candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 aux.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 aux.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Arrival });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
             {
                 aux.Add(new WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSHTML5Support.Models.OTA_HotelAvailGetRQHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Departure });
             }
@@ -267,16 +268,17 @@ namespace ExternalChannel.Business
         {
             WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates restrictionList = new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidates();
             List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate> aux = new List<WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate>();
-            // This uses the same else-if chain as the NH variant: Restrictions yields only Master.
+            // These are independent checks, as in the NH variant, so Restrictions requests the
+            // Master, Arrival and Departure candidates.
             if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Master)
             {
                 aux.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Master });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Arrival)
             {
                 aux.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Arrival });
             }
-            else if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
+            if (elementType == EExportElementType.Restrictions || elementType == EExportElementType.Departure)
             {
                 aux.Add(new WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidate() { RestrictionSpecified = true, Restriction = WSCloud.ArrayOfOTA_HotelAvailGetRQHotelAvailRequestHotelAvailRequestRestrictionStatusCandidatesRestrictionStatusCandidateRestriction.Departure });
             }
