@@ -217,7 +217,7 @@ namespace ExternalChannel.Business
                                     ((List<DropDownElement>)ChannelRoomTypeList).Add( roomElement);
 
                                     //por cada tarifa
-                                    foreach (RoomRateExtrasRoomRate rateMap in roomMap.rates)
+                                    foreach (RoomRateExtrasRoomRate rateMap in roomMap.rates ?? Enumerable.Empty<RoomRateExtrasRoomRate>())
                                     {
                                         //validamos que esté registrada como mapeada
                                         if (dicRates.ContainsKey(rateMap.brisavelRateId))
