@@ -1904,11 +1904,11 @@ namespace ExternalChannel.Business
 
                 if (postType == EPostType.BookingRetrievalRQ)
                 {
-                    // The TimeStamp is written using local time and the current culture's default
+                    // The TimeStamp is written as the current UTC time in schema date-time
                     // format.
                     openDeclaration = 
                                "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
                     closeDeclaration = "    </ns:OTA_ReadRQ> ";
 
                     node = doc["OTA_ReadRQ"];
@@ -1918,7 +1918,7 @@ namespace ExternalChannel.Business
                 {
                     openDeclaration = 
                                "    <ns:OTA_NotifReportRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
                     closeDeclaration = "    </ns:OTA_NotifReportRQ> ";
 
                     node = doc["OTA_NotifReportRQ"];
@@ -1927,7 +1927,7 @@ namespace ExternalChannel.Business
                 {
                     openDeclaration = 
                                "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
 
 
                     closeDeclaration = "    </ns:OTA_ReadRQ> ";

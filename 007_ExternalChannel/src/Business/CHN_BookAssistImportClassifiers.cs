@@ -140,16 +140,15 @@ namespace ExternalChannel.Business
         /// <returns>Xml serialized string result</returns>
         protected override string SerializeObject(object requestObj, ChannelComunicationBase.EPostType postType)
         {
-            // The user name and password are concatenated into the WS-Security header without XML
-            // escaping. The credentials must not contain characters such as "<" or "&", or the
-            // envelope becomes malformed.
+            // The user name and password are XML-escaped and concatenated into the WS-Security
+            // header.
             string serializedResponse = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"" +
                                         "   xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"" +
                                         "  xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" > <soapenv:Header> " +
                                         "<wsse:Security xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">" +
                                         "         <wsse:UsernameToken> " +
-                                        "            <wsse:Username>" + ChannelUserCommunication + "</wsse:Username> " +
-                                        "            <wsse:Password>" + ChannelPassCommunication + "</wsse:Password> " +
+                                        "            <wsse:Username>" + System.Security.SecurityElement.Escape(ChannelUserCommunication) + "</wsse:Username> " +
+                                        "            <wsse:Password>" + System.Security.SecurityElement.Escape(ChannelPassCommunication) + "</wsse:Password> " +
                                         "         </wsse:UsernameToken> " +
                                         "     </wsse:Security> " +
                                         " </soapenv:Header> <soapenv:Body> ";
@@ -193,9 +192,9 @@ namespace ExternalChannel.Business
                 if (postType == ChannelComunicationBase.EPostType.ChannelRoomRateRQ)
                 {
                     // This wrapper replaces the serialized root element, so the TimeStamp set on
-                    // the request object is not sent. The one sent here is local time in the
-                    // current culture's format, not the UTC value.
-                    strRequest = "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" + DateTime.Now.ToString() + "\"> ";
+                    // the request object is not sent. The one sent here is the current UTC time
+                    // in schema date-time format.
+                    strRequest = "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" + XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
                     middlegAGBaseBody = "    </ns:OTA_ReadRQ> ";
                     // When the serializer writes a root other than "OTA_ReadRQ", node stays null
                     // and the method returns an empty string instead of an envelope.
