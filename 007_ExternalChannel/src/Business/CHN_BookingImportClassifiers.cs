@@ -152,29 +152,28 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// The request is the same for every postType. The values are inserted without XML
-        /// escaping, so a user, password or hotel code containing '&lt;' or '&amp;' produces
-        /// malformed XML.
+        /// The request is the same for every postType. The values are XML-escaped before they
+        /// are inserted.
         /// </summary>
         protected override string SerializeObject(object requestObj, ChannelComunicationBase.EPostType postType)
         {
 
             string requestXml = "<request>";
-            requestXml += "<username>" + this.FixUserComunication + "</username>";
-            requestXml += "<password>" + this.FixPasswordComunication + "</password>";
-            requestXml += "<hotel_id>" + this.ChannelHotelCode + "</hotel_id>";
+            requestXml += "<username>" + System.Security.SecurityElement.Escape(this.FixUserComunication) + "</username>";
+            requestXml += "<password>" + System.Security.SecurityElement.Escape(this.FixPasswordComunication) + "</password>";
+            requestXml += "<hotel_id>" + System.Security.SecurityElement.Escape(this.ChannelHotelCode) + "</hotel_id>";
             requestXml += "</request>";
             
             return requestXml;
         }
 
         /// <summary>
-        /// This always serializes as RoomRates, so it fits only responses from a room/rate request.
+        /// This serializes using the runtime type of the response, falling back to RoomRates for null.
         /// </summary>
         protected virtual string CreateChannelResponseSerializer(object responseObj)
         {
             XmlSerializer serializerResponse = null;
-            serializerResponse = new XmlSerializer(typeof(BookingMessages.RoomRates));
+            serializerResponse = new XmlSerializer(responseObj != null ? responseObj.GetType() : typeof(BookingMessages.RoomRates));
             MemoryStream memoryStreamResponse = new MemoryStream();
             serializerResponse.Serialize(memoryStreamResponse, responseObj);
             memoryStreamResponse.Position = 0;
