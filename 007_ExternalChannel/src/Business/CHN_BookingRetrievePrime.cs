@@ -60,7 +60,8 @@ namespace ExternalChannel.Business
                 foreach (var rese in book.Reservation)
                 {
                     listsChannelRese = CreateChannelReservationInformation(rese);
-                    this.ListReseIndex.Add(this.ListRese.Count, listsChannelRese.Count);
+                    if (listsChannelRese.Count > 0)
+                        this.ListReseIndex.Add(this.ListRese.Count, listsChannelRese.Count);
                     this.ListRese.AddRange(listsChannelRese);
                 }
             }
@@ -105,9 +106,9 @@ namespace ExternalChannel.Business
 
         /// <summary>
         /// Each room becomes a clone of the reservation-level data, so room-specific values never
-        /// leak into other rooms. Dates use "yyyy-MM-dd" with the invariant culture. Prices, the
-        /// reservation date and the time are parsed with the current culture and throw on bad
-        /// input.
+        /// leak into other rooms. Dates use "yyyy-MM-dd" with the invariant culture. The total and
+        /// nightly prices use the invariant culture. The reservation date and the time are parsed
+        /// with the current culture and throw on bad input.
         /// </summary>
         private List<ChannelReservationInformation> CreateChannelReservationInformation(BookingMessages.BookingRetrieveRS.Reservation reservation)
         {
@@ -152,7 +153,7 @@ namespace ExternalChannel.Business
                 foreach (var item in room.Price)
                 {
                     decimal price = 0;
-                    decimal.TryParse(item.Text, out price);
+                    decimal.TryParse(item.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out price);
 
                     decimal p = 0;
                     // Only the first price for a given date is kept in ChannelRoomPriceDate. Every
@@ -174,7 +175,7 @@ namespace ExternalChannel.Business
                 }
 
                 subRese.ChannelRoomTypeCode = room.Roomreservation_id;
-                subRese.ResePriceValue = decimal.Parse(room.Totalprice);
+                subRese.ResePriceValue = decimal.Parse(room.Totalprice, CultureInfo.InvariantCulture);
                 subRese.ChannelReseDateTime = DateTime.Parse(reservation.Time);
                 // Room codes are numbered from 1 within each reservation, for example "1", "2",
                 // "3".
