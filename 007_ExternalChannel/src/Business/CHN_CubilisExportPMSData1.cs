@@ -121,7 +121,7 @@ namespace ExternalChannel.Business
         {
             Object responseObj;
             string error;
-            return this.HttpPostFromFile(exportFile, this.UrlCubilisSendHotelExportAvailability, this.AvailabilityTimeOut, ChannelComunicationBase.EPostType.RateUpdateRQ, out responseObj, out error);
+            return this.HttpPostFromFile(exportFile, this.UrlCubilisSendHotelExportPrices, this.PricesTimeOut, ChannelComunicationBase.EPostType.RateUpdateRQ, out responseObj, out error);
         }
 
         protected override string SerializeObject(Object requestObj, ChannelComunicationBase.EPostType postType)
@@ -1538,13 +1538,15 @@ namespace ExternalChannel.Business
 
         protected override void SetOKExportState(ExternalRequest externalRequest)
         {
-            // Only availability and restriction requests are moved to SendToChannel here. Price
-            // requests keep their initial state.
+            // Availability, restriction and price requests are moved to SendToChannel here.
             if (externalRequest.PostType == ChannelComunicationBase.EPostType.AvailRateUpdateRQ)
                 ((AvailabilityMessageInformation)externalRequest.RequestMessage).AvailabilityChannelMessage.ExportState = EChannelExportState.SendToChannel;
 
             if (externalRequest.PostType == ChannelComunicationBase.EPostType.RestrictionsUpdateRQ)
                 ((RestrictionMessageInformation)externalRequest.RequestMessage).RestrictionChannelMessage.ExportState = EChannelExportState.SendToChannel;
+
+            if (externalRequest.PostType == ChannelComunicationBase.EPostType.RateUpdateRQ)
+                ((PriceMessageInformation)externalRequest.RequestMessage).PriceChannelMessage.ExportState = EChannelExportState.SendToChannel;
         }
 
         #region Find Information to Export
