@@ -701,6 +701,9 @@ namespace ExternalChannel.Business
                                 throw new Exception("Invalid guest information");
                             }
 
+                            if (guest == null)
+                                continue;
+
                             // Guests are keyed by their RPH or by their position starting at 1; a
                             // repeated key rejects the reservation.
                             rph = !string.IsNullOrEmpty(guest.GuestRPH) ? guest.GuestRPH : counterRph.ToString();
@@ -1018,22 +1021,26 @@ namespace ExternalChannel.Business
                                 // divide the amount; otherwise the booking is rejected.
                                 if (_hotel.ActionWhenPriceReservationError == ExternalChannelsCommon.EActionWhenPriceError.DistributeDifference && roomStaysTotal.GetValueOrDefault() != 0)
                                 {
+                                    decimal roomStayPrice = listComplete.Sum(x => x.ResePriceValue);
                                     foreach (ChannelReservationInformation reseInformation in listComplete)
                                     {
                                         listData = new Dictionary<DateTime, decimal>();
                                         price = reseInformation.ResePriceValue;
                                         reseInformation.ResePriceValue = 0;
+                                        decimal roomShare = roomStayPrice != 0 ? roomStaysTotal.GetValueOrDefault() * price / roomStayPrice : roomStaysTotal.GetValueOrDefault() / (decimal)listComplete.Count;
                                         foreach (KeyValuePair<DateTime, decimal> roomPrice in reseInformation.ChannelRoomPriceDate)
                                         {
-                                            // With a zero computed price the channel total is
-                                            // split evenly over the nights; otherwise each night
+                                            // Each room takes a share of the channel total in
+                                            // proportion to its price (equal shares when every
+                                            // room is at zero). With a zero computed price the
+                                            // share is split evenly over the nights; otherwise each night
                                             // gets its share in proportion to its old price.
                                             // Example: total 300, old nights 50 and 100 with price
                                             // 150, gives 100 and 200.
                                             if (price == 0)
-                                                value = Decimal.Round(roomStaysTotal.GetValueOrDefault() / (decimal)reseInformation.ChannelRoomPriceDate.Count, 2);
+                                                value = Decimal.Round(roomShare / (decimal)reseInformation.ChannelRoomPriceDate.Count, 2);
                                             else
-                                                value = Decimal.Round(roomStaysTotal.GetValueOrDefault() * roomPrice.Value / price, 2);
+                                                value = Decimal.Round(roomShare * roomPrice.Value / price, 2);
 
                                             total += value;
                                             listData.Add(roomPrice.Key, value);
