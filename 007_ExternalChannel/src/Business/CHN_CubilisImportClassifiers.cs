@@ -234,10 +234,10 @@ namespace ExternalChannel.Business
         /// <returns>Serialized information (string)</returns>
         protected virtual string CreateChannelResponseSerializer(object responseObj)
         {
-            // This always serializes as OTA_HotelRoomListRS, whatever the post type. It is
-            // intended for the room list response when that response is being logged.
+            // This serializes the response as its own runtime type, so both the room list and
+            // the services responses can be logged.
             XmlSerializer serializer = null;
-            serializer = new XmlSerializer(typeof(CubilisMessages.OTA_HotelRoomListRS));
+            serializer = new XmlSerializer(responseObj.GetType());
             MemoryStream memStream = new MemoryStream();
             serializer.Serialize(memStream, responseObj);
             memStream.Position = 0;
