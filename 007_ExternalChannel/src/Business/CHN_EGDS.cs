@@ -727,9 +727,9 @@ namespace ExternalChannel.Business
                         service.PriceAfterTax = Math.Round(channelService.Price[0].Total.AmountAfterTax, service.DecimalPlaces);
                 }
                 int quantity = 1;
-                // TryParse replaces the default of 1 with 0 when the quantity is missing or not
-                // numeric.
-                Int32.TryParse(channelService.Quantity, out quantity);
+                // A missing or non-numeric quantity keeps the default of 1.
+                if (!Int32.TryParse(channelService.Quantity, out quantity))
+                    quantity = 1;
                 service.Quantity = quantity;
 
                 //NH Mapping
@@ -1258,6 +1258,7 @@ namespace ExternalChannel.Business
             }
             catch (Exception e)
             {
+                invoiceError = ChannelReservationInformation.EError.ChannelReservationsInvalidPaymentInformation;
                 invoiceInfo = null;
             }
             return invoiceInfo;
@@ -1914,7 +1915,7 @@ namespace ExternalChannel.Business
                             }
 
                             //NH Mapping
-                            if (!string.IsNullOrEmpty(baseReservation.ChannelGuaranteeCode) && roomStay.TPA_Extensions != null)
+                            if (!string.IsNullOrEmpty(roomReservation.ChannelGuaranteeCode) && roomStay.TPA_Extensions != null)
                             {
                                 TPAMapping eGdsTpaMapping = (TPAMapping)roomStay.TPA_Extensions.Items.FirstOrDefault(x => x is TPAMapping);
                                 if (eGdsTpaMapping != null && eGdsTpaMapping.ID == TPAMAPPINGID && eGdsTpaMapping.Items != null)
@@ -2147,9 +2148,10 @@ namespace ExternalChannel.Business
                                 _rateInfoAux.Rese = roomTypeReservation;
                                 
                                 int countAux = 1;
-                                Int32.TryParse(roomtype.NumberOfUnits, out countAux);
-                                // An unparseable or non-positive number of units rejects the
-                                // message.
+                                if (!Int32.TryParse(roomtype.NumberOfUnits, out countAux))
+                                    countAux = 1;
+                                // A missing or unparseable number of units keeps the default of
+                                // 1; a non-positive one rejects the message.
                                 if(countAux < 1)
                                 {
                                     baseReservation.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -2187,9 +2189,9 @@ namespace ExternalChannel.Business
                             {
                                 foreach (RoomRateType room in roomStay.RoomRates.RoomRate)
                                 {
-                                    // A missing or unparseable NumberOfUnits leaves roomCount at
-                                    // 0, which is rejected just below.
-                                    Int32.TryParse(room.NumberOfUnits, out roomCount);
+                                    // A missing or unparseable NumberOfUnits defaults to 1.
+                                    if (!Int32.TryParse(room.NumberOfUnits, out roomCount))
+                                        roomCount = 1;
                                     if (roomCount < 1)
                                     {
                                         baseReservation.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -2584,6 +2586,8 @@ namespace ExternalChannel.Business
                                     // the first room is the amount the nightly prices must add up
                                     // to.
                                     decimal diffPrice = resePriceValue.Value - serviceValue;
+                                    decimal roomStayPriceValue = roomReservations.Sum(x => x.ResePriceValue);
+                                    int roomStayDays = roomReservations.Sum(x => x.ChannelRoomPriceDate.Count);
                                     foreach (ChannelReservationInformation rese in roomReservations)
                                     {
                                         newPrices = new Dictionary<DateTime, decimal>();
@@ -2592,10 +2596,10 @@ namespace ExternalChannel.Business
                                         foreach (KeyValuePair<DateTime,decimal> price in rese.ChannelRoomPriceDate)
                                         {
                                             //Sets a proportionall value for each day when reservation is multiple days
-                                            if (priceValueCalc == 0)
-                                                newPriceAux = decimal.Round((diffPrice / rese.ChannelRoomPriceDate.Count), 2);
+                                            if (roomStayPriceValue == 0)
+                                                newPriceAux = decimal.Round((diffPrice / roomStayDays), 2);
                                             else
-                                                newPriceAux = decimal.Round((diffPrice * price.Value / priceValueCalc), 2);
+                                                newPriceAux = decimal.Round((diffPrice * price.Value / roomStayPriceValue), 2);
                                             total = total + newPriceAux;
                                             newPrices.Add(price.Key, newPriceAux);
                                             rese.ResePriceValue = rese.ResePriceValue + newPriceAux;
@@ -3158,7 +3162,7 @@ namespace ExternalChannel.Business
                 {
                     // The request is wrapped in a SOAP envelope whose header carries the channel
                     // user credentials.
-                    request = "<?xml version='1.0' encoding='utf-8'?>   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>     <soap:Header>       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>         <Username>" + GetComunicationUser() + "</Username>         <Password>" + GetComunicationPassword() + "</Password>       </UserCredentials>     </soap:Header>     <soap:Body>" + body.OuterXml + "     </soap:Body>   </soap:Envelope>";
+                    request = "<?xml version='1.0' encoding='utf-8'?>   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>     <soap:Header>       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>       </UserCredentials>     </soap:Header>     <soap:Body>" + body.OuterXml + "     </soap:Body>   </soap:Envelope>";
                 }
             }
             return request;
