@@ -113,8 +113,8 @@ namespace ExternalChannel.Business
    <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>
      <soap:Header>
        <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>
-         <Username>" + GetComunicationUser() + @"</Username>
-         <Password>" + GetComunicationPassword() + @"</Password>
+         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + @"</Username>
+         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + @"</Password>
        </UserCredentials>
      </soap:Header>
      <soap:Body>" + bodyXml.OuterXml + @"
@@ -444,7 +444,7 @@ namespace ExternalChannel.Business
                                     // extra-adult price. The change is made in place on the
                                     // incoming list, so later periods that share those objects see
                                     // it too.
-                                    if (pmsDataInfo.ExtraAdults.HasValue && pmsDataInfo.ExtraAdults.Value)
+                                    if (pmsDataInfo.ExtraAdults.HasValue && pmsDataInfo.ExtraAdults.Value && !pmsDataInfo.ListOccupancyPrice.Any(x => x.OcupancyType == EOcupancyType.ExtraAdult))
                                     {
                                         var maxAdultPrice = pmsDataInfo.ListOccupancyPrice.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == pmsDataInfo.ListOccupancyPrice.Where(z => z.OcupancyType == EOcupancyType.Adult).Max(y => y.OcupancyCount));
                                         if (maxAdultPrice != null)
@@ -453,7 +453,7 @@ namespace ExternalChannel.Business
                                         }
                                     }
 
-                                    if (pmsDataInfo.ExtraChilds.HasValue && pmsDataInfo.ExtraChilds.Value)
+                                    if (pmsDataInfo.ExtraChilds.HasValue && pmsDataInfo.ExtraChilds.Value && !pmsDataInfo.ListOccupancyPrice.Any(x => x.OcupancyType == EOcupancyType.ExtraChild))
                                     {
                                         var maxChildPrice = pmsDataInfo.ListOccupancyPrice.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Child && x.OcupancyCount == pmsDataInfo.ListOccupancyPrice.Where(z => z.OcupancyType == EOcupancyType.Child).Max(y => y.OcupancyCount));
                                         if (maxChildPrice != null)
