@@ -554,8 +554,8 @@ namespace ExternalChannel.Business
                     @" xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                         @"     <soap:Header>" +
                         @"       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                        @"         <Username>" + GetComunicationUser() + "</Username>" +
-                        @"         <Password>" + GetComunicationPassword() + "</Password>" +
+                        @"         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                        @"         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                         @"       </UserCredentials>" +
                         @"     </soap:Header>" +
                         @"     <soap:Body>" +
@@ -588,7 +588,7 @@ namespace ExternalChannel.Business
 
             if (lstInvalidMappings.Any()) dicInvalidMappings.Add("InvalidMappings", string.Join(";", lstInvalidMappings.ToArray()));
 
-            return (dicInvalidMappings.Count > 2 ? dicInvalidMappings : (new Dictionary<string, string>()));
+            return (dicInvalidMappings.Count > 0 ? dicInvalidMappings : (new Dictionary<string, string>()));
         }
     }
     #endregion
