@@ -560,6 +560,8 @@ namespace ExternalChannel.Business
 
                     ChannelReservationInformation childInfo;
                     childInfo = listResult[listResult.Count - 1];
+                    // From here baseBalanceSum holds the sum of the nightly prices.
+                    baseBalanceSum -= toPay;
 
                     if (toPay != 0)
                     {
