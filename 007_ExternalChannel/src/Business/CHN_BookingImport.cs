@@ -1825,6 +1825,8 @@ namespace ExternalChannel.Business
                             else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && calculateRoomPrice != decimal.Zero)
                             {
                                 decimal totalFixPrice = 0;
+                                decimal roomStayRateTotal = reservationsByRoomType.Sum(x => x.ResePriceValue);
+                                int roomStayDays = reservationsByRoomType.Sum(x => x.ChannelRoomPriceDate.Count);
 
                                 foreach (ChannelReservationInformation roomTypeReservation in reservationsByRoomType)
                                 {
@@ -1838,11 +1840,11 @@ namespace ExternalChannel.Business
                                         // proportion to its informed rate. Example: total 300 with
                                         // nights at 90, 90 and 90 gives 300 × 90 / 270 = 100 each.
                                         // When all rates are 0, the price is divided equally by
-                                        // the number of nights.
-                                        if (rateTotal == 0)
-                                            fixCalculatePrice = decimal.Round(calculateRoomPrice / roomTypeReservation.ChannelRoomPriceDate.Count, decimalPlaces);
+                                        // the number of nights of all rooms.
+                                        if (roomStayRateTotal == 0)
+                                            fixCalculatePrice = decimal.Round(calculateRoomPrice / roomStayDays, decimalPlaces);
                                         else
-                                            fixCalculatePrice = decimal.Round(calculateRoomPrice * keyValue.Value / rateTotal, decimalPlaces);
+                                            fixCalculatePrice = decimal.Round(calculateRoomPrice * keyValue.Value / roomStayRateTotal, decimalPlaces);
                                         totalFixPrice += fixCalculatePrice;
 
                                         dicFixDic.Add(keyValue.Key, fixCalculatePrice);

@@ -1103,6 +1103,8 @@ namespace ExternalChannel.Business
                                 decimal almeVoTotalPriceCalc;
 
                                 almeVoTotalPriceCalc = 0;
+                                decimal roomStayPrice = tempReservations.Sum(x => x.ResePriceValue);
+                                int roomStayDays = tempReservations.Sum(x => x.ChannelRoomPriceDate.Count);
 
                                 foreach (ChannelReservationInformation add in tempReservations)
                                 {
@@ -1115,13 +1117,13 @@ namespace ExternalChannel.Business
                                     foreach (KeyValuePair<DateTime, decimal> pair in add.ChannelRoomPriceDate)
                                     {
                                         // Each day gets a share of the stay total in proportion to
-                                        // its old price. If the room had no price, the total is
-                                        // split evenly by day count. Example: a total of 90 with
+                                        // its old price. If no room had a price, the total is
+                                        // split evenly by the day count of all rooms. Example: a total of 90 with
                                         // old days of 20 and 40 (sum 60) gives 30 and 60.
-                                        if (hotelPriceProcess == 0)
-                                            price = Math.Round(rStayTotal.GetValueOrDefault() / add.ChannelRoomPriceDate.Count, 2);
+                                        if (roomStayPrice == 0)
+                                            price = Math.Round(rStayTotal.GetValueOrDefault() / roomStayDays, 2);
                                         else
-                                            price = Math.Round(rStayTotal.GetValueOrDefault() * pair.Value / hotelPriceProcess, 2);
+                                            price = Math.Round(rStayTotal.GetValueOrDefault() * pair.Value / roomStayPrice, 2);
 
                                         almeVoTotalPriceCalc += price;
 

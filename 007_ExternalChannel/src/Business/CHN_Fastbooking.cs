@@ -550,7 +550,7 @@ namespace ExternalChannel.Business
                             {
                                 PersonNameType personName = profileInfo.Profile.Customer.PersonName.FirstOrDefault();
                                 if (personName.GivenName != null)
-                                    cstInformation.GuestName = cstInformation.Address = string.Join(" ", personName.GivenName.Where(x => !string.IsNullOrEmpty(x)).Select(x => x.Trim()));
+                                    cstInformation.GuestName = string.Join(" ", personName.GivenName.Where(x => !string.IsNullOrEmpty(x)).Select(x => x.Trim()));
 
                                 // Throws when Surname is null. The surname falls back to the given
                                 // name, and the given name falls back to the surname.
@@ -731,7 +731,7 @@ namespace ExternalChannel.Business
                     // DecimalPlaces defaults to 2 and is used to round the after-tax value derived
                     // later.
                     service.DecimalPlaces = !string.IsNullOrEmpty(serviceTotalPrice.DecimalPlaces) ? int.Parse(serviceTotalPrice.DecimalPlaces) : 2;
-                    serviceComment = GetServiceComment(channelService.Price[0].RateDescription);
+                    serviceComment = channelService.Price[0].RateDescription != null ? GetServiceComment(channelService.Price[0].RateDescription) : string.Empty;
                 }
 
                 service.Quantity = 1;
@@ -1365,9 +1365,8 @@ namespace ExternalChannel.Business
                                 br.Rese = roomReseInformation;
                                 
                                 int amountRooms = 1;
-                                // A missing or non-numeric NumberOfUnits makes TryParse set 0,
-                                // which is rejected below. The initial 1 is not kept.
-                                int.TryParse(roomType.NumberOfUnits, out amountRooms);
+                                // A missing or non-numeric NumberOfUnits keeps the default of 1.
+                                if (!int.TryParse(roomType.NumberOfUnits, out amountRooms)) amountRooms = 1;
                                 if (amountRooms < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1439,10 +1438,8 @@ namespace ExternalChannel.Business
 
                                 foreach (RoomStayTypeRoomRatesRoomRate channelRoomRate in roomStay.RoomRates.RoomRate)
                                 {
-                                    // amountRooms keeps the previous value when parsing fails, so
-                                    // an unparsable unit count reuses the count of the rate before
-                                    // it.
-                                    int.TryParse(channelRoomRate.NumberOfUnits, out amountRooms);
+                                    // An unparsable unit count defaults to 1.
+                                    if (!int.TryParse(channelRoomRate.NumberOfUnits, out amountRooms)) amountRooms = 1;
 
                                     if (amountRooms < 1)
                                     {
@@ -1709,6 +1706,8 @@ namespace ExternalChannel.Business
                                 {
                                     decimal adjustTotalValue = 0;
                                     decimal reservationPriceValue = 0;
+                                    decimal roomStayPriceValue = reseReplicate.Sum(x => x.ResePriceValue);
+                                    int roomStayDays = reseReplicate.Sum(x => x.ChannelRoomPriceDate.Count);
 
                                     foreach (ChannelReservationInformation rt in reseReplicate)
                                     {
@@ -1720,10 +1719,10 @@ namespace ExternalChannel.Business
                                         foreach (KeyValuePair<DateTime, decimal> dailyAmount in rt.ChannelRoomPriceDate)
                                         {
                                             //Diaria percebe valor proporcional ao seu valor na reserva
-                                            if (reservationPriceValue == 0)
-                                                rateAfterTax = decimal.Round(roomStayTotal / rt.ChannelRoomPriceDate.Count, 2);
+                                            if (roomStayPriceValue == 0)
+                                                rateAfterTax = decimal.Round(roomStayTotal / roomStayDays, 2);
                                             else
-                                                rateAfterTax = decimal.Round((roomStayTotal * dailyAmount.Value) / reservationPriceValue, 2);
+                                                rateAfterTax = decimal.Round((roomStayTotal * dailyAmount.Value) / roomStayPriceValue, 2);
 
                                             adjustTotalValue += rateAfterTax;
                                             dailyRatesPrices.Add(dailyAmount.Key, rateAfterTax);

@@ -1792,6 +1792,8 @@ namespace ExternalChannel.Business
                                 decimal totalUpdateAfterTax = 0;
                                 decimal newPrice;
                                 decimal ratio;
+                                decimal roomStayPrice = ctsSeparated.Sum(x => x.ResePriceValue);
+                                int roomStayDays = ctsSeparated.Sum(x => x.ChannelRoomPriceDate.Count);
                                 foreach(var roomRes in ctsSeparated)
                                 {
                                     newPriceDates = new Dictionary<DateTime, decimal>();
@@ -1799,14 +1801,14 @@ namespace ExternalChannel.Business
                                     roomRes.ResePriceValue = 0;
                                     foreach (KeyValuePair<DateTime, decimal> pair in roomRes.ChannelRoomPriceDate)
                                     {
-                                        // A copy with no priced value gets the total spread evenly
-                                        // over its nights. Otherwise each night is scaled by total
-                                        // × night ÷ copy sum. Note that each copy is scaled to the
-                                        // whole stay total, not to its own share.
-                                        if(ratio == 0)
-                                            newPrice = Decimal.Round(reseTotalAfterTax.GetValueOrDefault() / roomRes.ChannelRoomPriceDate.Count, 2);
+                                        // With no priced value in any copy the total is spread evenly
+                                        // over all their nights. Otherwise each night is scaled by
+                                        // total × night ÷ the sum of all copies, so each copy gets
+                                        // its own share of the stay total.
+                                        if(roomStayPrice == 0)
+                                            newPrice = Decimal.Round(reseTotalAfterTax.GetValueOrDefault() / roomStayDays, 2);
                                         else
-                                            newPrice = Decimal.Round((reseTotalAfterTax.GetValueOrDefault() * pair.Value) / ratio, 2);
+                                            newPrice = Decimal.Round((reseTotalAfterTax.GetValueOrDefault() * pair.Value) / roomStayPrice, 2);
                                         totalUpdateAfterTax += newPrice;
                                         newPriceDates.Add(pair.Key, newPrice);
                                         roomRes.ResePriceValue += newPrice;

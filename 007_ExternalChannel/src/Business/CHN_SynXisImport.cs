@@ -1359,6 +1359,8 @@ namespace ExternalChannel.Business
                             ratesTotal = 0;
 
                             // Adjust daily price
+                            decimal roomStayPrice = subReservationInformations.Sum(x => x.ResePriceValue);
+                            int roomStayDays = subReservationInformations.Sum(x => x.ChannelRoomPriceDate.Count);
                             foreach (ChannelReservationInformation reseInfo in subReservationInformations)
                             {
                                 ratesNoAdjustedDay = new Dictionary<DateTime, decimal>();
@@ -1371,13 +1373,13 @@ namespace ExternalChannel.Business
 
                                     decimal tempPriceDay = 0;
 
-                                    // When a room has no price at all, the stay total is spread
-                                    // evenly over its nights. Example: 300 over 3 nights gives
+                                    // When no room has a price at all, the stay total is spread
+                                    // evenly over all their nights. Example: 300 over 3 nights gives
                                     // 100.00 a night.
-                                    if (totalPriceReservation == 0)
-                                        tempPriceDay = decimal.Round(reservationTotal / reseInfo.ChannelRoomPriceDate.Count, 2);
+                                    if (roomStayPrice == 0)
+                                        tempPriceDay = decimal.Round(reservationTotal / roomStayDays, 2);
                                     else
-                                        tempPriceDay = decimal.Round((reservationTotal * roomPriceDate.Value) / totalPriceReservation, 2);
+                                        tempPriceDay = decimal.Round((reservationTotal * roomPriceDate.Value) / roomStayPrice, 2);
 
                                     ratesTotal += tempPriceDay;
                                     ratesNoAdjustedDay.Add(roomPriceDate.Key, tempPriceDay);

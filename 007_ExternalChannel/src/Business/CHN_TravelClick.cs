@@ -1577,6 +1577,8 @@ namespace ExternalChannel.Business
                             {
                                 decimal aux = 0;
                                 decimal value = 0;
+                                decimal roomStayPrice = reservationsAux.Sum(x => x.ResePriceValue);
+                                int roomStayDays = reservationsAux.Sum(x => x.ChannelRoomPriceDate.Count);
 
                                 foreach (ChannelReservationInformation channelReservation in reservationsAux)
                                 {
@@ -1585,13 +1587,13 @@ namespace ExternalChannel.Business
                                     channelReservation.ResePriceValue = 0;
                                     foreach (var channelReservationInformationd in channelReservation.ChannelRoomPriceDate)
                                     {
-                                        // When the room had no price, the stay total is split
-                                        // evenly over its days. For example, 330.00 over 3 days
+                                        // When no room had a price, the stay total is split
+                                        // evenly over all their days. For example, 330.00 over 3 days
                                         // gives 110.00 each.
-                                        if (previousValue == 0)
-                                            value = Decimal.Round(roomResAfterTax.GetValueOrDefault() / channelReservation.ChannelRoomPriceDate.Count, 2);
+                                        if (roomStayPrice == 0)
+                                            value = Decimal.Round(roomResAfterTax.GetValueOrDefault() / roomStayDays, 2);
                                         else
-                                            value = Decimal.Round((roomResAfterTax.GetValueOrDefault() * channelReservationInformationd.Value) / previousValue, 2);
+                                            value = Decimal.Round((roomResAfterTax.GetValueOrDefault() * channelReservationInformationd.Value) / roomStayPrice, 2);
 
                                         aux += value;
 
