@@ -182,14 +182,14 @@ namespace ExternalChannel.Business
 
                 if (messageFastbookingHotelMessageNode != null)
                 {
-                    // The SOAP envelope is built by string concatenation, so the user, password
-                    // and echo token go in without XML escaping. The TimeStamp attribute uses
-                    // local time.
+                    // The SOAP envelope is built by string concatenation; the user and password
+                    // are XML-escaped, the echo token goes in without escaping. The TimeStamp
+                    // attribute uses local time.
                     result = @"<soap-env:Envelope xmlns:soap-env=""http://schemas.xmlsoap.org/soap/envelope/""> <soap-env:Header>    <wsse:Security xmlns:wsse=""http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd"""
                        + @" xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/"" soap:mustUnderstand=""1"">      <wsse:UsernameToken>        <wsse:Username>"
-                       + GetComunicationUser()
+                       + System.Security.SecurityElement.Escape(GetComunicationUser())
                        + @"</wsse:Username>       <wsse:Password Type=""http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText"">"
-                       + GetComunicationPassword()
+                       + System.Security.SecurityElement.Escape(GetComunicationPassword())
                        + @"</wsse:Password>     </wsse:UsernameToken>   </wsse:Security> </soap-env:Header> <soap-env:Body RequestId="""
                        + echoToken
                        + @""" TimeStamp=""" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + @""" >"
@@ -502,14 +502,14 @@ namespace ExternalChannel.Business
                     List<ExternalChannel.DralaTec.GuestCountTypeGuestCount> guestCountList = new List<ExternalChannel.DralaTec.GuestCountTypeGuestCount>();
                     if (pmsData.MaxAdults.HasValue)
                     {
-                        // Adult counts start at 1 when no minimum is set. The child loop reads
-                        // MaxChilds.Value, so this branch needs both maxima.
+                        // Adult counts start at 1 when no minimum is set. The child loop runs
+                        // only when MaxChilds is set.
                         for (int adultPerson = pmsData.MinAdults.HasValue ? pmsData.MinAdults.GetValueOrDefault() : 1; adultPerson <= pmsData.MaxAdults.Value; adultPerson++)
                         {
 							guestCountList.Add(new ExternalChannel.DralaTec.GuestCountTypeGuestCount(){ AgeQualifyingCode = "10", Count = adultPerson });
                         }
 
-                        for (int childPerson = pmsData.MinChilds.HasValue ? pmsData.MinChilds.GetValueOrDefault() : 1; childPerson <= pmsData.MaxChilds.Value; childPerson++)
+                        for (int childPerson = pmsData.MinChilds.HasValue ? pmsData.MinChilds.GetValueOrDefault() : 1; pmsData.MaxChilds.HasValue && childPerson <= pmsData.MaxChilds.Value; childPerson++)
                         {
 							guestCountList.Add(new ExternalChannel.DralaTec.GuestCountTypeGuestCount(){ AgeQualifyingCode = "8", Count = childPerson });
                         }
