@@ -85,16 +85,16 @@ namespace ExternalChannel.Business
 
                 if (xmlChildNode != null)
                 {
-                    // The username and password are pasted in as raw text without XML escaping. A
-                    // value containing '<' or '&' would make the envelope malformed.
+                    // The username and password are XML-escaped before being placed in the
+                    // envelope, so characters such as '<' or '&' keep it well formed.
                     xml = "<?xml version='1.0' encoding='utf-8'?>" +
                         "   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' " +
                         " xmlns:xsd='http://www.w3.org/2001/XMLSchema' " +
                         " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                         "     <soap:Header>" +
                         "       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                        "         <Username>" + GetComunicationUser() + "</Username>" +
-                        "         <Password>" + GetComunicationPassword() + "</Password>" +
+                        "         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                        "         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                         "       </UserCredentials>" +
                         "     </soap:Header>" +
                         "     <soap:Body>" + xmlChildNode.OuterXml +

@@ -257,7 +257,7 @@ namespace ExternalChannel.Business
                                   " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                                   "     <soap:Header>" +
                                   "       <UserCredentials xmlns='http://tempuri.org/'>" +
-                                  "         <userName>" + _hotel.ChannelHotelCode + "</userName>" +
+                                  "         <userName>" + System.Security.SecurityElement.Escape(_hotel.ChannelHotelCode) + "</userName>" +
                                   "         <password></password>" +
                                   "       </UserCredentials>" +
                                   "     </soap:Header>" +

@@ -198,7 +198,7 @@ namespace ExternalChannel.Business
                              " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                              "     <soap:Header>" +
                              "       <UserCredentials xmlns='http://tempuri.org/'>" +
-                             "         <userName>" + ChannelHotelCode + "</userName>" +
+                             "         <userName>" + System.Security.SecurityElement.Escape(ChannelHotelCode) + "</userName>" +
                              "         <password></password>" +
                              "       </UserCredentials>" +
                              "     </soap:Header>" +
