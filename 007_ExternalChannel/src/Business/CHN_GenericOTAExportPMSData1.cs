@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Security;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -93,9 +94,9 @@ namespace ExternalChannel.Business
             object responseObj = null;
             string responseStr = null;
 
-            // This posts to the availability URL but uses the rate-plan post type.
+            // This posts to the price URL with the rate-plan post type.
             return HttpPostFromFile(exportFile,
-                                    UrlSendAvailability,
+                                    UrlSendPrices,
                                     ChannelComunicationBase.EPostType.RateUpdateRQ,
                                     out responseObj,
                                     out responseStr);
@@ -145,14 +146,13 @@ namespace ExternalChannel.Business
                 if (rqNode != null)
                 {
                     // The envelope is built by concatenating strings. The user and password are
-                    // inserted without XML escaping, so characters such as < or & in them would
-                    // corrupt the message.
+                    // XML-escaped before they are inserted.
                     requestStrOut = "<?xml version='1.0' encoding='utf-8'?> " +
                         "  <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                         "    <soap:Header>" +
                         "      <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                        "        <Username>" + GetComunicationUser() + "</Username>" +
-                        "        <Password>" + GetComunicationPassword() + "</Password>" +
+                        "        <Username>" + SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                        "        <Password>" + SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                         "      </UserCredentials>" +
                         "    </soap:Header>" +
                         "    <soap:Body>" +
