@@ -704,9 +704,8 @@ namespace ExternalChannel.Business
 
 				}
                 int quantity = 1;
-                // A quantity that is missing or not a number becomes 0 through TryParse, not 1.
-                // The service then adds nothing to the total.
-                Int32.TryParse(channelService.Quantity, out quantity);
+                // A quantity that is missing or not a number counts as one.
+                if (!Int32.TryParse(channelService.Quantity, out quantity)) quantity = 1;
                 service.Quantity = quantity;
 
                 if (_hotel.ExportClassifiers && channelService.TPA_Extensions != null && channelService.TPA_Extensions.Items != null)
@@ -1199,13 +1198,13 @@ namespace ExternalChannel.Business
                 {
                     invoiceInformation.FiscalNumber = profileInfo.UniqueID.First(x => x.Type == CUSTOMER && x.ID_Context == IDCONTEXTFISCALNUMBER).ID;
                 }
-                if (profileInfo.Profile.Customer.Address != null && profileInfo.Profile.Customer.Address.Any())
+                if (profileInfo.Profile != null && profileInfo.Profile.Customer != null && profileInfo.Profile.Customer.Address != null && profileInfo.Profile.Customer.Address.Any())
                 {
                     GenericOTAMessages.CustomerTypeAddress address = profileInfo.Profile.Customer.Address.FirstOrDefault();
                     if (address != null)
                     {
                         // Only the first address of the profile is used for the invoice.
-                        var lines = new List<string> (address.AddressLine);
+                        var lines = address.AddressLine != null ? new List<string> (address.AddressLine) : new List<string> ();
                         invoiceInformation.Address = string.Join(" ", lines.Where(x => !String.IsNullOrEmpty(x)).Select(x => x.Trim()));
                         invoiceInformation.City = !String.IsNullOrEmpty(address.CityName) ? address.CityName.Trim() : null;
                         invoiceInformation.PostalCode = !String.IsNullOrEmpty(address.PostalCode) ? address.PostalCode.Trim() : null;
@@ -1220,7 +1219,8 @@ namespace ExternalChannel.Business
             }
             catch (Exception)
             {
-                // On any failure the invoice information is null, but the error code stays None.
+                // On any failure the invoice information is null and the error code is set.
+                invoiceError = ChannelReservationInformation.EError.ChannelReservationsInvalidData;
                 invoiceInformation = null;
             }
             return invoiceInformation;
@@ -2085,7 +2085,7 @@ namespace ExternalChannel.Business
                                     if (gua.Item != null)
                                     {
                                         card = gua.Item as GenericOTAMessages.PaymentCardType;
-                                        if (card != null && card.CardType[0] == '1')//Credito
+                                        if (card != null && !String.IsNullOrEmpty(card.CardType) && card.CardType[0] == '1')//Credito
                                         {
                                             auxResi.CreditCardInformation = BuildCreditCardInformation(card);
                                             break;
@@ -2229,10 +2229,8 @@ namespace ExternalChannel.Business
 
                                 _roomStayData.Rese = auxroomResi;
                                 int numberOfUnits = 1;
-                                // TryParse sets numberOfUnits to 0 when the text is missing or not
-                                // numeric, so such a room type is rejected rather than defaulting
-                                // to 1.
-                                Int32.TryParse(roomType.NumberOfUnits, out numberOfUnits);
+                                // A missing or non-numeric unit count defaults to 1.
+                                if (!Int32.TryParse(roomType.NumberOfUnits, out numberOfUnits)) numberOfUnits = 1;
                                 if (numberOfUnits < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -2278,8 +2276,8 @@ namespace ExternalChannel.Business
 
                                     numberOfRoomRooms = 1;
                                     // As with room types, a missing or non-numeric unit count
-                                    // becomes 0 and is rejected.
-                                    Int32.TryParse(roomRate.NumberOfUnits, out numberOfRoomRooms);
+                                    // defaults to 1.
+                                    if (!Int32.TryParse(roomRate.NumberOfUnits, out numberOfRoomRooms)) numberOfRoomRooms = 1;
                                     if (numberOfRoomRooms < 1)
                                     {
                                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -2650,26 +2648,26 @@ namespace ExternalChannel.Business
                             else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && stayPriceAfterTax != null && stayPriceAfterTax != 0)
                             {//Prices per day
                                 decimal auxNightSumation = 0;
-                                decimal auxNightPrice;
                                 decimal auxNightRatio;
+                                // auxRoomsPrice holds the original nightly sum of all rooms in the
+                                // stay, so each night keeps its share of that sum. For example,
+                                // with a stay of 300 and nights of 90 and 110 (sum 200), the
+                                // nights become 135 and 165.
+                                decimal auxRoomsPrice = listAuxResi.Sum(x => x.ResePriceValue);
+                                int auxRoomsDays = listAuxResi.Sum(x => x.ChannelRoomPriceDate.Count);
                                 foreach (ChannelReservationInformation resInfo in listAuxResi)
                                 {
                                     ratePriceByDateInf = new Dictionary<DateTime, decimal>();
-                                    // auxNightPrice holds the room's original nightly sum, so each
-                                    // night keeps its share of that sum. For example, with a stay
-                                    // of 300 and nights of 90 and 110 (sum 200), the nights become
-                                    // 135 and 165.
-                                    auxNightPrice = resInfo.ResePriceValue;
                                     resInfo.ResePriceValue = 0;
                                     foreach (KeyValuePair<DateTime, decimal> rateInf in resInfo.ChannelRoomPriceDate)
                                     {
-                                        // When the room has no priced nights with value (a sum of
-                                        // 0), the stay total is split evenly over its days. For
-                                        // example, 300 over 3 days gives 100.00 each.
-                                        if (auxNightPrice == 0)
-                                            auxNightRatio = Decimal.Round((stayPriceAfterTax.GetValueOrDefault() / resInfo.ChannelRoomPriceDate.Count), 2);
+                                        // When the rooms have no priced nights with value (a sum
+                                        // of 0), the stay total is split evenly over all their
+                                        // days. For example, 300 over 3 days gives 100.00 each.
+                                        if (auxRoomsPrice == 0)
+                                            auxNightRatio = Decimal.Round((stayPriceAfterTax.GetValueOrDefault() / auxRoomsDays), 2);
                                         else
-                                            auxNightRatio = Decimal.Round((stayPriceAfterTax.GetValueOrDefault() * rateInf.Value / auxNightPrice), 2);
+                                            auxNightRatio = Decimal.Round((stayPriceAfterTax.GetValueOrDefault() * rateInf.Value / auxRoomsPrice), 2);
                                         auxNightSumation += auxNightRatio;
                                         ratePriceByDateInf.Add(rateInf.Key, auxNightRatio);
                                         resInfo.ResePriceValue += auxNightRatio;
@@ -3261,8 +3259,8 @@ namespace ExternalChannel.Business
                     "  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                     "     <soap:Header>" +
                     "       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                    "         <Username>" + GetComunicationUser() + "</Username>" +
-                    "         <Password>" + GetComunicationPassword() + "</Password>" +
+                    "         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                    "         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                     "       </UserCredentials>" +
                     "     </soap:Header>" +
                     "     <soap:Body>" + root.OuterXml + "     </soap:Body>" +
