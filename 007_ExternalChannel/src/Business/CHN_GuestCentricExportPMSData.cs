@@ -24,12 +24,12 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// The body is form-encoded as GuestCentric's reservation requests are, the envelope not
+        /// The body is form-encoded as GuestCentric's reservation requests are, the envelope
         /// URL-escaped.
         /// </summary>
         protected override string SerializeObject(object requestObj, EPostType postType)
         {
-            return "&key=" + Key + "&greedy=1&format=xml&HotelCode=" + _hotel.ChannelHotelCode + "&xml=" + base.SerializeObject(requestObj, postType);
+            return "&key=" + Key + "&greedy=1&format=xml&HotelCode=" + _hotel.ChannelHotelCode + "&xml=" + System.Net.WebUtility.UrlEncode(base.SerializeObject(requestObj, postType));
         }
 
         protected override void AddCustomRequest(System.Net.HttpWebRequest requestObj, EPostType postType)

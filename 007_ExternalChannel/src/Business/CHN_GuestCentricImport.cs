@@ -266,9 +266,9 @@ namespace ExternalChannel.Business
                                   "   </soap:Envelope>";
                 }
             }
-            // The body is form-encoded with the SOAP envelope as the xml field and is not
-            // URL-escaped. When no serializer or root matches, xml is left empty.
-            retrievalRQ = "&key=" + Key + "&greedy=1&format=xml&HotelCode=" + _hotel.ChannelHotelCode + "&xml=" + retrievalRQ;
+            // The body is form-encoded with the URL-escaped SOAP envelope as the xml field. When
+            // no serializer or root matches, xml is left empty.
+            retrievalRQ = "&key=" + Key + "&greedy=1&format=xml&HotelCode=" + _hotel.ChannelHotelCode + "&xml=" + WebUtility.UrlEncode(retrievalRQ);
             return retrievalRQ;
         }
 
@@ -449,9 +449,8 @@ namespace ExternalChannel.Business
                 }
 
                 int quantity = 1;
-                // TryParse sets 0 on failure, so an unparsable or missing quantity prices the
-                // service at zero, not one.
-                int.TryParse(channelService.Quantity, out quantity);
+                // An unparsable or missing quantity counts as one.
+                if (!int.TryParse(channelService.Quantity, out quantity)) quantity = 1;
                 result.Quantity = quantity;
                 if (channelService.TPA_Extensions != null && channelService.TPA_Extensions.Items != null)
                 {
@@ -1275,9 +1274,8 @@ namespace ExternalChannel.Business
                             reseReservation = new BuildRateInformation();
                             reseReservation.Rese = reseRate;
                             int value = 1;
-                            // An unparsable or missing unit count leaves 0 and fails. The template
-                            // default of 1 is overwritten by TryParse.
-                            Int32.TryParse(roomType.NumberOfUnits, out value);
+                            // An unparsable or missing unit count keeps the default of 1.
+                            if (!Int32.TryParse(roomType.NumberOfUnits, out value)) value = 1;
                             if (value < 1)
                             {
                                 rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1304,9 +1302,8 @@ namespace ExternalChannel.Business
                         {
                             foreach (RoomStayTypeRoomRatesRoomRate resRates in roomStay.RoomRates.RoomRate)
                             {
-                                // A unit count that does not parse becomes 0 through TryParse and
-                                // is rejected below.
-                                Int32.TryParse(resRates.NumberOfUnits, out value);
+                                // A unit count that does not parse counts as 1.
+                                if (!Int32.TryParse(resRates.NumberOfUnits, out value)) value = 1;
                                 if (value < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1628,12 +1625,14 @@ namespace ExternalChannel.Business
                             decimal totalRate = 0;
                             decimal rate = 0;
                             decimal totalServices;
+                            decimal roomsTotal = newReservations.Sum(x => x.ResePriceValue);
+                            int roomsDays = newReservations.Sum(x => x.ChannelRoomPriceDate.Count);
+                            decimal roomsTarget = roomTotalPriceAfterTax.GetValueOrDefault() - dayValue;
                             foreach (ChannelReservationInformation newReservation in newReservations)
                             {
                                 datePrices = new Dictionary<DateTime, decimal>();
-                                // Holds the room's previous price total, despite the name. Used as
-                                // the proportion base before ResePriceValue is rebuilt from the
-                                // new day rates.
+                                // Holds the room's previous price total, despite the name, before
+                                // ResePriceValue is rebuilt from the new day rates.
                                 totalServices = newReservation.ResePriceValue;
                                 newReservation.ResePriceValue = 0;
                                 foreach (KeyValuePair<DateTime, decimal> datePrice in newReservation.ChannelRoomPriceDate)
@@ -1641,8 +1640,8 @@ namespace ExternalChannel.Business
                                     // For example, a stay total of 300 over 3 days at zero prices
                                     // gives 100 per day. With prices 100/100/200 out of 400, it
                                     // gives 75/75/150.
-                                    if (totalServices == 0) rate = Decimal.Round(roomTotalPriceAfterTax.GetValueOrDefault() / (decimal)newReservation.ChannelRoomPriceDate.Count, 2);
-                                    else rate = Decimal.Round(roomTotalPriceAfterTax.GetValueOrDefault() * datePrice.Value / totalServices, 2);
+                                    if (roomsTotal == 0) rate = Decimal.Round(roomsTarget / (decimal)roomsDays, 2);
+                                    else rate = Decimal.Round(roomsTarget * datePrice.Value / roomsTotal, 2);
                                     totalRate += rate;
                                     datePrices.Add(datePrice.Key, rate);
                                     newReservation.ResePriceValue += rate;
