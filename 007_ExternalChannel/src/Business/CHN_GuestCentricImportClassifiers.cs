@@ -206,7 +206,7 @@ namespace ExternalChannel.Business
                              "     </soap:Body>" +
                              "   </soap:Envelope>";
 
-                    result = "&key=" + Key + "&debug=almevo&format=xml&HotelCode=" + ChannelHotelCode + "&xml=" + result;
+                    result = "&key=" + Key + "&debug=almevo&format=xml&HotelCode=" + ChannelHotelCode + "&xml=" + WebUtility.UrlEncode(result);
                 }
             }
 
@@ -218,12 +218,12 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Always serializes as NH_OffersListRS, so it is only suited to room-and-rate responses.
+        /// Serializes the response using its own runtime type, so it suits room-and-rate and services responses.
         /// </summary>
         protected virtual string CreateChannelResponseSerializer(object responseObj)
         {
             XmlSerializer hotelSerializer = null;
-            hotelSerializer = new XmlSerializer(typeof(NH_OffersListRS));
+            hotelSerializer = new XmlSerializer(responseObj.GetType());
 
             MemoryStream hotelDataStream = new System.IO.MemoryStream();
             hotelSerializer.Serialize(hotelDataStream, responseObj);
