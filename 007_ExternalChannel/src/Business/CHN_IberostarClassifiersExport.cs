@@ -37,7 +37,7 @@ namespace ExternalChannel.Business
             : base(hotel, dateTimeNow, string.Empty, string.Empty)
         {
             string url = string.Empty;
-            string action = string.Empty;
+            string action = null;
 
             // Hotel-specific URLs take priority; without them, both values fall back to the
             // channel defaults below.
@@ -116,8 +116,8 @@ namespace ExternalChannel.Business
                                     " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                                     "     <soap:Header>" +
                                     "       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                                    "         <Username>" + GetComunicationUser() + "</Username>" +
-                                    "         <Password>" + GetComunicationPassword() + "</Password>" +
+                                    "         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                                    "         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                                     "       </UserCredentials>" +
                                     "     </soap:Header>" +
                                     "     <soap:Body>" + iberostarNode.OuterXml +
