@@ -58,8 +58,8 @@ namespace  ExternalChannel.Business
         {
             // Set PMS specific information
             string availabilityUrl = string.Empty;
-            string updateAvailabilityAction = string.Empty;
-            string updatePricesAction = string.Empty;
+            string updateAvailabilityAction = null;
+            string updatePricesAction = null;
 
             // TryGetValue sets the out value to null when a key is missing. The null-coalescing
             // lines below then fall back to the defaults.
@@ -151,8 +151,8 @@ namespace  ExternalChannel.Business
                     "  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'> " + 
                     "    <soap:Header> " + 
                     "      <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'> " + 
-                    "        <Username>" + GetComunicationUser() + "</Username> " + 
-                    "        <Password>" + GetComunicationPassword() + "</Password> " + 
+                    "        <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username> " + 
+                    "        <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password> " + 
                     "      </UserCredentials> " + 
                     "    </soap:Header> " + 
                     "    <soap:Body>" + 
@@ -1783,7 +1783,7 @@ namespace  ExternalChannel.Business
                 ack = retrievalResponse as MessageAcknowledgementType;
             }
             // A reply counts as accepted only when it contains a Success item and no Errors item.
-            // Warnings are still collected. A null or unrecognised reply gives ECode.None.
+            // Warnings are still collected. A null or unrecognised reply gives ECode.ChannelResponse.
             if (ack != null
                     && ack.Items != null
                     && ack.Items.FirstOrDefault(x => x is SuccessType) != null
@@ -1817,6 +1817,10 @@ namespace  ExternalChannel.Business
                     (!string.IsNullOrEmpty(x.ShortText) ? x.ShortText : string.Empty))));
                     typeResult = ECode.ChannelResponse;
                 }
+            }
+            else
+            {
+                typeResult = ECode.ChannelResponse;
             }
             return typeResult;
         }
