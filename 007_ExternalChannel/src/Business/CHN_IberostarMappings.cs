@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using CommonCulture;
 using System.Xml;
 using System.Net;
+using System.Security;
 using GalreNex;
 using IberostarMessages;
 using ExternalChannel.Data;
@@ -52,7 +53,7 @@ namespace ExternalChannel.Business
         {
             string urlIberostarGetHotelsMappings = string.Empty;
             string urlIberostarHotelMappingsConfirmation = string.Empty;
-            string soapAction = string.Empty;
+            string soapAction = null;
 
             if (hotel.SpecificUrls != null && hotel.SpecificUrls.Any())
             {
@@ -600,9 +601,9 @@ namespace ExternalChannel.Business
             {
                 requestObjString =
                 @"<?xml version='1.0' encoding='utf-8'?>   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>     <soap:Header>       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>         <Username>"
-                + this.GetComunicationUser() +
+                + SecurityElement.Escape(this.GetComunicationUser()) +
                 @"</Username>         <Password>"
-                + this.GetComunicationPassword() +
+                + SecurityElement.Escape(this.GetComunicationPassword()) +
                 @"</Password>       </UserCredentials>     </soap:Header>     <soap:Body>"
                 + bodyElement.OuterXml +
                 @"     </soap:Body>   </soap:Envelope>";
@@ -631,9 +632,9 @@ namespace ExternalChannel.Business
             if (invalidMappingsDetail.Any())
                 invalidMappings.Add("InvalidMappings", string.Join(";", invalidMappingsDetail.ToArray()));
 
-            // The dictionary holds at most one key, so this count check never passes. As a result,
-            // an empty dictionary is always returned.
-            if (invalidMappings.Count > 2)
+            // The dictionary holds at most one key. An empty dictionary is returned when no
+            // invalid mapping was found.
+            if (invalidMappings.Count > 0)
                 return invalidMappings;
             else
                 return new Dictionary<string, string>();
