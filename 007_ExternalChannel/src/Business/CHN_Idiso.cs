@@ -25,7 +25,7 @@ namespace ExternalChannel.Business
 
         private const string GENDERUNKNONW = "Unknonw";
         private const string GENDERMALE = "Male";
-        private const string GENDERFEMALE = "Female,";
+        private const string GENDERFEMALE = "Female";
 
         //http://www.opentravel.org/OpenTravel_10B/opentravel/code_lists/code_p.htm
         private const string PHONETECHVOICE = "1";
