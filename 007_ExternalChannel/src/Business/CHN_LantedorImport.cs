@@ -1103,6 +1103,8 @@ namespace ExternalChannel.Business {
                         // Prepares for global validations
                         grlTax = reseInfo.ChannelGroupTotalPriceAfterTax;
                         grlPrice = reseInfo.ChannelGroupTotalPriceAfterTax;
+                        if (hotelReservation.ResGlobalInfo.Total.AmountBeforeTaxSpecified)
+                            grlBeforeTax = hotelReservation.ResGlobalInfo.Total.AmountBeforeTax / (decimal)powValue;
                     }
                     catch (Exception ex) {
                         reseInfo.ErrorCode = Data.ChannelReservationInformation.EError.ChannelReservationInvalidPriceInformation;
@@ -1181,10 +1183,9 @@ namespace ExternalChannel.Business {
                             }
                         }
 
-                        // When no guest RPH matched, the room falls back to the primary customer.
-                        // This fallback can add a null entry, so the check below does not always
-                        // catch a missing guest.
-                        if (!aux.Customers.Any()) aux.Customers.Add(reseInfo.PrimaryCustomer);
+                        // When no guest RPH matched, the room falls back to the primary customer,
+                        // if there is one.
+                        if (!aux.Customers.Any() && reseInfo.PrimaryCustomer != null) aux.Customers.Add(reseInfo.PrimaryCustomer);
 
                         if (!aux.Customers.Any() && aux.PrimaryCustomer == null) {
                             reseInfo.ErrorCode = ExternalChannel.Data.ChannelReservationInformation.EError.ChannelReservationNoGuestInformation;
@@ -1571,6 +1572,7 @@ namespace ExternalChannel.Business {
 
                         foreach (Data.ServiceInformation s in allServices.Values) {
                             priceService += s.PriceAfterTax.GetValueOrDefault();
+                            if (!s.IncludedOnRate) grlPrice -= s.PriceAfterTax.GetValueOrDefault();
                             s.Date = roomStaysReseList[0].CheckIn.Date;
                             s.DaysCount = 1;
 
