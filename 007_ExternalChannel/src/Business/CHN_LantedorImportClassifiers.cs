@@ -160,6 +160,8 @@ namespace ExternalChannel.Business
                     resultBoolean = HTTPPost(this.UrlLanteDorGetClassifiers, this.ExternalTimeOut, hotelDataRequest,
                         postType, out retrievalResponse, out responseStr, out HTTPerrorCode);
                 }
+                else
+                    retrievalResponse = null;
             }
             return retrievalResponse != null;
         }
