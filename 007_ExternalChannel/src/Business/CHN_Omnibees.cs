@@ -376,7 +376,8 @@ namespace ExternalChannel.Business
                             channelPayment.CreditCardInformation.ChannelCreditCardCode = channelPaymentCard.CardCode;
                             channelPayment.CreditCardInformation.CreditCardNumber = channelPaymentCard.CardNumber.PlainText;
                             channelPayment.CreditCardInformation.CreditCardName = channelPaymentCard.CardHolderName;
-                            channelPayment.CreditCardInformation.CreditCardCvc = channelPaymentCard.SeriesCode.PlainText;
+                            if (channelPaymentCard.SeriesCode != null && !string.IsNullOrEmpty(channelPaymentCard.SeriesCode.PlainText))
+                                channelPayment.CreditCardInformation.CreditCardCvc = channelPaymentCard.SeriesCode.PlainText;
                             // The expiry date is read as MMYY and stored as the last day of that
                             // month. For example, "0526" becomes 31 May 2026.
                             int ccMonth = int.Parse(channelPaymentCard.ExpireDate.Substring(0, 2));
@@ -1065,6 +1066,9 @@ namespace ExternalChannel.Business
                             {
                                 decimal adjustDailyPrice;
                                 decimal dailyPriceValue = 0;
+                                decimal roomsPriceValue = channelRooms.Sum(x => x.ResePriceValue);
+                                int roomsDaysCount = channelRooms.Sum(x => x.ChannelRoomPriceDate.Count);
+                                decimal roomsTotalPriceAfterTax = roomStayTotalPriceAfterTax.GetValueOrDefault() - totalServiceValue;
                                 foreach (ChannelReservationInformation channelRoom in channelRooms)
                                 {
                                     channelRoomPriceDate = new Dictionary<DateTime, decimal>();
@@ -1072,15 +1076,16 @@ namespace ExternalChannel.Business
                                     channelRoom.ResePriceValue = 0;
                                     foreach (KeyValuePair<DateTime, decimal> datePrice in channelRoom.ChannelRoomPriceDate)
                                     {
-                                        // If the room has no price at all, the stay total is
-                                        // spread evenly over its days: 300.00 over 3 nights gives
+                                        // The stay total less its services is shared over the
+                                        // days of all rooms of the stay. If the rooms have no price
+                                        // at all, it is spread evenly: 300.00 over 3 nights gives
                                         // 100.00 each. Otherwise each day keeps its share of the
-                                        // original sum. Days of 90, 100 and 100 (sum 290) against
-                                        // 300 become 93.10, 103.45 and 103.45.
-                                        if (roomStayPriceValue == 0)
-                                            adjustDailyPrice = decimal.Round(roomStayTotalPriceAfterTax.GetValueOrDefault() / channelRoom.ChannelRoomPriceDate.Count, 2);
+                                        // rooms' original sum. Days of 90, 100 and 100 (sum 290)
+                                        // against 300 become 93.10, 103.45 and 103.45.
+                                        if (roomsPriceValue == 0)
+                                            adjustDailyPrice = decimal.Round(roomsTotalPriceAfterTax / roomsDaysCount, 2);
                                         else
-                                            adjustDailyPrice = decimal.Round(roomStayTotalPriceAfterTax.GetValueOrDefault() * datePrice.Value / roomStayPriceValue, 2);
+                                            adjustDailyPrice = decimal.Round(roomsTotalPriceAfterTax * datePrice.Value / roomsPriceValue, 2);
                                         dailyPriceValue += adjustDailyPrice;
                                         channelRoomPriceDate.Add(datePrice.Key, adjustDailyPrice);
                                         channelRoom.ResePriceValue += adjustDailyPrice;
@@ -1244,7 +1249,7 @@ namespace ExternalChannel.Business
                         CancelRese.DateUpdate = this.DateTimeNow;
                         // A cancellation is identified by the first non-empty hotel reservation
                         // ID. Without one it is still listed, but it carries an error.
-                        if (hotelResa.ResGlobalInfo.HotelReservationIDs != null && hotelResa.ResGlobalInfo.HotelReservationIDs.Length > 0)
+                        if (hotelResa.ResGlobalInfo != null && hotelResa.ResGlobalInfo.HotelReservationIDs != null && hotelResa.ResGlobalInfo.HotelReservationIDs.Length > 0)
                         {
                             foreach (OmnibeesMessages.com.omnibees.pmscert.HotelReservationIDsTypeHotelReservationID uniqueIdValues in hotelResa.ResGlobalInfo.HotelReservationIDs)
                             {
@@ -1364,9 +1369,9 @@ namespace ExternalChannel.Business
                     serializedMessage = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\">" +
                         "  <soapenv:Header>" +
                         "    <OmnibeesCredentials xmlns=\"http://connectors.omnibees.com/\">" +
-                        "    <UserCode>" + this.GetComunicationUser() + "</UserCode>" +
-                        "      <UserName>" + this.GetComunicationUser() + "</UserName>" +
-                        "     <UserPassword>" + this.GetComunicationPassword() + "</UserPassword>" +
+                        "    <UserCode>" + System.Security.SecurityElement.Escape(this.GetComunicationUser()) + "</UserCode>" +
+                        "      <UserName>" + System.Security.SecurityElement.Escape(this.GetComunicationUser()) + "</UserName>" +
+                        "     <UserPassword>" + System.Security.SecurityElement.Escape(this.GetComunicationPassword()) + "</UserPassword>" +
                         "   </OmnibeesCredentials>" +
                         "   </soapenv:Header>" +
                         "  <soapenv:Body> " + bodyElement.OuterXml +
