@@ -513,6 +513,8 @@ namespace ExternalChannel.Business
                                                                               x.AmountPercent.AmountSpecified && x.AmountPercent.Amount > 0 &&
                                                                               x.AcceptedPayments != null && x.AcceptedPayments.Any(y => y.RPH == "1"));
 
+                        if (requiredPay != null)
+                        {
                         payment = new ReservationPayment();
                         paymentList.Add(payment);
 
@@ -525,6 +527,7 @@ namespace ExternalChannel.Business
                                                                                      x.AcceptedPayments != null && x.AcceptedPayments.Any(y => y.RPH != "1")))
                         {
                             payment.PaymentValue += depositPayItem.AmountPercent.Amount;
+                        }
                         }
 
                     }
@@ -631,7 +634,7 @@ namespace ExternalChannel.Business
                     rese.ChannelRoomReseCode = "-1";
                     rese.DateUpdate = DateTimeNow;
 
-                    if (hotReserv.ResGlobalInfo.HotelReservationIDs != null && hotReserv.ResGlobalInfo.HotelReservationIDs.Length != 0)
+                    if (hotReserv.ResGlobalInfo != null && hotReserv.ResGlobalInfo.HotelReservationIDs != null && hotReserv.ResGlobalInfo.HotelReservationIDs.Length != 0)
                     {
                         foreach (var hotReserID in hotReserv.ResGlobalInfo.HotelReservationIDs)
                         {
@@ -1642,6 +1645,9 @@ namespace ExternalChannel.Business
                                      resePriceAfterTaxRoomStay.GetValueOrDefault() != default(decimal))
                             {
                                 decimal resePriceValueByDayAfterTaxAuxTotal = default(decimal);
+                                decimal roomsRate = listReseRoom.Sum(x => x.ResePriceValue);
+                                int roomsNights = listReseRoom.Sum(x => x.ChannelRoomPriceDate.Count);
+                                decimal roomsPriceAfterTax = resePriceAfterTaxRoomStay.GetValueOrDefault() - totalAmountToDifferenceInUltima;
                                 foreach (ChannelReservationInformation tempRese in listReseRoom)
                                 {
                                     dicResePriceDate = new Dictionary<DateTime, decimal>();
@@ -1654,15 +1660,16 @@ namespace ExternalChannel.Business
                                         decimal resePriceValueAux;
 
                                         // Each night is rescaled in proportion to its share of the
-                                        // room's own sum. For example, nights of 100 and 50 (rate
-                                        // 150) against a stay total of 300 become 200 and 100. If
-                                        // the room's sum is zero, the stay total is split evenly
-                                        // over the nights instead, which also avoids dividing by
-                                        // zero.
-                                        if (rate == default(decimal)) resePriceValueAux = Decimal.Round(resePriceAfterTaxRoomStay.GetValueOrDefault() /
-                                                                                                        tempRese.ChannelRoomPriceDate.Count, 2);
-                                        else resePriceValueAux = Decimal.Round(resePriceAfterTaxRoomStay.GetValueOrDefault() *
-                                                                               z.Value / rate, 2);
+                                        // sum of all rooms of the stay, so the rooms together take
+                                        // the stay total less its non-included services. For
+                                        // example, nights of 100 and 50 (rate 150) against a stay
+                                        // total of 300 become 200 and 100. If the rooms' sum is
+                                        // zero, that total is split evenly over all their nights
+                                        // instead, which also avoids dividing by zero.
+                                        if (roomsRate == default(decimal)) resePriceValueAux = Decimal.Round(roomsPriceAfterTax /
+                                                                                                        roomsNights, 2);
+                                        else resePriceValueAux = Decimal.Round(roomsPriceAfterTax *
+                                                                               z.Value / roomsRate, 2);
                                         resePriceValueByDayAfterTaxAuxTotal += resePriceValueAux;
 
                                         dicResePriceDate.Add(z.Key, resePriceValueAux);
