@@ -97,8 +97,8 @@ namespace ExternalChannel.Business
                                 "<soapenv:Header>    " +
                                 "<OmnibeesCredentials xmlns=\"http://connectors.omnibees.com/\">    " +
                                 "<UserCode>AlmeVo</UserCode> " +
-                                "    <UserName>" + GetComunicationUser() + "</UserName> " +
-                                "    <UserPassword>" + GetComunicationPassword() + "</UserPassword> " +
+                                "    <UserName>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</UserName> " +
+                                "    <UserPassword>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</UserPassword> " +
                                 "  </OmnibeesCredentials> " +
                                 "  </soapenv:Header>  " +
                                 "<soapenv:Body> " + bodyNode.OuterXml + " </soapenv:Body>  " +
