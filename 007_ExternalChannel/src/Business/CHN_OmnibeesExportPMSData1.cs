@@ -267,15 +267,15 @@ namespace ExternalChannel.Business
                 if (inNode != null)
                 {
                     // The serialized request's root element is wrapped in a SOAP envelope whose
-                    // header carries the channel credentials. The values are concatenated as they
-                    // are, without XML escaping. An unknown post type, or a missing root element,
+                    // header carries the channel credentials. The user name and password are
+                    // XML-escaped before concatenation. An unknown post type, or a missing root element,
                     // yields an empty string.
                     serializedStr = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\">" +
                                     "  <soapenv:Header>" +
                                     "    <OmnibeesCredentials xmlns=\"http://connectors.omnibees.com/\">" +
                                     "    <UserCode>" + this.OmnibeesUserCode + "</UserCode> " +
-                                    "    <UserName>" + this.GetComunicationUser() + "</UserName> " +
-                                    "    <UserPassword>" + this.GetComunicationPassword() + "</UserPassword> " +
+                                    "    <UserName>" + System.Security.SecurityElement.Escape(this.GetComunicationUser()) + "</UserName> " +
+                                    "    <UserPassword>" + System.Security.SecurityElement.Escape(this.GetComunicationPassword()) + "</UserPassword> " +
                                     "   </OmnibeesCredentials>" +
                                     "   </soapenv:Header>" +
                                     "  <soapenv:Body> " + inNode.OuterXml + " </soapenv:Body>" +
@@ -1163,7 +1163,6 @@ namespace ExternalChannel.Business
                 if (ocupancyNoHab1_1 != null || chPMSInfo.ExtraAdults.GetValueOrDefault(true))
                 {
                     price_guest = new com.omnibees.pmscert.ArrayOfBaseByGuestAmtBaseByGuestAmt();
-                    amts.Add(price_guest);
                     price_guest.AmountAfterTaxSpecified = true;
                     // The fallback to the MaxAdults + 1 and MaxAdults prices applies only when
                     // MaxAdults is known.
@@ -1173,10 +1172,11 @@ namespace ExternalChannel.Business
                         ocupancyNoHab2_0 = chPMSInfo.Price.FirstOrDefault(x => x.OcupancyType == EOcupancyType.Adult && x.OcupancyCount == chPMSInfo.MaxAdults.Value);
                     }
 
-                    // If neither a price nor FillAdultPrice is available, the element added above
-                    // stays in the list without an amount, code or guest count.
+                    // If neither a price nor FillAdultPrice is available, the element created above
+                    // is not added to the list.
                     if ((ocupancyNoHab1_1 != null || _hotel.FillAdultPrice.HasValue))
                     {
+                        amts.Add(price_guest);
                         decimal daily_extraAdultPrice = decimal.Zero;
                         if (ocupancyNoHab2_0 != null)
                         {
