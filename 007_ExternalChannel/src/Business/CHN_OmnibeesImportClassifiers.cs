@@ -51,7 +51,7 @@ namespace ExternalChannel.Business
 
 		#region Protected methods
 
-		private static string _urlOmnibeesGetClassifiersDefault = "http://pms.omnibees.com/OTA2014A/almevo/PullWebService.asmx";
+		private static string _urlOmnibeesGetClassifiersDefault = "https://pms.omnibees.com/OTA2014A/almevo/PullWebService.asmx";
 		public static string UrlOmnibeesGetClassifiersDefault
 		{
 			get { return _urlOmnibeesGetClassifiersDefault; }
