@@ -80,7 +80,7 @@ namespace ExternalChannel.Business
             object responseObj;
             string error;
 
-            return HttpPostFromFile(exportFile, UrlExportHotelAvailability, EPostType.RateUpdateRQ, out responseObj, out error);
+            return HttpPostFromFile(exportFile, UrlExportHotelPrices, EPostType.RateUpdateRQ, out responseObj, out error);
         }
         /// <summary>
         /// Wraps the serialized OTA request in a SOAP envelope whose header carries the escaped
