@@ -1240,10 +1240,8 @@ namespace ExternalChannel.Business
                                 rateBuild.MappingRoomCount = 1;
                                 rateBuild.Rese = roomRese;
                                 var roomCount = 1;
-                                // int.TryParse sets roomCount to 0 when parsing fails, so a
-                                // missing or non-numeric NumberOfUnits is rejected instead of
-                                // defaulting to 1.
-                                int.TryParse(roomType.NumberOfUnits, out roomCount);
+                                // A missing or non-numeric NumberOfUnits defaults to 1.
+                                if (!int.TryParse(roomType.NumberOfUnits, out roomCount)) roomCount = 1;
                                 if (roomCount < 1)
                                 {
                                     confirmObj.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1281,8 +1279,8 @@ namespace ExternalChannel.Business
                                 foreach (var xmlRoomRate in roomStay.RoomRates.RoomRate)
                                 {
                                     roomCount = 1;
-                                    // As above, a failed parse gives 0 and rejects the booking.
-                                    int.TryParse(xmlRoomRate.NumberOfUnits, out roomCount);
+                                    // As above, a failed parse defaults to 1.
+                                    if (!int.TryParse(xmlRoomRate.NumberOfUnits, out roomCount)) roomCount = 1;
                                     if (roomCount < 1)
                                     {
                                         confirmObj.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;

@@ -1440,9 +1440,8 @@ namespace ExternalChannel.Business
                                 brateInfo = new BuildRateInformation();
                                 brateInfo.Rese = roomReservation;
                                 int roomCount = 1;
-                                // TryParse leaves zero on failure, so a missing or bad unit count
-                                // is rejected rather than taken as 1.
-                                Int32.TryParse(channelRoomType.NumberOfUnits, out roomCount);
+                                // A missing or bad unit count is taken as 1.
+                                if (!Int32.TryParse(channelRoomType.NumberOfUnits, out roomCount)) roomCount = 1;
                                 if (roomCount < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1489,7 +1488,7 @@ namespace ExternalChannel.Business
                             {
                                 foreach (RoomStayTypeRoomRatesRoomRate roomRate in roomStay.RoomRates.RoomRate)
                                 {
-                                    Int32.TryParse(roomRate.NumberOfUnits, out uNumber);
+                                    if (!Int32.TryParse(roomRate.NumberOfUnits, out uNumber)) uNumber = 1;
                                     if (uNumber < 1)
                                     {
                                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;

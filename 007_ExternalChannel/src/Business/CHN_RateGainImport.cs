@@ -286,7 +286,8 @@ namespace ExternalChannel.Business
                 }
 
                 int quantityTeInt = 1;
-                int.TryParse(channelService.Quantity, out quantityTeInt);
+                if (!int.TryParse(channelService.Quantity, out quantityTeInt))
+                    quantityTeInt = 1;
                 result.Quantity = quantityTeInt;
 
                 if (channelService.TPA_Extensions != null && channelService.TPA_Extensions.Items != null)
@@ -1455,7 +1456,8 @@ namespace ExternalChannel.Business
                             roomTypeInformation.Rese = roomTypeReservationInformation;
 
                             int numberOfUnits = 1;
-                            int.TryParse(roomType.NumberOfUnits, out numberOfUnits);
+                            if (!int.TryParse(roomType.NumberOfUnits, out numberOfUnits))
+                                numberOfUnits = 1;
                             if (numberOfUnits < 1)
                             {
                                 rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1503,7 +1505,8 @@ namespace ExternalChannel.Business
                                 // Each room rate must book the same number of units as its room
                                 // type, and its RoomTypeCode must name a room type in this room
                                 // stay.
-                                int.TryParse(roomRate.NumberOfUnits, out roomCount);
+                                if (!int.TryParse(roomRate.NumberOfUnits, out roomCount))
+                                    roomCount = 1;
                                 if (roomCount < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1837,6 +1840,9 @@ namespace ExternalChannel.Business
                         else if (_hotel.ActionWhenPriceReservationError == EActionWhenPriceError.DistributeDifference && roomStayAfter.GetValueOrDefault() != 0)
                         {
                             decimal divid = 0m;
+                            decimal roomStayOriginalPrice = listReseRoomStay.Sum(x => x.ResePriceValue);
+                            int roomStayNights = listReseRoomStay.Sum(x => x.ChannelRoomPriceDate.Count);
+                            decimal roomStayRoomsAfter = roomStayAfter.GetValueOrDefault() - sumOfDailyServicePrice;
                             foreach (ChannelReservationInformation roomReservation in listReseRoomStay)
                             {
                                 recalculatedDailyPrice = new Dictionary<DateTime, decimal>();
@@ -1844,15 +1850,16 @@ namespace ExternalChannel.Business
                                 roomReservation.ResePriceValue = 0m;
                                 foreach (KeyValuePair<DateTime, decimal> dateValue in roomReservation.ChannelRoomPriceDate)
                                 {
-                                    // Each night is rescaled so the nights add up to the after-tax
-                                    // room stay total, rounded to 2 places. For example, a total
-                                    // of 300 over nights of 90 and 110 (original sum 200) gives
-                                    // 135 and 165. If the original sum is 0, the total is split
-                                    // evenly across the nights to avoid dividing by zero.
-                                    if (originalPrice == 0) //divicion par 0
-                                        serviceServicePrice = decimal.Round(roomStayAfter.GetValueOrDefault() / (decimal)roomReservation.ChannelRoomPriceDate.Count, 2);
+                                    // Each night is rescaled so the nights of all rooms in this
+                                    // room stay add up to the after-tax room stay total less its
+                                    // services, rounded to 2 places. For example, a total of 300
+                                    // over nights of 90 and 110 (original sum 200) gives 135 and
+                                    // 165. If the original sum of all rooms is 0, that total is
+                                    // split evenly across all their nights to avoid dividing by zero.
+                                    if (roomStayOriginalPrice == 0) //divicion par 0
+                                        serviceServicePrice = decimal.Round(roomStayRoomsAfter / (decimal)roomStayNights, 2);
                                     else
-                                        serviceServicePrice = decimal.Round(((roomStayAfter.GetValueOrDefault() * dateValue.Value) / originalPrice), 2);
+                                        serviceServicePrice = decimal.Round(((roomStayRoomsAfter * dateValue.Value) / roomStayOriginalPrice), 2);
 
                                     divid += serviceServicePrice;
                                     recalculatedDailyPrice.Add(dateValue.Key, serviceServicePrice);
@@ -2503,7 +2510,7 @@ namespace ExternalChannel.Business
                 if (xNode != null)
                 {
                     request = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\"> <soapenv:Header>" +
-                                "     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + this.GetComunicationUser() + "</Username><Password>" + this.GetComunicationPassword() + "</Password>" +
+                                "     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + System.Security.SecurityElement.Escape(this.GetComunicationUser()) + "</Username><Password>" + System.Security.SecurityElement.Escape(this.GetComunicationPassword()) + "</Password>" +
                                 "    </UserCredentials> </soapenv:Header> <soapenv:Body> " + xNode.OuterXml.Replace("<", "<ns:").Replace("<ns:/", "</ns:") + "</soapenv:Body>" +
                                 "  </soapenv:Envelope> ";
                 }

@@ -1292,9 +1292,8 @@ namespace ExternalChannel.Business
 
                                 foreach (RoomStayTypeRoomRatesRoomRate channelRoomRate in roomStay.RoomRates.RoomRate)
                                 {
-                                    // If NumberOfUnits cannot be parsed, TryParse leaves roomCount
-                                    // at 0, so the line is rejected as an invalid unit count.
-                                    int.TryParse(channelRoomRate.NumberOfUnits, out roomCount);
+                                    // If NumberOfUnits cannot be parsed, roomCount defaults to 1.
+                                    if (!int.TryParse(channelRoomRate.NumberOfUnits, out roomCount)) roomCount = 1;
                                     if (roomCount < 1)
                                     {
                                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
