@@ -629,16 +629,20 @@ namespace ExternalChannel.Business
                 foreach (ExportData exportData in _exportPMSDataByRoom.Values)
                 {
                     // RoomData holds only room-level availability. Rate-level availability,
-                    // restrictions and prices are all read from RoomRateData below.
+                    // restrictions and prices are all read from RoomRateData and
+                    // RoomRateRegimenData below.
                     if (exportData.RoomData != null && exportData.RoomData.Values.Any(x => x.Availability.HasValue))
                     {
                         exportPMSInfoList = GetExportPMSInfoByPeriod(exportData.RoomData.Values.Where(x => x.Availability.HasValue).ToList(), exportPeiodList, EDataUpdateType.RTInventory);
                         IncludeQuantityPeriods(exportPMSInfoList, availStatusMessagesByRoomPeriod, exportPeiodList);
                     }
 
-                    if (exportData.RoomRateData != null && exportData.RoomRateData.Values.Any())
+                    if ((exportData.RoomRateData != null && exportData.RoomRateData.Values.Any()) || (exportData.RoomRateRegimenData != null && exportData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> dictExportData in exportData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> rateDataByDate = exportData.RoomRateData != null ? exportData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (exportData.RoomRateRegimenData != null)
+                            rateDataByDate = rateDataByDate.Concat(exportData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> dictExportData in rateDataByDate)
                         {
                             exportPMSInfoList = GetExportPMSInfoByPeriod(dictExportData.Values.Where(x => x.Availability.HasValue).ToList(), exportPeiodList, EDataUpdateType.RTInventory);
                             IncludeQuantityPeriods(exportPMSInfoList, availStatusMessagesByRoomPeriod, exportPeiodList);

@@ -1108,18 +1108,21 @@ namespace ExternalChannel.Business
             {
                 foreach (ExportData exportPMSRoomData in _exportPMSDataByRoom.Values)
                 {
-                    // Room-level data is sent only as inventory. Room-rate data is sent as
-                    // inventory, the three close states, the four LOS values and prices. Meal-plan
-                    // data is not read here.
+                    // Room-level data is sent only as inventory. Room-rate data, including
+                    // meal-plan data, is sent as inventory, the three close states, the four LOS
+                    // values and prices.
                     if (exportPMSRoomData.RoomData != null && exportPMSRoomData.RoomData.Values.Any(x => x.Availability.HasValue))
                     {
                         elementPMSByPeriod = GetExportPMSInfoByPeriod(exportPMSRoomData.RoomData.Values.Where(x => x.Availability.HasValue).ToList(), quantityPeriodList, EDataUpdateType.RTInventory);
                         IncludeQuantityPeriods(elementPMSByPeriod, availMessagesByRoomRate, quantityPeriodList);
                     }
 
-                    if (exportPMSRoomData.RoomRateData != null && exportPMSRoomData.RoomRateData.Values.Any())
+                    if ((exportPMSRoomData.RoomRateData != null && exportPMSRoomData.RoomRateData.Values.Any()) || (exportPMSRoomData.RoomRateRegimenData != null && exportPMSRoomData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMSRateRoomData in exportPMSRoomData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> exportPMSRateRoomDataList = exportPMSRoomData.RoomRateData != null ? exportPMSRoomData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (exportPMSRoomData.RoomRateRegimenData != null)
+                            exportPMSRateRoomDataList = exportPMSRateRoomDataList.Concat(exportPMSRoomData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMSRateRoomData in exportPMSRateRoomDataList)
                         {
                             elementPMSByPeriod = GetExportPMSInfoByPeriod(exportPMSRateRoomData.Values.Where(x => x.Availability.HasValue).ToList(), quantityPeriodList, EDataUpdateType.RTInventory);
                             IncludeQuantityPeriods(elementPMSByPeriod, availMessagesByRoomRate, quantityPeriodList);

@@ -1302,9 +1302,12 @@ namespace ExternalChannel.Business
                         this.IncludeQuantityPeriods(elementPMSByPeriod, availStatusMessagesByRoomRate, availabilityExportPeriodList);
                     }
 
-                    if (roomInfo.RoomRateData != null && roomInfo.RoomRateData.Values.Any())
+                    if ((roomInfo.RoomRateData != null && roomInfo.RoomRateData.Values.Any()) || (roomInfo.RoomRateRegimenData != null && roomInfo.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (var roomRateInfo in roomInfo.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> roomRateInfoList = roomInfo.RoomRateData != null ? roomInfo.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (roomInfo.RoomRateRegimenData != null)
+                            roomRateInfoList = roomRateInfoList.Concat(roomInfo.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (var roomRateInfo in roomRateInfoList)
                         {
                             //Availabilities
                             elementPMSByPeriod = this.GetExportPMSInfoByPeriod(roomRateInfo.Values.Where(x => x.Availability.HasValue).ToList(), availabilityExportPeriodList, EDataUpdateType.RTInventory);

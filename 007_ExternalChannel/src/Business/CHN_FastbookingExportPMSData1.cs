@@ -1253,9 +1253,12 @@ namespace ExternalChannel.Business
                     }
                         
 
-                    if (roomData.RoomRateData != null && roomData.RoomRateData.Values.Any())
+                    if ((roomData.RoomRateData != null && roomData.RoomRateData.Values.Any()) || (roomData.RoomRateRegimenData != null && roomData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (var roomRatePMSInfo in roomData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> roomRatePMSInfoList = roomData.RoomRateData != null ? roomData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (roomData.RoomRateRegimenData != null)
+                            roomRatePMSInfoList = roomRatePMSInfoList.Concat(roomData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (var roomRatePMSInfo in roomRatePMSInfoList)
                         {
                             quantityByPeriod = GetExportPMSInfoByPeriod(roomRatePMSInfo.Values.ToList().Where(x => x.Availability.HasValue).ToList(), availabilityPeriodList, EDataUpdateType.RTInventory);
                             IncludeQuantityPeriods(quantityByPeriod, availStatusMessagesForPeriodByRoomRate, availabilityPeriodList);

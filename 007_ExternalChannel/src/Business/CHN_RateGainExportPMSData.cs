@@ -1363,8 +1363,11 @@ namespace ExternalChannel.Business
                     }
 
                     //tarifas
-                    if (exportData.RoomRateData != null && exportData.RoomRateData.Values.Any())
-                        foreach (Dictionary<DateTime, ExportPMSInfo> exportRoomRateData in exportData.RoomRateData.Values)
+                    IEnumerable<Dictionary<DateTime, ExportPMSInfo>> exportRoomRateDataList = exportData.RoomRateData != null ? exportData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                    if (exportData.RoomRateRegimenData != null)
+                        exportRoomRateDataList = exportRoomRateDataList.Concat(exportData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                    if (exportRoomRateDataList.Any())
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportRoomRateData in exportRoomRateDataList)
                         {
                             //////////////actualizaciones de disponibilidad/////////////
                             //Cantidad

@@ -1052,9 +1052,12 @@ namespace ExternalChannel.Business
                         elementPMSByPeriod = this.GetExportPMSInfoByPeriod(expData.RoomData.Values.Where(x => x.Availability != null).ToList(), availExportPeriodList, EDataUpdateType.RTInventory);
                         this.IncludeQuantityPeriods(elementPMSByPeriod, availStatusMessagesByRoomRate, availExportPeriodList);
                     }
-                    if (expData.RoomRateData != null && expData.RoomRateData.Values.Any())
+                    if ((expData.RoomRateData != null && expData.RoomRateData.Values.Any()) || (expData.RoomRateRegimenData != null && expData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> expInfoByDate in expData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> rateDataByDate = expData.RoomRateData != null ? expData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (expData.RoomRateRegimenData != null)
+                            rateDataByDate = rateDataByDate.Concat(expData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> expInfoByDate in rateDataByDate)
                         {
                             elementPMSByPeriod = this.GetExportPMSInfoByPeriod(expInfoByDate.Values.Where(x => x.Availability != null).ToList(), availExportPeriodList, EDataUpdateType.RTInventory);
                             this.IncludeQuantityPeriods(elementPMSByPeriod, availStatusMessagesByRoomRate, availExportPeriodList);

@@ -1470,9 +1470,12 @@ namespace ExternalChannel.Business
                         this.IncludeAvailabilityPeriods(chPMSInfoByPeriod, availStatusMessagesByRoom);
                     }
 
-                    if (exp.RoomRateData != null && exp.RoomRateData.Values.Any())
+                    if ((exp.RoomRateData != null && exp.RoomRateData.Values.Any()) || (exp.RoomRateRegimenData != null && exp.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exp.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> exportPMSList = exp.RoomRateData != null ? exp.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (exp.RoomRateRegimenData != null)
+                            exportPMSList = exportPMSList.Concat(exp.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exportPMSList)
                         {
                             #region Restricciones
                             // Each restriction kind is grouped into periods separately, over only

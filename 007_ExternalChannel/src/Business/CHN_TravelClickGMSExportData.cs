@@ -1206,9 +1206,12 @@ namespace ExternalChannel.Business
                         this.IncludeQuantityPeriods(chPMSInfoByPeriod, availStatusMessagesByRoom);
                     }
 
-                    if (exp.RoomRateData != null && exp.RoomRateData.Values.Any())
+                    if ((exp.RoomRateData != null && exp.RoomRateData.Values.Any()) || (exp.RoomRateRegimenData != null && exp.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exp.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> exportPMSList = exp.RoomRateData != null ? exp.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (exp.RoomRateRegimenData != null)
+                            exportPMSList = exportPMSList.Concat(exp.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportPMS in exportPMSList)
                         {
                             chPMSInfoByPeriod = this.GetExportPMSInfoByPeriod(exportPMS.Values.Where(x => x.Close.HasValue).ToList(), null, EDataUpdateType.RPClosed);
                             this.AnalyzeIncludeOnAvailRestrictionsMessage(chPMSInfoByPeriod, restrictionMessagesByRoomRate, EDataUpdateType.RPClosed);

@@ -1291,9 +1291,12 @@ namespace ExternalChannel.Business.SynxisHTNG
                         elementPMS = GetExportPMSInfoByPeriod(eData.RoomData.Values.Where(x => x.Availability.HasValue).ToList(), availPericoList, Data.EDataUpdateType.RTInventory);
                         IncludeInventoryPeriods(elementPMS, availMessagesByRoom, availPericoList);
                     }
-                    if (eData.RoomRateData != null && eData.RoomRateData.Values.Any())
+                    if ((eData.RoomRateData != null && eData.RoomRateData.Values.Any()) || (eData.RoomRateRegimenData != null && eData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> chPMSData in eData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> chPMSDataList = eData.RoomRateData != null ? eData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (eData.RoomRateRegimenData != null)
+                            chPMSDataList = chPMSDataList.Concat(eData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> chPMSData in chPMSDataList)
                         {
                             // Each restriction concept is filtered to rows that carry that value
                             // and is then grouped separately. The Value accesses inside
