@@ -174,13 +174,13 @@ namespace ExternalChannel.Business
             {
                 serializer = new System.Xml.Serialization.XmlSerializer(typeof(SiteMinderMessages.WSSiteMinder.OTA_ResRetrieveRS));
                 xmlNode = this.GetBodyElement("OTA_ResRetrieveRS", xmlObj);
-                body = xmlNode.OuterXml;
+                body = xmlNode != null ? xmlNode.OuterXml : string.Empty;
             }
             else if (postType == ChannelComunicationBase.EPostType.NewBookingRQ)
             {
                 serializer = new System.Xml.Serialization.XmlSerializer(typeof(SiteMinderMessages.WSSiteMinder.OTA_NotifReportRS));
                 xmlNode = this.GetBodyElement("OTA_NotifReportRS", xmlObj);
-                body = xmlNode.OuterXml;
+                body = xmlNode != null ? xmlNode.OuterXml : string.Empty;
             }
 
             UTF8Encoding enc = new UTF8Encoding();
@@ -1644,11 +1644,11 @@ namespace ExternalChannel.Business
                                         // not the last one, rounded to the room's decimal places,
                                         // and it is then taken off the remainder. With
                                         // RoomStayBeforeTax 100, resePrice 300 and
-                                        // totalReseAfterTax 250, the share is 100 * 300 / 250 =
-                                        // 120.00. A totalReseAfterTax of zero throws
+                                        // totalReseBeforeTax 250, the share is 100 * 300 / 250 =
+                                        // 120.00. A totalReseBeforeTax of zero throws
                                         // DivideByZeroException, and the outer catch turns that
                                         // into ChannelReservationsInvalidData.
-                                        roomTotalAfterTax = Math.Round((Decimal)auxRoomPrice.RoomStayBeforeTax * resePrice.GetValueOrDefault() / totalReseAfterTax, roomTotalNumberDecimalPlaces);
+                                        roomTotalAfterTax = Math.Round((Decimal)auxRoomPrice.RoomStayBeforeTax * resePrice.GetValueOrDefault() / totalReseBeforeTax, roomTotalNumberDecimalPlaces);
                                         totalAmountValueToPost = totalAmountValueToPost - roomTotalAfterTax;
                                     }
                                     if (auxRoomPrice.RoomStayAfterTax != null)
@@ -1831,7 +1831,7 @@ namespace ExternalChannel.Business
                                                     serviceInformation.Comments = "Description: " + additional.Code;
                                             }
 
-                                            if (string.IsNullOrEmpty(serviceInformation.Comments))
+                                            if (!string.IsNullOrEmpty(serviceInformation.Comments))
                                                 resGeneralServices.Add(serviceInformation);
                                         }
                                     }
