@@ -1613,6 +1613,8 @@ namespace ExternalChannel.Business
 						errors = responseObject as OTA_ErrorRS;
 					}
 					priceChannelResponseOk = responseMessageInvCount != null && responseMessageInvCount.Items != null && responseMessageInvCount.Items.FirstOrDefault(x => x is SuccessType) != null;
+					if (priceChannelResponseOk)
+						availabilityInformation[auxpointer].AvailabilityChannelMessage.ExportState = EChannelExportState.SendToChannel;
 					auxpointer++;
 				}
 				// Throws only when the transport succeeded but the channel did not confirm. The
