@@ -1852,8 +1852,8 @@ namespace ExternalChannel.Business
                                     "<soapenv:Header> " +
                                     "<wsse:Security xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">" +
                                     "        <wsse:UsernameToken>" +
-                                    "            <wsse:Username>" + _hotel.CommunicationUser + "</wsse:Username>" +
-                                    "            <wsse:Password>" + _hotel.CommunicationPassword + "</wsse:Password>" +
+                                    "            <wsse:Username>" + System.Security.SecurityElement.Escape(_hotel.CommunicationUser) + "</wsse:Username>" +
+                                    "            <wsse:Password>" + System.Security.SecurityElement.Escape(_hotel.CommunicationPassword) + "</wsse:Password>" +
                                     "        </wsse:UsernameToken>" +
                                     "    </wsse:Security>" + "</soapenv:Header> " +
                                     "<soapenv:Body> ";

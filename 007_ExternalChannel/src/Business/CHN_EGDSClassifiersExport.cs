@@ -91,13 +91,13 @@ namespace ExternalChannel.Business
                 {
 
                     // The envelope is built as a string with the credentials placed in the SOAP
-                    // header. User and password are concatenated without escaping, so a value
-                    // containing XML markup characters would produce a malformed envelope.
+                    // header. User and password are escaped, so a value
+                    // containing XML markup characters cannot produce a malformed envelope.
                     result = @"<?xml version='1.0' encoding='utf-8'?>   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'  xmlns:xsd='http://www.w3.org/2001/XMLSchema'  xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                        @"     <soap:Header>" +
                        @"       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                       @"         <Username>" + this.GetComunicationUser() + "</Username>" +
-                       @"         <Password>" + this.GetComunicationPassword() + "</Password>" +
+                       @"         <Username>" + System.Security.SecurityElement.Escape(this.GetComunicationUser()) + "</Username>" +
+                       @"         <Password>" + System.Security.SecurityElement.Escape(this.GetComunicationPassword()) + "</Password>" +
                        @"       </UserCredentials>" +
                        @"     </soap:Header>     <soap:Body>" + bodyNode.OuterXml + "     </soap:Body>   </soap:Envelope>";
                 }

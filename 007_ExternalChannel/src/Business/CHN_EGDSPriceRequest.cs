@@ -74,8 +74,8 @@ namespace ExternalChannel.Business
                         " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                         "     <soap:Header>" +
                         "       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                        "         <Username>" + GetComunicationUser() + "</Username>" +
-                        "         <Password>" + GetComunicationPassword() + "</Password>" +
+                        "         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                        "         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                         "       </UserCredentials>" +
                         "     </soap:Header>" +
                         "     <soap:Body>" + node.OuterXml +

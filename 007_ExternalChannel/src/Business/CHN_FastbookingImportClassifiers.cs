@@ -231,9 +231,9 @@ namespace ExternalChannel.Business
 
                 if (node != null)
                 {
-                    // Credentials are inserted into the WS-Security header as plain text without
-                    // XML escaping, so characters such as '<' or '&' in them produce invalid XML.
-                    responseComunication = @"<soap-env:Envelope xmlns:soap-env='http://schemas.xmlsoap.org/soap/envelope/'> <soap-env:Header>   <wsse:Security xmlns:wsse='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' soap:mustUnderstand=""1"">      <wsse:UsernameToken>      <wsse:Username>" + ChannelUserCommunication + @"</wsse:Username>       <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + ChannelPassCommunication + @"</wsse:Password>     </wsse:UsernameToken>   </wsse:Security> </soap-env:Header> <soap-env:Body> " + node.OuterXml + @"</soap-env:Body> </soap-env:Envelope> ";
+                    // Credentials are inserted into the WS-Security header XML-escaped, so
+                    // characters such as '<' or '&' in them cannot produce invalid XML.
+                    responseComunication = @"<soap-env:Envelope xmlns:soap-env='http://schemas.xmlsoap.org/soap/envelope/'> <soap-env:Header>   <wsse:Security xmlns:wsse='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' soap:mustUnderstand=""1"">      <wsse:UsernameToken>      <wsse:Username>" + System.Security.SecurityElement.Escape(ChannelUserCommunication) + @"</wsse:Username>       <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + System.Security.SecurityElement.Escape(ChannelPassCommunication) + @"</wsse:Password>     </wsse:UsernameToken>   </wsse:Security> </soap-env:Header> <soap-env:Body> " + node.OuterXml + @"</soap-env:Body> </soap-env:Envelope> ";
                 }
             }
 

@@ -696,16 +696,16 @@ HotelName = this._hotel.ChannelHotelName}}};
         
             if (request != null)
             {
-                // Credentials are inserted without XML escaping, so a user name or password
-                // containing markup characters breaks the envelope.
+                // Credentials are XML-escaped, so a user name or password
+                // containing markup characters cannot break the envelope.
                 serializedObject = "<?xml version='1.0' encoding='utf-8'?>" +
                     "   <soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' " +
                     " xmlns:xsd='http://www.w3.org/2001/XMLSchema' " +
                     " xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'>" +
                     "     <soap:Header>" +
                     "       <UserCredentials xmlns='http://www.opentravel.org/OTA/2003/05'>" +
-                    "         <Username>" + GetComunicationUser() + "</Username>" +
-                    "         <Password>" + GetComunicationPassword() + "</Password>" +
+                    "         <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username>" +
+                    "         <Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password>" +
                     "       </UserCredentials>" +
                     "     </soap:Header>" +
                     "     <soap:Body>" + 

@@ -585,15 +585,15 @@ namespace ExternalChannel.Business
 
                 if (fullXmlBody != null)
                 {
-                    // The credentials are concatenated without XML escaping, so they are sent
-                    // exactly as the getters return them. A missing root element yields an empty
+                    // User name and password are XML-escaped, so markup characters in them
+                    // cannot break the envelope. A missing root element yields an empty
                     // string.
                     retorno = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\">" +
                               "  <soapenv:Header>" +
                               "    <OmnibeesCredentials xmlns=\"http://connectors.omnibees.com/\">" + 
                               "     <UserCode>" + OmnibeesUserCode + "</UserCode>" +
-                              "     <UserName>" + GetComunicationUser() + "</UserName>" +
-                              "     <UserPassword>" + GetComunicationPassword() + "</UserPassword>" +
+                              "     <UserName>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</UserName>" +
+                              "     <UserPassword>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</UserPassword>" +
                               "   </OmnibeesCredentials>" +                              
                               "   </soapenv:Header>" +
                               "  <soapenv:Body> " +

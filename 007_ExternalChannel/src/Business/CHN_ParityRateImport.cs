@@ -2220,7 +2220,7 @@ namespace ExternalChannel.Business
                 {
                     // Every request carries the provider user, password and API key in the SOAP
                     // header.
-                    retStr = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" > <soapenv:Header>     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + GetComunicationUser() + "</Username><Password>" + GetComunicationPassword() + "</Password><API_KEY>" + ApiKey + "</API_KEY>    </UserCredentials> </soapenv:Header> <soapenv:Body> " + bodyObj.OuterXml + "</soapenv:Body>  </soapenv:Envelope> ";
+                    retStr = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" > <soapenv:Header>     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</Username><Password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</Password><API_KEY>" + ApiKey + "</API_KEY>    </UserCredentials> </soapenv:Header> <soapenv:Body> " + bodyObj.OuterXml + "</soapenv:Body>  </soapenv:Envelope> ";
                 }
             }
             return retStr;

@@ -115,7 +115,7 @@ namespace ExternalChannel.Business
             // Only the message element goes into the body, without the serializer's declaration.
             XmlNode body = doc["OTA_HotelRoomListRQ"];
             if (body != null)
-                envelope = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" > <soapenv:Header>     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + ChannelUserCommunication + "</Username><Password>" + ChannelPassCommunication + "</Password><API_KEY>" + ApiKey + "</API_KEY>    </UserCredentials> </soapenv:Header> <soapenv:Body> " + body.OuterXml + "</soapenv:Body>  </soapenv:Envelope> ";
+                envelope = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" > <soapenv:Header>     <UserCredentials xmlns=\"http://www.opentravel.org/OTA/2003/05\"> <Username>" + System.Security.SecurityElement.Escape(ChannelUserCommunication) + "</Username><Password>" + System.Security.SecurityElement.Escape(ChannelPassCommunication) + "</Password><API_KEY>" + ApiKey + "</API_KEY>    </UserCredentials> </soapenv:Header> <soapenv:Body> " + body.OuterXml + "</soapenv:Body>  </soapenv:Envelope> ";
 
             return envelope;
         }

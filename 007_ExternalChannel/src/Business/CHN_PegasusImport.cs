@@ -245,7 +245,7 @@ namespace ExternalChannel.Business
                                               "  <soap:Header>" +
                                               "  <HTNGHeader xmlns='http://htng.org/1.1/Header/' soap:mustUnderstand=\"1\">" +
                                               "  <From>" +
-                                              "  <systemId>" + SystemIDComunication + "</systemId> <Credential><userName>" + GetComunicationUser() + "</userName><password>" + GetComunicationPassword() + "</password></Credential></From>" +
+                                              "  <systemId>" + SystemIDComunication + "</systemId> <Credential><userName>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</userName><password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</password></Credential></From>" +
                                               "<To><systemId>Pegasus</systemId><address>" + _urlGetReservations + "</address></To>" +
                                               "<timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp>" +
                                               "<echoToken>" + echoToken + "</echoToken>" +

@@ -205,8 +205,8 @@ namespace ExternalChannel.Business
                         "<SOAP-ENV:Header>" +
                         "  <wsse:Security xmlns:wsse='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd' xmlns:soapenv='http://schemas.xmlsoap.org/soap/envelope/' soapenv:mustUnderstand='1'>" +
                         "    <wsse:UsernameToken>" +
-                        "      <wsse:Username>" + GetComunicationUser() + "</wsse:Username>" +
-                        "     <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + GetComunicationPassword() + "</wsse:Password>" +
+                        "      <wsse:Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</wsse:Username>" +
+                        "     <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</wsse:Password>" +
                         "    </wsse:UsernameToken>" +
                         "  </wsse:Security>" +
                         "</SOAP-ENV:Header>" +

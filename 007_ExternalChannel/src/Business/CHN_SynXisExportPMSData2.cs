@@ -123,8 +123,8 @@ namespace ExternalChannel.Business
                 
                 if (bodyXml != null)
                     xmlRQ = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'> <soap:Header> " +
-                            "<HTNGHeader xmlns='http://htng.org/1.1/Header/'> <From><systemId>SynxisCrs</systemId><Credential><userName>" + _hotel.CommunicationUser + "</userName>" +
-                            "<password>" + _hotel.CommunicationPassword + "</password></Credential></From><To><systemId>Pms</systemId></To>" +
+                            "<HTNGHeader xmlns='http://htng.org/1.1/Header/'> <From><systemId>SynxisCrs</systemId><Credential><userName>" + System.Security.SecurityElement.Escape(_hotel.CommunicationUser) + "</userName>" +
+                            "<password>" + System.Security.SecurityElement.Escape(_hotel.CommunicationPassword) + "</password></Credential></From><To><systemId>Pms</systemId></To>" +
                             "<timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp><echoToken>" + Guid.NewGuid().ToString() + "</echoToken>" +
                             "<transactionId>" + Guid.NewGuid().ToString() + "</transactionId><action>" + action + "</action></HTNGHeader></soap:Header><soap:Body>" +
                             bodyXml.OuterXml + "</soap:Body></soap:Envelope>";

@@ -1894,9 +1894,9 @@ namespace ExternalChannel.Business
 
                 if (bodyNode != null)
                 {
-                    // The credentials go into the HTNG header as plain text. The timestamp, echo
+                    // The credentials go into the HTNG header XML-escaped. The timestamp, echo
                     // token and transaction ID are fixed strings.
-                    serializedObj = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'> <soap:Header> <HTNGHeader xmlns='http://htng.org/1.1/Header/'> <From><systemId>SynxisCrs</systemId><Credential><userName>" + encodeUser + "</userName><password>" + encodedPass + "</password></Credential></From><To><systemId>Pms</systemId></To><timeStamp>2005-11-03T11:45:50.6547296-05:00</timeStamp><echoToken>582801a7-c74c-49a5-b0c2-e84917a18556</echoToken><transactionId>14901</transactionId><action>Response</action></HTNGHeader></soap:Header><soap:Body>" + bodyNode.OuterXml + "</soap:Body></soap:Envelope>";
+                    serializedObj = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'> <soap:Header> <HTNGHeader xmlns='http://htng.org/1.1/Header/'> <From><systemId>SynxisCrs</systemId><Credential><userName>" + System.Security.SecurityElement.Escape(encodeUser) + "</userName><password>" + System.Security.SecurityElement.Escape(encodedPass) + "</password></Credential></From><To><systemId>Pms</systemId></To><timeStamp>2005-11-03T11:45:50.6547296-05:00</timeStamp><echoToken>582801a7-c74c-49a5-b0c2-e84917a18556</echoToken><transactionId>14901</transactionId><action>Response</action></HTNGHeader></soap:Header><soap:Body>" + bodyNode.OuterXml + "</soap:Body></soap:Envelope>";
                 }
             }
             return serializedObj;

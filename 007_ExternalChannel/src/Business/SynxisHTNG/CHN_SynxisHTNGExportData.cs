@@ -603,8 +603,8 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                 if (body != null)
                 {
-                    // The values are concatenated without escaping. Action, URLs, identifier and
-                    // credentials are placed in the header exactly as configured.
+                    // User name and password are XML-escaped; action, URLs and identifier
+                    // are placed in the header exactly as configured.
                     serializedRequest = "<soap:Envelope xmlns:soap='http://www.w3.org/2003/05/soap-envelope' xmlns:asy='http://htng.org/PWSWG/2007/02/AsyncHeaders'" +
                     " xmlns:add='http://www.w3.org/2005/08/addressing' xmlns:head='http://htng.org/1.3/Header/'" +
                     " xmlns:oas='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd' >" +
@@ -621,8 +621,8 @@ namespace ExternalChannel.Business.SynxisHTNG
                         "     <add:MessageID>" + identifier + "</add:MessageID>" +
                         "     <oas:Security>" +
                         "<oas:UsernameToken>" +
-                        "     <oas:Username>" + _hotel.CommunicationUser + "</oas:Username>" +
-                        "     <oas:Password>" + _hotel.CommunicationPassword + "</oas:Password>" +
+                        "     <oas:Username>" + System.Security.SecurityElement.Escape(_hotel.CommunicationUser) + "</oas:Username>" +
+                        "     <oas:Password>" + System.Security.SecurityElement.Escape(_hotel.CommunicationPassword) + "</oas:Password>" +
                         "     </oas:UsernameToken>" +
                         "</oas:Security>" +
                         " </soap:Header>" +
