@@ -30,8 +30,9 @@ namespace ExternalChannel.Business
         /// <summary>
         /// Dynamically configurable URL for the application in the "GetReservations" operation.
         /// </summary>
+        private const string URLGETRESERVATIONSINITIAL = "http://pmscert.omnibees.com/OTA2014B/PullwebService.asmx";
         [ThreadStatic]
-        private static string _urlOmnibeesGetReservationsDefault = "http://pmscert.omnibees.com/OTA2014B/PullwebService.asmx";
+        private static string _urlOmnibeesGetReservationsDefault;
 
         /// <summary>
         /// Dynamically configurable URL for the application in the "ConfirmReservations" operation.
@@ -109,9 +110,8 @@ namespace ExternalChannel.Business
             get
             {
                 // The backing field is ThreadStatic, so a value set here is visible only on the
-                // setting thread. Other threads read null, and the initializer runs only on the
-                // thread that first touches the type.
-                return _urlOmnibeesGetReservationsDefault;
+                // setting thread. A thread that set none reads the initial URL.
+                return _urlOmnibeesGetReservationsDefault ?? URLGETRESERVATIONSINITIAL;
             }
 
             set

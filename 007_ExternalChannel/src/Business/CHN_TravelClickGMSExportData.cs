@@ -28,21 +28,24 @@ namespace ExternalChannel.Business
         /// These defaults are ThreadStatic, so each thread holds its own copy. A value set through
         /// the public setters affects only exporters built later on that same thread.
         /// </summary>
+        private const string URLSENDAVAILABILITYINITIAL = "https://d1.tcgms.net/pms_integration/AlmeVo/availability/Test/ALMEVOTEST";
+        private const string URLSENDRATESINITIAL = "https://d1.tcgms.net/pms_integration/AlmeVo/rates/Test/ALMEVOTEST";
+        private const int TIMEOUTINITIAL = 60000;
         [ThreadStatic]
-        private static string _urlTravelClickGMSSendAvailabilityDefault = "https://d1.tcgms.net/pms_integration/AlmeVo/availability/Test/ALMEVOTEST";
+        private static string _urlTravelClickGMSSendAvailabilityDefault;
         [ThreadStatic]
-        private static string _urlTravelClickGMSSendRatesDefault = "https://d1.tcgms.net/pms_integration/AlmeVo/rates/Test/ALMEVOTEST";
+        private static string _urlTravelClickGMSSendRatesDefault;
         [ThreadStatic]
-        private static int _externalAvailabilityTimeOut = 60000;
+        private static int _externalAvailabilityTimeOut;
         [ThreadStatic]
-        private static int _externalPricesTimeOutDefault = 60000;
+        private static int _externalPricesTimeOutDefault;
 
         /// <summary>
         /// URL Service Notify restrictions
         /// </summary>
         public static string UrlTravelClickGMSSendAvailabilityDefault
         {
-            get { return _urlTravelClickGMSSendAvailabilityDefault; }
+            get { return _urlTravelClickGMSSendAvailabilityDefault ?? URLSENDAVAILABILITYINITIAL; }
             set { _urlTravelClickGMSSendAvailabilityDefault = value; }
         }
 
@@ -51,7 +54,7 @@ namespace ExternalChannel.Business
         /// </summary>
         public static string UrlTravelClickGMSSendRatesDefault
         {
-            get { return _urlTravelClickGMSSendRatesDefault; }
+            get { return _urlTravelClickGMSSendRatesDefault ?? URLSENDRATESINITIAL; }
             set { _urlTravelClickGMSSendRatesDefault = value; }
         }
 
@@ -61,13 +64,13 @@ namespace ExternalChannel.Business
 
         public static int ExternalAvailabilityTimeOutDefault
         {
-            get { return _externalAvailabilityTimeOut; }
+            get { return _externalAvailabilityTimeOut != 0 ? _externalAvailabilityTimeOut : TIMEOUTINITIAL; }
             set { _externalAvailabilityTimeOut = value; }
         }
 
         public static int ExternalPricesTimeOutDefault
         {
-            get { return _externalPricesTimeOutDefault; }
+            get { return _externalPricesTimeOutDefault != 0 ? _externalPricesTimeOutDefault : TIMEOUTINITIAL; }
             set { _externalPricesTimeOutDefault = value; }
         }
 
