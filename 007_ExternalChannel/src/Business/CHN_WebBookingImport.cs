@@ -1292,9 +1292,9 @@ namespace ExternalChannel.Business
             string errMessage = string.Empty;
             ECode errCode = ECode.None;
             string url = UrlWebBookingSendReservationsConfirmation;
-            // Both new and modified bookings are posted as NewBookingRQ, so both are read back as
-            // OTA_HotelResNotifRS. Only a cancellation switches to the cancel URL and the cancel
-            // response type.
+            // New bookings are posted as NewBookingRQ and read back as OTA_HotelResNotifRS.
+            // Modifications are posted as ModifBookingRQ. Only a cancellation switches to the
+            // cancel URL and the cancel response type.
             ChannelComunicationBase.EPostType confirmationType = ChannelComunicationBase.EPostType.NewBookingRQ;
 
             try
@@ -1304,12 +1304,16 @@ namespace ExternalChannel.Business
                     confirmationType = ChannelComunicationBase.EPostType.CancelBookingRQ;
                     url = UrlWebBookingSendCancelationsConfirmation;
                 }
+                else if (response is OTA_HotelResModifyNotifRQ)
+                {
+                    confirmationType = ChannelComunicationBase.EPostType.ModifBookingRQ;
+                }
 
                 returnValue = HTTPPost(url, response, confirmationType, out postResponse, out errMessage, out errCode);
 
                 if (returnValue && string.IsNullOrEmpty(errMessage) && postResponse != null)
                 {
-                    //Novas reservas ou alterações
+                    //Novas reservas
                     if (confirmationType == ChannelComunicationBase.EPostType.NewBookingRQ)
                     {
                         OTA_HotelResNotifRS response2 = (OTA_HotelResNotifRS)postResponse;
