@@ -345,7 +345,7 @@ namespace ExternalChannel.Business
                       errorCode = ECode.ChannelResponse;
                       error = strResponse;
                       responseObj = null;
-                      return true;
+                      return false;
                   }
                   try
                   {
@@ -464,7 +464,9 @@ namespace ExternalChannel.Business
                        CommonTraceLog.GeneralLog.TraceInfo("Response from Channel: " + strResponse);
                        //Deserialize Object
                        responseObj = DeserializeObject(strResponse, postType);
-                       return true;
+                       if (responseObj == null)
+                           error = "External Channel Error. Message received: " + strResponse + "Operation: " + postType.ToString();
+                       return (responseObj != null);
                    }
                    else
                    {
