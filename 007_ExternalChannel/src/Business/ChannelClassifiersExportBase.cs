@@ -88,9 +88,10 @@ namespace ExternalChannel.Business
         public virtual void ExportClassifiers(ExternalChannel.Data.EClassifiersType[] classifiersTypeArr)
         {
             ExternalChannel.Data.EErrorGlobal error = ExternalChannel.Data.EErrorGlobal.None;
-            // This runs before the try. An exception while fetching leaves the method before any
-            // status is written and before any mail is sent.
-            this._classifiers = this.GetClassifiers(classifiersTypeArr, out error);
+            // The previous run's data and cached keys are cleared. The fetch runs inside the try,
+            // so a failure while fetching still writes a status and sends the mail.
+            this._classifiers = null;
+            this._classifiersType = null;
             ExternalChannel.Data.CWNHExportedClassifiers service = new ExternalChannel.Data.CWNHExportedClassifiers();
             // Status and error are reset here, so a reused instance does not report the previous
             // run's outcome.
@@ -98,6 +99,7 @@ namespace ExternalChannel.Business
             this.ExportedClassifiersStatus = ExternalChannel.Data.EExportRequestStatus.None;
             try
             {
+                this._classifiers = this.GetClassifiers(classifiersTypeArr, out error);
                 this.ProcessClassifiers();
             }
             catch (ExportProcessException exception)
@@ -109,10 +111,11 @@ namespace ExternalChannel.Business
                     ChannelDataObject.Session.BeginTransaction();
                     try
                     {
-                        // Only the types actually fetched into _classifiers get a status row.
+                        // Only the types actually fetched into _classifiers get a status row, or
+                        // every requested type when the fetch itself failed.
                         // Requested types that the service did not return keep whatever status
                         // they had.
-                        foreach (ExternalChannel.Data.EClassifiersType type2 in this._classifiers.Keys)
+                        foreach (ExternalChannel.Data.EClassifiersType type2 in (this._classifiers != null ? this._classifiers.Keys.ToArray() : classifiersTypeArr))
                         {
                             service.UpdateExportRequestDetail(type2, this._hotel.HotelChannelRelationCode.Value, this.ClassifiersExportRequest.ClassifierExportRequestCode, ExternalChannel.Data.EExportRequestStatus.Fail, this.DateTimeNow);
                         }
@@ -137,7 +140,7 @@ namespace ExternalChannel.Business
                     ChannelDataObject.Session.BeginTransaction();
                     try
                     {
-                        foreach (ExternalChannel.Data.EClassifiersType type in this._classifiers.Keys)
+                        foreach (ExternalChannel.Data.EClassifiersType type in (this._classifiers != null ? this._classifiers.Keys.ToArray() : classifiersTypeArr))
                         {
                             service.UpdateExportRequestDetail(type, this._hotel.HotelChannelRelationCode.Value, this.ClassifiersExportRequest.ClassifierExportRequestCode, ExternalChannel.Data.EExportRequestStatus.Pending, this.DateTimeNow);
                         }
