@@ -533,7 +533,7 @@ namespace ExternalChannel.Business
 
             if (rese.ChannelRepresentativeCorporation != null && _hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
-                listProfileInfo.Add(BuildCompanyGroupProfileInfo("3", "3", rese.ChannelCompany));
+                listProfileInfo.Add(BuildCompanyGroupProfileInfo("3", "3", rese.ChannelRepresentativeCorporation));
             }
 
             if (rese.ChannelGroup != null && _hotel.GroupIntegrationType == EBookingGroupIntegrationType.AsGroup)
