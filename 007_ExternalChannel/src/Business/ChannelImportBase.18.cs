@@ -168,7 +168,7 @@ namespace ExternalChannel.Business
                     {
                         // This is a temporary implementation, the Meal Plan Types 
                         // are fixed in the MCW WS, the implementation isn't the best
-                        if (isc.NhReservationMealPlan != highestMealPlan &&
+                        if (isc.NhReservationMealPlan.HasValue && isc.NhReservationMealPlan != highestMealPlan &&
                             short.Parse(((char) isc.NhReservationMealPlan.Value).ToString()) >
                             short.Parse(highestMealPlan.HasValue ? ((char) highestMealPlan.Value).ToString() : "0"))
                             highestMealPlan = isc.NhReservationMealPlan;
@@ -561,9 +561,7 @@ namespace ExternalChannel.Business
 
             List<ProfilesTypeProfileInfo> profilesppp = new List<ProfilesTypeProfileInfo>();
 
-            // Profiles are added only for entities the hotel integrates by MAPPING. The
-            // representative-corporation and group profiles are built from ChannelCompany, and
-            // only their own presence is checked.
+            // Profiles are added only for entities the hotel integrates by MAPPING.
             if (ci.ChannelAgency != null && this._hotel.TravelAgencyIntegrationType == EBookingTravelAgencyIntegrationType.AsTravelAgency)
             {
                 profilesppp.Add(BuildHTML5TravelAgencyProfileInfo(ci.ChannelAgency));
@@ -574,11 +572,11 @@ namespace ExternalChannel.Business
             }
             if (ci.ChannelRepresentativeCorporation != null && this._hotel.RepresentativeCorporationIntegrationType == EBookingCompanyIntegrationType.AsEntity)
             {
-                profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("3", "3", ci.ChannelCompany));// 3 = Account
+                profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("3", "3", ci.ChannelRepresentativeCorporation));// 3 = Account
             }
             if (ci.ChannelGroup != null && this._hotel.GroupIntegrationType == EBookingGroupIntegrationType.AsGroup)
             {
-                profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("4", "6", ci.ChannelCompany));
+                profilesppp.Add(BuildHTML5CompanyGroupProfileInfo("4", "6", ci.ChannelGroup));
             }
 
             // The reservation contact is preferred, with the primary customer as fallback. Only
