@@ -679,10 +679,8 @@ namespace ExternalChannel.Business
 
                     if (attMap != null)
                     {
-                        // The attention conversion code is stored in WnhConvGuaranteeCode. That
-                        // overwrites any value set by CheckGuaranteeConversion if that method ran
-                        // first, so the order in which these two are called matters.
-                        reseObj.WnhConvGuaranteeCode = attMap.AttentionConversionCode;
+                        // The attention conversion code is stored in its own field, WnhConvAttentionCode.
+                        reseObj.WnhConvAttentionCode = attMap.AttentionConversionCode;
                         reseObj.NhAttentionCode = attMap.AlmevoAttentionCode;
                         reseObj.NhAttentionName = attMap.AlmevoAttentionName;
                     }

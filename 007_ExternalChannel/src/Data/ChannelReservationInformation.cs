@@ -609,6 +609,12 @@ namespace ExternalChannel.Data
             set;
         }
 
+        public Guid? WnhConvAttentionCode
+        {
+            get;
+            set;
+        }
+
         public Guid? WnhConvMarketSegmentCode
         {
             get;
