@@ -318,9 +318,10 @@ namespace ExternalChannel.Business {
 							}
 						}
 						else {
-							// With neither Success nor Errors, only the first entry is marked as
-							// failed, not the rest of the range.
-							ListRese[index.Key].ErrorCode = ChannelReservationInformation.EError.WSCancelFailed;
+							// With neither Success nor Errors, every entry of the range is marked
+							// as failed.
+							for (int i = index.Key; i < index.Key + index.Value; i++)
+								ListRese[i].ErrorCode = ChannelReservationInformation.EError.WSCancelFailed;
 						}
 					}
 				}

@@ -502,7 +502,7 @@ namespace ExternalChannel.Business
                               End = rese.CheckOut.Date.ToUtcDateTime(),
                               Duration = "P" + ((rese.CheckOut.Date.Equals(rese.CheckIn.Date))
                                                     ? "1"
-                                                    : Convert.ToString((rese.CheckOut - rese.CheckIn).Days)) + "N"
+                                                    : Convert.ToString((rese.CheckOut.Date - rese.CheckIn.Date).Days)) + "N"
                           };
             return ret;
         }

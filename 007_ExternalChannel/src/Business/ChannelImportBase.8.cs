@@ -157,7 +157,7 @@ namespace ExternalChannel.Business
                     else
                     {
                         // The response has no Success item. An Errors item fails the whole group.
-                        // Without one, only the first reservation of the group is flagged.
+                        // Without one, every reservation of the group is flagged.
                         errores = (WSCloud.ErrorsType)OTA_HotelResNotifRS.Items.FirstOrDefault(x => x is WSCloud.ErrorsType);
                         if (errores != null)
                         {
@@ -168,7 +168,8 @@ namespace ExternalChannel.Business
                             }
                         }
                         else
-                            ListRese[index.Key].ErrorCode = ChannelReservationInformation.EError.WSCancelFailed;
+                            for (int pos = index.Key; pos < (index.Key + index.Value); pos++)
+                                ListRese[pos].ErrorCode = ChannelReservationInformation.EError.WSCancelFailed;
                     }
                 }
                 catch
@@ -188,10 +189,10 @@ namespace ExternalChannel.Business
             WSCloud.DateTimeSpanType timeSpan = new WSCloud.DateTimeSpanType();
             timeSpan.Start = rese.CheckIn.Date.ToUtcDateTime();
             timeSpan.End = rese.CheckOut.Date.ToUtcDateTime();
-            // The night count comes from the full date-times, not the dates. For example, the 3rd
+            // The night count comes from the dates, not the full date-times. For example, the 3rd
             // at 00:00 to the 5th at 00:00 gives "P2N", and the same day gives "P1N". The 3rd at
-            // 14:00 to the 5th at 12:00 gives "P1N".
-            timeSpan.Duration = "P" + (rese.CheckOut.Date.Equals(rese.CheckIn.Date) ? "1" : (rese.CheckOut - rese.CheckIn).Days.ToString()) + "N";
+            // 14:00 to the 5th at 12:00 gives "P2N".
+            timeSpan.Duration = "P" + (rese.CheckOut.Date.Equals(rese.CheckIn.Date) ? "1" : (rese.CheckOut.Date - rese.CheckIn.Date).Days.ToString()) + "N";
 
             return timeSpan;
         }
