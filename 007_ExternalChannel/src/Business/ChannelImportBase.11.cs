@@ -58,7 +58,10 @@ namespace ExternalChannel.Business
                 // General services that carry a meal plan are moved into the first room's
                 // services, so the per-room loop below folds them into that room's rate.
                 if (rese.GeneralServices.Any(x => x.NhReservationMealPlan != null))
+                {
+                    if (rese.Services == null) rese.Services = new List<ServiceInformation>();
                     rese.Services.AddRange(rese.GeneralServices.Where(x => x.NhReservationMealPlan != null));
+                }
                 // Services already included in the rate are only described in the comments. They
                 // are not sent as services and not added to the total.
                 rese.AddGeneralServicesComments(string.Join(", ", rese.GeneralServices.Where(x => x.IncludedOnRate).Select(x => x.ServiceIncludeOnRateDescription(MailDateFormat)).ToList()));

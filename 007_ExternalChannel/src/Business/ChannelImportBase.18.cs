@@ -69,7 +69,10 @@ namespace ExternalChannel.Business
             if (ci.GeneralServices != null && ci.GeneralServices.Any())
             {
                 if (ci.GeneralServices.Any(x => x.NhReservationMealPlan.HasValue))
+                {
+                    if (ci.Services == null) ci.Services = new List<ServiceInformation>();
                     ci.Services.AddRange(ci.GeneralServices.Where(x => x.NhReservationMealPlan.HasValue));
+                }
                 ci.AddGeneralServicesComments(
                     string.Join(", ", ci.GeneralServices.Where(x => x.IncludedOnRate).Select(x => x.ServiceIncludeOnRateDescription(MailDateFormat))));
                 foreach (ServiceInformation si in ci.GeneralServices.Where(x => !x.NhReservationMealPlan.HasValue && !x.IncludedOnRate))

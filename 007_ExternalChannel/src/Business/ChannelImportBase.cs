@@ -447,11 +447,15 @@ namespace ExternalChannel.Business
 
             // General services are split three ways: meal plan services go to the first booking's
             // room services, services included in the rate become comments only, and the rest are
-            // sent as group level additional services. rese.Services must not be null when a meal
-            // plan service is present.
+            // sent as group level additional services. rese.Services is created when it is null
+            // and a meal plan service is present.
             if (rese.GeneralServices != null && rese.GeneralServices.Any())
             {
-                if (rese.GeneralServices.Any(x => x.NhReservationMealPlan != null)) rese.Services.AddRange(rese.GeneralServices.Where(x => x.NhReservationMealPlan != null));
+                if (rese.GeneralServices.Any(x => x.NhReservationMealPlan != null))
+                {
+                    if (rese.Services == null) rese.Services = new List<ServiceInformation>();
+                    rese.Services.AddRange(rese.GeneralServices.Where(x => x.NhReservationMealPlan != null));
+                }
                 rese.AddGeneralServicesComments(string.Join(", ", rese.GeneralServices.Where(x => x.IncludedOnRate).Select(x => x.ServiceIncludeOnRateDescription(MailDateFormat))));
                 if (rese.GeneralServices.Any(x => x.NhReservationMealPlan == null && !x.IncludedOnRate))
                     services.AddRange(rese.GeneralServices.Where(x => x.NhReservationMealPlan == null && !x.IncludedOnRate));
