@@ -259,6 +259,11 @@ namespace ExternalChannel.Business
         public CurrenciesGenericGetData()
         {
         }
+
+        public override void LoadChannelData()
+        {
+            LoadChannelDataByType(ChannelType);
+        }
     }
 
     public class CurrenciesGenericGetDataCloud : CurrenciesGenericGetData
