@@ -519,11 +519,12 @@ namespace ExternalChannel.Business
       var exportRequestByType = ExportRequest.ExportRequestByType;
       // Mappings are listed only when some type has mapping data. The inner loop then iterates
       // every type's PMSDataList, including types whose list is empty.
-      if (exportRequestByType.Any() && exportRequestByType.Any(x => x.Value != null && x.Value.PMSDataList.Any()))
+      if (exportRequestByType.Any() && exportRequestByType.Any(x => x.Value != null && x.Value.PMSDataList != null && x.Value.PMSDataList.Any()))
       {
         foreach (var itemExportRequestByType in exportRequestByType)
         {
           mailText += Html.CreateRowTable1colNoteHeader("PMS mappings for " + GetExportTypeDescription(itemExportRequestByType.Key));
+          if (itemExportRequestByType.Value != null && itemExportRequestByType.Value.PMSDataList != null)
           foreach (var item in itemExportRequestByType.Value.PMSDataList)
           {
             mailText += Html.CreateRowTable1colNote(!string.IsNullOrEmpty(item.Value.RoomTypeCode) ? "RoomType [" + item.Value.RoomTypeCode + "=>" + item.Value.RoomTypeName + "]" : "RoomType []; ");
