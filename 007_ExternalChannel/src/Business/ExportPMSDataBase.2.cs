@@ -291,9 +291,9 @@ namespace ExternalChannel.Business
                                     // For additional guests the tax is read directly and the
                                     // before-tax price is derived from it, the reverse of the base
                                     // amounts. The rounding uses the decimals left by the last
-                                    // base amount parsed, or 2 if none was parsed. Taxes is
-                                    // dereferenced without a null check.
-                                    taxAmount = Math.Round(additionalGuestAmt.Taxes.Amount, decimals);
+                                    // base amount parsed, or 2 if none was parsed. A missing
+                                    // Taxes element counts as zero tax.
+                                    taxAmount = additionalGuestAmt.Taxes != null ? Math.Round(additionalGuestAmt.Taxes.Amount, decimals) : 0;
                                     priceWithTax = Math.Round(additionalGuestAmt.Amount, decimals);
 
                                     // Each extra-guest price is recorded for a single guest, and

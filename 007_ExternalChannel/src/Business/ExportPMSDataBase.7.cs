@@ -401,8 +401,8 @@ namespace ExternalChannel.Business
                                     // For additional guests, the before-tax figure is read from
                                     // Taxes.Amount and the after-tax figure from Amount. These
                                     // rounded values use whatever decimalPlaces was left by
-                                    // earlier amounts.
-                                    amountBeforeTax = Math.Round(paxPriceItem.Taxes.Amount, decimalPlaces);
+                                    // earlier amounts. A missing Taxes element counts as zero.
+                                    amountBeforeTax = paxPriceItem.Taxes != null ? Math.Round(paxPriceItem.Taxes.Amount, decimalPlaces) : 0;
                                     amountAfterTax = Math.Round(paxPriceItem.Amount, decimalPlaces);
 
                                     // Additional-guest prices always count one guest and are never

@@ -107,9 +107,9 @@ namespace ExternalChannel.Business
 
 									// Extra guests are always priced for one person. The
 									// before-tax amount is Amount minus Taxes.Amount, e.g. 30.00 -
-									// 3.00 = 27.00; Taxes must not be null here.
-									listaPrecios.Add(new OccupancyPrice(1, ocupType, item.Amount, item.Amount - item.Taxes.Amount,
-														 item.Taxes.Amount,fixedTaxes,decimals, false));
+									// 3.00 = 27.00; a missing Taxes element counts as zero tax.
+									listaPrecios.Add(new OccupancyPrice(1, ocupType, item.Amount, item.Amount - (item.Taxes != null ? item.Taxes.Amount : 0),
+														 item.Taxes != null ? item.Taxes.Amount : 0,fixedTaxes,decimals, false));
 								}
 							}
 
