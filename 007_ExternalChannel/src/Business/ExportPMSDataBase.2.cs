@@ -209,8 +209,8 @@ namespace ExternalChannel.Business
 
                         foreach (WSHTML5Support.Models.HotelRatePlanTypeRate rate in ratePlan.Rates)
                         {
-                            taxesincluded = false;
-                            fixtaxesincluded = false;
+                            taxesincluded = _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded;
+                            fixtaxesincluded = _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
                             sWeekDays = String.Empty;
                             #region WeekDays
                             // Builds a seven-character mask in Sunday-to-Saturday order, one
@@ -252,7 +252,7 @@ namespace ExternalChannel.Business
 
                                     finalAmountById = 0;
 
-                                    if (baseGuestAmt.TPA_Extensions != null)
+                                    if (baseGuestAmt.TPA_Extensions != null && baseGuestAmt.TPA_Extensions.Items != null)
                                     {
                                         WSHTML5Support.Models.FixedTaxes fixedTaxes = (WSHTML5Support.Models.FixedTaxes)((object[])baseGuestAmt.TPA_Extensions.Items).FirstOrDefault(x => x is WSHTML5Support.Models.FixedTaxes);
                                         if (fixedTaxes != null && fixedTaxes.AmountSpecified) finalAmountById = fixedTaxes.Amount;
@@ -282,7 +282,7 @@ namespace ExternalChannel.Business
 
                                     finalAmountById = 0;
 
-                                    if (additionalGuestAmt.TPA_Extensions != null)
+                                    if (additionalGuestAmt.TPA_Extensions != null && additionalGuestAmt.TPA_Extensions.Items != null)
                                     {
                                         WSHTML5Support.Models.FixedTaxes fixedTaxes = (WSHTML5Support.Models.FixedTaxes)((object[])additionalGuestAmt.TPA_Extensions.Items).FirstOrDefault(x => x is WSHTML5Support.Models.FixedTaxes);
                                         if (fixedTaxes != null && fixedTaxes.AmountSpecified) finalAmountById = fixedTaxes.Amount;
@@ -361,7 +361,8 @@ namespace ExternalChannel.Business
                                 WSHTML5Support.Models.TaxesType taxesType = (WSHTML5Support.Models.TaxesType)((object[])rate.TPA_Extensions.Items).FirstOrDefault(x => x is WSHTML5Support.Models.TaxesType);
                                 // A flag sent in the response overrides the hotel's configured tax
                                 // setting. When the response does not send it, the hotel setting
-                                // decides. Without any TPA extensions, both flags stay false.
+                                // decides. Without any TPA extensions, both flags keep the hotel
+                                // settings.
                                 taxesincluded = taxesType != null && taxesType.TaxInclusiveSpecified ? taxesType.TaxInclusive : _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded;
                                 fixtaxesincluded = taxesType != null && taxesType.FixedTaxInclusiveSpecified ? taxesType.FixedTaxInclusive : _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
                             }

@@ -294,8 +294,8 @@ namespace ExternalChannel.Business
                         //Por cada precio
                         foreach (ArrayOfHotelRatePlanTypeRateRate rateItem in ratePlanItem.Rates)
                         {
-                            taxInclusive = false;
-                            fixedTaxInclusive = false;
+                            taxInclusive = _hotel.Taxes == EHotelChannelTaxesType.TaxesIncluded;
+                            fixedTaxInclusive = _hotel.FixedTaxes == EHotelChannelTaxesType.TaxesIncluded;
                             daysApplyString = string.Empty;
 
                             // The day flags build a Sunday-first, seven-character mask. A day that
@@ -358,7 +358,7 @@ namespace ExternalChannel.Business
                                         Int32.TryParse(paxPriceItem.DecimalPlaces, out decimalPlaces);
 
                                     fixedTax = 0;
-                                    if (paxPriceItem.TPA_Extensions != null)
+                                    if (paxPriceItem.TPA_Extensions != null && paxPriceItem.TPA_Extensions.Items != null)
                                     {
                                         // Only the first FixedTaxes extension is read. If its
                                         // amount is not specified, the fixed tax stays 0.
@@ -391,7 +391,7 @@ namespace ExternalChannel.Business
                                     if (paxPriceItem.AgeQualifyingCode == "8") occType = EOcupancyType.ExtraChild;
 
                                     fixedTax = 0;
-                                    if (paxPriceItem.TPA_Extensions != null)
+                                    if (paxPriceItem.TPA_Extensions != null && paxPriceItem.TPA_Extensions.Items != null)
                                     {
                                         FixedTaxes auxTaxes = (FixedTaxes)paxPriceItem.TPA_Extensions.Items.FirstOrDefault(x => x is FixedTaxes);
                                         if (auxTaxes != null && auxTaxes.AmountSpecified)
@@ -473,8 +473,7 @@ namespace ExternalChannel.Business
                                 }
                             }
 
-                            // Without any extensions, both tax flags stay false. They do not fall
-                            // back to the hotel settings in that case.
+                            // Without any extensions, both tax flags keep the hotel settings.
                             if (rateItem.TPA_Extensions != null && rateItem.TPA_Extensions.Items != null)
                             {
                                 TaxesType taxPricing = (TaxesType)rateItem.TPA_Extensions.Items.FirstOrDefault(x => x is TaxesType);

@@ -34,7 +34,7 @@ namespace ExternalChannel.Business
 						restrOut = string.Empty; 
 						restrictions = (ratePlan.UniqueID != null && !string.IsNullOrEmpty(ratePlan.UniqueID.ID)) ? ratePlan.UniqueID.ID : string.Empty;
 						foreach (ArrayOfHotelRatePlanTypeRateRate nhRate in ratePlan.Rates) {
-							taxesInc = false; fixedTaxesInc = false; days = string.Empty;
+							taxesInc = _hotel.Taxes == ExternalChannelsCommon.EHotelChannelTaxesType.TaxesIncluded; fixedTaxesInc = _hotel.FixedTaxes == ExternalChannelsCommon.EHotelChannelTaxesType.TaxesIncluded; days = string.Empty;
 							if (!nhRate.SunSpecified || (nhRate.SunSpecified && !nhRate.Sun))
 								days += "0"; else days += "1";
 							if (!nhRate.MonSpecified || (nhRate.MonSpecified && !nhRate.Mon))
@@ -72,7 +72,7 @@ namespace ExternalChannel.Business
 										Int32.TryParse(item.DecimalPlaces, out decimals);
 
 									fixedTaxes = 0;
-									if (item.TPA_Extensions != null) {
+									if (item.TPA_Extensions != null && item.TPA_Extensions.Items != null) {
 										var fixedTax = (FixedTaxes)item.TPA_Extensions.Items.FirstOrDefault(x => x is FixedTaxes);
 										if (fixedTax != null && fixedTax.AmountSpecified)
 											fixedTaxes = fixedTax.Amount;
@@ -99,7 +99,7 @@ namespace ExternalChannel.Business
 										Int32.TryParse(item.DecimalPlaces, out decimals);
 								
 									fixedTaxes = 0;
-									if (item.TPA_Extensions != null) {
+									if (item.TPA_Extensions != null && item.TPA_Extensions.Items != null) {
 										var fixedTax = (FixedTaxes)item.TPA_Extensions.Items.FirstOrDefault(x => x is FixedTaxes);
 										if (fixedTax != null && fixedTax.AmountSpecified)
 											fixedTaxes = fixedTax.Amount;
@@ -157,8 +157,8 @@ namespace ExternalChannel.Business
 								}
 							}
 
-							// With no TPA extensions both flags stay false and the hotel's default
-							// tax settings are not consulted.
+							// With no TPA extensions both flags keep the hotel's default tax
+							// settings.
 							if (nhRate.TPA_Extensions != null && nhRate.TPA_Extensions.Items != null) {
 								var taxesConf = (TaxesType)nhRate.TPA_Extensions.Items.FirstOrDefault(x => x is TaxesType);
 								// The rate's own TaxInclusive wins when given; otherwise the
