@@ -370,9 +370,9 @@ namespace ExternalChannel.Business
         /// </summary>
         protected void FillExportPeriodList(int periodDays, List<ExportPeriodDefinition> exportPeriodList)
         {
-            // Example: from the 1st to the 10th gives 9 days; with periodDays 4 that is 3 periods:
+            // Example: from the 1st to the 10th gives 10 days; with periodDays 4 that is 3 periods:
             // 1st-4th, 5th-8th, and 9th-10th. Equal dates count as 1 day.
-            int rangeDays = ExportRequest.To.Date.Equals(ExportRequest.From.Date) ? 1 : (ExportRequest.To.Date - ExportRequest.From.Date).Days;
+            int rangeDays = ExportRequest.To.Date.Equals(ExportRequest.From.Date) ? 1 : (ExportRequest.To.Date - ExportRequest.From.Date).Days + 1;
             int periodCount = (int)Math.Ceiling((decimal)rangeDays / (decimal)periodDays);
 
             DateTime testDate = ExportRequest.From.Date;
@@ -427,9 +427,10 @@ namespace ExternalChannel.Business
                 exportPreviusData.ToDate = orderList[0].Date;
                 for (int indexOrderList = 1; indexOrderList < orderList.Count(); indexOrderList++)
                 {
-                    // Only the comparison strings are checked, not whether the dates are adjacent,
-                    // so a missing day between two equal days is absorbed into the range.
-                    if (orderList[indexOrderList].CompareData(exportConcepts) != exportPreviusData.CompareData(exportConcepts))
+                    // A range continues only while the dates are adjacent and the comparison
+                    // strings match, so a missing day starts a new range.
+                    if (orderList[indexOrderList].CompareData(exportConcepts) != exportPreviusData.CompareData(exportConcepts)
+                        || orderList[indexOrderList].Date != exportPreviusData.ToDate.Value.AddDays(1))
                     {
                         bussinessExportData.AddRange(GetExportPMSDividedByPeriodDays(exportPreviusData, exportPeriodList));
 
