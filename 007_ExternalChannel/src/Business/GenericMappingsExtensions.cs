@@ -26,8 +26,8 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Leaves MappingList null when no stored mappings exist, and empty when an exception is
-        /// thrown after the list was created; callers should expect both.
+        /// Leaves MappingList null when no stored mappings exist; an exception while reading or
+        /// copying is passed on to the caller and MappingList is not set.
         /// </summary>
         protected override void CreateMappingList(object retrievalResponse)
         {
@@ -69,9 +69,10 @@ namespace ExternalChannel.Business
             }
             catch (Exception)
             {
-                // Any failure while reading or copying is swallowed; clearing drops the elements
+                // Any failure while reading or copying is passed on; clearing drops the elements
                 // already added, so a partial list is never published.
                 if (mappingListAux != null) mappingListAux.Clear();
+                throw;
             }
 
             MappingList = mappingListAux;
