@@ -61,10 +61,10 @@ namespace ExternalChannel.Business
     }
 
     /// <summary>
-    /// This derives from PaymentsGetDataGenericGetData, so its LoadChannelData comes from that
-    /// class and not from the LanteDor override above. LoadPMSData uses the cloud source.
+    /// This derives from PaymentsLanteDorGetData, so its LoadChannelData is the LanteDor
+    /// override above. LoadPMSData uses the cloud source.
     /// </summary>
-    public class PaymentsLanteDorGetDataCloud : PaymentsGetDataGenericGetData
+    public class PaymentsLanteDorGetDataCloud : PaymentsLanteDorGetData
     {
         public PaymentsLanteDorGetDataCloud() : base() { }
 
@@ -75,10 +75,10 @@ namespace ExternalChannel.Business
     }
 
     /// <summary>
-    /// This also derives from PaymentsGetDataGenericGetData, so the LanteDor LoadChannelData
-    /// above is not used. LoadPMSData uses the HTML5 source.
+    /// This also derives from PaymentsLanteDorGetData, so the LanteDor LoadChannelData
+    /// above is used. LoadPMSData uses the HTML5 source.
     /// </summary>
-    public class PaymentsLanteDorGetDataHTML5 : PaymentsGetDataGenericGetData
+    public class PaymentsLanteDorGetDataHTML5 : PaymentsLanteDorGetData
     {
         public PaymentsLanteDorGetDataHTML5() : base() { }
 
