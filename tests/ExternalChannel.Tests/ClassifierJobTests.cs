@@ -124,7 +124,7 @@ namespace ExternalChannel.Tests
                 {
                     { entity, "{\"Code\":\"" + entity + "\",\"Description\":\"Travel agency\",\"ComercialInformation\":{\"Email\":\"desk@agency.test\",\"AddressCity\":\"Lisbon\"}}" }
                 });
-                listener.Replies["synxisFind"] = Soap12("<OTA_ProfileReadRS xmlns='http://www.opentravel.org/OTA/2003/05'><Errors><Error Type='Error No Company Found' Code='3' ShortText='No company'/></Errors></OTA_ProfileReadRS>");
+                listener.Replies["synxisFind"] = Soap12("<OTA_ProfileReadRS xmlns='http://www.opentravel.org/OTA/2003/05'><Errors><Error Type='3' Code='3' ShortText='Error No Company Found'/></Errors></OTA_ProfileReadRS>");
                 listener.Replies["synxisCreate"] = Soap12("<OTA_ProfileCreateRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/><UniqueID Type='4' ID='CRS-881' ID_Context='CRS'/></OTA_ProfileCreateRS>");
 
                 echn.ExportClassifiersDataToChannels(DateTime.Now, seed.ServiceIdentifier);

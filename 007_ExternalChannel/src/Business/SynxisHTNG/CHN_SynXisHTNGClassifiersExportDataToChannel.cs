@@ -200,12 +200,12 @@ namespace ExternalChannel.Business.SynxisHTNG
                     // EReponseResult.
                     CompanyProfile.ErrorsType errorType = (CompanyProfile.ErrorsType)responseResultModel.ProfileReadRS.Items.FirstOrDefault(x => x.GetType() == typeof(CompanyProfile.ErrorsType));
 
-                    // Only errors whose Type contains one of these phrases and whose Code is
+                    // Only errors whose ShortText contains one of these phrases and whose Type is
                     // exactly "3" become NeedsProfileCreation. Any other error, including the same
-                    // text with another code, is reported as Error and no create is sent.
-                    if (errorType.Error.Any(x => (x.Type.Contains("Invalid Profile") ||
-                                                 x.Type.Contains("Error No Company Found")) &&
-                                                 x.Code == "3"))
+                    // text with another type, is reported as Error and no create is sent.
+                    if (errorType.Error.Any(x => (x.ShortText.Contains("Invalid Profile") ||
+                                                 x.ShortText.Contains("Error No Company Found")) &&
+                                                 x.Type == "3"))
                     {
                         responseResultModel.EReponseResult = EReponseResult.NeedsProfileCreation;
                     }
@@ -338,9 +338,9 @@ namespace ExternalChannel.Business.SynxisHTNG
                 {
                     CompanyProfile.ErrorsType errorType = (CompanyProfile.ErrorsType)responseResultModel.ProfileModifyRS.Items.FirstOrDefault(x => x.GetType() == typeof(CompanyProfile.ErrorsType));
       
-                    // The modify response is matched on ShortText and on Type == "3", while the
-                    // read response is matched on Type and on Code == "3". The two parsers check
-                    // different fields, so changing one of them does not keep them consistent.
+                    // The modify response is matched on ShortText and on Type == "3", as is the
+                    // read response. The two parsers are separate, so changing one of them does
+                    // not keep them consistent.
                     if (errorType.Error.Any(x => (x.ShortText.Contains("Invalid Profile") ||
                                                  x.ShortText.Contains("Error No Company Found")) &&
                                                  x.Type == "3"))
