@@ -239,8 +239,8 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                     // The given names are joined with single spaces. Unlike the main guest's name,
                     // there is no trailing space.
-                    rtci.GuestName = string.Join(" ", r.PersonName.GivenName);
-                    rtci.GuestLastName = r.PersonName.Surname;
+                    rtci.GuestName = r.PersonName != null && r.PersonName.GivenName != null ? string.Join(" ", r.PersonName.GivenName) : null;
+                    rtci.GuestLastName = r.PersonName != null ? r.PersonName.Surname : null;
 
                     customerInformation.RelatedTravelerAsGuestsList.Add(rtci);
                 }
@@ -321,17 +321,17 @@ namespace ExternalChannel.Business.SynxisHTNG
                 }
 
                 //Telephone
-                if (profileInfo.Profile.CompanyInfo.TelephoneInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo.Any(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1"))
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo.Any(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1"))
                     companyInformation.Telephone = profileInfo.Profile.CompanyInfo.TelephoneInfo.First(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1").PhoneNumber;
 
                 //Email
-                if (profileInfo.Profile.CompanyInfo.Email != null && profileInfo.Profile.CompanyInfo.Email.Any(x => !string.IsNullOrEmpty(x.Value)))
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.Email != null && profileInfo.Profile.CompanyInfo.Email.Any(x => !string.IsNullOrEmpty(x.Value)))
                 {
                     companyInformation.Email = string.Join(";", profileInfo.Profile.CompanyInfo.Email.Where(x => !string.IsNullOrEmpty(x.Value)).Select(x => x.Value.Trim()));
                 }
 
                 //Address
-                if (profileInfo.Profile.CompanyInfo.AddressInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo.Any())
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo.Any())
                 {
                     // Only the first AddressInfo is used.
                     CompanyInfoTypeAddressInfo billingAddressInfo = profileInfo.Profile.CompanyInfo.AddressInfo.FirstOrDefault();
@@ -429,17 +429,17 @@ namespace ExternalChannel.Business.SynxisHTNG
                 }
 
                 //Telephone
-                if (profileInfo.Profile.CompanyInfo.TelephoneInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo.Any(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1"))
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo != null && profileInfo.Profile.CompanyInfo.TelephoneInfo.Any(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1"))
                     companyInformation.Telephone = profileInfo.Profile.CompanyInfo.TelephoneInfo.First(x => !string.IsNullOrEmpty(x.PhoneNumber) && !string.IsNullOrEmpty(x.PhoneTechType) && x.PhoneTechType == "1").PhoneNumber;
 
                 //Email
-                if (profileInfo.Profile.CompanyInfo.Email != null && profileInfo.Profile.CompanyInfo.Email.Any(x => !string.IsNullOrEmpty(x.Value)))
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.Email != null && profileInfo.Profile.CompanyInfo.Email.Any(x => !string.IsNullOrEmpty(x.Value)))
                 {
                     companyInformation.Email = string.Join(";", profileInfo.Profile.CompanyInfo.Email.Where(x => !string.IsNullOrEmpty(x.Value)).Select(x => x.Value.Trim()));
                 }
 
                 //Address
-                if (profileInfo.Profile.CompanyInfo.AddressInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo.Any())
+                if (profileInfo.Profile.CompanyInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo != null && profileInfo.Profile.CompanyInfo.AddressInfo.Any())
                 {
                     // Only the first AddressInfo is used, and missing values become null rather
                     // than empty.

@@ -446,8 +446,11 @@ namespace ExternalChannel.Business.SynxisHTNG
             string response = " Related traveler information: ";
             foreach (var relatedTraveler in relatedTravelerList)
             {
-                // Only the first prefix and the first given name of each traveler are used. The
+                // A traveler without a PersonName is skipped. Only the first prefix and the first
+                // given name of each traveler are used. The
                 // names of all travelers are appended to one string.
+                if (relatedTraveler.PersonName == null)
+                    continue;
                 if (relatedTraveler.PersonName.NamePrefix != null)
                     response = response + relatedTraveler.PersonName.NamePrefix.FirstOrDefault() + " ";
                 if (relatedTraveler.PersonName.GivenName != null)
