@@ -43,11 +43,11 @@ namespace ExternalChannel.Business.SynxisHTNG
                         if (!dicDate.Values.Any(x => x.PaxQuantity==null) && guestCount == dicDate.Values.Sum(x => x.PaxQuantity.GetValueOrDefault()))
                         {
 
-                            // Uses the indexer, so a night with a breakdown but no entry in
-                            // ChannelRoomPriceDate throws instead of being marked invalid. The sum
+                            // A night with a breakdown but no entry in ChannelRoomPriceDate is
+                            // marked invalid. The sum
                             // must match exactly: a room price of 150 with parts 100 and 50
                             // passes, but 100 and 49.99 fails.
-                            if (rese.ChannelRoomPriceDate[currentDate] != dicDate.Values.Sum(x => (x.PriceAdjusted.HasValue ? x.PriceAdjusted.Value : x.Price)))
+                            if (!rese.ChannelRoomPriceDate.ContainsKey(currentDate) || rese.ChannelRoomPriceDate[currentDate] != dicDate.Values.Sum(x => (x.PriceAdjusted.HasValue ? x.PriceAdjusted.Value : x.Price)))
                             {
                                 isValid = false;
                                 break;
