@@ -574,7 +574,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                                 PaymentCardType card = null;
 
                                 if (paymentInfo.AcceptedPayments != null)
-                                    card = (PaymentCardType)paymentInfo.AcceptedPayments.FirstOrDefault(x => x.Item != null && x.Item is PaymentCardType).Item;
+                                    card = paymentInfo.AcceptedPayments.Where(x => x.Item is PaymentCardType).Select(x => (PaymentCardType)x.Item).FirstOrDefault();
                                 if (card != null)
                                     channelReservation.CreditCardInformation = BuildCreditCardInformation(card);
 
@@ -607,7 +607,8 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                                 #region informacion pagos comentarios
 
-                                FormattedTextTextType infoAdditional = (FormattedTextTextType)roomStay.Comments.FirstOrDefault().Items.FirstOrDefault();
+                                CommentTypeComment firstComment = roomStay.Comments != null ? roomStay.Comments.FirstOrDefault() : null;
+                                FormattedTextTextType infoAdditional = firstComment != null && firstComment.Items != null ? firstComment.Items.FirstOrDefault() as FormattedTextTextType : null;
 
                                 if (infoAdditional != null && !string.IsNullOrEmpty(infoAdditional.Value) && _hotel.UsePaymentInformationInComments == EUsePaymentInformationInComments.AsPaymentInformation)
                                 {
@@ -639,6 +640,11 @@ namespace ExternalChannel.Business.SynxisHTNG
                                         if (!string.IsNullOrEmpty(strNroAutorizacion) && !string.IsNullOrEmpty(strPrice) && decimal.TryParse(strPrice, out price))
                                         {
                                             ReservationPayment reservationPayment = BuildReservationPayments(paymentInfo, out error);
+                                            if (error != ChannelReservationInformation.EError.None)
+                                            {
+                                                reservation.ErrorCode = error;
+                                                throw new Exception("Invalid payment information");
+                                            }
                                             reservationPayment.PaymentValue = decimal.Parse(strPrice);
                                             reservationPayment.ChannelPaymentReference = strNroAutorizacion;
                                             reservationPayment.AlmeVoCurrency = paymentInfo.AmountPercent.CurrencyCode;
@@ -713,7 +719,7 @@ namespace ExternalChannel.Business.SynxisHTNG
 
                         #region iter codes
 
-                        if (hotelReservation.ResGlobalInfo.HotelReservationIDs != null)
+                        if (hotelReservation.ResGlobalInfo != null && hotelReservation.ResGlobalInfo.HotelReservationIDs != null)
                         {
                             HotelReservationIDsTypeHotelReservationID extraNetID = hotelReservation.ResGlobalInfo.HotelReservationIDs.FirstOrDefault(x => x.ResID_Source == reservation.ChannelPrimaryCode);
 
@@ -759,9 +765,8 @@ namespace ExternalChannel.Business.SynxisHTNG
                             {
                                 foreach (RoomStayTypeRoomRatesRoomRate rateTemp in roomStay.RoomRates.RoomRate)
                                 {
-                                    // A missing or unparsable NumberOfUnits leaves count at 0,
-                                    // which is rejected here.
-                                    int.TryParse(rateTemp.NumberOfUnits, out count);
+                                    // A missing or unparsable NumberOfUnits defaults to 1.
+                                    if (!int.TryParse(rateTemp.NumberOfUnits, out count)) count = 1;
 
                                     if (count < 1)
                                     {
@@ -821,7 +826,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                                             }
 
                                             buildRate.Rese.Services.Add(serviceInf);
-                                            totalPrice -= serviceInf.PriceAfterTax.Value;
+                                            totalPrice -= serviceInf.PriceAfterTax.GetValueOrDefault();
                                             if (!serviceInf.IncludedOnRate)
                                                 totalServicePrice += serviceInf.PriceAfterTax.Value;
                                         }
@@ -1116,6 +1121,8 @@ namespace ExternalChannel.Business.SynxisHTNG
                                 {
                                     decimal newPrice, sumNewPrice = decimal.Zero;
                                     decimal daysReservationPrice;
+                                    decimal roomsReservationPrice = dividedReservations.Sum(x => x.ResePriceValue);
+                                    int roomsDaysCount = dividedReservations.Sum(x => x.ChannelRoomPriceDate.Count);
                                     foreach (ChannelReservationInformation currentReservation in dividedReservations)
                                     {
                                         integratedPrices = new Dictionary<DateTime, decimal>();
@@ -1127,16 +1134,16 @@ namespace ExternalChannel.Business.SynxisHTNG
                                         //cada dia que se cobra no refleja su precio real, le sumo lo que le resto a todos los dias
                                         foreach (KeyValuePair<DateTime, decimal> day in currentReservation.ChannelRoomPriceDate)
                                         {
-                                            // Each night is rescaled so that the room's nights add
-                                            // up to the booking total while keeping their relative
-                                            // weights. For example, a total of 300 over nights of
-                                            // 90 and 110 (sum 200) gives 135 and 165. When the
-                                            // stored nights sum to zero, the total is split evenly
+                                            // Each night is rescaled so that the nights of all rooms
+                                            // in the stay add up to the booking total while keeping
+                                            // their relative weights. For example, a total of 300 over
+                                            // nights of 90 and 110 (sum 200) gives 135 and 165. When
+                                            // all stored nights sum to zero, the total is split evenly
                                             // instead.
-                                            if (daysReservationPrice == decimal.Zero)
-                                                newPrice = decimal.Round(priceReservation.Value / currentReservation.ChannelRoomPriceDate.Count, 2);
+                                            if (roomsReservationPrice == decimal.Zero)
+                                                newPrice = decimal.Round(priceReservation.Value / roomsDaysCount, 2);
                                             else
-                                                newPrice = decimal.Round(priceReservation.Value * day.Value / daysReservationPrice, 2);
+                                                newPrice = decimal.Round(priceReservation.Value * day.Value / roomsReservationPrice, 2);
 
                                             sumNewPrice += newPrice;
                                             integratedPrices.Add(day.Key, newPrice);
