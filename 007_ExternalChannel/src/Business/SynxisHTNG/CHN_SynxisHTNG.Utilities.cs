@@ -487,7 +487,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                 // is.
                 foreach (object paymentInfo in comment.Items)
                 {
-                    if (((FormattedTextTextType)paymentInfo).Value.Contains(depositCommentText))
+                    if (paymentInfo is FormattedTextTextType && ((FormattedTextTextType)paymentInfo).Value != null && ((FormattedTextTextType)paymentInfo).Value.Contains(depositCommentText))
                         ((FormattedTextTextType)paymentInfo).Value = ((FormattedTextTextType)paymentInfo).Value.Replace(depositCommentText, "");
                 }
             }
