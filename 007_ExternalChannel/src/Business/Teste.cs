@@ -149,13 +149,14 @@ namespace ExternalChannel.Business
 
                 // Matches are gathered in listOld's order, while CreateNewSortedList needs them
                 // sorted by FromDate.
+                oldCompareList.Sort((a, b) => a.FromDate.CompareTo(b.FromDate));
                 List<ChannelDataInfo> newList = CreateNewSortedList(dataNew, oldCompareList);
 
                 listOld.AddRange(newList);
             }
 
-            // Sorts by row code, then weekday, then FromDate. Value on the row code throws if it
-            // is null and the codes differ.
+            // Sorts by row code, then weekday, then FromDate. A null row code sorts before any
+            // other code.
             listOld.Sort(delegate (ChannelDataInfo obj1, ChannelDataInfo obj2)
             {
                 if (obj1.WnhConvRowCode == obj2.WnhConvRowCode)
@@ -166,7 +167,7 @@ namespace ExternalChannel.Business
                         return obj1.WeekDay.CompareTo(obj2.WeekDay);
                 }
                 else
-                    return obj1.WnhConvRowCode.Value.CompareTo(obj2.WnhConvRowCode.Value);
+                    return Nullable.Compare(obj1.WnhConvRowCode, obj2.WnhConvRowCode);
             });
 
             return listOld;
