@@ -157,6 +157,7 @@ namespace ExternalChannel.Data
                         this.AdministratorId = administratorId;
                     }
 
+                    List<KeyValuePair<Permission, Guid>> inserted = new List<KeyValuePair<Permission, Guid>>();
                     foreach (Permission p in this.Permisions.Where(x => x.PermissionId == null))
                     {
                         Guid accessId = Guid.NewGuid();
@@ -164,9 +165,12 @@ namespace ExternalChannel.Data
                                                    .Set("acad_id", accessId.ToByteArray())
                                                    .Add("admn_id", this.AdministratorId.Value.ToByteArray())
                                                    .Add("hote_id", p.HotelId.ToByteArray()));
+                        inserted.Add(new KeyValuePair<Permission, Guid>(p, accessId));
                     }
 
                     Session.Commit();
+                    foreach (KeyValuePair<Permission, Guid> kv in inserted)
+                        kv.Key.PermissionId = kv.Value;
                 }
                 catch (Exception ex)
                 {
