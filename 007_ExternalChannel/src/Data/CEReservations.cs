@@ -405,6 +405,7 @@ namespace ExternalChannel.Data
                             , reader.GetValue(36) != DBNull.Value ? reader.GetString(36) : null                 //rtpl_nhcd (reservation.room_rate_code)
                             , reader.GetValue(38) != DBNull.Value ? reader.GetString(38) : null                   //rese_idnh (id reservation AlmeVo)
                             );
+                        break;
 
                     }
                 }
