@@ -139,11 +139,10 @@ namespace ExternalChannel.Data
 					const string query = "select ecmo_id, echh_id, newh_unmo, echn_ecmo, newh_fore from twnh_ecmo where echh_id = :echh_id and newh_unmo = :newh_unmo";
 					foreach (IDataRecord reg in Session.BrowseData(query, ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add("newh_unmo", pmsDocumentType)))
 					{
-						// The query selects only five columns (0 to 4), so reading column 5 throws
-						// on any returned row and the catch rethrows. When no row matches, null is
-						// returned without error.
+						// The query selects only five columns (0 to 4), so there is no channel name
+						// and it is left null. When no row matches, null is returned without error.
 						documentType = new DocumentType(new Guid((byte[])reg.GetValue(0)), new Guid((byte[])reg.GetValue(1)),
-							reg.GetValue(2).ToString(), reg.GetString(3), reg.GetValue(4).ToString(), reg.GetValue(5).ToString());
+							reg.GetValue(2).ToString(), reg.GetString(3), reg.GetValue(4).ToString(), null);
 					}
 				}
 				catch (Exception exc)
@@ -174,7 +173,7 @@ namespace ExternalChannel.Data
 						// A duplicate key makes Dictionary.Add throw. The catch then logs it and
 						// rethrows, so callers never get a partial map.
 						documentTypes.Add(reg.GetString(2), new DocumentType(new Guid((byte[])reg.GetValue(0)), new Guid((byte[])reg.GetValue(1)),
-							reg.GetValue(2).ToString(), reg.GetString(3), reg.GetValue(4).ToString(), reg.GetValue(5).ToString()));
+							reg.GetValue(2).ToString(), reg.GetString(3), reg.GetValue(4).ToString(), null));
 					}
 				}
 				catch (Exception exc)
