@@ -435,8 +435,8 @@ namespace ExternalChannel.Data
         }
 
         /// <summary>
-        /// The cross join with no join condition counts a pair only when both tables have at least
-        /// one recent row. If either table has none, the count is zero and the method returns true.
+        /// Counts the recent rows of both tables together. If neither table has one, the count is
+        /// zero and the method returns true.
         /// </summary>
         public bool CheckReviewExpressWithoutActivityAll(int TripAdvisorReviewExpressInterval)
         {
@@ -445,7 +445,7 @@ namespace ExternalChannel.Data
             {
                 try
                 {
-                    string query = " select count(1) activity from twnh_tare tare, twnh_taref taref where TARE.TARE_RCALL + :lapse >  sysdate and TAREF.TARE_RCALL + :lapse >  sysdate  ";
+                    string query = " select count(1) activity from (select tare.TARE_RCALL from twnh_tare tare union all select taref.TARE_RCALL from twnh_taref taref) t where t.TARE_RCALL + :lapse >  sysdate  ";
 
                     foreach (IDataRecord record in Session.BrowseData(query, DataObjects.ParameterCollection.Set("lapse", (object)TripAdvisorReviewExpressInterval)))
                     {
