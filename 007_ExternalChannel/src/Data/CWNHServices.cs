@@ -97,8 +97,8 @@ namespace ExternalChannel.Data
                                             ? (char?)null
                                             : (char)m.AlmevoServicePensionMode)
                                     .Add("newh_diar", m.AlmevoDaily == null
-                                            ? (bool?)null
-                                            : m.AlmevoDaily)
+                                            ? (string)null
+                                            : (m.AlmevoDaily.Value ? "1" : "0"))
                                     .Add("echn_ecsv", m.ChannelService)
                                     .Add("echn_svna", m.ChannelServiceName)
                                     .Add("dist_mope", m.AlmevoDistributionMealPlan == null
