@@ -434,8 +434,7 @@ namespace ExternalChannel.Data
         /// <summary>
         /// Deep-copies ListOccupancyPrice by cloning each item, so editing a price on the clone
         /// leaves the source unchanged. The remaining members are copied as values or string
-        /// references. TaxIncluded and RoomsCount are not copied and keep their defaults of false
-        /// and 0. ExportElementAction is not copied and stays null.
+        /// references, including TaxIncluded, RoomsCount and ExportElementAction.
         /// </summary>
         public ChannelDataInfo Clone()
         {
@@ -463,6 +462,9 @@ namespace ExternalChannel.Data
             clone.WeekDays = this.WeekDays;
             clone.WnhConvCurrencyCode = this.WnhConvCurrencyCode;
             clone.WnhConvRowCode = this.WnhConvRowCode;
+            clone.TaxIncluded = this.TaxIncluded;
+            clone.RoomsCount = this.RoomsCount;
+            clone.ExportElementAction = this.ExportElementAction;
 
             return clone;
         }
