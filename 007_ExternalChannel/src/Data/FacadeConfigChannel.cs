@@ -79,8 +79,7 @@ namespace ExternalChannel.Data
 
 		/// <summary>
 		/// Shallow field copy: Guids, enums and strings are shared, which is fine as long as they
-		/// are immutable. IncludedOnRate, ChannelServiceName's peers are copied, but IncludedOnRate
-		/// itself is not, so a clone always starts with IncludedOnRate false.
+		/// are immutable. IncludedOnRate and ChannelServiceName's peers are copied as well.
 		/// </summary>
 		public ServiceInformation Clone()
 		{
@@ -105,6 +104,7 @@ namespace ExternalChannel.Data
 			siObj.Quantity = this.Quantity;
 			siObj.RPH = this.RPH;
 			siObj.Used = this.Used;
+			siObj.IncludedOnRate = this.IncludedOnRate;
 			siObj.NhServiceName = this.NhServiceName;
 			siObj.NhReservationMealPlan = this.NhReservationMealPlan;
 
