@@ -886,8 +886,8 @@ namespace ExternalChannel.Data
             this.ChannelHotelCode = channelHotelCode;
             this.ChannelHotelName = channelHotelName;
             this.HotelMails = hotelMails;
-            // LanguageCode is set to "EN" whatever languageCode holds.
-            this.LanguageCode = "EN";
+            // LanguageCode takes the languageCode passed in.
+            this.LanguageCode = languageCode;
             this.DateFormat = dateFormat;
             this.ReservationPull = reservationPull;
             this.ExportRestrictions = exportRestrictions;
@@ -1789,6 +1789,10 @@ namespace ExternalChannel.Data
        expo_asyn = :expo_asyn,
        impo_days = :impo_days,
        echh_sale = :echh_sale,
+       echh_uosv = :echh_uosv,
+       echh_rosv = :echh_rosv,
+       echh_uttx = :echh_uttx,
+       echh_ttax = :echh_ttax,
        echh_refe = :echh_refe,
        echh_prad = :echh_prad,
        echh_prch = :echh_prch,
