@@ -32,7 +32,7 @@ namespace ExternalChannel.Data
         public HotelDetails(Guid hotelId, string hotelCode, string hotelName, bool active, string address, string contactPerson, string phone, string fax, string email, string url
                 , string documentLanguage, ExternalChannelsCommon.EHotelType hotelType, Guid groupId, string shortName, string city
                 , string country, string postalCode, decimal? latitud, decimal? longitud, string cloudEndPoint, string cloudUser, string cloudPassword, string wsAlmeVoUser, string wsAlmeVoPassword)
-            : base(hotelId, hotelCode, hotelName, hotelType, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty)
+            : base(hotelId, hotelCode, hotelName, hotelType, cloudEndPoint, cloudUser, cloudPassword, wsAlmeVoUser, wsAlmeVoPassword)
         {
             this.Active = active;
             this.Address = address;
@@ -93,8 +93,8 @@ namespace ExternalChannel.Data
             Guid groupId = new Guid((byte[])reader.GetValue(18));
             string shortName = reader.GetValue(12) == DBNull.Value ? null : reader.GetString(12);
             string city = reader.GetValue(13) == DBNull.Value ? null : reader.GetString(13);
-            string country = reader.GetValue(14) == DBNull.Value ? null : reader.GetString(14);
-            string postalCode = reader.GetValue(15) == DBNull.Value ? null : reader.GetString(15);
+            string country = reader.GetValue(15) == DBNull.Value ? null : reader.GetString(15);
+            string postalCode = reader.GetValue(14) == DBNull.Value ? null : reader.GetString(14);
             decimal? lati = null;
             if (reader.GetValue(16) != DBNull.Value) lati = reader.GetDecimal(16);
             decimal? longi = null;
