@@ -289,9 +289,12 @@ namespace ExternalChannel.Data
                         Session.BeginTransaction();
                         try
                         {
-                            querySql = "UPDATE twnh_cexp SET cexp_ding = :cexp_ding where cexp_id = :cexp_id ";
-                            Session.ExecuteCommand(querySql, ParameterCollection.Set("cexp_ding", dateTimeNow).Add("cexp_id", result.ClassifierExportRequestCode.ToByteArray()));
+                            querySql = "UPDATE twnh_cexp SET cexp_ding = :cexp_ding where cexp_id = :cexp_id and cexp_ding is null ";
+                            int marked = Session.ExecuteCommand(querySql, ParameterCollection.Set("cexp_ding", dateTimeNow).Add("cexp_id", result.ClassifierExportRequestCode.ToByteArray()));
                             Session.Commit();
+                            // Another worker marked this request first, so it is not ours to export.
+                            if (marked == 0)
+                                result = null;
                         }
                         catch (Exception ex)
                         {

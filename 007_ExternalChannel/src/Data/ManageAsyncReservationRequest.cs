@@ -96,16 +96,19 @@ namespace ExternalChannel.Data
                     if (asyncReservationRequest != null)
                     {
                             CommonTraceLog.GeneralLog.TraceVerbose("voy a marcar este registro como q se está tratando");
-                            string sqlUpdate = "UPDATE TWNH_ARRQ SET arrq_ding = :arrq_ding where arrq_id = :arrq_id ";
+                            string sqlUpdate = "UPDATE TWNH_ARRQ SET arrq_ding = :arrq_ding where arrq_id = :arrq_id and arrq_ding is null ";
                             // Only the marking update runs inside a transaction; the select before
                             // it does not.
                             Session.BeginTransaction();
                             try
                             {
-                                Session.ExecuteCommand(sqlUpdate, ParameterCollection
+                                int marked = Session.ExecuteCommand(sqlUpdate, ParameterCollection
                                                                       .Set("arrq_ding", dateTimeNow)
                                                                       .Add("arrq_id", asyncReservationRequest.AsyncReservationRequestId.ToByteArray()));
                                 Session.Commit();
+                                // Another worker marked this row first, so it is not ours to process.
+                                if (marked == 0)
+                                    asyncReservationRequest = null;
                             }
                             catch (Exception ex3)
                             {
