@@ -141,7 +141,7 @@ namespace ExternalChannel.Data
                     // set, else minus the global day count passed in. For example, with RESE_DELT
                     // null and 30 days passed, a row updated 40 days ago with check-out 35 days
                     // ago qualifies.
-                    var sql = @"SELECT eres.ERES_ID,
+                    var sql = @"SELECT * FROM (SELECT eres.ERES_ID,
        eres.ECHH_ID,
        eres.RESE_CIDS,
        eres.RESE_RCID,
@@ -207,7 +207,8 @@ namespace ExternalChannel.Data
 	   erep1.NEWH_ITYP,
 	   erep1.NEWH_OTYP,
        erep1.NEWH_TICO,
-       echh.RESE_DELT
+       echh.RESE_DELT,
+       DENSE_RANK() OVER (ORDER BY eres.ERES_ID) RESE_RANK
 FROM TWNH_ERES eres
 JOIN TWNH_ECHH echh ON eres.ECHH_ID = echh.ECHH_ID
 LEFT JOIN TWNH_EREP1 erep1 ON eres.ERCH_ID = erep1.ERCH_ID
@@ -236,7 +237,7 @@ WHERE eres.DATE_UPDA <=
         " ELSE (SELECT (SYSDATE - echh.RESE_DELT) FROM DUAL)" +
     " END)" +
 @") )
-    AND ROWNUM  <= " + recordsToRetrieveInDeleteOldReservations.ToString();
+) WHERE RESE_RANK <= " + recordsToRetrieveInDeleteOldReservations.ToString();
 
                     // Column positions here must match the SELECT list order exactly. Adding or
                     // moving a column in the query shifts every index after it.
