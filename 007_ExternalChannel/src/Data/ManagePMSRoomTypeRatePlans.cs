@@ -299,11 +299,11 @@ namespace ExternalChannel.Data
             string stSQL = "Insert into TWNH_ECRTP (ecrtp_id, echh_id, echs_id,  echn_ecrt, echn_rtna,  echn_ecrp, echn_rpna," +
                 " newh_enti, newh_enna, newh_oper, newh_opna,  newh_allo, newh_alna, newh_roty, newh_rona,  newh_rate, newh_rana, " +
                 " newh_pack, newh_pkna,  newh_mope, echn_rpty,  ecrtp_rese, ecrtp_avail, ecrtp_pric, ecrtp_exre,  echn_mina, echn_maxa, " +
-                " echn_minc,  echn_maxc, echn_exta, echn_extc,  newh_agen, newh_agna, newh_divi, newh_dina ) Values " +
+                " echn_minc,  echn_maxc, echn_exta, echn_extc,  newh_agen, newh_agna, newh_divi, newh_dina, echn_ecmp, echn_mpna ) Values " +
                  " (:ecrtp_id, :echh_id, :echs_id,  :echn_ecrt, :echn_rtna,  :echn_ecrp, :echn_rpna, :newh_enti, :newh_enna, :newh_oper, :newh_opna,  " +
                  " :newh_allo, :newh_alna, :newh_roty, :newh_rona,  :newh_rate, :newh_rana, :newh_pack, :newh_pkna,  :newh_mope, :echn_rpty,  " +
                  " :ecrtp_rese, :ecrtp_avail, :ecrtp_pric, :ecrtp_exre,  :echn_mina, :echn_maxa, :echn_minc,  :echn_maxc, :echn_exta, " +
-                 " :echn_extc,  :newh_agen, :newh_agna, :newh_divi, :newh_dina) ";
+                 " :echn_extc,  :newh_agen, :newh_agna, :newh_divi, :newh_dina, :echn_ecmp, :echn_mpna) ";
 
 
             // A null or empty list opens the session but issues no statement and starts no
@@ -361,8 +361,10 @@ namespace ExternalChannel.Data
                                                                                .Add("echn_maxa", item.MaxAdults.HasValue ? (int?)(item.MaxAdults) : null)
                                                                                .Add("echn_minc", item.MinChilds.HasValue ? (int?)(item.MinChilds) : null)
                                                                                .Add("echn_maxc", item.MaxChilds.HasValue ? (int?)(item.MaxChilds) : null)
-                                                                               .Add("echn_exta", item.ExtraAdults.HasValue ? (bool?)(item.ExtraAdults) : null)
-                                                                               .Add("echn_extc", item.ExtraChilds.HasValue ? (bool?)(item.ExtraChilds) : null));
+                                                                               .Add("echn_exta", item.ExtraAdults.HasValue ? (item.ExtraAdults.Value ? "1" : "0") : null)
+                                                                               .Add("echn_extc", item.ExtraChilds.HasValue ? (item.ExtraChilds.Value ? "1" : "0") : null)
+                                                                               .Add("echn_ecmp", item.ChannelMealPlanCode)
+                                                                               .Add("echn_mpna", item.ChannelMealPlanName));
                         }
                         Session.Commit();
                     }
