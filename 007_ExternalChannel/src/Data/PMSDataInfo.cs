@@ -327,7 +327,7 @@ namespace ExternalChannel.Data
         
         /// <summary>
         /// The OccupancyPrice items are cloned one by one, so the copy does not share list entries
-        /// with the source. PMSFixedTaxIncluded is not copied and stays false on the clone.
+        /// with the source. PMSFixedTaxIncluded is copied along with PMSTaxIncluded.
         /// </summary>
         public PMSDataInfo Clone()   
         {
@@ -367,6 +367,7 @@ namespace ExternalChannel.Data
             cloneResult.PMSRoomsCount = this.PMSRoomsCount;
             cloneResult.PMSRoomTypeCode = this.PMSRoomTypeCode;
             cloneResult.PMSTaxIncluded = this.PMSTaxIncluded;
+            cloneResult.PMSFixedTaxIncluded = this.PMSFixedTaxIncluded;
             cloneResult.PMSSectionCode = this.PMSSectionCode;
             cloneResult.PMSServiceCode = this.PMSServiceCode;
             cloneResult.ValueIDS = this.ValueIDS;
