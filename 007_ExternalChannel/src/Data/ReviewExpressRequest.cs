@@ -25,7 +25,7 @@ namespace ExternalChannel.Data
             }
             else if (this.HotelChannelId.HasValue)
                 result = 1;
-            else
+            else if (other.HotelChannelId.HasValue)
                 result = -1;
 
             // Action only breaks ties, so requests for one channel stay grouped, ordered by
