@@ -47,6 +47,11 @@ namespace ExternalChannelsService
         /// </summary>
         private System.Threading.Thread currentThread = null;
 
+        /// <summary>
+        /// Signalled when ServiceWork returns, so that OnStop can wait on it even on a pool thread.
+        /// </summary>
+        private readonly ManualResetEvent _workFinished = new ManualResetEvent(false);
+
         private System.ComponentModel.IContainer components = null;
 
         /// <summary>
@@ -151,6 +156,7 @@ namespace ExternalChannelsService
             WriteServiceLog("EOnStart");
             // ServiceWork runs on a thread-pool thread so that OnStart returns at once to the
             // service control manager instead of blocking in the endless loop.
+            _workFinished.Reset();
             ThreadPool.QueueUserWorkItem(this.ServiceWork);
         }
 
@@ -499,12 +505,6 @@ namespace ExternalChannelsService
             bool dbListo = AreDatabaseVersionsCompatible(runningGuid, eCHNCommunication);
 
             if (!dbListo) _running = false;
-
-
-            
-
-
-            _running = true;      
             while (_running)
             {
                     var loopGuid = Guid.NewGuid();
@@ -860,6 +860,7 @@ namespace ExternalChannelsService
                 }
             }
             catch (Exception ex2) { }
+            _workFinished.Set();
         }
 
         /// <summary>
@@ -919,7 +920,7 @@ namespace ExternalChannelsService
             WriteServiceLog("Service stoped (OnStop)");
             if (currentThread.ThreadState != System.Threading.ThreadState.Stopped)
             {
-                if (!currentThread.Join(60000))
+                if (!_workFinished.WaitOne(60000))
                     currentThread.Abort();
             }
 
