@@ -145,7 +145,7 @@ namespace BririRo
         }
 
         [ThreadStatic]
-        private string m_helpString;
+        private static string m_helpString;
 
         public string HelpString
         {
@@ -208,7 +208,7 @@ namespace BririRo
         }
         public IDisposable ReportDuration(String orig,string fmtText)
         {
-            return new InternalTimeCheck(this, orig,fmtText ?? "{0:mm ss ffff}");
+            return new InternalTimeCheck(this, orig,fmtText ?? "{0:mm\\ ss\\ ffff}");
         }
 
         public void SaveToLog(String orig, Exception ex)
@@ -312,10 +312,10 @@ namespace BririRo
         {
             DateTime dt = DateTime.Now;
             // The archive name is the path with ".BAKLOG", eight digits for the day, the ticks
-            // since midnight and ".LOG" in place of ".LOG". CleanUp reads exactly the eight
+            // since midnight and ".LOG" in place of the extension. CleanUp reads exactly the eight
             // characters after ".BAKLOG" as the day, so both must keep this layout.
-            File.Move(m_path, m_path.Replace(".LOG",
-                ".BAKLOG" + dt.ToString("yyyyMMdd") +
+            File.Move(m_path, System.IO.Path.ChangeExtension(m_path,
+                "BAKLOG" + dt.ToString("yyyyMMdd") +
                 (dt.Ticks - dt.Date.Ticks) + ".LOG"));
 
             // The live path is reopened empty after the move, and the statistics header is written
@@ -506,8 +506,8 @@ Environment.CurrentDirectory,minth,maxth),fs);
                 if (totSize >= m_logFilesMaxSize)
                 {
                     // The list is ordered by path, so deletion starts from the name that sorts
-                    // last and stops as soon as the total falls under the limit.
-                    for (int ix = retainedFile.Count - 1; ix >= 0; --ix)
+                    // first and stops as soon as the total falls under the limit.
+                    for (int ix = 0; ix < retainedFile.Count; ++ix)
                     {
                         FileInfo fi = retainedFile[retainedFile.Keys[ix]];
                         totSize -= fi.Length;
