@@ -142,11 +142,13 @@ namespace DaltaVia
 
                 foreach (BririRo.Parameter par in parameters)
                 {
+                    if (par.IsNull && treatNull && par.Operator != BririRo.EParaOper.Equal
+                        && par.Operator != BririRo.EParaOper.NotEqual) continue;
                     if (str.Length > 0) str.Append(" AND ");
 
                     // Null comparisons become IS NULL or IS NOT NULL because "= NULL" never
-                    // matches in SQL. A null with any other operator adds nothing, though the
-                    // separating AND has already been written.
+                    // matches in SQL. A null with any other operator adds nothing, not even the
+                    // separating AND.
                     if (par.IsNull && treatNull)
                     {
                         if (par.Operator == BririRo.EParaOper.Equal || par.Operator == BririRo.EParaOper.NotEqual)
