@@ -116,12 +116,14 @@ namespace BririRo
 
         #region IO
         /// <summary>
-        /// Lookup without the lock first, then a second check under the lock so each type gets only
-        /// one updater created.
+        /// Lookup and creation both happen under the lock so each type gets only one updater
+        /// created.
         /// </summary>
         public virtual Updater GetUpdater(Type type)
         {
             Updater updater;
+            lock (_updaters)
+            {
             if (!_updaters.TryGetValue(type, out updater))
             {
                 lock (_updaters)
@@ -132,6 +134,7 @@ namespace BririRo
                         _updaters[type] = updater;
                     }
                 }
+            }
             }
             return updater;
         }
@@ -148,6 +151,8 @@ namespace BririRo
         public Loader GetLoader(Type type)
         {
             Loader loader;
+            lock (_loaders)
+            {
             if (!_loaders.TryGetValue(type, out loader))
             {
                 lock (_loaders)
@@ -163,6 +168,7 @@ namespace BririRo
                     }
                 }
             }
+            }
             return loader;
         }
 
@@ -175,6 +181,8 @@ namespace BririRo
             Loader loader;
             TypedLoader<T> tLoader = null;
             var type = typeof(T);
+            lock (_loaders)
+            {
             if (!_loaders.TryGetValue(type, out loader))
             {
                 lock (_loaders)
@@ -199,6 +207,7 @@ namespace BririRo
                     tLoader = new TypedLoader<T>();
                     tLoader.Build();
                 }
+            }
             }
             return tLoader;
         }
