@@ -153,6 +153,7 @@ namespace BririRo.Dialects
         public class DConstItem : DItem
         {
             public Expression Expression;
+            public MemberValueMap ValueMap;
             public override string FieldAlias(int fldIndex)
             {
                 return ":" + Alias;
@@ -168,6 +169,9 @@ namespace BririRo.Dialects
                 {
                     LambdaExpression exp = Expression.Lambda(Expression);
                     this.Value = exp.Compile().DynamicInvoke();
+                    if (ValueMap != null && this.Value != null)
+                        this.Value = ValueMap.Convert.Cast(this.Value);
+                    this.IsNull = this.Value == null;
                 }
             }
         }
@@ -264,6 +268,10 @@ namespace BririRo.Dialects
                     else if (val != null && items[idx].HasValue)
                     {
                         items[idx].Value = val.Convert.Cast(items[idx].Value);
+                    }
+                    else if (val != null && items[idx] is DConstItem)
+                    {
+                        ((DConstItem)items[idx]).ValueMap = val;
                     }
                 }
                 DRel rel = new DRel();
