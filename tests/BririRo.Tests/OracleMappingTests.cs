@@ -38,7 +38,7 @@ namespace BririRo.Tests
             string code = "A1";
             var query = session.Query<Room>().Where(r => r.Code == code && r.Beds > 2).OrderBy(r => r.Beds);
             query.MaxRows = 10;
-            Assert.Equal("SELECT o0.* FROM TST_ROOM o0\n WHERE  (o0.ROOM_CODE = :v3) AND (o0.ROOM_BEDS > :v5)\n AND (ROWNUM <= 10)\nORDER BY o0.ROOM_BEDS ASC",
+            Assert.Equal("SELECT * FROM (SELECT o0.* FROM TST_ROOM o0\n WHERE  (o0.ROOM_CODE = :v3) AND (o0.ROOM_BEDS > :v5)\nORDER BY o0.ROOM_BEDS ASC)\nWHERE ROWNUM <= 10",
                 Lines(query.GetSQL()));
             ParameterCollection selectPars = query.Expression.GetParameters();
             Assert.Equal("A1", selectPars["v3"].Value);

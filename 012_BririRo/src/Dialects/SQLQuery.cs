@@ -114,9 +114,9 @@ namespace BririRo.Dialects
 
             string where = Expression.GetWhere();
 
-            // ROWNUM is applied in the WHERE, before ORDER BY, so the limit picks rows before they
-            // are sorted, e.g. MaxRows 10 gives the first 10 rows found, then sorted.
-            if (_maxRows != -1)
+            // ROWNUM is applied in the WHERE, before ORDER BY, so when an ordering is set the query
+            // is wrapped and the limit is applied to the sorted rows instead.
+            if (_maxRows != -1 && _orders.Count == 0)
             {
                 // The limit is ANDed after the filter, e.g. "a=1\n AND (ROWNUM <= 10)".
                 if (!string.IsNullOrEmpty(where))
@@ -141,6 +141,11 @@ namespace BririRo.Dialects
                     sb.Append(",");
                 sb.Append(Expression.GetMember(_orders[i].Member));
                 sb.Append(_orders[i].Ascending ? " ASC":" DESC");
+            }
+
+            if (_maxRows != -1 && _orders.Count > 0)
+            {
+                sb.Insert(0, "SELECT * FROM (").Append(string.Format(")\nWHERE ROWNUM <= {0}", _maxRows));
             }
 
             _sqlText = sb.ToString();
