@@ -155,7 +155,8 @@ namespace BririRo.Dialects
             return itm.Index;
         }
         /// <summary>
-        /// Lists only the first map's table for each source, aliased "tN_0".
+        /// Lists every map's table for each source, aliased "tN_M". Maps after the first are joined
+        /// to the first on the key fields, paired by position.
         /// </summary>
         public void BuildFrom()
         {
@@ -165,6 +166,19 @@ namespace BririRo.Dialects
                 if (From.Length > 0) From.Append(',');
                 ObjectMap map = src.ObDef.Maps[0];
                 From.Append(map.DataTable).Append(' ').Append(src.Prefix).Append('0');
+                for (int midx = 1; midx < src.ObDef.Maps.Count; midx++)
+                {
+                    ObjectMap jmap = src.ObDef.Maps[midx];
+                    string[] kflds = map.Key.Fields;
+                    string[] jflds = jmap.Key.Fields.Length == kflds.Length ? jmap.Key.Fields : kflds;
+                    From.Append(" JOIN ").Append(jmap.DataTable).Append(' ').Append(src.Prefix).Append(midx.ToString()).Append(" ON (");
+                    for (int k = 0; k < kflds.Length; k++)
+                    {
+                        if (k > 0) From.Append(" AND ");
+                        From.Append(src.Prefix).Append("0.").Append(kflds[k]).Append('=').Append(src.Prefix).Append(midx.ToString()).Append('.').Append(jflds[k]);
+                    }
+                    From.Append(')');
+                }
             }
         }
         public void Build()
