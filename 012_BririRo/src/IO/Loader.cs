@@ -162,7 +162,12 @@ namespace BririRo.IO
 				context = new DataAccessContext ();
 			foreach (MemberValueMap mem in map.BrowseMembers()) {
 				int ord = -1;
-				if ((ord = record.GetOrdinal (mem.FieldName)) < 0)
+				try {
+					ord = record.GetOrdinal (mem.FieldName);
+				} catch (IndexOutOfRangeException) {
+					ord = -1;
+				}
+				if (ord < 0)
 					continue;
 				mem.SetDBValues (context, obj, record, ord, 1);
 			}
@@ -385,7 +390,8 @@ namespace BririRo.IO
 					foreach (object[] rec in objs) {
 						// Only the first object of each row is completed; other result slots are
 						// left as read.
-						CompleteLoadFull (session, rec [0], true);
+						if (rec [0] != null)
+							CompleteLoadFull (session, rec [0], true);
 					}
 					return objs;
 				}
