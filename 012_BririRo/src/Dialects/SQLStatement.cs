@@ -53,7 +53,11 @@ namespace BririRo.Dialects
         /// </summary>
         public string AddValueFilter(int sourceIndex, MemberValueMap mem, object value)
         {
-            return InternalAddValueFilter(_sources[sourceIndex], mem.Owner, EParaOper.Equal, mem.FieldName, mem.Convert.ToDB(value));
+            return AddValueFilter(sourceIndex, mem, EParaOper.Equal, value);
+        }
+        public string AddValueFilter(int sourceIndex, MemberValueMap mem, EParaOper oper, object value)
+        {
+            return InternalAddValueFilter(_sources[sourceIndex], mem.Owner, oper, mem.FieldName, mem.Convert.ToDB(value));
         }
         public string AddValueFilter(int sourceIndex, string member, object value)
         {
@@ -81,6 +85,10 @@ namespace BririRo.Dialects
 
             return InternalAddValueFilter(sitem, map, EParaOper.Equal, field, value);
         }
+        /// <summary>
+        /// Indexed by EParaOper: Equal, NotEqual, LessThan, GreatThan.
+        /// </summary>
+        private static readonly string[] _operators = new string[] { "=", "<>", "<", ">" };
         protected string InternalAddValueFilter(SourceItem sitem, ObjectMap map, EParaOper oper, string field, object value)
         {
             // Parameters are named p0, p1 and so on, in the order they were added. Filters are
@@ -89,7 +97,7 @@ namespace BririRo.Dialects
             string vpara = "p" + Parameters.Count.ToString();
             Parameters.Add(vpara, para, oper, value);
             if (Where.Length > 0) Where.Append(" AND ");
-            Where.Append(para).Append("=:").Append(vpara);
+            Where.Append(para).Append(_operators[(int)oper]).Append(':').Append(vpara);
             return vpara;
         }
 

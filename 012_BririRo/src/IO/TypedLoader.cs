@@ -23,6 +23,14 @@ namespace BririRo.IO
 					// removed so the underlying value is used.
 					if (e.Body is BinaryExpression) {
 						BinaryExpression bexp = e.Body as BinaryExpression;
+						EParaOper oper;
+						switch (bexp.NodeType) {
+						case ExpressionType.Equal: oper = EParaOper.Equal; break;
+						case ExpressionType.NotEqual: oper = EParaOper.NotEqual; break;
+						case ExpressionType.LessThan: oper = EParaOper.LessThan; break;
+						case ExpressionType.GreaterThan: oper = EParaOper.GreatThan; break;
+						default: throw new ArgumentException (e.Body.ToString () + " not a valid expression. Only ==, !=, < and > comparisons are supported");
+						}
 						if (!(bexp.Left is MemberExpression))
 							throw new ArgumentException (bexp.Left.ToString () + " not a valid expression. Must be a mapped member field or property");
 						MemberExpression mexp = bexp.Left as MemberExpression;
@@ -37,9 +45,9 @@ namespace BririRo.IO
 								value = Expression.Lambda (bexp.Right).Compile ().DynamicInvoke ();
 						}
 						
-						// Only the member and the value are kept, so every expression becomes an
-						// equality filter whatever its operator.
-						sql.AddValueFilter (res, _definition.Maps [0].Members [mexp.Member.Name], value);
+						// The member, the operator and the value are kept, so the filter compares
+						// as the expression does.
+						sql.AddValueFilter (res, _definition.Maps [0].Members [mexp.Member.Name], oper, value);
 					} else
 						throw new ArgumentException (e.Body.ToString () + " not a valid expression");
 				}
