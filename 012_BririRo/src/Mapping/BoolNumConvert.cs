@@ -19,7 +19,7 @@ namespace BririRo.Mapping
 		public override object FromRecord(IDataRecord record, int index)
 		{
 			if (record.IsDBNull(index)) return null;
-			else return record.GetInt64(index) != 0;
+			else return record.GetDecimal(index) != 0;
 		}
 
 		public override object ToDB(object obValue)
