@@ -174,7 +174,7 @@ namespace BririRo.Mapping
         public override object FromOpenXMLDB(string value)
         {
             if (value == null) return null;
-            else return ToTimeSpan(DateTime.FromOADate(double.Parse(value)));
+            else return ToTimeSpan(DateTime.FromOADate(double.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         public override object FromRecord(IDataRecord record, int index)
@@ -215,7 +215,7 @@ namespace BririRo.Mapping
         public override object FromOpenXMLDB(string value)
         {
             if (value == null) return null;
-            else return DateTime.FromOADate(double.Parse(value));
+            else return DateTime.FromOADate(double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public override object FromRecord(IDataRecord record, int index)
