@@ -71,8 +71,7 @@ namespace BririRo.Mapping
 		}
 
 		/// <summary>
-		/// Equality compares only the cached hashes, so two different keys whose digit strings hash
-		/// alike count as equal.
+		/// Equality compares the cached hashes first, then the owner type and each value.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -82,7 +81,9 @@ namespace BririRo.Mapping
 				if (!other._hashValue.HasValue) other.GetHashCode();
 				if (!_hashValue.HasValue) GetHashCode();
 				if (_hashValue.HasValue && other._hashValue.HasValue)
-					return _hashValue.Value.Equals(other._hashValue.Value);
+					return _hashValue.Value.Equals(other._hashValue.Value)
+						&& object.Equals(Owner.Type, other.Owner.Type)
+						&& Values.SequenceEqual(other.Values);
 			}
 			return false;
 		}
