@@ -195,7 +195,7 @@ namespace BririRo.Mapping
 		{
 			// The position is the current member count, so members keep the order they were added
 			// in.
-			MemberValueMap map = new MemberValueMap (this, mi, dataField, _members.Count, convert, null);
+			MemberValueMap map = new MemberValueMap (this, mi, dataField, _members.Count, convert, defaultValue);
 			_members.Add (map);
 			if (isKey)
 				Key.Add (map);
