@@ -137,7 +137,7 @@ namespace BririRo
         {
             // Null becomes DBNull, and such a value keeps the provider's default DbType.
             parameter.Value = value ?? DBNull.Value;
-            if (DBNull.Value.Equals(value)) return parameter;
+            if (value == null || DBNull.Value.Equals(value)) return parameter;
             // A non-null value gets its DbType from its runtime type, so an int value is sent
             // typed as an integer.
             parameter.DbType = DataUtils.Translate(value.GetType());
@@ -198,13 +198,14 @@ namespace BririRo
                 StringBuilder strSql = new StringBuilder();
                 foreach (Parameter item in _lstPar)
                 {
+                    if (item.IsNull & treatNull && item.Operator != EParaOper.Equal && item.Operator != EParaOper.NotEqual)
+                        continue;
                     if (strSql.Length > 0) strSql.Append(" AND ");
                     // With treatNull, a null value cannot be compared with = or <>, so it becomes
                     // "Field IS NULL" or "Field IS NOT NULL".
                     if (item.IsNull & treatNull)
                     {
-                        // A null with LessThan or GreatThan appends nothing, leaving a trailing or
-                        // doubled " AND " in the text.
+                        // A null with LessThan or GreatThan adds no clause, not even the " AND ".
                         if (item.Operator == EParaOper.Equal || item.Operator == EParaOper.NotEqual)
                         {								
                             strSql.Append(item.FieldName).Append(" IS");								
