@@ -244,7 +244,7 @@ namespace EvroRia
 
                 foreach (Parameter par in parameters)
                 {
-                    if (filter.Length > 0)
+                    if (filter.Length > 0 && !(par.IsNull && treatNull && par.Operator != EParaOper.Eq && par.Operator != EParaOper.Ne))
                         filter.Append(" AND ");
 
                     // With treatNull, a null value becomes IS NULL or IS NOT NULL because
@@ -252,7 +252,7 @@ namespace EvroRia
                     if (par.IsNull && treatNull)
                     {
                         // A null with an operator other than Eq or Ne appends nothing to the
-                        // filter after any " AND " already written.
+                        // filter, not even a separator.
                         if (par.Operator == EParaOper.Eq || par.Operator == EParaOper.Ne)
                         {
                             filter.Append(par.FieldName).Append(" IS");
