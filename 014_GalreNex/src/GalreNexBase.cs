@@ -77,8 +77,8 @@ namespace GalreNex
                     if (string.IsNullOrEmpty(basePath)) 
                         basePath = Path.GetDirectoryName(codeBase);
 
-                    var fileName = Path.Combine(basePath, args.Name + ".dll");
-                    var loaded = Assembly.LoadFrom(fileName);
+                    var fileName = Path.Combine(basePath, new AssemblyName(args.Name).Name + ".dll");
+                    var loaded = File.Exists(fileName) ? Assembly.LoadFrom(fileName) : null;
 
                     return loaded;
                 };
