@@ -56,7 +56,7 @@ namespace GalreNex
             {
                 lock (_syncObject)
                 {
-                    return Dict.Keys;
+                    return new List<TKey>(Dict.Keys);
                 }
 
             }
@@ -84,7 +84,7 @@ namespace GalreNex
             {
                 lock (_syncObject)
                 {
-                    return Dict.Values;
+                    return new List<TValue>(Dict.Values);
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace GalreNex
         {
             lock (_syncObject)
             {
-                return Dict.GetEnumerator();
+                return new List<KeyValuePair<TKey, TValue>>(Dict).GetEnumerator();
             }
         }
 
@@ -193,7 +193,7 @@ namespace GalreNex
         {
             lock (_syncObject)
             {
-                return Dict.GetEnumerator();
+                return new List<KeyValuePair<TKey, TValue>>(Dict).GetEnumerator();
             }
         }
 
@@ -254,13 +254,16 @@ namespace GalreNex
         public object Clone()
         {
             var newDictionary = new Dictionary<TKey, TValue>();
-            foreach (var kvp in Dict)
+            lock (_syncObject)
             {
-                var valueCloneable = kvp.Value as ICloneable;
-                if (valueCloneable != null)
-                    newDictionary.Add(kvp.Key, (TValue)valueCloneable.Clone());
-                else
-                    newDictionary.Add(kvp.Key, kvp.Value);
+                foreach (var kvp in Dict)
+                {
+                    var valueCloneable = kvp.Value as ICloneable;
+                    if (valueCloneable != null)
+                        newDictionary.Add(kvp.Key, (TValue)valueCloneable.Clone());
+                    else
+                        newDictionary.Add(kvp.Key, kvp.Value);
+                }
             }
 
             return newDictionary;
