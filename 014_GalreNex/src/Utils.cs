@@ -40,8 +40,8 @@ namespace GalreNex
         /// <param name="outFormat">The format slect output</param>
         public static void ImageConvert(Stream input, Stream output, ImageFormat outFormat)
         {
-            Image orig = Image.FromStream(input);
-            Bitmap img = new Bitmap(orig.Width, orig.Height); 
+            using (Image orig = Image.FromStream(input))
+            using (Bitmap img = new Bitmap(orig.Width, orig.Height))
             using (Graphics gr = Graphics.FromImage(img))
             {
                 gr.Clear(System.Drawing.Color.White);
