@@ -68,6 +68,7 @@ namespace GalreNex.Web
             else
                 // ultimo
                 Current.Value = _data.Substring(_pos);
+            _pos = _last >= 0 ? _last : _data.Length;
         }
 
         private void Const()
