@@ -321,9 +321,9 @@ namespace TripAdvisorMessages
                     values += "{";
                     foreach (KeyValuePair<string, AvailabilityRoomType> kvp in dictroom_types)
                     {
-                        // The key is written without escaping, so a key containing a quote or a
-                        // backslash produces invalid JSON.
-                        values += "\"" + kvp.Key + "\":" + GalreNex.Web.Serialization.ToJSON(kvp.Value, null) + ",";
+                        // The key is written as a JSON string, so a quote or a backslash in it
+                        // is escaped.
+                        values += GalreNex.Web.Serialization.ToJSON(kvp.Key, null) + ":" + GalreNex.Web.Serialization.ToJSON(kvp.Value, null) + ",";
                     }
                     // Drops the trailing comma after the last entry. Example: two entries A and B
                     // give {"A":{...},"B":{...}}.

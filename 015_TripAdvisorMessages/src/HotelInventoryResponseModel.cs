@@ -302,14 +302,14 @@ namespace TripAdvisorMessages
                     values += "{";
                     foreach (KeyValuePair<string, InventoryRoomType> kvp in dictroom_types)
                     {
-                        // The url member is written only when it is non-empty. Neither url nor
-                        // desc is escaped, so a quote in a description breaks the JSON. A null
+                        // The url member is written only when it is non-empty. Key, url and
+                        // desc are escaped as JSON strings. A null
                         // Value throws here.
-                        values += "\"" + kvp.Key + "\":{" 
+                        values += "\"" + JsonEscape(kvp.Key) + "\":{" 
                             + (!string.IsNullOrEmpty(kvp.Value.url) ?
-                                "\"url\":\"" + kvp.Value.url + "\"," 
+                                "\"url\":\"" + JsonEscape(kvp.Value.url) + "\"," 
                                 : string.Empty)
-                            + "\"desc\":\"" + kvp.Value.desc + "\"},";
+                            + "\"desc\":\"" + JsonEscape(kvp.Value.desc) + "\"},";
                     }
                     // Removes the comma after the last entry, for example
                     // {"DBL":{"desc":"Double"}}.
@@ -319,6 +319,25 @@ namespace TripAdvisorMessages
                 }
                 return values;
             }
+        }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null)
+                return s;
+            var sb = new System.Text.StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                if (c == '"')
+                    sb.Append("\\\"");
+                else if (c == '\\')
+                    sb.Append("\\\\");
+                else if (c < ' ')
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
 
         
