@@ -17,7 +17,7 @@ namespace WebBusiness
     {
         /// <summary>
         /// Remembered filter used by SaveAll to delete rows no longer in memory; LoadByProperty
-        /// resets both to null.
+        /// records the property and value it loads by.
         /// </summary>
         private string _lastProperty = null;
         private object _lastFilter = null;
@@ -67,8 +67,8 @@ namespace WebBusiness
         {
             // Clears items before loading, so a load replaces rather than merges prior contents.
             Clear();
-            _lastFilter = null;
-            _lastProperty = null;
+            _lastFilter = value;
+            _lastProperty = property;
             int cant = 0;
             using (Session.DoOpen())
             {
