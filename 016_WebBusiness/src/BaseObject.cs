@@ -24,10 +24,9 @@ namespace WebBusiness
 
         public override object InitializeLifetimeService() { return null; }
         /// <summary>
-        /// Compares against other.Id, which can itself generate a Guid when the other object is
-        /// new.
+        /// Compares the stored Ids; a new object is equal only to itself.
         /// </summary>
-        public override bool Equals(Object obj) { BaseObject other = obj as BaseObject; return (other != null) ? other.Id.Equals(_id) : false; }
+        public override bool Equals(Object obj) { BaseObject other = obj as BaseObject; return (other != null) ? (ReferenceEquals(this, other) || (_id != Guid.Empty && other._id.Equals(_id))) : false; }
         public override int GetHashCode() { return _id.GetHashCode(); }
     }
 }
