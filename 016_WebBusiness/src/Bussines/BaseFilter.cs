@@ -708,6 +708,9 @@ namespace WebBusiness.Bussines
                     break;
             }
 
+            if (!string.IsNullOrEmpty(VOrder.Column))
+                sFilterOrder = VOrder.Column + sDirection;
+
             if (sFilterOrder != string.Empty)
                 sFilterOrder = " ORDER BY " + sFilterOrder;
 
