@@ -113,11 +113,11 @@ namespace WebBusiness.Objects
                 }
 
                 foreach (IDataRecord dr in Session.BrowseData(zcmd))
-                    filter.VInfo.RecordCount = (Int64)((decimal)dr.GetValue(0));
+                    if (filter != null) filter.VInfo.RecordCount = (Int64)((decimal)dr.GetValue(0));
 
                 foreach (IDataRecord dr in Session.BrowseData(xcmd))
                 {
-                    if (filter.VInfo.ProcessThisRecord())
+                    if (filter == null || filter.VInfo.ProcessThisRecord())
                     {
                         ServiceHotelActivity sha = Session.GetFromRecord<ServiceHotelActivity>(dr);
 
@@ -125,7 +125,7 @@ namespace WebBusiness.Objects
                     }
                 }
 
-                filter.VInfo.UpdatePagination();
+                if (filter != null) filter.VInfo.UpdatePagination();
 
                 return lst.Count > 0 ? lst.ToArray() : null;
             }
