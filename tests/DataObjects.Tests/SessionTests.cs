@@ -54,6 +54,29 @@ namespace DataObjects.Tests
             }
         }
 
+        [MappingTable("TWNH_GRUP", "GRUP_ID")]
+        public class Group
+        {
+            [MappingField("GRUP_ID", NoUpdate = true)] public byte[] Id;
+            [MappingField("GRUP_CODE")] public string Code;
+        }
+
+        [Fact]
+        public void UpdateDataChangesOnlyTheRowOfItsKeyEvenWhenTheKeyIsNoUpdate()
+        {
+            Guid one = Guid.NewGuid(), other = Guid.NewGuid();
+            using (CNewSession session = Open())
+            {
+                session.InsertInto("TWNH_GRUP", ParameterCollection.Set("GRUP_ID", one.ToByteArray()).Add("GRUP_CODE", "G-one"));
+                session.InsertInto("TWNH_GRUP", ParameterCollection.Set("GRUP_ID", other.ToByteArray()).Add("GRUP_CODE", "G-other"));
+
+                Assert.Equal(1, session.UpdateData(new Group { Id = one.ToByteArray(), Code = "G-renamed" }));
+                Assert.Equal("G-renamed", CodeOf(session, one));
+                Assert.Equal("G-other", CodeOf(session, other));
+                session.ExecuteCommand("DELETE FROM TWNH_GRUP WHERE GRUP_ID IN (:A,:B)", ParameterCollection.Set("A", one.ToByteArray()).Add("B", other.ToByteArray()));
+            }
+        }
+
         [Fact]
         public void AFailedCommandThrowsWithItsStatementAndTheSessionCloses()
         {
