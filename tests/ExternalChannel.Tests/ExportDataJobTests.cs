@@ -320,6 +320,37 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void ExportAllCloudDataSendsThePricesOfAMealPlanMappingToSiteMinder()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.SiteMinder, EHotelType.AlmeVoPMS, null);
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.SiteMinder);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "DBLSM", "BARSM", m => m.ChannelMealPlanCode = "BB");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelPrices"] = SoapPmsPrices("DBL", "BAR", now.Date, to, 90m, 99m);
+                    listener.Replies["ota-rates"] = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
+                        + "<OTA_HotelRateAmountNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelRateAmountNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var control = Body(listener, "ota-rates").Descendants(Ota("RateAmountMessage")).Single().Element(Ota("StatusApplicationControl"));
+                    Assert.Equal("DBLSM BARSM", control.Attribute("InvTypeCode").Value + " " + control.Attribute("RatePlanCode").Value);
+                    Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
         /// <summary>The channel answers the availability or the prices ("ota-avail", "ota-rates") with an error; its other answer is Success.</summary>
         [Theory]
         [InlineData(EChannelType.GenericOTA, "OTA_HotelRatePlanNotifRS", "ota-avail")]
