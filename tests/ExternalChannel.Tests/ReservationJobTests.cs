@@ -218,6 +218,25 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ABookingWhoseTotalIsACentAboveItsNightlyRatesPassesTheTotalCheckAndIsConfirmed()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Expedia, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud",
+                channel => { channel.ReservationPull = true; channel.ActionWhenChannelReservationTotalPriceError = EActionWhenTotalPriceError.NotifyError; },
+                EUrlType.GetPullReservations, listener.BaseUrl + "GetPullReservations", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "ConfirmNewReservationsPull"))
+            {
+                listener.Replies["GetPullReservations"] = BookingRetrieval("EXP-" + hotel.Code, "HotelReservation").Replace("amountAfterTaxes=\"200.00\"", "amountAfterTaxes=\"200.01\"");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Single(listener.Requests, r => r.Path.EndsWith("ConfirmNewReservationsPull"));
+                Assert.Equal(new object[] { PmsCode + "|0" }, Rows("select rese_cdnh || '|' || eres_errc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
+        [Fact]
         public void AnErrorTheChannelAnswersIsRecordedAsACommunicationErrorOfTheHotel()
         {
             using (var listener = new ChannelListener())
