@@ -106,6 +106,33 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void ACloudPMSPriceWithNoTaxExtensionGoesOutWithTaxesForAHotelChannelSetToTaxesIncluded()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    Echn.Execute("update twnh_echh set echh_tax = :tax where echh_id = :id", DataObjects.ParameterCollection.Set("tax", (int)EHotelChannelTaxesType.TaxesIncluded).Add("id", link.HotelChannelId.ToByteArray()));
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var perOccupancy = Body(listener, "expedia-ar").Descendants(Ex("PerOccupancy")).Single();
+                    Assert.Equal("110", perOccupancy.Attribute("rate").Value);
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
         /// <summary>An Expedia hotel channel of a cloud PMS with one room/rate mapping, its PMS answering 5 rooms left.</summary>
         static ExportSeed.Link ExpediaOfCloudPMS(ChannelListener listener, DateTime now, DateTime to)
         {
