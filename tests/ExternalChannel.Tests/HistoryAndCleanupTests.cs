@@ -19,11 +19,11 @@ namespace ExternalChannel.Tests
         /// program's own writer as a pushed booking is (InsertIndividualLog, then
         /// UpdateExportNHRCToIdsResult once the channel is answered), at the given time.
         /// </summary>
-        static void LoggedReservation(PublicCallHotel hotel, string code, DateTime logged, DateTime checkOut)
+        static void LoggedReservation(PublicCallHotel hotel, string code, DateTime logged, DateTime checkOut, List<ReservationPayment> payments = null)
         {
             var reservation = new ChannelReservationInformation(HotelChannel.GetByHotelChannelCode(hotel.Id))
             {
-                ChannelReseCode = code, ChannelRoomReseCode = code + "-1", DateUpdate = logged, CheckIn = checkOut.AddDays(-2), CheckOut = checkOut, NumAdults = 2,
+                ChannelReseCode = code, ChannelRoomReseCode = code + "-1", DateUpdate = logged, CheckIn = checkOut.AddDays(-2), CheckOut = checkOut, NumAdults = 2, ReservationPayments = payments,
                 Customers = new List<CustomerInformation> { new CustomerInformation { GuestName = "Ana", GuestLastName = "Lopez", Telephone = "+34 911 222 333", Email = "ana.lopez@example.com", Address = "Calle Mayor 1", Company = "Acme" } }
             };
             var list = new List<ChannelReservationInformation> { reservation };
@@ -60,6 +60,37 @@ namespace ExternalChannel.Tests
                 }
             }
         }
+        [Fact]
+        public void DeleteOldReservationsArchivesEveryPaymentOfAReservationItDeletes()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = new PublicCallHotel(EChannelType.Booking, EHotelType.AlmeVoPMS, listener.BaseUrl, c => { }))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                string pay = "PAY-" + hotel.Hotel.HotelCode;
+                LoggedReservation(hotel, "PAID", DateTime.Now.AddDays(-400), DateTime.Now.AddDays(-390), new List<ReservationPayment>
+                {
+                    new ReservationPayment { ChannelPaymentReference = pay + "-1", PaymentValue = 10 },
+                    new ReservationPayment { ChannelPaymentReference = pay + "-2", PaymentValue = 20 }
+                });
+                Echn.Execute("update twnh_para set rese_delt = :d, delt_rowc = :c", DataObjects.ParameterCollection.Set("d", 365).Add("c", 1));
+                try
+                {
+                    echn.DeleteOldReservations();
+
+                    Assert.Empty(Echn.Column("select rese_cids from twnh_eres where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id)));
+                    Assert.Equal(new[] { pay + "-1", pay + "-2" }, Echn.Column("select paym_refe from twnh_leres where echh_id = :echh order by paym_refe", PublicCallHotel.P("echh", hotel.Id)).Select(x => x.ToString()).ToArray());
+                }
+                finally
+                {
+                    Echn.Execute("update twnh_para set rese_delt = null, delt_rowc = null");
+                    Echn.Execute("delete from twnh_erep1 where paym_refe like :pay", DataObjects.ParameterCollection.Set("pay", pay + "-%"));
+                    foreach (string t in new[] { "twnh_eres", "twnh_erch", "twnh_leres" })
+                        Echn.Execute("delete from " + t + " where echh_id = :echh", PublicCallHotel.P("echh", hotel.Id));
+                }
+            }
+        }
+
             /// <summary>An availability request of the PMS for the hotel channel in the given state, written by the program's own writer.</summary>
         static void ExportRequest(PublicCallHotel hotel, DateTime call, EExportRequestStatus status)
         {
