@@ -61,6 +61,32 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void CheckQueuesNoFictitiousRequestWhenAHotelRequestWasMadeWithinTheInterval()
+        {
+            string email = "fict-" + Guid.NewGuid().ToString("N") + "@example.test";
+            DateTime now = DateTime.Now;
+            using (var channel = new ChannelListener())
+            {
+                ExternalChannelCommunication echn = Create(channel, email);
+                Guid hotelChannelId = SaveTripAdvisorHotelChannel("TA-LOC-" + email.Substring(5, 8));
+                try
+                {
+                    new CWNHExportedReviewExpress().InsertReviewExpressRequest(new List<ReviewExpressRequest> { Request(hotelChannelId, "R1-" + email, "guest-" + email, 3) }, now);
+
+                    echn.CheckTripAdvisorReviewExpress(now);
+
+                    Assert.Empty(Echn.Column("select TARE_RQID from TWNH_TAREF where TARE_EMAIL = :email", ParameterCollection.Set("email", email)));
+                }
+                finally
+                {
+                    Echn.Execute("delete from TWNH_TAREF where TARE_EMAIL = :email", ParameterCollection.Set("email", email));
+                    Echn.Execute("delete from TWNH_TARE where TARE_EMAIL = :email", ParameterCollection.Set("email", "guest-" + email));
+                    DeleteHotelChannel(hotelChannelId);
+                }
+            }
+        }
+
+        [Fact]
         public void ExportSendsAHotelsPendingRequestToItsTripAdvisorLocationAndKeepsTripAdvisorsRequestId()
         {
             string email = "guest-" + Guid.NewGuid().ToString("N") + "@example.test";
