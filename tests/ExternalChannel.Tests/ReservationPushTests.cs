@@ -103,6 +103,25 @@ namespace ExternalChannel.Tests
                     Echn.Column("select rese_cdnh || '|' || roty_nhcd || '|' || eres_tele || '|' || eres_mail || '|' || eres_addr || '|' || eres_comp from twnh_eres where echh_id = :id", hotel.IdParameter()).ToArray());
             }
         }
+        [Fact]
+        public void APushedBookingWhoseGuaranteeCardHasNoCardTypeIsStillLoaded()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = new PublicCallHotel(EChannelType.GenericOTA, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ReservationSyncPush = true))
+            {
+                hotel.MapRoom("RT1", "RP1", "DBL", "BAR");
+                listener.Replies["ManageReservations"] = PmsBooked;
+                var notification = Notification("OTA-" + hotel.Hotel.HotelCode, "Book");
+                notification.HotelReservations.HotelReservation[0].RoomStays[0].Guarantee = new[] { new GuaranteeType { GuaranteesAccepted = new[] {
+                    new GuaranteeTypeGuaranteeAccepted { Item = new PaymentCardType { CardCode = "VI", CardHolderName = "Ana Lopez" } } } } };
+
+                var response = Assert.IsType<OTA_HotelResNotifRS>(Echn.Create(listener.BaseUrl).ReservationSyncPush(true, hotel.Channel.ChannelHotelUser, true, "pass",
+                    hotel.Channel.ChannelHotelCode, EChannelType.GenericOTA, notification));
+
+                Assert.Contains(response.Items, i => i is SuccessType);
+                Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations");
+            }
+        }
             [Fact]
         public void APushForAHotelWithoutSyncPushOrWithAnotherPasswordIsRefusedBeforeThePms()
         {
