@@ -72,6 +72,32 @@ namespace WebBusiness.Tests
         }
 
         [Fact]
+        public void SaveAllDeletesTheRelationRemovedFromTheLoadedCollection()
+        {
+            Guid hotelChannel = Guid.NewGuid();
+            var ctx = new Context();
+            var keep = new CancelReasonRelation { HotelChannelId = hotelChannel, PMSCancelReasonCode = "P1", ChannelCancelReasonCode = "C1" };
+            var drop = new CancelReasonRelation { HotelChannelId = hotelChannel, PMSCancelReasonCode = "P2", ChannelCancelReasonCode = "C2" };
+            var relations = new CancelReasonRelationCollection(ctx.Session);
+            relations.SaveObject(keep);
+            relations.SaveObject(drop);
+            try
+            {
+                relations.LoadFromHotelChannel(hotelChannel);
+                relations.Remove(drop.Id);
+                relations.SaveAll();
+
+                var read = new CancelReasonRelationCollection(new Context().Session);
+                read.LoadFromHotelChannel(hotelChannel);
+                Assert.Equal(keep.Id, Assert.Single(read).Id);
+            }
+            finally
+            {
+                ctx.Session.Delete("TWNH_ECCR", BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel)));
+            }
+        }
+
+        [Fact]
         public void LoginFindsAnActiveUserByCodeInAnyCaseAndTheRightPassword()
         {
             string code = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
