@@ -98,6 +98,31 @@ namespace WebBusiness.Tests
         }
 
         [Fact]
+        public void AHotelWithoutItsWebRowConfiguredForAChannelComesBackAsAPlainHotel()
+        {
+            Guid group = Guid.NewGuid();
+            var hotel = new Hotel { HotelCode = "C" + group.ToString("N").Substring(0, 8), HotelName = "Plain", Active = true, HotelType = EHotelType.AlmeVoCloudPMS, GroupId = group };
+            var ctx = new Context();
+            ctx.Hotels.SaveObject(hotel);
+            Guid hotelChannel = Guid.NewGuid();
+            ctx.Session.ExecuteCommand("INSERT INTO TWNH_ECHH (ECHH_ID, HOTE_ID, ECHN_CODE) VALUES (:ECHH_ID, :HOTE_ID, :ECHN_CODE)",
+                BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel))
+                    .Add("HOTE_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotel.Id)).Add("ECHN_CODE", (int)EChannelType.Booking));
+            try
+            {
+                Hotel read = Assert.Single(new Context().Hotels.GetConfiguredForChannel(group, EChannelType.Booking));
+
+                Assert.Equal(hotel.Id, read.Id);
+                Assert.IsType<Hotel>(read);
+            }
+            finally
+            {
+                ctx.Session.Delete("TWNH_ECHH", BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel)));
+                ctx.Hotels.Delete(hotel.Id);
+            }
+        }
+
+        [Fact]
         public void LoginFindsAnActiveUserByCodeInAnyCaseAndTheRightPassword()
         {
             string code = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
