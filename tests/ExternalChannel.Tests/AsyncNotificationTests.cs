@@ -10,7 +10,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// P2: a channel's asynchronous reservation request or export notification
+    /// A channel's asynchronous reservation request or export notification
     /// (ChannelAsyncReservationRequest, ChannelAsyncExportNotification).
     /// </summary>
     public class AsyncNotificationTests
@@ -112,7 +112,7 @@ namespace ExternalChannel.Tests
                         DataObjects.ParameterCollection.Set("ok", ok).Add("ko", ko));
                     Assert.Equal(new object[] { ko + "|2|0|450: Invalid rate", ok + "|0|0|" }, recorded.ToArray());
 
-                    // The service's pass over the channels' notifications (S9) then settles the messages.
+                    // The service's pass over the channels' notifications then settles the messages.
                     echn.CheckChannelNotification(DateTime.Now);
 
                     Assert.Equal(new object[] { 1 }, Echn.Column("select exch_stat from twnh_exch where exch_id = :id", PublicCallHotel.P("id", okProcess)).Select(Convert.ToInt32).Cast<object>().ToArray());

@@ -10,7 +10,7 @@ using SeededHotel = ExternalChannel.Tests.ReservationJobTests.SeededHotel;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S8: ProccessAsyncReservations takes the reservation requests a channel pushed (TWNH_ARRQ),
+    /// ProccessAsyncReservations takes the reservation requests a channel pushed (TWNH_ARRQ),
     /// loads them into the SOAP PMS and answers the channel; CleanAsyncReservationsInProcess frees
     /// the requests a stopped service left taken.
     /// </summary>

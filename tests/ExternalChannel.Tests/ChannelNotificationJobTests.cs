@@ -11,7 +11,7 @@ using SeededHotel = ExternalChannel.Tests.ReservationJobTests.SeededHotel;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S9: CheckChannelNotification applies the confirmations a channel sent for exported
+    /// CheckChannelNotification applies the confirmations a channel sent for exported
     /// messages (TWNH_EXCO) to the messages (TWNH_EXMG), their export process (TWNH_EXCH) and the
     /// export lines it carried (TWNH_EXHH); CleanChannelNotificationInProcess frees the
     /// confirmations a stopped pass left taken.

@@ -10,7 +10,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// P6: the back office reads a hotel's classifiers from the PMS and the channel (the Get*Data
+    /// The back office reads a hotel's classifiers from the PMS and the channel (the Get*Data
     /// family, through GetRoomTypeData).
     /// </summary>
     public class ClassifierDataTests

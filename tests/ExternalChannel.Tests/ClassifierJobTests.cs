@@ -10,8 +10,8 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// The classifier jobs of the service (S2 ExportClassifiers, S3 MappingsRetrieve, S4
-    /// PlanningSynchronizationRetrieve, S5 ExportClassifiersDataToChannels), each run through
+    /// The classifier jobs of the service (ExportClassifiers, MappingsRetrieve,
+    /// PlanningSynchronizationRetrieve, ExportClassifiersDataToChannels), each run through
     /// ExternalChannelCommunication as ECHNService runs it, for one hotel of a service identifier
     /// of the test's own.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S10: availability and prices go from the hotel's PMS to its channel (ExportAllCloudData,
+    /// Availability and prices go from the hotel's PMS to its channel (ExportAllCloudData,
     /// ExportAllPendingCloudData, CleanExportRequestInProcess, SynchronizationChannelNotification).
     /// </summary>
     public class ExportDataJobTests

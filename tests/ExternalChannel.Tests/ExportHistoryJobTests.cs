@@ -11,7 +11,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S6: the general service moves finished export requests into the history tables
+    /// The general service moves finished export requests into the history tables
     /// (CleanExportRequestToHistoryInProcess, MoveAllExportToHistory) and purges history older than
     /// each channel's log days (ClearAllExportToHistoryByDate).
     /// </summary>

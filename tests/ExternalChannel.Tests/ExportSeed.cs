@@ -9,7 +9,7 @@ using WebBusiness.Objects;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// Seeds what the export jobs (S6, S10) read: a group, hotel and hotel channel written as the
+    /// Seeds what the export jobs read: a group, hotel and hotel channel written as the
     /// back office writes them (016 Context), and export requests written through the program's
     /// own ManagePMSExportedData.InsertExportRequest1 (keeping their history, exrq_mhis = '1', as by default).
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// P7: delete old reservations, move one hotel channel's export to history, process one export or
+    /// Delete old reservations, move one hotel channel's export to history, process one export or
     /// async request (DeleteOldReservations, MoveExportToHistory, ExportCloudData, ProccessAsyncReservation).
     /// </summary>
     public class HistoryAndCleanupTests

@@ -14,7 +14,7 @@ using WB = WebBusiness.Objects;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S12: the mails the reservation pull sends when a channel fails (BuildEmailNotification,
+    /// The mails the reservation pull sends when a channel fails (BuildEmailNotification,
     /// NotifyClientBookingRetrieveError), through the mail queue to an SMTP catcher (Debian's
     /// python3-aiosmtpd).
     /// </summary>
@@ -119,7 +119,7 @@ namespace ExternalChannel.Tests
         }
     }
 
-    /// <summary>Free ports and waits for the local servers (SMTP, FTP) that S11 and S12 tests start.</summary>
+    /// <summary>Free ports and waits for the local servers (SMTP, FTP) that the mail and Review Express tests start.</summary>
     static class LocalServers
     {
         public static int FreePort()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ExternalChannel.Tests
 {
-    /// <summary>P4: synchronize a hotel channel's PMS mappings (PMSSynchronizeMappings).</summary>
+    /// <summary>Synchronize a hotel channel's PMS mappings (PMSSynchronizeMappings).</summary>
     public class MappingSyncTests
     {
         const string PmsOk = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"

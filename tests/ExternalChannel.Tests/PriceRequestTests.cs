@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ExternalChannel.Tests
 {
-    /// <summary>P3: a channel asks for prices (ChannelPriceRequest).</summary>
+    /// <summary>A channel asks for prices (ChannelPriceRequest).</summary>
     public class PriceRequestTests
     {
         static readonly XNamespace Ota = "http://www.opentravel.org/OTA/2003/05";

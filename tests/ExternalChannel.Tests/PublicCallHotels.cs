@@ -8,7 +8,7 @@ namespace ExternalChannel.Tests
 {
     /// <summary>
     /// A group, a hotel and one hotel channel written the way the back office writes them
-    /// (016 Context), for the tests of the public calls (P1-P7); each test removes its own.
+    /// (016 Context), for the tests of the public calls; each test removes its own.
     /// </summary>
     sealed class PublicCallHotel : IDisposable
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S7: GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
+    /// GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
     /// messages), loads them into the hotel's PMS (the SOAP PMS's ManageReservations, or the cloud
     /// PMS's Booking) and confirms them back (BC).
     /// </summary>

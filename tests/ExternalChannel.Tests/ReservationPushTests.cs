@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ExternalChannel.Tests
 {
-    /// <summary>P1: a channel pushes a reservation (ReservationSyncPush, ReservationSyncPushProcess).</summary>
+    /// <summary>A channel pushes a reservation (ReservationSyncPush, ReservationSyncPushProcess).</summary>
     public class ReservationPushTests
     {
         const string PmsCode = "PMS-881";

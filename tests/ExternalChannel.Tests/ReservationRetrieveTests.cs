@@ -7,7 +7,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// P5: retrieve one reservation, a booking summary, a room type's calendar (ReservationRetrieve,
+    /// Retrieve one reservation, a booking summary, a room type's calendar (ReservationRetrieve,
     /// BookingSummaryRetrieve, GetCalendarByRoomType).
     /// </summary>
     public class ReservationRetrieveTests

@@ -13,7 +13,7 @@ using WB = WebBusiness.Objects;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S11: TripAdvisor Review Express, as ECHNService.ServiceWork runs it when
+    /// TripAdvisor Review Express, as ECHNService.ServiceWork runs it when
     /// OperationsTripAdvisor is on.
     /// </summary>
     public class TripAdvisorReviewExpressJobTests

@@ -19,7 +19,7 @@ namespace ExternalChannelsService.Tests
 {
     public class MailTests
     {
-        // S12: a report mail sent through Email.SendMail goes through EmailProcessor's queue to the
+        // A report mail sent through Email.SendMail goes through EmailProcessor's queue to the
         // SMTP server; here the SMTP catcher (Debian's python3-aiosmtpd) on a free port.
         [Fact]
         public void MailSentThroughTheQueueLandsInTheCatchersFolder()
@@ -70,7 +70,7 @@ namespace ExternalChannelsService.Tests
             }
         }
 
-        // S12: the service's CriticalErrorNotification receives, through GeneralLog.TraceError, the
+        // The service's CriticalErrorNotification receives, through GeneralLog.TraceError, the
         // Oracle error of a job whose database refuses the connection (ORA-01017, one of the
         // disconnect codes) and mails it to CriticalNotifications once per code, service and pass.
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 namespace ExternalChannelsService.Tests
 {
     /// <summary>
-    /// S1: the service started by mono-service, as the host runs it, registers itself in
+    /// The service started by mono-service, as the host runs it, registers itself in
     /// TWNH_SERV, writes its heartbeat on each pass, logs to its log file and stops on a signal.
     /// </summary>
     public class ServiceHostTests
