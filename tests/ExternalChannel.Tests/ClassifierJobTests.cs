@@ -10,8 +10,8 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// The classifier jobs of the service (S2 ExportClassifiers, S3 MappingsRetrieve, S4
-    /// PlanningSynchronizationRetrieve, S5 ExportClassifiersDataToChannels), each run through
+    /// The classifier jobs of the service (ExportClassifiers, MappingsRetrieve,
+    /// PlanningSynchronizationRetrieve, ExportClassifiersDataToChannels), each run through
     /// ExternalChannelCommunication as ECHNService runs it, for one hotel of a service identifier
     /// of the test's own.
     /// </summary>
@@ -124,7 +124,7 @@ namespace ExternalChannel.Tests
                 {
                     { entity, "{\"Code\":\"" + entity + "\",\"Description\":\"Travel agency\",\"ComercialInformation\":{\"Email\":\"desk@agency.test\",\"AddressCity\":\"Lisbon\"}}" }
                 });
-                listener.Replies["synxisFind"] = Soap12("<OTA_ProfileReadRS xmlns='http://www.opentravel.org/OTA/2003/05'><Errors><Error Type='Error No Company Found' Code='3' ShortText='No company'/></Errors></OTA_ProfileReadRS>");
+                listener.Replies["synxisFind"] = Soap12("<OTA_ProfileReadRS xmlns='http://www.opentravel.org/OTA/2003/05'><Errors><Error Type='3' Code='3' ShortText='Error No Company Found'/></Errors></OTA_ProfileReadRS>");
                 listener.Replies["synxisCreate"] = Soap12("<OTA_ProfileCreateRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/><UniqueID Type='4' ID='CRS-881' ID_Context='CRS'/></OTA_ProfileCreateRS>");
 
                 echn.ExportClassifiersDataToChannels(DateTime.Now, seed.ServiceIdentifier);

@@ -11,7 +11,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S10: availability and prices go from the hotel's PMS to its channel (ExportAllCloudData,
+    /// Availability and prices go from the hotel's PMS to its channel (ExportAllCloudData,
     /// ExportAllPendingCloudData, CleanExportRequestInProcess, SynchronizationChannelNotification).
     /// </summary>
     public class ExportDataJobTests
@@ -98,6 +98,33 @@ namespace ExternalChannel.Tests
                     // the price before tax, as the PMS gave no tax extension
                     Assert.Equal("2 adults 100", perOccupancy.Attribute("occupancy").Value + " adults " + perOccupancy.Attribute("rate").Value);
                     Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void ACloudPMSPriceWithNoTaxExtensionGoesOutWithTaxesForAHotelChannelSetToTaxesIncluded()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    Echn.Execute("update twnh_echh set echh_tax = :tax where echh_id = :id", DataObjects.ParameterCollection.Set("tax", (int)EHotelChannelTaxesType.TaxesIncluded).Add("id", link.HotelChannelId.ToByteArray()));
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var perOccupancy = Body(listener, "expedia-ar").Descendants(Ex("PerOccupancy")).Single();
+                    Assert.Equal("110", perOccupancy.Attribute("rate").Value);
                 }
                 finally
                 {
@@ -312,6 +339,37 @@ namespace ExternalChannel.Tests
                     Assert.Equal("BAROTA DBLOTA 2 90", ratePlan.Attribute("RatePlanCode").Value + " " + ratePlan.Descendants(Ota("Rate")).Single().Attribute("InvCode").Value + " "
                         + amount.Attribute("NumberOfGuests").Value + " " + amount.Attribute("AmountBeforeTax").Value);
                     Assert.Equal("7:" + now.Year + ",7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void ExportAllCloudDataSendsThePricesOfAMealPlanMappingToSiteMinder()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.SiteMinder, EHotelType.AlmeVoPMS, null);
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.SiteMinder);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "ota-rates");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "DBLSM", "BARSM", m => m.ChannelMealPlanCode = "BB");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelPrices"] = SoapPmsPrices("DBL", "BAR", now.Date, to, 90m, 99m);
+                    listener.Replies["ota-rates"] = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
+                        + "<OTA_HotelRateAmountNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelRateAmountNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var control = Body(listener, "ota-rates").Descendants(Ota("RateAmountMessage")).Single().Element(Ota("StatusApplicationControl"));
+                    Assert.Equal("DBLSM BARSM", control.Attribute("InvTypeCode").Value + " " + control.Attribute("RatePlanCode").Value);
+                    Assert.Equal("7:" + now.Year, Stat(link));
                 }
                 finally
                 {

@@ -11,7 +11,7 @@ using Xunit;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S7: GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
+    /// GetAndExportIdsReservations pulls an Expedia hotel's pending bookings (2015 BR
     /// messages), loads them into the hotel's PMS (the SOAP PMS's ManageReservations, or the cloud
     /// PMS's Booking) and confirms them back (BC).
     /// </summary>
@@ -214,6 +214,25 @@ namespace ExternalChannel.Tests
                 Assert.DoesNotContain(listener.Requests, r => r.Path.EndsWith("ConfirmNewReservationsPull"));
                 Assert.Equal(new object[] { (int)ExternalChannel.Data.ChannelReservationInformation.EError.WSMakeFailed + "|301 - Room type closed|" + (int)ExternalChannel.Data.ChannelReservationInformation.EReseState.Disable },
                     Rows("select eres_errc || '|' || eres_errd || '|' || rese_stat from twnh_eres where echh_id = :id and rese_cdnh is null", hotel));
+            }
+        }
+
+        [Fact]
+        public void ABookingWhoseTotalIsACentAboveItsNightlyRatesPassesTheTotalCheckAndIsConfirmed()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Expedia, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud",
+                channel => { channel.ReservationPull = true; channel.ActionWhenChannelReservationTotalPriceError = EActionWhenTotalPriceError.NotifyError; },
+                EUrlType.GetPullReservations, listener.BaseUrl + "GetPullReservations", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "ConfirmNewReservationsPull"))
+            {
+                listener.Replies["GetPullReservations"] = BookingRetrieval("EXP-" + hotel.Code, "HotelReservation").Replace("amountAfterTaxes=\"200.00\"", "amountAfterTaxes=\"200.01\"");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+                listener.Replies["ConfirmNewReservationsPull"] = BookingConfirmed;
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Single(listener.Requests, r => r.Path.EndsWith("ConfirmNewReservationsPull"));
+                Assert.Equal(new object[] { PmsCode + "|0" }, Rows("select rese_cdnh || '|' || eres_errc from twnh_eres where echh_id = :id", hotel));
             }
         }
 

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ExternalChannel.Tests
 {
-    /// <summary>P1: a channel pushes a reservation (ReservationSyncPush, ReservationSyncPushProcess).</summary>
+    /// <summary>A channel pushes a reservation (ReservationSyncPush, ReservationSyncPushProcess).</summary>
     public class ReservationPushTests
     {
         const string PmsCode = "PMS-881";
@@ -101,6 +101,25 @@ namespace ExternalChannel.Tests
                 Assert.Equal(new object[] { bookingId }, Echn.Column("select rese_cids from twnh_erch where echh_id = :id", hotel.IdParameter()).ToArray());
                 Assert.Equal(new object[] { PmsCode + "|DBL|+34 911 222 333|ana.lopez@example.com|Calle Mayor 1|Acme" },
                     Echn.Column("select rese_cdnh || '|' || roty_nhcd || '|' || eres_tele || '|' || eres_mail || '|' || eres_addr || '|' || eres_comp from twnh_eres where echh_id = :id", hotel.IdParameter()).ToArray());
+            }
+        }
+        [Fact]
+        public void APushedBookingWhoseGuaranteeCardHasNoCardTypeIsStillLoaded()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = new PublicCallHotel(EChannelType.GenericOTA, EHotelType.AlmeVoPMS, listener.BaseUrl, c => c.ReservationSyncPush = true))
+            {
+                hotel.MapRoom("RT1", "RP1", "DBL", "BAR");
+                listener.Replies["ManageReservations"] = PmsBooked;
+                var notification = Notification("OTA-" + hotel.Hotel.HotelCode, "Book");
+                notification.HotelReservations.HotelReservation[0].RoomStays[0].Guarantee = new[] { new GuaranteeType { GuaranteesAccepted = new[] {
+                    new GuaranteeTypeGuaranteeAccepted { Item = new PaymentCardType { CardCode = "VI", CardHolderName = "Ana Lopez" } } } } };
+
+                var response = Assert.IsType<OTA_HotelResNotifRS>(Echn.Create(listener.BaseUrl).ReservationSyncPush(true, hotel.Channel.ChannelHotelUser, true, "pass",
+                    hotel.Channel.ChannelHotelCode, EChannelType.GenericOTA, notification));
+
+                Assert.Contains(response.Items, i => i is SuccessType);
+                Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations");
             }
         }
             [Fact]

@@ -13,7 +13,7 @@ using WB = WebBusiness.Objects;
 namespace ExternalChannel.Tests
 {
     /// <summary>
-    /// S11: TripAdvisor Review Express, as ECHNService.ServiceWork runs it when
+    /// TripAdvisor Review Express, as ECHNService.ServiceWork runs it when
     /// OperationsTripAdvisor is on.
     /// </summary>
     public class TripAdvisorReviewExpressJobTests
@@ -56,6 +56,32 @@ namespace ExternalChannel.Tests
                 finally
                 {
                     Echn.Execute("delete from TWNH_TAREF where TARE_EMAIL = :email", ParameterCollection.Set("email", email));
+                }
+            }
+        }
+
+        [Fact]
+        public void CheckQueuesNoFictitiousRequestWhenAHotelRequestWasMadeWithinTheInterval()
+        {
+            string email = "fict-" + Guid.NewGuid().ToString("N") + "@example.test";
+            DateTime now = DateTime.Now;
+            using (var channel = new ChannelListener())
+            {
+                ExternalChannelCommunication echn = Create(channel, email);
+                Guid hotelChannelId = SaveTripAdvisorHotelChannel("TA-LOC-" + email.Substring(5, 8));
+                try
+                {
+                    new CWNHExportedReviewExpress().InsertReviewExpressRequest(new List<ReviewExpressRequest> { Request(hotelChannelId, "R1-" + email, "guest-" + email, 3) }, now);
+
+                    echn.CheckTripAdvisorReviewExpress(now);
+
+                    Assert.Empty(Echn.Column("select TARE_RQID from TWNH_TAREF where TARE_EMAIL = :email", ParameterCollection.Set("email", email)));
+                }
+                finally
+                {
+                    Echn.Execute("delete from TWNH_TAREF where TARE_EMAIL = :email", ParameterCollection.Set("email", email));
+                    Echn.Execute("delete from TWNH_TARE where TARE_EMAIL = :email", ParameterCollection.Set("email", "guest-" + email));
+                    DeleteHotelChannel(hotelChannelId);
                 }
             }
         }

@@ -72,6 +72,57 @@ namespace WebBusiness.Tests
         }
 
         [Fact]
+        public void SaveAllDeletesTheRelationRemovedFromTheLoadedCollection()
+        {
+            Guid hotelChannel = Guid.NewGuid();
+            var ctx = new Context();
+            var keep = new CancelReasonRelation { HotelChannelId = hotelChannel, PMSCancelReasonCode = "P1", ChannelCancelReasonCode = "C1" };
+            var drop = new CancelReasonRelation { HotelChannelId = hotelChannel, PMSCancelReasonCode = "P2", ChannelCancelReasonCode = "C2" };
+            var relations = new CancelReasonRelationCollection(ctx.Session);
+            relations.SaveObject(keep);
+            relations.SaveObject(drop);
+            try
+            {
+                relations.LoadFromHotelChannel(hotelChannel);
+                relations.Remove(drop.Id);
+                relations.SaveAll();
+
+                var read = new CancelReasonRelationCollection(new Context().Session);
+                read.LoadFromHotelChannel(hotelChannel);
+                Assert.Equal(keep.Id, Assert.Single(read).Id);
+            }
+            finally
+            {
+                ctx.Session.Delete("TWNH_ECCR", BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel)));
+            }
+        }
+
+        [Fact]
+        public void AHotelWithoutItsWebRowConfiguredForAChannelComesBackAsAPlainHotel()
+        {
+            Guid group = Guid.NewGuid();
+            var hotel = new Hotel { HotelCode = "C" + group.ToString("N").Substring(0, 8), HotelName = "Plain", Active = true, HotelType = EHotelType.AlmeVoCloudPMS, GroupId = group };
+            var ctx = new Context();
+            ctx.Hotels.SaveObject(hotel);
+            Guid hotelChannel = Guid.NewGuid();
+            ctx.Session.ExecuteCommand("INSERT INTO TWNH_ECHH (ECHH_ID, HOTE_ID, ECHN_CODE) VALUES (:ECHH_ID, :HOTE_ID, :ECHN_CODE)",
+                BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel))
+                    .Add("HOTE_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotel.Id)).Add("ECHN_CODE", (int)EChannelType.Booking));
+            try
+            {
+                Hotel read = Assert.Single(new Context().Hotels.GetConfiguredForChannel(group, EChannelType.Booking));
+
+                Assert.Equal(hotel.Id, read.Id);
+                Assert.IsType<Hotel>(read);
+            }
+            finally
+            {
+                ctx.Session.Delete("TWNH_ECHH", BririRo.ParameterCollection.Set("ECHH_ID", BririRo.Mapping.GuidConvert.ToDBValue(hotelChannel)));
+                ctx.Hotels.Delete(hotel.Id);
+            }
+        }
+
+        [Fact]
         public void LoginFindsAnActiveUserByCodeInAnyCaseAndTheRightPassword()
         {
             string code = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -1852,8 +1852,8 @@ namespace ExternalChannel.Business
                                     "<soapenv:Header> " +
                                     "<wsse:Security xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">" +
                                     "        <wsse:UsernameToken>" +
-                                    "            <wsse:Username>" + _hotel.CommunicationUser + "</wsse:Username>" +
-                                    "            <wsse:Password>" + _hotel.CommunicationPassword + "</wsse:Password>" +
+                                    "            <wsse:Username>" + System.Security.SecurityElement.Escape(_hotel.CommunicationUser) + "</wsse:Username>" +
+                                    "            <wsse:Password>" + System.Security.SecurityElement.Escape(_hotel.CommunicationPassword) + "</wsse:Password>" +
                                     "        </wsse:UsernameToken>" +
                                     "    </wsse:Security>" + "</soapenv:Header> " +
                                     "<soapenv:Body> ";
@@ -1904,11 +1904,11 @@ namespace ExternalChannel.Business
 
                 if (postType == EPostType.BookingRetrievalRQ)
                 {
-                    // The TimeStamp is written using local time and the current culture's default
+                    // The TimeStamp is written as the current UTC time in schema date-time
                     // format.
                     openDeclaration = 
                                "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
                     closeDeclaration = "    </ns:OTA_ReadRQ> ";
 
                     node = doc["OTA_ReadRQ"];
@@ -1918,7 +1918,7 @@ namespace ExternalChannel.Business
                 {
                     openDeclaration = 
                                "    <ns:OTA_NotifReportRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
                     closeDeclaration = "    </ns:OTA_NotifReportRQ> ";
 
                     node = doc["OTA_NotifReportRQ"];
@@ -1927,7 +1927,7 @@ namespace ExternalChannel.Business
                 {
                     openDeclaration = 
                                "    <ns:OTA_ReadRQ xmlns:ns=\"http://www.opentravel.org/OTA/2003/05\" TimeStamp=\"" +
-                               DateTime.Now.ToString() + "\"> ";
+                               XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc) + "\"> ";
 
 
                     closeDeclaration = "    </ns:OTA_ReadRQ> ";

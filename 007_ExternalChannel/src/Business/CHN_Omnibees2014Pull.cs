@@ -30,8 +30,9 @@ namespace ExternalChannel.Business
         /// <summary>
         /// Dynamically configurable URL for the application in the "GetReservations" operation.
         /// </summary>
+        private const string URLGETRESERVATIONSINITIAL = "http://pmscert.omnibees.com/OTA2014B/PullwebService.asmx";
         [ThreadStatic]
-        private static string _urlOmnibeesGetReservationsDefault = "http://pmscert.omnibees.com/OTA2014B/PullwebService.asmx";
+        private static string _urlOmnibeesGetReservationsDefault;
 
         /// <summary>
         /// Dynamically configurable URL for the application in the "ConfirmReservations" operation.
@@ -109,9 +110,8 @@ namespace ExternalChannel.Business
             get
             {
                 // The backing field is ThreadStatic, so a value set here is visible only on the
-                // setting thread. Other threads read null, and the initializer runs only on the
-                // thread that first touches the type.
-                return _urlOmnibeesGetReservationsDefault;
+                // setting thread. A thread that set none reads the initial URL.
+                return _urlOmnibeesGetReservationsDefault ?? URLGETRESERVATIONSINITIAL;
             }
 
             set
@@ -585,15 +585,15 @@ namespace ExternalChannel.Business
 
                 if (fullXmlBody != null)
                 {
-                    // The credentials are concatenated without XML escaping, so they are sent
-                    // exactly as the getters return them. A missing root element yields an empty
+                    // User name and password are XML-escaped, so markup characters in them
+                    // cannot break the envelope. A missing root element yields an empty
                     // string.
                     retorno = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\">" +
                               "  <soapenv:Header>" +
                               "    <OmnibeesCredentials xmlns=\"http://connectors.omnibees.com/\">" + 
                               "     <UserCode>" + OmnibeesUserCode + "</UserCode>" +
-                              "     <UserName>" + GetComunicationUser() + "</UserName>" +
-                              "     <UserPassword>" + GetComunicationPassword() + "</UserPassword>" +
+                              "     <UserName>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</UserName>" +
+                              "     <UserPassword>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</UserPassword>" +
                               "   </OmnibeesCredentials>" +                              
                               "   </soapenv:Header>" +
                               "  <soapenv:Body> " +

@@ -245,7 +245,7 @@ namespace ExternalChannel.Business
                                               "  <soap:Header>" +
                                               "  <HTNGHeader xmlns='http://htng.org/1.1/Header/' soap:mustUnderstand=\"1\">" +
                                               "  <From>" +
-                                              "  <systemId>" + SystemIDComunication + "</systemId> <Credential><userName>" + GetComunicationUser() + "</userName><password>" + GetComunicationPassword() + "</password></Credential></From>" +
+                                              "  <systemId>" + SystemIDComunication + "</systemId> <Credential><userName>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</userName><password>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</password></Credential></From>" +
                                               "<To><systemId>Pegasus</systemId><address>" + _urlGetReservations + "</address></To>" +
                                               "<timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp>" +
                                               "<echoToken>" + echoToken + "</echoToken>" +
@@ -1440,9 +1440,8 @@ namespace ExternalChannel.Business
                                 brateInfo = new BuildRateInformation();
                                 brateInfo.Rese = roomReservation;
                                 int roomCount = 1;
-                                // TryParse leaves zero on failure, so a missing or bad unit count
-                                // is rejected rather than taken as 1.
-                                Int32.TryParse(channelRoomType.NumberOfUnits, out roomCount);
+                                // A missing or bad unit count is taken as 1.
+                                if (!Int32.TryParse(channelRoomType.NumberOfUnits, out roomCount)) roomCount = 1;
                                 if (roomCount < 1)
                                 {
                                     rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1489,7 +1488,7 @@ namespace ExternalChannel.Business
                             {
                                 foreach (RoomStayTypeRoomRatesRoomRate roomRate in roomStay.RoomRates.RoomRate)
                                 {
-                                    Int32.TryParse(roomRate.NumberOfUnits, out uNumber);
+                                    if (!Int32.TryParse(roomRate.NumberOfUnits, out uNumber)) uNumber = 1;
                                     if (uNumber < 1)
                                     {
                                         rese.ErrorCode = ChannelReservationInformation.EError.ChannelReservationsInvalidNumberOfUnits;
@@ -1792,6 +1791,8 @@ namespace ExternalChannel.Business
                                 decimal totalUpdateAfterTax = 0;
                                 decimal newPrice;
                                 decimal ratio;
+                                decimal roomStayPrice = ctsSeparated.Sum(x => x.ResePriceValue);
+                                int roomStayDays = ctsSeparated.Sum(x => x.ChannelRoomPriceDate.Count);
                                 foreach(var roomRes in ctsSeparated)
                                 {
                                     newPriceDates = new Dictionary<DateTime, decimal>();
@@ -1799,14 +1800,14 @@ namespace ExternalChannel.Business
                                     roomRes.ResePriceValue = 0;
                                     foreach (KeyValuePair<DateTime, decimal> pair in roomRes.ChannelRoomPriceDate)
                                     {
-                                        // A copy with no priced value gets the total spread evenly
-                                        // over its nights. Otherwise each night is scaled by total
-                                        // × night ÷ copy sum. Note that each copy is scaled to the
-                                        // whole stay total, not to its own share.
-                                        if(ratio == 0)
-                                            newPrice = Decimal.Round(reseTotalAfterTax.GetValueOrDefault() / roomRes.ChannelRoomPriceDate.Count, 2);
+                                        // With no priced value in any copy the total is spread evenly
+                                        // over all their nights. Otherwise each night is scaled by
+                                        // total × night ÷ the sum of all copies, so each copy gets
+                                        // its own share of the stay total.
+                                        if(roomStayPrice == 0)
+                                            newPrice = Decimal.Round(reseTotalAfterTax.GetValueOrDefault() / roomStayDays, 2);
                                         else
-                                            newPrice = Decimal.Round((reseTotalAfterTax.GetValueOrDefault() * pair.Value) / ratio, 2);
+                                            newPrice = Decimal.Round((reseTotalAfterTax.GetValueOrDefault() * pair.Value) / roomStayPrice, 2);
                                         totalUpdateAfterTax += newPrice;
                                         newPriceDates.Add(pair.Key, newPrice);
                                         roomRes.ResePriceValue += newPrice;

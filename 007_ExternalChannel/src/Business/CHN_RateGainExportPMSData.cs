@@ -80,7 +80,7 @@ namespace ExternalChannel.Business
             object responseObj;
             string error;
 
-            return HttpPostFromFile(exportFile, UrlExportHotelAvailability, EPostType.RateUpdateRQ, out responseObj, out error);
+            return HttpPostFromFile(exportFile, UrlExportHotelPrices, EPostType.RateUpdateRQ, out responseObj, out error);
         }
         /// <summary>
         /// Wraps the serialized OTA request in a SOAP envelope whose header carries the escaped
@@ -1363,8 +1363,11 @@ namespace ExternalChannel.Business
                     }
 
                     //tarifas
-                    if (exportData.RoomRateData != null && exportData.RoomRateData.Values.Any())
-                        foreach (Dictionary<DateTime, ExportPMSInfo> exportRoomRateData in exportData.RoomRateData.Values)
+                    IEnumerable<Dictionary<DateTime, ExportPMSInfo>> exportRoomRateDataList = exportData.RoomRateData != null ? exportData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                    if (exportData.RoomRateRegimenData != null)
+                        exportRoomRateDataList = exportRoomRateDataList.Concat(exportData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                    if (exportRoomRateDataList.Any())
+                        foreach (Dictionary<DateTime, ExportPMSInfo> exportRoomRateData in exportRoomRateDataList)
                         {
                             //////////////actualizaciones de disponibilidad/////////////
                             //Cantidad

@@ -205,8 +205,8 @@ namespace ExternalChannel.Business
                         "<SOAP-ENV:Header>" +
                         "  <wsse:Security xmlns:wsse='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd' xmlns:soapenv='http://schemas.xmlsoap.org/soap/envelope/' soapenv:mustUnderstand='1'>" +
                         "    <wsse:UsernameToken>" +
-                        "      <wsse:Username>" + GetComunicationUser() + "</wsse:Username>" +
-                        "     <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + GetComunicationPassword() + "</wsse:Password>" +
+                        "      <wsse:Username>" + System.Security.SecurityElement.Escape(GetComunicationUser()) + "</wsse:Username>" +
+                        "     <wsse:Password Type='http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText'>" + System.Security.SecurityElement.Escape(GetComunicationPassword()) + "</wsse:Password>" +
                         "    </wsse:UsernameToken>" +
                         "  </wsse:Security>" +
                         "</SOAP-ENV:Header>" +
@@ -1052,9 +1052,12 @@ namespace ExternalChannel.Business
                         elementPMSByPeriod = this.GetExportPMSInfoByPeriod(expData.RoomData.Values.Where(x => x.Availability != null).ToList(), availExportPeriodList, EDataUpdateType.RTInventory);
                         this.IncludeQuantityPeriods(elementPMSByPeriod, availStatusMessagesByRoomRate, availExportPeriodList);
                     }
-                    if (expData.RoomRateData != null && expData.RoomRateData.Values.Any())
+                    if ((expData.RoomRateData != null && expData.RoomRateData.Values.Any()) || (expData.RoomRateRegimenData != null && expData.RoomRateRegimenData.Values.Any()))
                     {
-                        foreach (Dictionary<DateTime, ExportPMSInfo> expInfoByDate in expData.RoomRateData.Values)
+                        IEnumerable<Dictionary<DateTime, ExportPMSInfo>> rateDataByDate = expData.RoomRateData != null ? expData.RoomRateData.Values : Enumerable.Empty<Dictionary<DateTime, ExportPMSInfo>>();
+                        if (expData.RoomRateRegimenData != null)
+                            rateDataByDate = rateDataByDate.Concat(expData.RoomRateRegimenData.Values.SelectMany(x => x.Values));
+                        foreach (Dictionary<DateTime, ExportPMSInfo> expInfoByDate in rateDataByDate)
                         {
                             elementPMSByPeriod = this.GetExportPMSInfoByPeriod(expInfoByDate.Values.Where(x => x.Availability != null).ToList(), availExportPeriodList, EDataUpdateType.RTInventory);
                             this.IncludeQuantityPeriods(elementPMSByPeriod, availStatusMessagesByRoomRate, availExportPeriodList);

@@ -172,7 +172,7 @@ namespace ExternalChannel.Business
 					xmlMsg = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'>"
 						+ " <soap:Header>"
 						+ " <HTNGHeader xmlns='http://htng.org/1.1/Header/'>"
-						+ " <From><systemId>SynxisCrs</systemId><Credential><userName>" + this._hotel.CommunicationUser + "</userName><password>" + this._hotel.CommunicationPassword + "</password></Credential></From><To><systemId>Pms</systemId></To><timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp><echoToken>" + Guid.NewGuid().ToString() + "</echoToken><transactionId>" + Guid.NewGuid().ToString() + "</transactionId><action>" + postTiltle + "</action></HTNGHeader>"
+						+ " <From><systemId>SynxisCrs</systemId><Credential><userName>" + System.Security.SecurityElement.Escape(this._hotel.CommunicationUser) + "</userName><password>" + System.Security.SecurityElement.Escape(this._hotel.CommunicationPassword) + "</password></Credential></From><To><systemId>Pms</systemId></To><timeStamp>" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "</timeStamp><echoToken>" + Guid.NewGuid().ToString() + "</echoToken><transactionId>" + Guid.NewGuid().ToString() + "</transactionId><action>" + postTiltle + "</action></HTNGHeader>"
 						+ "</soap:Header>"
                         + "<soap:Body>" + msgRestriction.OuterXml + "</soap:Body>"
 						+ "</soap:Envelope>";
@@ -1613,6 +1613,8 @@ namespace ExternalChannel.Business
 						errors = responseObject as OTA_ErrorRS;
 					}
 					priceChannelResponseOk = responseMessageInvCount != null && responseMessageInvCount.Items != null && responseMessageInvCount.Items.FirstOrDefault(x => x is SuccessType) != null;
+					if (priceChannelResponseOk)
+						availabilityInformation[auxpointer].AvailabilityChannelMessage.ExportState = EChannelExportState.SendToChannel;
 					auxpointer++;
 				}
 				// Throws only when the transport succeeded but the channel did not confirm. The

@@ -53,7 +53,11 @@ namespace BririRo.Dialects
         /// </summary>
         public string AddValueFilter(int sourceIndex, MemberValueMap mem, object value)
         {
-            return InternalAddValueFilter(_sources[sourceIndex], mem.Owner, EParaOper.Equal, mem.FieldName, mem.Convert.ToDB(value));
+            return AddValueFilter(sourceIndex, mem, EParaOper.Equal, value);
+        }
+        public string AddValueFilter(int sourceIndex, MemberValueMap mem, EParaOper oper, object value)
+        {
+            return InternalAddValueFilter(_sources[sourceIndex], mem.Owner, oper, mem.FieldName, mem.Convert.ToDB(value));
         }
         public string AddValueFilter(int sourceIndex, string member, object value)
         {
@@ -81,6 +85,10 @@ namespace BririRo.Dialects
 
             return InternalAddValueFilter(sitem, map, EParaOper.Equal, field, value);
         }
+        /// <summary>
+        /// Indexed by EParaOper: Equal, NotEqual, LessThan, GreatThan.
+        /// </summary>
+        private static readonly string[] _operators = new string[] { "=", "<>", "<", ">" };
         protected string InternalAddValueFilter(SourceItem sitem, ObjectMap map, EParaOper oper, string field, object value)
         {
             // Parameters are named p0, p1 and so on, in the order they were added. Filters are
@@ -89,7 +97,7 @@ namespace BririRo.Dialects
             string vpara = "p" + Parameters.Count.ToString();
             Parameters.Add(vpara, para, oper, value);
             if (Where.Length > 0) Where.Append(" AND ");
-            Where.Append(para).Append("=:").Append(vpara);
+            Where.Append(para).Append(_operators[(int)oper]).Append(':').Append(vpara);
             return vpara;
         }
 
@@ -155,7 +163,8 @@ namespace BririRo.Dialects
             return itm.Index;
         }
         /// <summary>
-        /// Lists only the first map's table for each source, aliased "tN_0".
+        /// Lists every map's table for each source, aliased "tN_M". Maps after the first are joined
+        /// to the first on the key fields, paired by position.
         /// </summary>
         public void BuildFrom()
         {
@@ -165,6 +174,19 @@ namespace BririRo.Dialects
                 if (From.Length > 0) From.Append(',');
                 ObjectMap map = src.ObDef.Maps[0];
                 From.Append(map.DataTable).Append(' ').Append(src.Prefix).Append('0');
+                for (int midx = 1; midx < src.ObDef.Maps.Count; midx++)
+                {
+                    ObjectMap jmap = src.ObDef.Maps[midx];
+                    string[] kflds = map.Key.Fields;
+                    string[] jflds = jmap.Key.Fields.Length == kflds.Length ? jmap.Key.Fields : kflds;
+                    From.Append(" JOIN ").Append(jmap.DataTable).Append(' ').Append(src.Prefix).Append(midx.ToString()).Append(" ON (");
+                    for (int k = 0; k < kflds.Length; k++)
+                    {
+                        if (k > 0) From.Append(" AND ");
+                        From.Append(src.Prefix).Append("0.").Append(kflds[k]).Append('=').Append(src.Prefix).Append(midx.ToString()).Append('.').Append(jflds[k]);
+                    }
+                    From.Append(')');
+                }
             }
         }
         public void Build()
