@@ -32,7 +32,7 @@ namespace ExternalChannel.Business
         /// Used only when the hotel has no ExternalEndPoint of its own; changing it affects every
         /// later instance.
         /// </summary>
-        private static string _urlOmnibeesSendExportDataDefault = "http://pms.omnibees.com/OTA2014B/PullWebService.asmx";
+        private static string _urlOmnibeesSendExportDataDefault = "https://pms.omnibees.com/OTA2014B/PullWebService.asmx";
         public static string UrlOmnibeesSendExportDataDefault
         {
             get
