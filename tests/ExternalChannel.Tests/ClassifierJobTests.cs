@@ -48,6 +48,34 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ExportClassifiersSendsThePmsEntitiesToEgdsAlsoThoseWithoutOperators()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.EGDS, EHotelType.AlmeVoPMS))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                seed.SpecificUrl(EUrlType.SendClassifiers, listener.BaseUrl + "egdsClassifiers");
+                DateTime now = DateTime.Now;
+                new CWNHExportedClassifiers().InsertClassifiersExportRequest(seed.HotelCode, new[] { EClassifiersType.Entities }, null, "PMS-RQ-2", now.AddMinutes(-1));
+                listener.Replies["GetHotelsCompleteData"] = Soap("<GetHotelsCompleteDataResponse xmlns='http://www.AlmeVo.com/'><GetHotelsCompleteDataResult>" +
+                    "<StatusCode>0</StatusCode><HotelsSuccessfully><ResponseCompleteData/></HotelsSuccessfully></GetHotelsCompleteDataResult></GetHotelsCompleteDataResponse>");
+                listener.Replies["FindEntities"] = Soap("<FindEntitiesResponse xmlns='http://www.AlmeVo.com/'><FindEntitiesResult><StatusCode>0</StatusCode><Entities>" +
+                    "<ResponseEntity><EntityCode>TTOO</EntityCode><EntityDescription>Tour operator</EntityDescription><Operators>" +
+                    "<DtoOperator><OperatorCode>C1</OperatorCode><OperatorDescription>Summer contract</OperatorDescription></DtoOperator></Operators></ResponseEntity>" +
+                    "<ResponseEntity><EntityCode>DIRECT</EntityCode><EntityDescription>Direct client</EntityDescription></ResponseEntity>" +
+                    "</Entities></FindEntitiesResult></FindEntitiesResponse>");
+                listener.Replies["egdsClassifiers"] = Soap("<OTA_HotelDescriptiveContentNotifRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/></OTA_HotelDescriptiveContentNotifRS>");
+
+                echn.ExportClassifiers(now, seed.ServiceIdentifier);
+
+                var sent = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/egdsClassifiers")).Body);
+                Assert.Equal(new[] { "TTOO=Tour operator:C1", "DIRECT=Direct client:" },
+                    sent.Descendants(Ota + "Entity").Select(x => (string)x.Attribute("value") + "=" + (string)x.Attribute("name") + ":" +
+                        string.Join(",", x.Descendants(Ota + "Operator").Select(o => (string)o.Attribute("value")))).ToArray());
+            }
+        }
+
+        [Fact]
         public void MappingsRetrieveStoresTheEgdsRoomRatesSendsThemToThePmsAndConfirmsToTheChannel()
         {
             using (var listener = new ChannelListener())

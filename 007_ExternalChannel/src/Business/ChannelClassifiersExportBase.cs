@@ -1692,8 +1692,8 @@ namespace ExternalChannel.Business
                         }
                         entity.Details.Add(hchOperator);
                     }
-                    retVal.Add(entity);
                 }
+                retVal.Add(entity);
             }
             return retVal;
         }
