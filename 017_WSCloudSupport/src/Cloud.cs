@@ -683,8 +683,8 @@ namespace WSCloudSupport
         }
 
         /// <summary>
-        /// Works like the entity version, but is keyed by Agencies. Note that the classifier
-        /// queried defaults to Entities unless the Category filter picks Company or Agencies.
+        /// Works like the entity version, but is keyed by Agencies. The classifier queried is
+        /// Agencies unless the Category filter picks Company.
         /// </summary>
         private static Dictionary<NomenclatureID, NomenclatureRequest> CheckingAndRetrievingClassifierAgenciesFilters(Dictionary<EAgencyFilterType, List<string>> agencyFilters, string filterTableNameToQueryOn, NomenclatureRequest nomenclatureRequest)
         {
@@ -695,7 +695,7 @@ namespace WSCloudSupport
 
                 NomenclatureRequest nomenclatureRequest1 = new NomenclatureRequest();
                 NomenclatureID nomenclatureID = NomenclatureID.Agencies;
-                NomenclatureID nomenclatureIDEntityType = NomenclatureID.Entities;
+                NomenclatureID nomenclatureIDEntityType = NomenclatureID.Agencies;
                 ECategoryFilterType entityType = default(ECategoryFilterType);
 
                 IEnumerable<KeyValuePair<EAgencyFilterType, List<string>>> filtersForEntityType = null;

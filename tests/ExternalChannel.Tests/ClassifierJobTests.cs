@@ -76,6 +76,34 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ExportClassifiersAsksTheCloudPmsForItsAgenciesAndSendsThemToEgds()
+        {
+            using (var listener = new ChannelListener())
+            using (var seed = new ClassifierSeed(EChannelType.EGDS, EHotelType.AlmeVoCloudPMS))
+            {
+                var echn = Echn.Create(listener.BaseUrl);
+                Echn.Execute("update twnh_grup set nhcl_endp = :endp, nhcl_user = 'cu', nhcl_pass = 'cp' where grup_id = :id",
+                    ParameterCollection.Set("endp", listener.BaseUrl + "cloud").Add("id", seed.GroupId.ToByteArray()));
+                seed.SpecificUrl(EUrlType.SendClassifiers, listener.BaseUrl + "egdsClassifiers");
+                DateTime now = DateTime.Now;
+                new CWNHExportedClassifiers().InsertClassifiersExportRequest(seed.HotelCode, new[] { EClassifiersType.Agencies }, null, "PMS-RQ-1", now.AddMinutes(-1));
+                listener.Replies["GetNomenclatures"] = Soap("<NomenclatureRequest xmlns='https://AlmeVo/Web/Services/'><Nomenclatures><KeyValueIDCollectionResponseOfNomenclatureID><ID>Agencies</ID><Items>" +
+                    "<KeyValueResponseOfNomenclatureID><Key>A1</Key><Value>Agency one</Value><Children /></KeyValueResponseOfNomenclatureID>" +
+                    "</Items></KeyValueIDCollectionResponseOfNomenclatureID></Nomenclatures><Errors /></NomenclatureRequest>");
+                listener.Replies["egdsClassifiers"] = Soap("<OTA_HotelDescriptiveContentNotifRS xmlns='http://www.opentravel.org/OTA/2003/05'><Success/></OTA_HotelDescriptiveContentNotifRS>");
+
+                echn.ExportClassifiers(now, seed.ServiceIdentifier);
+
+                var asked = listener.Requests.Where(r => r.SoapAction == "https://AlmeVo/Web/Services/GetNomenclatures").Select(r => r.Body).ToList();
+                Assert.Single(asked, b => b.Contains("<NomenclatureID>Agencies</NomenclatureID>"));
+                Assert.DoesNotContain(asked, b => b.Contains("<NomenclatureID>Entities</NomenclatureID>"));
+                var sent = XDocument.Parse(listener.Requests.Single(r => r.Path.EndsWith("/egdsClassifiers")).Body);
+                Assert.Equal(new[] { "A1=Agency one" },
+                    sent.Descendants(Ota + "AgenciesClassifiers").Descendants(Ota + "Agency").Select(x => (string)x.Attribute("value") + "=" + (string)x.Attribute("name")).ToArray());
+            }
+        }
+
+        [Fact]
         public void MappingsRetrieveStoresTheEgdsRoomRatesSendsThemToThePmsAndConfirmsToTheChannel()
         {
             using (var listener = new ChannelListener())

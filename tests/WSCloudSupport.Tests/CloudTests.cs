@@ -87,5 +87,28 @@ namespace WSCloudSupport.Tests
                 Assert.Equal("Entity one", response.Nomenclatures[1].Items.Single().Value);
             }
         }
+
+        [Fact]
+        public void AgenciesWithoutFiltersAreAskedApartAsAgenciesAndMergedIntoTheAnswer()
+        {
+            using (var listener = new LocalListener(body => body.Contains("<NomenclatureID>Agencies</NomenclatureID>")
+                ? "<NomenclatureRequest xmlns=\"" + Svc + "\"><Nomenclatures><KeyValueIDCollectionResponseOfNomenclatureID><ID>Agencies</ID><Items>" +
+                  "<KeyValueResponseOfNomenclatureID><Key>A1</Key><Value>Agency one</Value></KeyValueResponseOfNomenclatureID></Items>" +
+                  "</KeyValueIDCollectionResponseOfNomenclatureID></Nomenclatures><Errors /></NomenclatureRequest>"
+                : "<NomenclatureRequest xmlns=\"" + Svc + "\"><Nomenclatures><KeyValueIDCollectionResponseOfNomenclatureID><ID>CreditCardTypes</ID><Items>" +
+                  "<KeyValueResponseOfNomenclatureID><Key>VI</Key><Value>Visa</Value></KeyValueResponseOfNomenclatureID></Items>" +
+                  "</KeyValueIDCollectionResponseOfNomenclatureID></Nomenclatures><Errors /></NomenclatureRequest>"))
+            {
+                NomenclatureResponse response = Cloud.GetCloudData(listener.Url, 5000, "key", "user", "secret", "H1",
+                    null, null, NomenclatureID.CreditCardTypes, NomenclatureID.Agencies);
+
+                Assert.Equal(2, listener.Bodies.Count);
+                Assert.Single(listener.Bodies, x => x.Contains("<NomenclatureID>Agencies</NomenclatureID>"));
+                Assert.DoesNotContain("<NomenclatureID>Entities</NomenclatureID>", string.Concat(listener.Bodies));
+
+                Assert.Equal(new[] { NomenclatureID.CreditCardTypes, NomenclatureID.Agencies }, response.Nomenclatures.Select(x => x.ID).ToArray());
+                Assert.Equal("Agency one", response.Nomenclatures[1].Items.Single().Value);
+            }
+        }
     }
 }

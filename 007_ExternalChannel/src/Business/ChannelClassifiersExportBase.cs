@@ -902,9 +902,9 @@ namespace ExternalChannel.Business
                 retVal = new Dictionary<WSCloud.NomenclatureID, WSCloud.NomenclatureRequest>();
                 WSCloud.NomenclatureRequest oRequestExtraFilter = new WSCloud.NomenclatureRequest();
 
-                // The starting nomenclature is Entities, not Agencies. Without a Customer or
-                // Supplier category, the agencies request therefore queries Entities.
-                WSCloud.NomenclatureID nomenclatureCloudFilter = WSCloud.NomenclatureID.Entities;
+                // The starting nomenclature is Agencies; a Company category turns the agencies
+                // request into a Company query.
+                WSCloud.NomenclatureID nomenclatureCloudFilter = WSCloud.NomenclatureID.Agencies;
 
                 WSCloud.NomenclatureID nomenclatureCloudSource = WSCloud.NomenclatureID.Agencies;
 
