@@ -642,11 +642,9 @@ namespace WSCloudSupport
 
                 reservationInfo = message;
 
-                // The message text is turned into bytes with the system's ANSI code page, and
-                // those bytes are read back as UTF-16, so every pair of bytes becomes one
-                // character. For example, four bytes give two characters. A null message throws
-                // here and the method returns -1.
-                byte[] bValue = Encoding.Default.GetBytes(reservationInfo);
+                // The message text is turned into UTF-16 bytes and read back as UTF-16, so it
+                // keeps the service's text. A null message throws here and the method returns -1.
+                byte[] bValue = Encoding.Unicode.GetBytes(reservationInfo);
                 reservationInfo = Encoding.Unicode.GetString(bValue);
 
                 string checkInResult;
