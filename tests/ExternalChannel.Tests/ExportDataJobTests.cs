@@ -486,5 +486,47 @@ namespace ExternalChannel.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The PMS answers a week of rooms left that holds on today's weekday only (the message's
+        /// weekday flags); the channel gets that count for today alone.
+        /// </summary>
+        [Theory]
+        [InlineData(EHotelType.AlmeVoHTML5)]
+        [InlineData(EHotelType.AlmeVoCloudPMS)]
+        [InlineData(EHotelType.AlmeVoPMS)]
+        public void AnAvailabilityThePMSLimitsToOneWeekdayGoesToTheChannelForThatWeekdayOnly(EHotelType pmsType)
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(6);
+                string day = new[] { "Sun", "Mon", "Tue", "Weds", "Thur", "Fri", "Sat" }[(int)now.DayOfWeek];
+                var link = ExportSeed.HotelChannel(EChannelType.Expedia, pmsType, pmsType == EHotelType.AlmeVoPMS ? null : listener.BaseUrl + "pms");
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.Expedia);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendAvailability, listener.BaseUrl + "expedia-ar");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "2001", "3001");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None,
+                        (EExportElementType.Availability, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelAvailability"] = pmsType == EHotelType.AlmeVoHTML5
+                        ? Html5Availability(link.HotelCode, "DBL", now.Date, to, 6).Replace("\"InvCode\":\"DBL\"", "\"InvCode\":\"DBL\",\"" + day + "\":true,\"" + day + "Specified\":true")
+                        : (pmsType == EHotelType.AlmeVoCloudPMS ? CloudAvailability(link.HotelCode, now.Date, to, ("DBL", 6)) : SoapPmsAvailability(link.HotelCode, "DBL", now.Date, to, 6))
+                            .Replace("InvCode=\"DBL\"", "InvCode=\"DBL\" " + day + "=\"true\"");
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var range = Body(listener, "expedia-ar").Descendants(Ex("DateRange")).Single();
+                    Assert.Equal(now.Date.ToString("yyyy-MM-dd") + ".." + now.Date.ToString("yyyy-MM-dd"), range.Attribute("from").Value + ".." + range.Attribute("to").Value);
+                    Assert.Equal("6", Body(listener, "expedia-ar").Descendants(Ex("Inventory")).Single().Attribute("flexibleAllocation").Value);
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
     }
 }

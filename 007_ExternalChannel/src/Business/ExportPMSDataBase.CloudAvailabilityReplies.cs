@@ -62,10 +62,26 @@ namespace ExternalChannel.Business
 					// tomorrow still passes.
 					if (oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl != null && (oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Start.Date >= this.DateTimeNow.Date || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.End.Date >= this.DateTimeNow.Date))
 					{
-						// When the caller passes requests, the message's own dates, codes, weekday
-						// mask and mapping extension are not copied into them. Every record is
-						// then built from the caller's requests, and the clamping window comes
-						// from the first one only.
+						// The mask is rebuilt only if at least one weekday flag is marked as
+						// specified. Weekdays not specified then count as false, so Specified
+						// Mon=true alone gives "0100000".
+						if (oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.SunSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.MonSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.TueSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.WedsSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.ThurSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.FriSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.SatSpecified)
+						{
+							text3 = string.Concat(new string[]
+							{
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Sun ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Mon ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Tue ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Weds ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Thur ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Fri ? "1" : "0",
+								oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Sat ? "1" : "0"
+							});
+						}
+						// When the caller passes requests, the message's own dates, codes and
+						// mapping extension are not copied into them. Every record is then built
+						// from the caller's requests, and the clamping window comes from the
+						// first one only.
 						if (requestList != null && requestList.Any<PMSCloudAvailabilityRequest>())
 						{
 							omsCloudAvailabilityRequest = requestList;
@@ -90,22 +106,6 @@ namespace ExternalChannel.Business
 									}
 								}
 							};
-							// The mask is rebuilt only if at least one weekday flag is marked as
-							// specified. Weekdays not specified then count as false, so Specified
-							// Mon=true alone gives "0100000".
-							if (oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.SunSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.MonSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.TueSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.WedsSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.ThurSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.FriSpecified || oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.SatSpecified)
-							{
-								text3 = string.Concat(new string[]
-								{
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Sun ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Mon ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Tue ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Weds ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Thur ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Fri ? "1" : "0",
-									oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.Sat ? "1" : "0"
-								});
-							}
 							if (oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.TPA_Extensions != null && oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.TPA_Extensions.Items != null)
 							{
 								TPAMapping tPAMapping = (TPAMapping)oTAHotelAvailGetRSAvailStatusMessagesAvailStatusMessage.StatusApplicationControl.TPA_Extensions.Items.FirstOrDefault((object x) => x is TPAMapping);

@@ -52,6 +52,25 @@ namespace ExternalChannel.Business
 							{
 								#region Search for PMS Data
 
+								if (availStatusMessage.StatusApplicationControl.SunSpecified || availStatusMessage.StatusApplicationControl.MonSpecified ||
+										availStatusMessage.StatusApplicationControl.TueSpecified || availStatusMessage.StatusApplicationControl.WedsSpecified ||
+										availStatusMessage.StatusApplicationControl.ThurSpecified || availStatusMessage.StatusApplicationControl.FriSpecified ||
+										availStatusMessage.StatusApplicationControl.SatSpecified)
+								{
+									// Builds a seven-character weekday mask that starts with
+									// Sunday, where "1" marks a day the message applies to.
+									// For example, Sun and Sat set gives "1000001". This runs
+									// only when the message lists at least one day. Otherwise
+									// the mask keeps the "1111111" default from above.
+									statusApplicationControlWeekDay = (availStatusMessage.StatusApplicationControl.Sun ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Mon ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Tue ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Weds ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Thur ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Fri ? "1" : "0") +
+											(availStatusMessage.StatusApplicationControl.Sat ? "1" : "0");
+								}
+
 								// When the caller supplies request elements, they are used as they
 								// are. Otherwise a single request is built from this message's
 								// application control and its mapping extension.
@@ -66,26 +85,6 @@ namespace ExternalChannel.Business
 									rateRequest.WSRequest.DateRange.End = availStatusMessage.StatusApplicationControl.End.Date;
 									rateRequest.PMSApplicationControlData.RoomTypeCode = availStatusMessage.StatusApplicationControl.InvCode;
 									rateRequest.PMSApplicationControlData.PriceRateCode = availStatusMessage.StatusApplicationControl.RatePlanCode;
-
-									if (availStatusMessage.StatusApplicationControl.SunSpecified || availStatusMessage.StatusApplicationControl.MonSpecified ||
-											availStatusMessage.StatusApplicationControl.TueSpecified || availStatusMessage.StatusApplicationControl.WedsSpecified ||
-											availStatusMessage.StatusApplicationControl.ThurSpecified || availStatusMessage.StatusApplicationControl.FriSpecified ||
-											availStatusMessage.StatusApplicationControl.SatSpecified)
-									{
-										// Builds a seven-character weekday mask that starts with
-										// Sunday, where "1" marks a day the message applies to.
-										// For example, Sun and Sat set gives "1000001". This runs
-										// only when the message lists at least one day. Otherwise
-										// the mask keeps the "1111111" default from above, and it
-										// always keeps it when a requestList is supplied.
-										statusApplicationControlWeekDay = (availStatusMessage.StatusApplicationControl.Sun ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Mon ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Tue ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Weds ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Thur ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Fri ? "1" : "0") +
-												(availStatusMessage.StatusApplicationControl.Sat ? "1" : "0");
-									}
 
 									if (availStatusMessage.StatusApplicationControl.TPA_Extensions != null &&
 											availStatusMessage.StatusApplicationControl.TPA_Extensions.Items != null)

@@ -37,8 +37,7 @@ namespace ExternalChannel.Business
                         // message, so the entries are still stored, keyed under the empty code.
                         hotelCode = message.UniqueID != null && !string.IsNullOrEmpty(message.UniqueID.ID) ? message.UniqueID.ID : string.Empty;
                         // Each character stands for one weekday, starting with Sunday. This value
-                        // is kept unless a pattern built from the reply replaces it, and only
-                        // change requests without a request list build one.
+                        // is kept unless a pattern built from the reply replaces it.
                         dateRange = "1111111"; // default one, because OTA does not decode this when neither RT change nor restrictions are sent
 
                         if (message.StatusApplicationControl != null)
@@ -49,9 +48,20 @@ namespace ExternalChannel.Business
                             if (message.StatusApplicationControl.Start.Date >= this.DateTimeNow.Date ||
                                 message.StatusApplicationControl.End.Date >= this.DateTimeNow.Date)
                             {
-                                // When the caller's requests are used, the day pattern from the
-                                // reply is never read, so dateRange stays "1111111" for these
-                                // messages.
+                                // The pattern is built only if at least one day flag is marked
+                                // as specified. Days not specified count as "0", so a reply
+                                // that specifies only Monday as true gives "0100000".
+                                if (message.StatusApplicationControl.SunSpecified || message.StatusApplicationControl.MonSpecified ||
+                                    message.StatusApplicationControl.TueSpecified || message.StatusApplicationControl.WedsSpecified ||
+                                    message.StatusApplicationControl.ThurSpecified || message.StatusApplicationControl.FriSpecified ||
+                                    message.StatusApplicationControl.SatSpecified)
+                                {
+                                    dateRange = (message.StatusApplicationControl.Sun ? "1" : "0") + (message.StatusApplicationControl.Mon ? "1" : "0")
+                                    + (message.StatusApplicationControl.Tue ? "1" : "0") + (message.StatusApplicationControl.Weds ? "1" : "0")
+                                    + (message.StatusApplicationControl.Thur ? "1" : "0") + (message.StatusApplicationControl.Fri ? "1" : "0")
+                                    + (message.StatusApplicationControl.Sat ? "1" : "0");
+                                }
+
                                 if (requestList != null && requestList.Any())
                                     requestListTemp = requestList;
                                 else
@@ -66,20 +76,6 @@ namespace ExternalChannel.Business
                                     prm.WSRequest.DateRange.End = message.StatusApplicationControl.End.Date;
                                     prm.PMSApplicationControlData.RoomTypeCode = message.StatusApplicationControl.InvCode;
                                     prm.PMSApplicationControlData.PriceRateCode = message.StatusApplicationControl.RatePlanCode;
-
-                                    // The pattern is built only if at least one day flag is marked
-                                    // as specified. Days not specified count as "0", so a reply
-                                    // that specifies only Monday as true gives "0100000".
-                                    if (message.StatusApplicationControl.SunSpecified || message.StatusApplicationControl.MonSpecified ||
-                                        message.StatusApplicationControl.TueSpecified || message.StatusApplicationControl.WedsSpecified ||
-                                        message.StatusApplicationControl.ThurSpecified || message.StatusApplicationControl.FriSpecified ||
-                                        message.StatusApplicationControl.SatSpecified)
-                                    {
-                                        dateRange = (message.StatusApplicationControl.Sun ? "1" : "0") + (message.StatusApplicationControl.Mon ? "1" : "0")
-                                        + (message.StatusApplicationControl.Tue ? "1" : "0") + (message.StatusApplicationControl.Weds ? "1" : "0")
-                                        + (message.StatusApplicationControl.Thur ? "1" : "0") + (message.StatusApplicationControl.Fri ? "1" : "0")
-                                        + (message.StatusApplicationControl.Sat ? "1" : "0");
-                                    }
 
                                     if (message.StatusApplicationControl.TPA_Extensions != null && message.StatusApplicationControl.TPA_Extensions.Items != null)
                                     {
