@@ -9,7 +9,7 @@ namespace ExternalChannel.Business
     /// <summary>
     /// Adds nothing to its base class.
     /// </summary>
-    public class PricePaxTypesGetDataGenericGetData : GuarantiesGetData
+    public class PricePaxTypesGetDataGenericGetData : PricePaxTypesGetData
     {
         public PricePaxTypesGetDataGenericGetData()
             : base()
