@@ -298,6 +298,30 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ABookingServiceThatNoRoomStayNamesGoesToThePmsOnce()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Booking, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", channel => channel.ReservationPull = true,
+                EUrlType.GetPullReservations, listener.BaseUrl + "booking-new", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "booking-new-ack"))
+            {
+                const string Ota = " xmlns=\"http://www.opentravel.org/OTA/2003/05\"";
+                // two nights at 100 and a parking of 30 that the room stay does not name: 230 in all
+                string reservation = BookingReservation("HotelReservation", "BKG-S-" + hotel.Code, 2)
+                    .Replace("</RoomStays>", "</RoomStays><Services><Service ServiceInventoryCode=\"PARK\" ServiceRPH=\"1\"><ServiceDetails><Fees><Fee Amount=\"30\"/></Fees></ServiceDetails></Service></Services>")
+                    .Replace("<ResGlobalInfo><Total AmountAfterTax=\"20000\"", "<ResGlobalInfo><Total AmountAfterTax=\"23000\"");
+                listener.Replies["booking-new"] = "<OTA_HotelResNotifRQ" + Ota + "><HotelReservations>" + reservation + "</HotelReservations></OTA_HotelResNotifRQ>";
+                listener.Replies["booking-new-ack"] = "<OTA_HotelResNotifRS" + Ota + "><Success/></OTA_HotelResNotifRS>";
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                string pms = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Equal(new[] { "30" }, System.Xml.Linq.XElement.Parse(pms).Descendants().Where(e => e.Name.LocalName == "AdditionalService")
+                    .Select(e => e.Elements().Single(p => p.Name.LocalName == "FixedPrice").Value));
+            }
+        }
+
+        [Fact]
         public void EachPegasusHotelRetrievesAndAnswersAtItsOwnEndPointOrElseAtTheServiceUrls()
         {
             using (var listener = new ChannelListener())

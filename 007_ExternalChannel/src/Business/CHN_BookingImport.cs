@@ -1910,9 +1910,6 @@ namespace ExternalChannel.Business
                                 throw new Exception(errorMsg);
                             }
                         }
-                        // The leftover services are appended again after
-                        // AssociateReservationService has already added them to GeneralServices.
-                        reseList[0].GeneralServices.AddRange(serviceDictionary.Values);
                     }
 
                     // A mismatch between the informed group total and the computed total rejects
