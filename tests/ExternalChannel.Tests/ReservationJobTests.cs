@@ -321,6 +321,42 @@ namespace ExternalChannel.Tests
             }
         }
 
+        /// <summary>A SynXis room stay of one RT1/RP1 room from 2026-04-10 for the given nightly prices, and its total.</summary>
+        static string SynXisRoomStay(params string[] nights)
+        {
+            string last = "2026-04-" + (9 + nights.Length);
+            return "<RoomStay><RoomTypes><RoomType RoomTypeCode=\"RT1\" NumberOfUnits=\"1\"><RoomDescription Name=\"Double\"/></RoomType></RoomTypes>"
+                + "<RoomRates><RoomRate RoomTypeCode=\"RT1\" RatePlanCode=\"RP1\" NumberOfUnits=\"1\" EffectiveDate=\"2026-04-10\" ExpireDate=\"" + last + "\"><Rates>"
+                + string.Concat(nights.Select((price, n) => "<Rate EffectiveDate=\"2026-04-" + (10 + n) + "\" ExpireDate=\"2026-04-" + (10 + n) + "\"><Total AmountAfterTax=\"" + price + "\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/></Rate>"))
+                + "</Rates></RoomRate></RoomRates><GuestCounts><GuestCount AgeQualifyingCode=\"10\" Count=\"2\"/></GuestCounts>"
+                + "<Total AmountAfterTax=\"" + nights.Sum(price => decimal.Parse(price, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/></RoomStay>";
+        }
+
+        [Fact]
+        public void EachSynXisRoomStayIsCheckedAgainstItsOwnTotal()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.SynXis, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", channel => channel.ReservationPull = true,
+                EUrlType.GetPullReservations, listener.BaseUrl + "synxis-get", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "synxis-ack"))
+            {
+                // two rooms whose nights add up to their own room stay totals: 100 + 100 = 200 and 80 = 80
+                listener.Replies["synxis-get"] = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelGetMsgRS xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                    + "<Messages><Message><MessageContent><OTA_HotelResNotifRQ><HotelReservations><HotelReservation CreateDateTime=\"2026-03-01T10:00:00\">"
+                    + "<UniqueID Type=\"14\" ID=\"SYN-" + hotel.Code + "\" ID_Context=\"CrsConfirmNumber\"/><RoomStays>" + SynXisRoomStay("100.00", "100.00") + SynXisRoomStay("80.00") + "</RoomStays>"
+                    + "<ResGuests><ResGuest PrimaryIndicator=\"true\"><Profiles><ProfileInfo><Profile ProfileType=\"1\"><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName></Customer></Profile></ProfileInfo></Profiles></ResGuest></ResGuests>"
+                    + "<ResGlobalInfo><Total AmountAfterTax=\"280.00\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/></ResGlobalInfo>"
+                    + "</HotelReservation></HotelReservations></OTA_HotelResNotifRQ></MessageContent></Message></Messages></OTA_HotelGetMsgRS></soap:Body></soap:Envelope>";
+                listener.Replies["synxis-ack"] = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelResNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelResNotifRS></soap:Body></soap:Envelope>";
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                string pms = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Equal(new[] { "100.00 100.00", "80.00" }, System.Xml.Linq.XElement.Parse(pms).Descendants().Where(e => e.Name.LocalName == "DailyPrices")
+                    .Select(e => string.Join(" ", e.Descendants().Where(p => p.Name.LocalName == "PriceDay").Select(p => p.Value))));
+            }
+        }
+
         [Fact]
         public void EachPegasusHotelRetrievesAndAnswersAtItsOwnEndPointOrElseAtTheServiceUrls()
         {

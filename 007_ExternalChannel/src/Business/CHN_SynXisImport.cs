@@ -1039,6 +1039,7 @@ namespace ExternalChannel.Business
                     // Reseta o valor para cada roomstay
                     roomStayAfterTax = null;
                     roomStayBeforeTax = null;
+                    ratesTotal = 0;
 
                     if (roomStay.Total != null)
                     {
