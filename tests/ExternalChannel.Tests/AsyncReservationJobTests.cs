@@ -115,6 +115,33 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void APushedTravelClickModificationModifiesThePmsReservation()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = TravelClickHotel())
+            {
+                string bookingId = "TC-" + hotel.Code;
+                listener.Replies["ManageReservations"] = PmsBooked;
+                listener.Replies["urlTravelClickResponseReservationDefault"] = ChannelAccepted;
+                var echn = Echn.Create(listener.BaseUrl);
+                new ManageAsyncReservationRequest().InsertReservationRequest(hotel.ChannelId, "MSG-" + hotel.Code, "http://127.0.0.1/reply", ReservationNotification("ECHO-" + hotel.Code, bookingId));
+                echn.ProccessAsyncReservations(Now, hotel.ServiceIdentifier);
+
+                // the same booking, now for three nights
+                string modification = ReservationNotification("ECHO-M-" + hotel.Code, bookingId).Replace("ResStatus=\"Commit\"", "ResStatus=\"Modify\"").Replace("2026-04-12", "2026-04-13").Replace("200.00", "300.00");
+                new ManageAsyncReservationRequest().InsertReservationRequest(hotel.ChannelId, "MSG-M-" + hotel.Code, "http://127.0.0.1/reply", modification);
+                echn.ProccessAsyncReservations(Now.AddHours(1), hotel.ServiceIdentifier);
+
+                string modify = listener.Requests.Where(r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Select(r => r.Body).ElementAt(1);
+                Assert.Contains("<ExternalReservationCode>" + bookingId + "</ExternalReservationCode>", modify);
+                Assert.Contains("<CheckOut>2026-04-13", modify);
+                Assert.DoesNotContain("<IndividualCancelationList>", modify);
+                Assert.Equal(new object[] { (int)EReseType.New + "|0", (int)EReseType.Modified + "|0" },
+                    Rows("select rese_type || '|' || eres_errc from twnh_eres where echh_id = :id order by date_upda, rese_type", hotel));
+            }
+        }
+
+        [Fact]
         public void CleaningFreesOnlyTheRequestsTakenUnderThisService()
         {
             using (var mine = TravelClickHotel())

@@ -386,16 +386,19 @@ namespace ExternalChannel.Business
 
         /// <summary>
         /// Book => Reservation
+        /// Modify => Modification
         /// Any other status => Cancellation
         /// </summary>
         protected ExternalChannelsCommon.EReseType GetChannelReservationType(IdisoMessages.HotelReservationType1 hotelReservation)
         {
             ExternalChannelsCommon.EReseType reseType = new ExternalChannelsCommon.EReseType();
 
-            // Only the exact status "Book" is a reservation. "Modify", "Cancelled" and any other
-            // status count as cancellation.
+            // Only the exact status "Book" is a reservation and "Modify" a modification.
+            // "Cancelled" and any other status count as cancellation.
             if (hotelReservation.ResStatus == BOOK)
                 reseType = ExternalChannelsCommon.EReseType.New;
+            else if (hotelReservation.ResStatus == MODIFY)
+                reseType = ExternalChannelsCommon.EReseType.Modified;
             else
                 reseType = ExternalChannelsCommon.EReseType.Cancelled;
 

@@ -538,7 +538,7 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Only Commit counts as a confirmed booking. Any other status, including Modify, is
+        /// Commit counts as a confirmed booking and Modify as a modification. Any other status is
         /// treated as a cancellation.
         /// </summary>
         protected ExternalChannelsCommon.EReseType GetChannelReservationType(HotelReservationsTypeHotelReservation hotelReservation)
@@ -546,6 +546,8 @@ namespace ExternalChannel.Business
             ExternalChannelsCommon.EReseType res = ExternalChannelsCommon.EReseType.New;
             if (hotelReservation.ResStatus == BOOK)
                 res = ExternalChannelsCommon.EReseType.New;
+            else if (hotelReservation.ResStatus == MODIFY)
+                res = ExternalChannelsCommon.EReseType.Modified;
             else
                 res = ExternalChannelsCommon.EReseType.Cancelled;
             return res;

@@ -200,9 +200,9 @@ namespace ExternalChannel.Business
                     {
                         // The status sits on the message, not on each reservation. It is copied
                         // down so that per-reservation conversion sees it, and the POS is passed
-                        // along for the same reason. Statuses other than Commit, Book and Cancel
-                        // add nothing.
-                        if (hotelReservationRQ.ResStatus == TransactionActionType.Commit || hotelReservationRQ.ResStatus == TransactionActionType.Book)
+                        // along for the same reason. Statuses other than Commit, Book, Modify and
+                        // Cancel add nothing.
+                        if (hotelReservationRQ.ResStatus == TransactionActionType.Commit || hotelReservationRQ.ResStatus == TransactionActionType.Book || hotelReservationRQ.ResStatus == TransactionActionType.Modify)
                         {
                             reservationInfo.ResStatus = hotelReservationRQ.ResStatus.ToString();
                             reservationInfo.POS = hotelReservationRQ.POS;

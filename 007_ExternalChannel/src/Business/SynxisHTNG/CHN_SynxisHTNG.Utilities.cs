@@ -121,9 +121,12 @@ namespace ExternalChannel.Business.SynxisHTNG
         {
             EReseType reseType = new EReseType();
 
-            // Any status other than BOOK, modifications included, is mapped to a cancellation.
+            // BOOK is a booking and MODIFY a modification; any other status is mapped to a
+            // cancellation.
             if (hotelReservation.ResStatus == BOOK)
                 reseType = EReseType.New;
+            else if (hotelReservation.ResStatus == MODIFY)
+                reseType = EReseType.Modified;
             else
                 reseType = EReseType.Cancelled;
 
