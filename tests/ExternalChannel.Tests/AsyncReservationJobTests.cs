@@ -142,6 +142,26 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void APushedTravelClickReservationWithStatusBookIsLoadedAsANewBooking()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = TravelClickHotel())
+            {
+                string bookingId = "TC-" + hotel.Code;
+                listener.Replies["ManageReservations"] = PmsBooked;
+                listener.Replies["urlTravelClickResponseReservationDefault"] = ChannelAccepted;
+                string booking = ReservationNotification("ECHO-" + hotel.Code, bookingId).Replace("ResStatus=\"Commit\"", "ResStatus=\"Book\"");
+                new ManageAsyncReservationRequest().InsertReservationRequest(hotel.ChannelId, "MSG-" + hotel.Code, "http://127.0.0.1/reply", booking);
+
+                Echn.Create(listener.BaseUrl).ProccessAsyncReservations(Now, hotel.ServiceIdentifier);
+
+                string pms = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Contains("<ExternalReservationCode>" + bookingId + "</ExternalReservationCode>", pms);
+                Assert.Equal(new object[] { (int)EReseType.New + "|PMS-5150|0" }, Rows("select rese_type || '|' || rese_cdnh || '|' || eres_errc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
+        [Fact]
         public void CleaningFreesOnlyTheRequestsTakenUnderThisService()
         {
             using (var mine = TravelClickHotel())

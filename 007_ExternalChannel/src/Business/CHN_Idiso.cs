@@ -385,7 +385,7 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Book => Reservation
+        /// Book, Commit => Reservation
         /// Modify => Modification
         /// Any other status => Cancellation
         /// </summary>
@@ -393,9 +393,9 @@ namespace ExternalChannel.Business
         {
             ExternalChannelsCommon.EReseType reseType = new ExternalChannelsCommon.EReseType();
 
-            // Only the exact status "Book" is a reservation and "Modify" a modification.
-            // "Cancelled" and any other status count as cancellation.
-            if (hotelReservation.ResStatus == BOOK)
+            // Only the exact statuses "Book" and "Commit" are a reservation and "Modify" a
+            // modification. "Cancelled" and any other status count as cancellation.
+            if (hotelReservation.ResStatus == BOOK || hotelReservation.ResStatus == IdisoMessages.TransactionActionType.Commit.ToString())
                 reseType = ExternalChannelsCommon.EReseType.New;
             else if (hotelReservation.ResStatus == MODIFY)
                 reseType = ExternalChannelsCommon.EReseType.Modified;

@@ -538,13 +538,13 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Commit counts as a confirmed booking and Modify as a modification. Any other status is
-        /// treated as a cancellation.
+        /// Commit and Book count as a confirmed booking and Modify as a modification. Any other
+        /// status is treated as a cancellation.
         /// </summary>
         protected ExternalChannelsCommon.EReseType GetChannelReservationType(HotelReservationsTypeHotelReservation hotelReservation)
         {
             ExternalChannelsCommon.EReseType res = ExternalChannelsCommon.EReseType.New;
-            if (hotelReservation.ResStatus == BOOK)
+            if (hotelReservation.ResStatus == BOOK || hotelReservation.ResStatus == TransactionActionType.Book.ToString())
                 res = ExternalChannelsCommon.EReseType.New;
             else if (hotelReservation.ResStatus == MODIFY)
                 res = ExternalChannelsCommon.EReseType.Modified;
