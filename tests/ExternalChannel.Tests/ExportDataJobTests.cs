@@ -446,6 +446,47 @@ namespace ExternalChannel.Tests
             }
         }
 
+        /// <summary>The cloud PMS's GetExternalChannelAvailability answer of one room's length-of-stay limits, stay-based or arrival-based.</summary>
+        static string CloudLengthsOfStay(string hotelCode, string room, DateTime from, DateTime to, bool arrivalBased, params (string Type, int Nights)[] limits)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<OTA_HotelAvailGetRS xmlns=\"https://AlmeVo/Web/Services/\"><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
+                + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\"><AvailStatusMessage>"
+                + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
+                + "<LengthsOfStay ArrivalDateBased=\"" + (arrivalBased ? "true" : "false") + "\">" + string.Concat(limits.Select(l => "<LengthOfStay MinMaxMessageType=\"" + l.Type + "\" Time=\"" + l.Nights + "\"/>")) + "</LengthsOfStay>"
+                + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/></AvailStatusMessage></AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
+        }
+
+        [Fact]
+        public void APegasusHotelsStayBasedMaximumLengthOfStayGoesToTheChannel()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.Pegasus, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExportRestrictions = "1");
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.Pegasus);
+                    ExportSeed.Mapping(link, "DBL", "BAR", "DBLOTA", "BAROTA");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Restrictions, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelAvailability"] = CloudLengthsOfStay(link.HotelCode, "DBL", now.Date, to, false, ("MinLOS", 2), ("MaxLOS", 7));
+                    listener.Replies["urlPegasusSendExportData"] = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
+                        + "<OTA_HotelAvailNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelAvailNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var stay = Body(listener, "urlPegasusSendExportData").Descendants(Ota("LengthsOfStay")).Single(l => l.Attribute("ArrivalDateBased").Value == "false");
+                    Assert.Equal(new[] { "SetMinLOS 2", "SetMaxLOS 7" }, stay.Elements(Ota("LengthOfStay")).Select(l => l.Attribute("MinMaxMessageType").Value + " " + l.Attribute("Time").Value));
+                    Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
         /// <summary>The HTML5 PMS's GetExternalChannelAvailability answer (JSON, Items typed by "$type").</summary>
         static string Html5Availability(string hotelCode, string room, DateTime from, DateTime to, int left)
         {

@@ -922,10 +922,9 @@ namespace ExternalChannel.Business
                 {
                     #region MinStay MaxStay
 
-                    // Only stay-date and arrival-date length limits are collected. Departure-based
-                    // limits and RPArriveMaxNights share this path, while departure types are not
-                    // gathered here.
-                    if (pmsDataInfo.DataUpdateType == EDataUpdateType.RPMinNights ||
+                    // Only stay-date and arrival-date length limits are collected; departure types
+                    // are not gathered here.
+                    if (pmsDataInfo.DataUpdateType == EDataUpdateType.RPMinNights || pmsDataInfo.DataUpdateType == EDataUpdateType.RPMaxNights ||
                     pmsDataInfo.DataUpdateType == EDataUpdateType.RPArriveMinNights || pmsDataInfo.DataUpdateType == EDataUpdateType.RPArriveMaxNights)
                     {
                         List<PMSDataInfo> lstPMSDataInfo = null;
