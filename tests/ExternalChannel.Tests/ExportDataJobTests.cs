@@ -446,15 +446,17 @@ namespace ExternalChannel.Tests
             }
         }
 
-        /// <summary>The cloud PMS's GetExternalChannelAvailability answer of one room's length-of-stay limits, stay-based or arrival-based.</summary>
-        static string CloudLengthsOfStay(string hotelCode, string room, DateTime from, DateTime to, bool arrivalBased, params (string Type, int Nights)[] limits)
+        /// <summary>The cloud PMS's GetExternalChannelAvailability answer of one room's length-of-stay limits: one message of the stay-based ones, one of the arrival-based ones.</summary>
+        static string CloudLengthsOfStay(string hotelCode, string room, DateTime from, DateTime to, params (bool ArrivalBased, string Type, int Nights)[] limits)
         {
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
                 + "<OTA_HotelAvailGetRS xmlns=\"https://AlmeVo/Web/Services/\"><Success xmlns=\"http://www.opentravel.org/OTA/2003/05\"/>"
-                + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\"><AvailStatusMessage>"
-                + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
-                + "<LengthsOfStay ArrivalDateBased=\"" + (arrivalBased ? "true" : "false") + "\">" + string.Concat(limits.Select(l => "<LengthOfStay MinMaxMessageType=\"" + l.Type + "\" Time=\"" + l.Nights + "\"/>")) + "</LengthsOfStay>"
-                + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/></AvailStatusMessage></AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
+                + "<AvailStatusMessages xmlns=\"http://www.opentravel.org/OTA/2003/05\" HotelCode=\"" + hotelCode + "\">"
+                + string.Concat(limits.GroupBy(l => l.ArrivalBased).Select(g => "<AvailStatusMessage>"
+                    + "<StatusApplicationControl Start=\"" + from.ToString("yyyy-MM-dd") + "\" End=\"" + to.ToString("yyyy-MM-dd") + "\" InvCode=\"" + room + "\"/>"
+                    + "<LengthsOfStay ArrivalDateBased=\"" + (g.Key ? "true" : "false") + "\">" + string.Concat(g.Select(l => "<LengthOfStay MinMaxMessageType=\"" + l.Type + "\" Time=\"" + l.Nights + "\"/>")) + "</LengthsOfStay>"
+                    + "<UniqueID ID=\"" + hotelCode + "\" Type=\"10\"/></AvailStatusMessage>"))
+                + "</AvailStatusMessages></OTA_HotelAvailGetRS></soap:Body></soap:Envelope>";
         }
 
         [Fact]
@@ -470,7 +472,7 @@ namespace ExternalChannel.Tests
                     ExportSeed.ChannelDefaults(link, EChannelType.Pegasus);
                     ExportSeed.Mapping(link, "DBL", "BAR", "DBLOTA", "BAROTA");
                     ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Restrictions, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
-                    listener.Replies["GetExternalChannelAvailability"] = CloudLengthsOfStay(link.HotelCode, "DBL", now.Date, to, false, ("MinLOS", 2), ("MaxLOS", 7));
+                    listener.Replies["GetExternalChannelAvailability"] = CloudLengthsOfStay(link.HotelCode, "DBL", now.Date, to, (false, "MinLOS", 2), (false, "MaxLOS", 7));
                     listener.Replies["urlPegasusSendExportData"] = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
                         + "<OTA_HotelAvailNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelAvailNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
 
@@ -479,6 +481,37 @@ namespace ExternalChannel.Tests
                     var stay = Body(listener, "urlPegasusSendExportData").Descendants(Ota("LengthsOfStay")).Single(l => l.Attribute("ArrivalDateBased").Value == "false");
                     Assert.Equal(new[] { "SetMinLOS 2", "SetMaxLOS 7" }, stay.Elements(Ota("LengthOfStay")).Select(l => l.Attribute("MinMaxMessageType").Value + " " + l.Attribute("Time").Value));
                     Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
+        public void TravelClickGetsAHotelsStayThroughLengthsOfStayApartFromItsArrivalOnes()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.TravelClick, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExportRestrictions = "1");
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.TravelClick);
+                    ExportSeed.Mapping(link, "DBL", "BAR", "DBLTC", "BARTC");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Restrictions, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelAvailability"] = CloudLengthsOfStay(link.HotelCode, "DBL", now.Date, to, (true, "MinLOS", 3), (true, "MaxLOS", 10), (false, "MinLOS", 2), (false, "MaxLOS", 7));
+                    listener.Replies["urlTravelClickSendExport"] = "<soapenv:Envelope xmlns:soapenv=\"http://www.w3.org/2003/05/soap-envelope\"><soapenv:Body/></soapenv:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var blocks = Body(listener, "urlTravelClickSendExport").Descendants(Ota("LengthsOfStay")).Select(l => (l.Attribute("ArrivalDateBased") == null ? "stay:" : "arrival:")
+                        + string.Concat(l.Elements(Ota("LengthOfStay")).Select(e => " " + e.Attribute("MinMaxMessageType").Value + " " + e.Attribute("Time").Value)));
+                    Assert.Equal(new[] { "arrival: SetMaxLOS 10 SetMinLOS 3", "stay: SetMaxLOS 7 SetMinLOS 2" }, blocks.OrderBy(b => b));
+                    // sent; the channel answers later at the reply address
+                    Assert.Equal((int)EExportRequestStatus.SendToChannel + ":" + now.Year, Stat(link));
                 }
                 finally
                 {

@@ -1012,15 +1012,15 @@ namespace ExternalChannel.Business
                             case EDataUpdateType.RPMinNights:
                             case EDataUpdateType.RPMaxNights:
                                 // RPMinNights and RPMaxNights reuse the first message with no
-                                // LengthsOfStay or with an arrival-based one.
-                                if (availStatusMessageType.LengthsOfStay == null || (availStatusMessageType.LengthsOfStay != null && availStatusMessageType.LengthsOfStay.ArrivalDateBasedSpecified && availStatusMessageType.LengthsOfStay.ArrivalDateBased))
+                                // LengthsOfStay or with ArrivalDateBased unspecified (stay-through).
+                                if (availStatusMessageType.LengthsOfStay == null || (availStatusMessageType.LengthsOfStay != null && !availStatusMessageType.LengthsOfStay.ArrivalDateBasedSpecified))
                                     currentRuleMessageType = availStatusMessageType;
                                 break;
                             case EDataUpdateType.RPArriveMinNights:
                             case EDataUpdateType.RPArriveMaxNights:
                                 // The arrival concepts reuse the first message with no
-                                // LengthsOfStay or with ArrivalDateBased unspecified.
-                                if (availStatusMessageType.LengthsOfStay == null || (availStatusMessageType.LengthsOfStay != null && !availStatusMessageType.LengthsOfStay.ArrivalDateBasedSpecified))
+                                // LengthsOfStay or with an arrival-based one.
+                                if (availStatusMessageType.LengthsOfStay == null || (availStatusMessageType.LengthsOfStay != null && availStatusMessageType.LengthsOfStay.ArrivalDateBasedSpecified && availStatusMessageType.LengthsOfStay.ArrivalDateBased))
                                     currentRuleMessageType = availStatusMessageType;
                                 break;
                         }
