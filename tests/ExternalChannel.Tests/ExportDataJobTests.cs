@@ -520,6 +520,37 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void SynxisHTNGPricesAskForTheReplyAtTheHotelsOwnPricesReplyUrl()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.SynxisHTNG, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud");
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.SynxisHTNG);
+                    ExportSeed.ChannelUrl(link, EUrlType.SendPrices, listener.BaseUrl + "htng-rates");
+                    ExportSeed.ChannelUrl(link, EUrlType.ReplyRestrictions, "http://hotel.example/reply-restrictions");
+                    ExportSeed.ChannelUrl(link, EUrlType.ReplyPrices, "http://hotel.example/reply-prices");
+                    ExportSeed.Mapping(link, "DBL", "BAR", "DBLHT", "BARHT");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
+                    listener.Replies["htng-rates"] = "<s:Envelope xmlns:s=\"http://www.w3.org/2003/05/soap-envelope\"><s:Body/></s:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var header = Body(listener, "htng-rates").Elements().First(e => e.Name.LocalName == "Header");
+                    Assert.Equal("http://hotel.example/reply-prices", header.Elements().Single(e => e.Name == System.Xml.Linq.XName.Get("ReplyTo", "http://htng.org/PWSWG/2007/02/AsyncHeaders")).Elements().Single().Value);
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
         /// <summary>The HTML5 PMS's GetExternalChannelAvailability answer (JSON, Items typed by "$type").</summary>
         static string Html5Availability(string hotelCode, string room, DateTime from, DateTime to, int left)
         {

@@ -90,7 +90,7 @@ namespace ExternalChannel.Business.SynxisHTNG
                 hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyRestrictions, out replyUrlRestri);
                 hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.SendPrices, out urlPrices);
                 hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ActionSendPrices, out actionPrices);
-                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyRestrictions, out replyUrlPrices);
+                hotel.SpecificUrls.TryGetValue(ExternalChannelsCommon.EUrlType.ReplyPrices, out replyUrlPrices);
             }
 
             // Each setting resolves in the same way: the hotel's own value if present, otherwise
