@@ -385,6 +385,27 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void APegasusConfirmationTheChannelAcknowledgesIsRecordedAsSent()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Pegasus, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", c => c.ReservationPull = true))
+            {
+                const string Envelope = "<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>{0}</SOAP-ENV:Body></SOAP-ENV:Envelope>";
+                // the cancellation of a booking the hotel does not have
+                listener.Replies["urlPegasusGetReservations"] = string.Format(Envelope, "<OTA_ResRetrieveRS xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                    + "<ReservationsList><HotelReservation ResStatus=\"Cancel\"><ResGlobalInfo><HotelReservationIDs><HotelReservationID ResID_Value=\"PG-" + hotel.Code + "\"/></HotelReservationIDs></ResGlobalInfo></HotelReservation></ReservationsList></OTA_ResRetrieveRS>");
+                listener.Replies["urlPegasusReservationResponse"] = string.Format(Envelope, "<OTA_NotifReportRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_NotifReportRS>");
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Single(listener.Requests, r => r.Path.EndsWith("/urlPegasusReservationResponse"));
+                // logged as a booking the hotel does not have, and its confirmation as sent
+                Assert.Equal(new object[] { (int)ExternalChannel.Data.ChannelReservationInformation.EError.ReservationUnknown + "|0" },
+                    Rows("select eres_errc || '|' || echn_notc from twnh_eres where echh_id = :id", hotel));
+            }
+        }
+
         /// <summary>
         /// A hotel of the given PMS kind with one channel link, written the way the back office writes
         /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the

@@ -163,8 +163,9 @@ namespace ExternalChannel.Business
         }
 
         /// <summary>
-        /// Only retrieval responses are deserialized. Any other post type, or a body without
-        /// OTA_ResRetrieveRS, gives null.
+        /// Retrieval responses (OTA_ResRetrieveRS) and confirmation responses (OTA_NotifReportRS)
+        /// are deserialized. Any other post type, or a body without the expected element, gives
+        /// null.
         /// </summary>
         protected override object DeserializeObject(string responseObj, ChannelComunicationBase.EPostType postType)
         {
@@ -178,6 +179,11 @@ namespace ExternalChannel.Business
             {
                 resSerializer = new XmlSerializer(typeof(OTA_ResRetrieveRS));
                 respNode = GetBodyElement("OTA_ResRetrieveRS", docResponse);
+            }
+            else if (postType == ChannelComunicationBase.EPostType.NewBookingRQ)
+            {
+                resSerializer = new XmlSerializer(typeof(OTA_NotifReportRS));
+                respNode = GetBodyElement("OTA_NotifReportRS", docResponse);
             }
 
             UTF8Encoding encoding = new UTF8Encoding();
