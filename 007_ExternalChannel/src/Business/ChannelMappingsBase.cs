@@ -728,8 +728,8 @@ namespace ExternalChannel.Business
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
 
-            result.Add("ChannelRoomType", mapping.ChannelRoomTypeCode.ToString() + " - " + mapping.ChannelRoomTypeName.ToString());
-            result.Add("ChannelPriceRate", mapping.ChannelPriceRateCode.ToString() + " - " + mapping.ChannelPriceRateName.ToString());               
+            result.Add("ChannelRoomType", mapping.ChannelRoomTypeCode + " - " + mapping.ChannelRoomTypeName);
+            result.Add("ChannelPriceRate", mapping.ChannelPriceRateCode + " - " + mapping.ChannelPriceRateName);               
 
             List<string> invalidMappings = new List<string>();
 
