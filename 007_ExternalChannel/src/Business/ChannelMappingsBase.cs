@@ -1323,9 +1323,9 @@ namespace ExternalChannel.Business
                 //VERIFY MAPPINGS ARE CORRECTS 
                 List<Dictionary<string, string>> mappingsInvalids = null;
 
-                // Mapping verification runs only for AirBnb and Rentalia. For other channels the
-                // report has no mapping section.
-                if (_hotel.ChannelType == ExternalChannelsCommon.EChannelType.Airbnb || _hotel.ChannelType == ExternalChannelsCommon.EChannelType.Rentalia)
+                // Mapping verification runs only for AirBnb and Rentalia, when a room/rate list was
+                // produced. Otherwise the report has no mapping section.
+                if (MappingList != null && (_hotel.ChannelType == ExternalChannelsCommon.EChannelType.Airbnb || _hotel.ChannelType == ExternalChannelsCommon.EChannelType.Rentalia))
                     mappingsInvalids = VerifyIfMappingsAreCorrect(MappingList);
 
                 // Only mappings with at least one problem reach this list, so an empty list means
