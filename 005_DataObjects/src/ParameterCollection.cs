@@ -251,21 +251,24 @@ namespace DataObjects
         {
             string filter = GetParFilter(false, true);
             List<string> lstf= new List<string>();
+            List<string> lstc = new List<string>();
             List<string> lstu = new List<string>();
             foreach (Parameter p in this)
             {
-                // Insert columns use Name, not FieldName, so the two must match for inserts.
+                // Insert columns use FieldName and their values Name, as the update does.
                 lstf.Add(p.Name);
+                lstc.Add(p.FieldName);
                 if (!p.IsKey)
                 lstu.Add(p.FieldName + "=:" + p.Name);
             }
             string[] fields= lstf.ToArray();
+            string[] columns = lstc.ToArray();
             string ret = null;
             if(string.IsNullOrEmpty(filter))
-                ret=string.Format("INSERT INTO {0}\n({1})\nVALUES\n(:{2})",table,string.Join(",",fields),string.Join(",:",fields));
+                ret=string.Format("INSERT INTO {0}\n({1})\nVALUES\n(:{2})",table,string.Join(",",columns),string.Join(",:",fields));
             else
                 ret = string.Format("MERGE INTO {0} USING DUAL ON ({1})\n WHEN MATCHED THEN UPDATE SET {2}\n WHEN NOT MATCHED THEN INSERT\n({3})\nVALUES\n(:{4})",
-                table, filter, string.Join(",", lstu.ToArray()), string.Join(",", fields), string.Join(",:", fields));
+                table, filter, string.Join(",", lstu.ToArray()), string.Join(",", columns), string.Join(",:", fields));
             return ret;
         }
 

@@ -78,6 +78,20 @@ namespace DataObjects.Tests
         }
 
         [Fact]
+        public void MergeIntoInsertsIntoTheFieldsOfParametersNamedApartFromThem()
+        {
+            Guid id = Guid.NewGuid();
+            using (CNewSession session = Open())
+            {
+                ParameterCollection col = ParameterCollection.Set("ID", "GRUP_ID", EParaOper.Equal, id.ToByteArray()).Add("CODE", "GRUP_CODE", EParaOper.Equal, "G-merged");
+                col["ID"].IsKey = true;
+                session.MergeInto("TWNH_GRUP", col);
+                Assert.Equal("G-merged", CodeOf(session, id));
+                session.ExecuteCommand("DELETE FROM TWNH_GRUP WHERE GRUP_ID=:ID", ParameterCollection.Set("ID", id.ToByteArray()));
+            }
+        }
+
+        [Fact]
         public void AFailedCommandThrowsWithItsStatementAndTheSessionCloses()
         {
             using (CNewSession session = Open())
