@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExternalChannel.Data;
+using ExternalChannel.Tests.Support;
+using ExternalChannelsCommon;
 using Xunit;
 
 namespace ExternalChannel.Tests
@@ -53,6 +55,19 @@ namespace ExternalChannel.Tests
             Assert.Equal((int)EExportRequestStatus.CancelOnInsert, (int)EExportDetailRequestStatus.CancelOnInsert);
             Assert.Equal((int)EExportRequestStatus.CancelledByUser, (int)EExportDetailRequestStatus.CancelByUser);
             Assert.Equal((int)EExportRequestStatus.PendingAll, (int)EExportDetailRequestStatus.NoValueAll);
+        }
+
+        [Fact]
+        public void AnActiveHotelSavedAndLoadedAgainStaysActive()
+        {
+            GeneralConfiguration.WNHOracleConnectionString = Echn.ConnectionString;
+            using (var hotel = new PublicCallHotel(EChannelType.Booking, EHotelType.AlmeVoPMS, null))
+            {
+                HotelDetails details = HotelDetails.GetByCode(hotel.Hotel.HotelCode, hotel.Group.Id);
+                Assert.True(details.Active);
+                Assert.True(details.Save(out string error), error);
+                Assert.True(HotelDetails.GetByCode(hotel.Hotel.HotelCode, hotel.Group.Id).Active);
+            }
         }
     }
 }

@@ -77,9 +77,9 @@ namespace ExternalChannel.Data
             Guid hotelId = new Guid((byte[])reader.GetValue(0));
             string code = reader.GetString(1);
             string name = reader.GetString(2);
-            // Only a status of exactly "A" counts as active; any other value reads as inactive.
-            // GetString throws if the column is null.
-            bool active = (reader.GetString(4) == "A" ? true : false);
+            // Only a status of exactly "1", as Save writes it, counts as active; any other value
+            // reads as inactive. GetString throws if the column is null.
+            bool active = (reader.GetString(4) == "1" ? true : false);
             string address = reader.GetValue(5) == DBNull.Value ? null : reader.GetString(5);
             string constactPerson = reader.GetValue(6) == DBNull.Value ? null : reader.GetString(6);
             string phone = reader.GetValue(7) == DBNull.Value ? null : reader.GetString(7);
