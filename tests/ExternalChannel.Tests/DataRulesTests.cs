@@ -69,5 +69,26 @@ namespace ExternalChannel.Tests
                 Assert.True(HotelDetails.GetByCode(hotel.Hotel.HotelCode, hotel.Group.Id).Active);
             }
         }
+
+        [Fact]
+        public void ADocumentTypeIsFoundByTheHotelSystemsCodeOfItsMapping()
+        {
+            GeneralConfiguration.WNHOracleConnectionString = Echn.ConnectionString;
+            using (var hotel = new PublicCallHotel(EChannelType.Booking, EHotelType.AlmeVoPMS, null))
+            {
+                Echn.BackOffice().HotelsChannels.DocumentTypes.SaveObject(new WebBusiness.Objects.DocumentTypeRelation
+                    { HotelChannelId = hotel.Id, PMSDocumentTypeCode = "P", PMSDocumentTypeName = "Passport", ChannelDocumentTypeCode = "PAS", ChannelDocumentTypeName = "Passport" });
+                try
+                {
+                    DocumentType found = new CWNHDocumentTypes().GetDocumentTypeByPMSCode(hotel.Id, "P");
+                    Assert.Equal("P|Passport|PAS", found.AlmeVoDocumentTypeCode + "|" + found.AlmeVoDocumentTypeName + "|" + found.ChannelDocumentTypeCode);
+                    Assert.Equal("PAS", new CWNHDocumentTypes().GetDocumentTypeByHotelCode(hotel.Id)["P"].ChannelDocumentTypeCode);
+                }
+                finally
+                {
+                    Echn.Execute("delete from twnh_ecdo where echh_id = :id", hotel.IdParameter());
+                }
+            }
+        }
     }
 }

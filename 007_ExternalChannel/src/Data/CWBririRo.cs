@@ -136,8 +136,8 @@ namespace ExternalChannel.Data
 			{
 				try
 				{
-					const string query = "select ecmo_id, echh_id, newh_unmo, echn_ecmo, newh_fore from twnh_ecmo where echh_id = :echh_id and newh_unmo = :newh_unmo";
-					foreach (IDataRecord reg in Session.BrowseData(query, ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add("newh_unmo", pmsDocumentType)))
+					const string query = "select ecdo_id, echh_id, newh_doct, newh_dona, echn_doct from twnh_ecdo where echh_id = :echh_id and newh_doct = :newh_doct";
+					foreach (IDataRecord reg in Session.BrowseData(query, ParameterCollection.Set("echh_id", hotelChannelRelationCode.ToByteArray()).Add("newh_doct", pmsDocumentType)))
 					{
 						// The query selects only five columns (0 to 4), so there is no channel name
 						// and it is left null. When no row matches, null is returned without error.
@@ -147,7 +147,7 @@ namespace ExternalChannel.Data
 				}
 				catch (Exception exc)
 				{
-					GeneralLog.TraceError("Exception while reading channel CurrencyCode: ", exc);
+					GeneralLog.TraceError("Exception while reading channel DocumentTypeCode: ", exc);
 					throw exc;
 				}
 			}
@@ -162,8 +162,8 @@ namespace ExternalChannel.Data
 			Dictionary<string, DocumentType> documentTypes = new Dictionary<string, DocumentType>();
 			using (Session.DoOpen())
 			{
-				string query = "SELECT ecmo_id, echh_id, newh_unmo, echn_ecmo, newh_fore " +
-									" FROM twnh_ecmo " +
+				string query = "SELECT ecdo_id, echh_id, newh_doct, newh_dona, echn_doct " +
+									" FROM twnh_ecdo " +
 									" WHERE echh_id = :echh_id";
 				try
 				{
