@@ -333,10 +333,10 @@ CREATE TABLE twnh_eccr (
 CREATE TABLE twnh_ecdo (
     ecdo_id   uuid,
     echh_id   uuid,
-    echn_doct varchar,
-    echn_dona varchar,
     newh_doct varchar,
     newh_dona varchar,
+    echn_doct varchar,
+    echn_dona varchar,
     PRIMARY KEY (ecdo_id)
 );
 CREATE TABLE twnh_ecef (

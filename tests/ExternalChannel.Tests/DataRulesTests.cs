@@ -83,6 +83,7 @@ namespace ExternalChannel.Tests
                     DocumentType found = new CWNHDocumentTypes().GetDocumentTypeByPMSCode(hotel.Id, "P");
                     Assert.Equal("P|Passport|PAS", found.AlmeVoDocumentTypeCode + "|" + found.AlmeVoDocumentTypeName + "|" + found.ChannelDocumentTypeCode);
                     Assert.Equal("PAS", new CWNHDocumentTypes().GetDocumentTypeByHotelCode(hotel.Id)["P"].ChannelDocumentTypeCode);
+                    Assert.Equal("P", new CWNHDocumentTypes().GetDocumentTypeByChannelCode(GalreNex.GuidExt.ToHex(hotel.Id), "PAS").AlmeVoDocumentTypeCode);
                 }
                 finally
                 {
