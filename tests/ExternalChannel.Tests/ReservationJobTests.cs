@@ -406,6 +406,35 @@ namespace ExternalChannel.Tests
             }
         }
 
+        /// <summary>Pegasus's retrieval reply listing the given HotelReservation elements.</summary>
+        static string PegasusRetrieval(string reservations)
+        {
+            return "<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body><OTA_ResRetrieveRS xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                + "<ReservationsList>" + reservations + "</ReservationsList></OTA_ResRetrieveRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+        }
+
+        [Fact]
+        public void APegasusRoomStayGetsTheGuestWhoseChannelRphItNames()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Pegasus, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", c => c.ReservationPull = true))
+            {
+                // guest 1 has no personal profile; the room stay names guest 2
+                listener.Replies["urlPegasusGetReservations"] = PegasusRetrieval("<HotelReservation ResStatus=\"Reserved\" CreateDateTime=\"2026-03-01T10:00:00\"><UniqueID Type=\"14\" ID=\"PG-" + hotel.Code + "\"/>"
+                    + "<RoomStays><RoomStay><RoomTypes><RoomType RoomTypeCode=\"RT1\" NumberOfUnits=\"1\"/></RoomTypes><RoomRates><RoomRate RoomTypeCode=\"RT1\" RatePlanCode=\"RP1\" NumberOfUnits=\"1\"><Rates>"
+                    + "<Rate EffectiveDate=\"2026-04-10\" ExpireDate=\"2026-04-12\"><Base AmountAfterTax=\"100.00\" CurrencyCode=\"EUR\"/></Rate></Rates></RoomRate></RoomRates>"
+                    + "<GuestCounts><GuestCount AgeQualifyingCode=\"10\" Count=\"2\"/></GuestCounts><TimeSpan Start=\"2026-04-10T00:00:00\" End=\"2026-04-12T00:00:00\"/>"
+                    + "<Total AmountAfterTax=\"200.00\" CurrencyCode=\"EUR\"/><ResGuestRPHs><ResGuestRPH RPH=\"2\"/></ResGuestRPHs></RoomStay></RoomStays>"
+                    + "<ResGuests><ResGuest ResGuestRPH=\"1\"/><ResGuest ResGuestRPH=\"2\"><Profiles><ProfileInfo><Profile ProfileType=\"1\"><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName></Customer></Profile></ProfileInfo></Profiles></ResGuest></ResGuests>"
+                    + "</HotelReservation>");
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Contains("Lopez", Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body);
+            }
+        }
+
         /// <summary>
         /// A hotel of the given PMS kind with one channel link, written the way the back office writes
         /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the

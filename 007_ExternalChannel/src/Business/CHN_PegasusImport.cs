@@ -495,6 +495,7 @@ namespace ExternalChannel.Business
                         if (guestInfo.Profile.Customer != null && guestInfo.Profile.ProfileType1[0] == (char) EProfileType.Personal)
                         {
                             guest = new CustomerInformation();
+                            guest.GuestRPH = resGuest.ResGuestRPH;
 
                             if (guestInfo.Profile.Customer.PersonName != null && guestInfo.Profile.Customer.PersonName[0] != null)
                             {

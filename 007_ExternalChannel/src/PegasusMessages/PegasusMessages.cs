@@ -3509,6 +3509,7 @@ namespace PegasusMessages
         private TransportInfoType departureTransportField;
         private bool primaryIndicatorField;
         private bool primaryIndicatorFieldSpecified;
+        private string resGuestRPHField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute()]
@@ -3578,6 +3579,20 @@ namespace PegasusMessages
             set
             {
                 this.primaryIndicatorFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ResGuestRPH
+        {
+            get
+            {
+                return this.resGuestRPHField;
+            }
+            set
+            {
+                this.resGuestRPHField = value;
             }
         }
     }
