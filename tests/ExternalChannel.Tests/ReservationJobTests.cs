@@ -435,6 +435,21 @@ namespace ExternalChannel.Tests
             }
         }
 
+        [Fact]
+        public void APegasusCancellationWithoutGlobalInfoIsRejectedAloneAndTheOthersAreRead()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.Pegasus, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", c => c.ReservationPull = true))
+            {
+                listener.Replies["urlPegasusGetReservations"] = PegasusRetrieval("<HotelReservation ResStatus=\"Cancel\"/><HotelReservation ResStatus=\"Cancel\"><ResGlobalInfo><HotelReservationIDs>"
+                    + "<HotelReservationID ResID_Value=\"PG-" + hotel.Code + "\"/></HotelReservationIDs></ResGlobalInfo></HotelReservation>");
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Equal(new object[] { "PG-" + hotel.Code }, Rows("select rese_cids from twnh_erch where echh_id = :id", hotel));
+            }
+        }
+
         /// <summary>
         /// A hotel of the given PMS kind with one channel link, written the way the back office writes
         /// them (016 Context): its group (with the cloud PMS's address), the link (with the channel's URLs where given), the

@@ -1951,7 +1951,7 @@ namespace ExternalChannel.Business
                                     // A cancellation is identified by the first non-empty hotel
                                     // reservation ID value, not by the unique ID that new bookings
                                     // use.
-                                    if (res.ResGlobalInfo.HotelReservationIDs != null && res.ResGlobalInfo.HotelReservationIDs.Length != 0)
+                                    if (res.ResGlobalInfo != null && res.ResGlobalInfo.HotelReservationIDs != null && res.ResGlobalInfo.HotelReservationIDs.Length != 0)
                                     {
                                         foreach (HotelReservationIDsTypeHotelReservationID resID in res.ResGlobalInfo.HotelReservationIDs)
                                         {
