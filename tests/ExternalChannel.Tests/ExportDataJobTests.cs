@@ -490,6 +490,36 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void APegasusRestrictionOfARateMappedWithoutChannelRoomGoesToTheChannel()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(2);
+                var link = ExportSeed.HotelChannel(EChannelType.Pegasus, EHotelType.AlmeVoCloudPMS, listener.BaseUrl + "cloud", h => h.ExportRestrictions = "1");
+                try
+                {
+                    ExportSeed.ChannelDefaults(link, EChannelType.Pegasus);
+                    ExportSeed.Mapping(link, "DBL", "BAR", null, "BAROTA");
+                    ExportSeed.ExportRequest(link, now, now.Date, to, EExportRequestStatus.None, (EExportElementType.Restrictions, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+                    listener.Replies["GetExternalChannelAvailability"] = CloudLengthsOfStay(link.HotelCode, "DBL", now.Date, to, (false, "MinLOS", 2));
+                    listener.Replies["urlPegasusSendExportData"] = "<?xml version=\"1.0\" encoding=\"utf-8\"?><SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap/envelope/\"><SOAP-ENV:Body>"
+                        + "<OTA_HotelAvailNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelAvailNotifRS></SOAP-ENV:Body></SOAP-ENV:Envelope>";
+
+                    echn.ExportAllCloudData(now, "", false);
+
+                    var control = Body(listener, "urlPegasusSendExportData").Descendants(Ota("StatusApplicationControl")).Single();
+                    Assert.Equal("BAROTA", control.Attribute("RatePlanCode").Value);
+                    Assert.Equal("7:" + now.Year, Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
         public void TravelClickGetsAHotelsStayThroughLengthsOfStayApartFromItsArrivalOnes()
         {
             using (var listener = new ChannelListener())

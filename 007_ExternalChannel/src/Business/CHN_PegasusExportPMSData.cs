@@ -1438,7 +1438,7 @@ namespace ExternalChannel.Business
 
                 foreach (ChannelDataToExport availdata in DataToExport.Where(x => x.ElemenType == EExportElementType.Availability || x.IsGeneralOrParticularRestriction))
                 {
-                    invCode = ((AvailStatusMessageType)availdata.ParticularElementMessage).StatusApplicationControl.InvTypeCode;
+                    invCode = ((AvailStatusMessageType)availdata.ParticularElementMessage).StatusApplicationControl.InvTypeCode ?? string.Empty;
                     ratePlanCode = !string.IsNullOrEmpty(((AvailStatusMessageType)availdata.ParticularElementMessage).StatusApplicationControl.RatePlanCode) ? ((AvailStatusMessageType)availdata.ParticularElementMessage).StatusApplicationControl.RatePlanCode : EMPTYRATE;
                     availOptimizationListRQ.TryGetValue(invCode, out availByInvCode);
                     if (availByInvCode == null)
@@ -1790,9 +1790,9 @@ namespace ExternalChannel.Business
 
                 foreach (ChannelDataToExport availData in DataToExport.Where(x => x.ElemenType == EExportElementType.Availability || x.IsGeneralOrParticularRestriction))
                 {
-                    // The room code is used as a dictionary key. A null InvTypeCode would make the
-                    // Add below throw.
-                    _invCode = ((AvailStatusMessageType)availData.ParticularElementMessage).StatusApplicationControl.InvTypeCode;
+                    // The room code is used as a dictionary key, so entries with no room code (a
+                    // null InvTypeCode) are grouped under the empty string.
+                    _invCode = ((AvailStatusMessageType)availData.ParticularElementMessage).StatusApplicationControl.InvTypeCode ?? string.Empty;
                     // Entries with no rate plan are grouped under the EMPTYRATE placeholder. A
                     // Dictionary key cannot be null, and this keeps room-only messages apart from
                     // every real rate plan.
