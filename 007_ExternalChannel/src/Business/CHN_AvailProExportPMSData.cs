@@ -520,8 +520,8 @@ namespace ExternalChannel.Business
                             roomTypeInfo.DataByRate.Add(pmsdataM.ChannelRatePlanCode, rateInfo);
                         }
 
-                        // Only the per-room occupancy price is used. If there is none, the price
-                        // becomes 0 for every day in the range rather than being left unchanged.
+                        // Only the per-room occupancy price is used. If there is none, the days'
+                        // prices are left unchanged.
                         OccupancyPrice occPrice = pmsdataM.ListOccupancyPrice.FirstOrDefault(x => x.IsPerRoom);
                         priceValue = 0;
                         if (occPrice != null)
@@ -544,7 +544,8 @@ namespace ExternalChannel.Business
                             }
                             // A later record for the same day overwrites the price, so the last
                             // one processed wins.
-                            priceInfo.Price = priceValue;
+                            if (occPrice != null)
+                                priceInfo.Price = priceValue;
                         }
                         DataToExport.Add(new ChannelDataToExport()
                         {
@@ -672,9 +673,10 @@ namespace ExternalChannel.Business
                             rateList = GetRateInfoByPeriod(rateXXXooxd.Value.RateInfoList);
                             foreach (AvailProRateInfo priceInfoXXoo in rateList)
                             {
-                                // A day that never received a price is sent with unitPrice 0
-                                // through GetValueOrDefault.
-                                listPlanningOY.Add(new VellaRel.Planning() { fromValue = priceInfoXXoo.FromDate, toValue = priceInfoXXoo.ToDate, isClosed = priceInfoXXoo.Close, noArrival = priceInfoXXoo.ArrivalClose, minimumStay = priceInfoXXoo.MinLOS, unitPrice = priceInfoXXoo.Price.GetValueOrDefault() });
+                                // Only the values a day received are written: a day that never
+                                // received a price is sent without unitPrice, and one without a
+                                // restriction update without that restriction.
+                                listPlanningOY.Add(new VellaRel.Planning() { fromValue = priceInfoXXoo.FromDate, toValue = priceInfoXXoo.ToDate, isClosed = priceInfoXXoo.Close.GetValueOrDefault(), isClosedSpecified = priceInfoXXoo.Close.HasValue, noArrival = priceInfoXXoo.ArrivalClose.GetValueOrDefault(), noArrivalSpecified = priceInfoXXoo.ArrivalClose.HasValue, minimumStay = priceInfoXXoo.MinLOS.GetValueOrDefault(), minimumStaySpecified = priceInfoXXoo.MinLOS.HasValue, unitPrice = priceInfoXXoo.Price.GetValueOrDefault(), unitPriceSpecified = priceInfoXXoo.Price.HasValue });
                             }
                             availRate.Items = listPlanningOY.ToArray();
                         }

@@ -10,19 +10,19 @@ namespace ExternalChannel.Business
         public DateTime FromDate { get; set; }
         public DateTime ToDate { get; set; }
         public decimal? Price { get; set; }
-        public int MinLOS { get; set; }
-        public bool Close { get; set; }
-        public bool ArrivalClose { get; set; }
+        public int? MinLOS { get; set; }
+        public bool? Close { get; set; }
+        public bool? ArrivalClose { get; set; }
 
         /// <summary>
-        /// Key used to compare days. A null price reads as zero, so a null price and a zero price
-        /// give the same key and compare as equal.
+        /// Key used to compare days. A value the day never received reads as empty, so a null
+        /// price and a zero price give different keys.
         /// </summary>
         public string CompareData
         {
             get
             {
-                return $"{this.Price.GetValueOrDefault()}" + "|" + $"{this.MinLOS}" + "|" + $"{this.Close}" + "|" +
+                return $"{this.Price}" + "|" + $"{this.MinLOS}" + "|" + $"{this.Close}" + "|" +
                        $"{this.ArrivalClose}";
             }
         }
