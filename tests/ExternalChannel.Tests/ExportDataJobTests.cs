@@ -232,6 +232,37 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void AFinishedSynchronizationOfAvailabilityAndPricesTakesThePendingLinesOfBothTypes()
+        {
+            using (var listener = new ChannelListener())
+            {
+                var echn = Service(listener);
+                DateTime now = Minute(), to = now.Date.AddDays(3);
+                var link = ExpediaOfCloudPMS(listener, now, to);
+                try
+                {
+                    var data = new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" };
+                    listener.Replies["GetExternalChannelPrices"] = CloudPrices("DBL", "BAR", now.Date, to, 100m, 110m);
+                    listener.Replies["expedia-ar"] = ExpediaSuccess;
+                    // lines a former pass could not send, for another room, inside the synchronization's window
+                    var other = new PMSData { RoomTypeCode = "SGL", PriceRateCode = "BAR" };
+                    ExportSeed.Mapping(link, "SGL", "BAR", "2002", "3001");
+                    ExportSeed.ExportRequest(link, now.AddMinutes(-30), now.Date.AddDays(1), to, EExportRequestStatus.Pending, (EExportElementType.Availability, other), (EExportElementType.Prices, other));
+                    ExportSeed.Synchronization(link, now.AddMinutes(-1), now.Date, to, (EExportElementType.Availability, data), (EExportElementType.Prices, data));
+
+                    echn.ExportAllCloudData(now, "", true);
+                    echn.SynchronizationChannelNotification(now, "");
+
+                    Assert.Equal(string.Join(",", Enumerable.Repeat("7:" + now.Year, 4)), Stat(link));
+                }
+                finally
+                {
+                    ExportSeed.Remove(link);
+                }
+            }
+        }
+
+        [Fact]
         public void TheBackOfficeListsTheLinesTheServiceExportedWithTheirElements()
         {
             using (var listener = new ChannelListener())

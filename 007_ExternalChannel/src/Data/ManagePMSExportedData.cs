@@ -245,22 +245,23 @@ namespace ExternalChannel.Data {
                                 Nullable<double> expirationDays = r.GetValue(5) != DBNull.Value ? (Nullable<double>)r.GetDouble(5) : (Nullable<double>)null;
                                 EExportElementType elementType = (EExportElementType)r.GetDecimal(4);
                                 // Narrows the candidate lines to those of the same element type as
-                                // the synchronised line.
+                                // the synchronised line; each row starts again from the base query.
+                                string findPendingOfTypeToProcess = findPendingSAVToProcess;
                                 switch(elementType) {
                                     case EExportElementType.Availability: {
-                                            findPendingSAVToProcess += " and exhh.exhh_type in (0)";
+                                            findPendingOfTypeToProcess += " and exhh.exhh_type in (0)";
                                         }
                                         break;
                                     case EExportElementType.Prices: {
-                                            findPendingSAVToProcess += " and exhh.exhh_type in (1)";
+                                            findPendingOfTypeToProcess += " and exhh.exhh_type in (1)";
                                         }
                                         break;
                                     case EExportElementType.Restrictions: {
-                                            findPendingSAVToProcess += " and exhh.exhh_type in (2,3,4,5,6,7,8,9,10)";
+                                            findPendingOfTypeToProcess += " and exhh.exhh_type in (2,3,4,5,6,7,8,9,10)";
                                         } 
                                         break;
                                 }
-                                foreach (System.Data.IDataRecord r1 in Session.BrowseData(findPendingSAVToProcess, DataObjects.ParameterCollection.Set("echh_id", hotelChannelIdentifier.ToByteArray()).Add("exrq_call", syncDate)))
+                                foreach (System.Data.IDataRecord r1 in Session.BrowseData(findPendingOfTypeToProcess, DataObjects.ParameterCollection.Set("echh_id", hotelChannelIdentifier.ToByteArray()).Add("exrq_call", syncDate)))
                                 {
                                     Guid exportRequestId = new Guid((byte[])r1.GetValue(0));
                                     DateTime from = r1.GetValue(1) == DBNull.Value ? DateTime.MinValue : r1.GetDateTime(1);
