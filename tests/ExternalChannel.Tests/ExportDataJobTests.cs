@@ -263,6 +263,26 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void ASynchronizationWhoseLinesTheChannelDoesNotExportIsClosed()
+        {
+            var link = ExportSeed.HotelChannel(EChannelType.Expedia, EHotelType.AlmeVoCloudPMS, "http://127.0.0.1:9/", h => h.ExportPrices = false);
+            try
+            {
+                DateTime now = Minute();
+                ExportSeed.Synchronization(link, now.AddMinutes(-1), now.Date, now.Date.AddDays(3), (EExportElementType.Prices, new PMSData { RoomTypeCode = "DBL", PriceRateCode = "BAR" }));
+
+                Echn.Create("http://127.0.0.1:9/").SynchronizationChannelNotification(now, "");
+
+                Assert.Equal(new object[] { "7 done" }, Echn.Column("select exsy_stat || case when exsy_done is null then ' open' else ' done' end from twnh_exsy where echh_id = :id", ExportSeed.Param("id", link.HotelChannelId)).ToArray());
+            }
+            finally
+            {
+                Echn.Execute("delete from twnh_exrq where hote_id = :id", ExportSeed.Param("id", link.HotelId));
+                ExportSeed.Remove(link);
+            }
+        }
+
+        [Fact]
         public void TheBackOfficeListsTheLinesTheServiceExportedWithTheirElements()
         {
             using (var listener = new ChannelListener())

@@ -161,11 +161,13 @@ namespace ExternalChannel.Data {
                                          " and  exrq.EXSY_ID = :EXSY_ID ";
                     foreach(System.Data.IDataRecord r in Session.BrowseData(selectCommand, DataObjects.ParameterCollection.Set("EXSY_ID", synchronizeRequest.SynchronizeId.Value.ToByteArray()))) {
                         Decimal total = r.GetDecimal(0);
-                        Decimal pending = r.GetDecimal(1);
-                        Decimal exported = r.GetDecimal(2);
-                        Decimal fail = r.GetDecimal(3);
-                        Decimal cancel = r.GetDecimal(4);
-                        Decimal notconfigured = r.GetDecimal(5);
+                        // With no lines the sums are null and count as zero, so the request closes
+                        // as exported.
+                        Decimal pending = r.GetValue(1) == DBNull.Value ? 0 : r.GetDecimal(1);
+                        Decimal exported = r.GetValue(2) == DBNull.Value ? 0 : r.GetDecimal(2);
+                        Decimal fail = r.GetValue(3) == DBNull.Value ? 0 : r.GetDecimal(3);
+                        Decimal cancel = r.GetValue(4) == DBNull.Value ? 0 : r.GetDecimal(4);
+                        Decimal notconfigured = r.GetValue(5) == DBNull.Value ? 0 : r.GetDecimal(5);
 
                         // Precedence is all exported, then fail, then cancel, then not configured,
                         // then pending. Example: total 5, exported 3, fail 1, pending 1 gives
