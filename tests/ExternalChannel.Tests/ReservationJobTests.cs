@@ -357,6 +357,38 @@ namespace ExternalChannel.Tests
             }
         }
 
+        /// <summary>The SynXis pull's reply: one booking of the given room stays and reservation total, for the hotel.</summary>
+        static string SynXisBooking(SeededHotel hotel, string roomStays, string total)
+        {
+            return "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelGetMsgRS xmlns=\"http://www.opentravel.org/OTA/2003/05\">"
+                + "<Messages><Message><MessageContent><OTA_HotelResNotifRQ><HotelReservations><HotelReservation CreateDateTime=\"2026-03-01T10:00:00\">"
+                + "<UniqueID Type=\"14\" ID=\"SYN-" + hotel.Code + "\" ID_Context=\"CrsConfirmNumber\"/><RoomStays>" + roomStays + "</RoomStays>"
+                + "<ResGuests><ResGuest PrimaryIndicator=\"true\"><Profiles><ProfileInfo><Profile ProfileType=\"1\"><Customer><PersonName><GivenName>Ana</GivenName><Surname>Lopez</Surname></PersonName></Customer></Profile></ProfileInfo></Profiles></ResGuest></ResGuests>"
+                + "<ResGlobalInfo><Total AmountAfterTax=\"" + total + "\" DecimalPlaces=\"2\" CurrencyCode=\"EUR\"/></ResGlobalInfo>"
+                + "</HotelReservation></HotelReservations></OTA_HotelResNotifRQ></MessageContent></Message></Messages></OTA_HotelGetMsgRS></soap:Body></soap:Envelope>";
+        }
+
+        [Fact]
+        public void ASynXisRateGivenBeforeTaxIsPricedAfterTaxByItsRoomStayTotals()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.SynXis, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", channel => channel.ReservationPull = true,
+                EUrlType.GetPullReservations, listener.BaseUrl + "synxis-get", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "synxis-ack"))
+            {
+                // nights of 100 before tax in a room stay of 200 before and 220 after tax: 110 a night after tax
+                string roomStay = SynXisRoomStay("100.00", "100.00").Replace("<Total AmountAfterTax=\"100.00\"", "<Total AmountBeforeTax=\"100.00\"")
+                    .Replace("<Total AmountAfterTax=\"200.00\"", "<Total AmountBeforeTax=\"200.00\" AmountAfterTax=\"220.00\"");
+                listener.Replies["synxis-get"] = SynXisBooking(hotel, roomStay, "220.00");
+                listener.Replies["synxis-ack"] = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelResNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelResNotifRS></soap:Body></soap:Envelope>";
+                listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+
+                Echn.Create(listener.BaseUrl).GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                string pms = Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body;
+                Assert.Equal(new[] { "110.00", "110.00" }, System.Xml.Linq.XElement.Parse(pms).Descendants().Where(e => e.Name.LocalName == "PriceDay").Select(e => e.Value));
+            }
+        }
+
         [Fact]
         public void EachPegasusHotelRetrievesAndAnswersAtItsOwnEndPointOrElseAtTheServiceUrls()
         {

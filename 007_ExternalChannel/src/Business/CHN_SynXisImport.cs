@@ -671,10 +671,9 @@ namespace ExternalChannel.Business
                         priceAfterTaxCalculated = true;
                 }
 
-                // When a before-tax amount is present, it is returned even though an after-tax
-                // value was just derived above. The derived value is used only to set the
-                // calculated flag.
-                if (!string.IsNullOrEmpty(priceInformation.AmountBeforeTax))
+                // The after-tax value derived above is returned; the before-tax amount is
+                // returned only when the room stay totals gave nothing to derive it from.
+                if (rateAfterTax == null && !string.IsNullOrEmpty(priceInformation.AmountBeforeTax))
                     return CommonCulture.AlternateCulture.StringToDecimal(priceInformation.AmountBeforeTax).Value;
                 else
                     return rateAfterTax;
