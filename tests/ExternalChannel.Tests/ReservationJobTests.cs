@@ -390,6 +390,48 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void TheResultsMailOfASynXisBookingOfTwoRoomsGivesTheWholeGroupTotal()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "echn-mail-" + Guid.NewGuid().ToString("N"));
+            int port = LocalServers.FreePort();
+            var catcher = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3",
+                "-m aiosmtpd -n -l 127.0.0.1:" + port + " -c aiosmtpd.handlers.Mailbox " + folder) { UseShellExecute = false });
+            try
+            {
+                using (var listener = new ChannelListener())
+                using (var hotel = SeededHotel.Create(EChannelType.SynXis, EHotelType.AlmeVoPMS, listener.BaseUrl + "cloud", channel => channel.ReservationPull = true,
+                    EUrlType.GetPullReservations, listener.BaseUrl + "synxis-get", EUrlType.ConfirmNewReservationsPull, listener.BaseUrl + "synxis-ack"))
+                {
+                    LocalServers.WaitForPort(port);
+                    var echn = Echn.Create(listener.BaseUrl);
+                    echn.SetEmailConfigurations("echn@localhost", "echn", "echn", "127.0.0.1", false, 100, port, 2, 1, listener.BaseUrl,
+                        "hotels@example.test", "expedia@example.test", "booking@example.test", "synxis@example.test", "bookassist@example.test",
+                        "webbooking@example.test", "egds@example.test", "guestcentric@example.test", "pegasus@example.test", "cubilis@example.test");
+                    NHEmails.EmailProcessor.Instance.ProcessMailQueue();
+                    // two rooms, each with the booking's parking of 30: 200 + 30 and 80 + 30, 340 in all
+                    listener.Replies["synxis-get"] = SynXisBooking(hotel, SynXisRoomStay("100.00", "100.00").Replace("\"200.00\"", "\"230.00\"")
+                        + SynXisRoomStay("40.00", "40.00").Replace("\"80.00\"", "\"110.00\""), "340.00")
+                        .Replace("</RoomStays>", "</RoomStays><Services><Service ServiceInventoryCode=\"PARK\" Quantity=\"1\"><Price><Base AmountAfterTax=\"30.00\"/></Price></Service></Services>");
+                    listener.Replies["synxis-ack"] = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelResNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelResNotifRS></soap:Body></soap:Envelope>";
+                    listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
+
+                    echn.GetAndExportIdsReservations(Now, hotel.ServiceIdentifier);
+
+                    string mail = LocalServers.MailBody(System.IO.File.ReadAllText(Assert.Single(LocalServers.WaitForFiles(System.IO.Path.Combine(folder, "new"), 1))));
+                    Assert.Contains("Total price:&nbsp;</b>340.00<", mail);
+                }
+            }
+            finally
+            {
+                NHEmails.EmailProcessor.Instance.StopProcessingEmail();
+                catcher.Kill();
+                catcher.WaitForExit();
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void EachPegasusHotelRetrievesAndAnswersAtItsOwnEndPointOrElseAtTheServiceUrls()
         {
             using (var listener = new ChannelListener())

@@ -1434,12 +1434,11 @@ namespace ExternalChannel.Business
                             resInfo.ResePriceValue += service.PriceAfterTax.GetValueOrDefault() * ((decimal)service.Quantity);                            
                         }
                     }
-
-                    // Every room's group total is set while the loop is still adding up, so
-                    // earlier rooms hold a partial running total. Only the last room holds the
-                    // full amount.
-                    resInfo.ChannelGroupTotalPriceAfterTax = allReservationTotal;
                 }
+
+                // Every room holds the group total once all services are added up.
+                foreach (ChannelReservationInformation resInfo in resultReservationInformations)
+                    resInfo.ChannelGroupTotalPriceAfterTax = allReservationTotal;
             }
             catch (Exception ex)
             {
