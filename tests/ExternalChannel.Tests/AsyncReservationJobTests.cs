@@ -162,6 +162,25 @@ namespace ExternalChannel.Tests
         }
 
         [Fact]
+        public void APushedSynxisReservationWhoseTotalHasNoTaxesIsLoadedIntoThePms()
+        {
+            using (var listener = new ChannelListener())
+            using (var hotel = SeededHotel.Create(EChannelType.SynxisHTNG, EHotelType.AlmeVoPMS, null, channel => channel.ReservationAsyncPush = true))
+            {
+                listener.Replies["ManageReservations"] = PmsBooked;
+                listener.Replies["synxis-reply"] = "<s:Envelope xmlns:s=\"http://www.w3.org/2003/05/soap-envelope\"><s:Body/></s:Envelope>";
+                var echn = Echn.Create(listener.BaseUrl);
+                // two nights of 100 and a room stay total of 200 before tax, without a taxes element
+                new ManageAsyncReservationRequest().InsertReservationRequest(hotel.ChannelId, "MSG-" + hotel.Code, listener.BaseUrl + "synxis-reply", ReservationNotification("ECHO-" + hotel.Code, "SX-" + hotel.Code));
+
+                echn.ProccessAsyncReservations(Now, hotel.ServiceIdentifier);
+
+                Assert.Contains("<ExternalReservationCode>SX-" + hotel.Code + "</ExternalReservationCode>", Assert.Single(listener.Requests, r => r.SoapAction == "http://www.AlmeVo.com/ManageReservations").Body);
+                Assert.Contains("<Success", Assert.Single(listener.Requests, r => r.Path.EndsWith("synxis-reply")).Body);
+            }
+        }
+
+        [Fact]
         public void CleaningFreesOnlyTheRequestsTakenUnderThisService()
         {
             using (var mine = TravelClickHotel())

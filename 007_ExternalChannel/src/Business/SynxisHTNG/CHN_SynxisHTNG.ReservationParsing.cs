@@ -347,9 +347,9 @@ namespace ExternalChannel.Business.SynxisHTNG
                         {
                             if (roomStay.Total.AmountBeforeTaxSpecified)
                             {
-                                // When a before-tax amount is given, taxes are added to it so that
-                                // the comparison is always made against an after-tax total.
-                                priceReservation = roomStay.Total.AmountBeforeTax + roomStay.Total.Taxes.Amount;
+                                // When a before-tax amount is given, any taxes are added to it so
+                                // that the comparison is always made against an after-tax total.
+                                priceReservation = roomStay.Total.AmountBeforeTax + ((roomStay.Total.Taxes != null && roomStay.Total.Taxes.AmountSpecified) ? roomStay.Total.Taxes.Amount : 0);
                             }
                             else if (roomStay.Total.AmountAfterTaxSpecified)
                             {
