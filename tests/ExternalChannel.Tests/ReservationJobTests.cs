@@ -411,7 +411,9 @@ namespace ExternalChannel.Tests
                     // two rooms, each with the booking's parking of 30: 200 + 30 and 80 + 30, 340 in all
                     listener.Replies["synxis-get"] = SynXisBooking(hotel, SynXisRoomStay("100.00", "100.00").Replace("\"200.00\"", "\"230.00\"")
                         + SynXisRoomStay("40.00", "40.00").Replace("\"80.00\"", "\"110.00\""), "340.00")
-                        .Replace("</RoomStays>", "</RoomStays><Services><Service ServiceInventoryCode=\"PARK\" Quantity=\"1\"><Price><Base AmountAfterTax=\"30.00\"/></Price></Service></Services>");
+                        .Replace("</RoomStays>", "</RoomStays><Services><Service ServiceInventoryCode=\"PARK\" Quantity=\"1\"><Price><Base AmountAfterTax=\"30.00\"/></Price></Service></Services>")
+                        .Replace("<ResGlobalInfo>", "<TPA_Extensions><SourceOfBusiness PrimaryCode=\"GDS\" SecondaryCode=\"WEB\" SubSourceCode=\"AGENT-7\"/></TPA_Extensions><ResGlobalInfo><HotelReservationIDs>"
+                            + "<HotelReservationID ResID_Value=\"SYN-1\" ResID_SourceContext=\"Synxis\"/><HotelReservationID ResID_Value=\"CRS-1\"/></HotelReservationIDs>");
                     listener.Replies["synxis-ack"] = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><OTA_HotelResNotifRS xmlns=\"http://www.opentravel.org/OTA/2003/05\"><Success/></OTA_HotelResNotifRS></soap:Body></soap:Envelope>";
                     listener.Replies["ManageReservations"] = ManageReservationsReply(Booked);
 
@@ -419,6 +421,7 @@ namespace ExternalChannel.Tests
 
                     string mail = LocalServers.MailBody(System.IO.File.ReadAllText(Assert.Single(LocalServers.WaitForFiles(System.IO.Path.Combine(folder, "new"), 1))));
                     Assert.Contains("Total price:&nbsp;</b>340.00<", mail);
+                    Assert.Contains("AGENT-7", mail);
                 }
             }
             finally

@@ -953,9 +953,8 @@ namespace ExternalChannel.Business
                 {
                     if (hotelReservation.TPA_Extensions.SourceOfBusiness != null)
                     {
-                        // This picks the sub-source code only when it is empty, and the secondary
-                        // code only when that one is empty.
-                        channelReservationInformation.ExtranetName = string.IsNullOrEmpty(hotelReservation.TPA_Extensions.SourceOfBusiness.SubSourceCode) ? hotelReservation.TPA_Extensions.SourceOfBusiness.SubSourceCode : string.IsNullOrEmpty(hotelReservation.TPA_Extensions.SourceOfBusiness.SecondaryCode) ? hotelReservation.TPA_Extensions.SourceOfBusiness.SecondaryCode : hotelReservation.TPA_Extensions.SourceOfBusiness.PrimaryCode;
+                        // The sub-source code, else the secondary code, else the primary code.
+                        channelReservationInformation.ExtranetName = !string.IsNullOrEmpty(hotelReservation.TPA_Extensions.SourceOfBusiness.SubSourceCode) ? hotelReservation.TPA_Extensions.SourceOfBusiness.SubSourceCode : !string.IsNullOrEmpty(hotelReservation.TPA_Extensions.SourceOfBusiness.SecondaryCode) ? hotelReservation.TPA_Extensions.SourceOfBusiness.SecondaryCode : hotelReservation.TPA_Extensions.SourceOfBusiness.PrimaryCode;
 
                         channelReservationInformation.ChannelPrimaryCode = hotelReservation.TPA_Extensions.SourceOfBusiness.PrimaryCode != null ? hotelReservation.TPA_Extensions.SourceOfBusiness.PrimaryCode : null;
                         channelReservationInformation.ChannelMarketOriginCode = hotelReservation.TPA_Extensions.SourceOfBusiness.Value != null ? hotelReservation.TPA_Extensions.SourceOfBusiness.Value : null;
